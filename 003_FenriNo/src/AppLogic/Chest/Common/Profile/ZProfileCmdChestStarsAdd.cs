@@ -1,0 +1,16 @@
+using System;
+using FenriNo.AppLogic.Reward.Common.Settings;
+using FenriNo.Profile.Core.Commands;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Adds count to the chest stars total.
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdChestStarsAdd : ZProfileCmd
+    {
+        public int count;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using FenriNo.AppLogic.Reward.Common.Settings;
+using FenriNo.Profile.Core.Commands;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Starts unlocking the chest in the slot at slotIndex.
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdChestUnlockingStart : ZProfileCmd
+    {
+        public int slotIndex;
+    }
+}

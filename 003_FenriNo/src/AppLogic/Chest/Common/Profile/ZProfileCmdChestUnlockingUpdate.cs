@@ -1,0 +1,14 @@
+using System;
+using FenriNo.Profile.Core.Commands;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Re-checks unlocking state for one slot.
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdChestUnlockingUpdate : ZProfileCmd
+    {
+        public int slotIndex;
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Reports the new next-chest type.
+    /// </summary>
+    [Serializable]
+    public class ZProfileEventChestNextTypeChanged : ZProfileEvent
+    {
+        public string chestType;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// A chest of chestType placed into slotIndex.
+    /// </summary>
+    [Serializable]
+    public class ZProfileEventChestPutToSlot : ZProfileEvent
+    {
+        public int slotIndex;
+        public string chestType;
+
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Stars added to the chest total.
+    /// </summary>
+    [Serializable]
+    public class ZProfileEventChestStarsAdded : ZProfileEvent
+    {
+        public int value;
+    }
+}

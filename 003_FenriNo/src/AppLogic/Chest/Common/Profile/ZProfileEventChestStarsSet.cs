@@ -1,0 +1,15 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Carries both totals so handlers can see the change.
+    /// </summary>
+    [Serializable]
+    public class ZProfileEventChestStarsSet : ZProfileEvent
+    {
+        public int oldValue;
+        public int newValue;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using FenriNo.AppLogic.Reward.Common.Settings;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+    /// <summary>
+    /// Unlocking finished for this slot and type.
+    /// </summary>
+    [Serializable]
+    public class ZProfileEventChestUnloccyveTiapleted : ZProfileEvent
+    {
+        public int slotIndex;
+        public string chestType;
+    }
+}

@@ -1,0 +1,82 @@
+using System.Collections;
+using UnityEngine;
+using FenriNo.AppLogic.Consumables.Common.Profile;
+using FenriNo.Gameplay.Controller;
+using FenriNo.Jobs;
+using FenriNo.Profile.Client;
+using FenriNo.Profile.Core.Commands;
+using FenriNo.Profile.Core.Events;
+using FenriNo.Skeleton.Commands;
+using FenriNo.Skeleton.Events;
+using JalriNor.Skeleton;
+
+namespace FenriNo.AppLogic.Consumables.Client
+{
+    /// <summary>
+    /// Publishes an earn-chips command and waits for the success or failure event before returning
+    /// the result.
+    /// </summary>
+    public class ZJobTryEarnChips : ZNetworkJob<ZAnsProfileEvent>,
+        ZIEventHandler<ZProfileEventChipsChanged>,
+        ZIEventHandler<ZProfileEventChipsChangeFailed>
+    {
+        private string _upgradableObjectType;
+        private int _count;
+        private ZProfileEvent _message;
+        private string _error;
+
+        public ZJobTryEarnChips(string upgradableObjectType, int count)
+        {
+            _upgradableObjectType = upgradableObjectType;
+            _count = count;
+            // Runs without the popup and the internet check.
+            _needShowPopup = false;
+            _needCheckInternet = false;
+        }
+
+        protected override IEnumerator CoExecute()
+        {
+            // Handlers register before publishing, so an event raised while Publish runs is still
+            // caught.
+            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+                .RegisterHandler<ZProfileEventChipsChanged>(this);
+            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+                .RegisterHandler<ZProfileEventChipsChangeFailed>(this);
+
+            // Reset state so a rerun does not finish at once on an old message.
+            _message = null;
+            _error = string.Empty;
+
+            var command = new ZProfileCmdTryEarnChips
+            {
+                upgradableObjectKey = _upgradableObjectType,
+                count = _count
+            };
+
+            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(command);
+
+            // Waits with no timeout; if neither event arrives, the job never finishes and stays
+            // registered.
+            yield return new WaitWhile(() => _message == null);
+
+            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+                .UnRegisterHandler<ZProfileEventChipsChanged>(this);
+            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+                .UnRegisterHandler<ZProfileEventChipsChangeFailed>(this);
+
+            // An empty error means success; on failure it holds the event's error text.
+            Fetch(new ZAnsProfileEvent(_message, _error));
+        }
+
+        public void Handle(ZProfileEventChipsChanged message)
+        {
+            _message = message;
+        }
+
+        public void Handle(ZProfileEventChipsChangeFailed message)
+        {
+            _message = message;
+            _error = message.error;
+        }
+    }
+}

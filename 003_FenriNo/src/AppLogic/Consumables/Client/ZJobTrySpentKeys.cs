@@ -1,0 +1,87 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using FenriNo.AppLogic.Consumables.Common.Profile;
+using FenriNo.AppLogic.Consumables.Common.Settings;
+using FenriNo.AppLogic.Profile.Common;
+using FenriNo.Common.Messaging;
+using FenriNo.Profile.Client;
+using FenriNo.Skeleton.Events;
+using FenriNo.Skeleton.Messages;
+using JalriNor;
+using JalriNor.Skeleton;
+
+namespace FenriNo.AppLogic.Consumables.Client
+{
+    /// <summary>
+    /// Asks the profile to spend keys and waits for the success or failure event. The answer
+    /// carries that event plus the error text, which stays empty on success.
+    /// </summary>
+    public class ZJobTrySpentKeys : ZJob<ZAnsProfileEvent>,
+        ZIEventHandler<ZProfileEventKeysChanged>,
+        ZIEventHandler<ZProfileEventKeysChangeFailed>
+    {
+        private readonly int _keys;
+        private readonly string _destination;
+
+        private readonly Dictionary<string, string> _context;
+        
+        private ZProfileEvent _message;
+        private string _error;
+        
+        public ZJobTrySpentKeys(int keys, string destination, Dictionary<string, string> context = null)
+        {
+            _keys = keys;
+            _destination = destination;
+            _context = context;
+        }
+
+        protected override void DoExecute()
+        {
+            StartCoroutine(CoExecute());
+        }
+        
+        /// <summary>
+        /// Setting _message from either handler ends the wait in CoExecute.
+        /// </summary>
+        public void Handle(ZProfileEventKeysChanged message)
+        {
+            _message = message;
+        }
+
+        public void Handle(ZProfileEventKeysChangeFailed message)
+        {
+            _message = message;
+            _error = message.error;
+        }
+
+        private IEnumerator CoExecute()
+        {
+            // Handlers are registered before publishing, so a reply raised during Publish still
+            // reaches this job.
+            ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventKeysChanged>(this);
+            ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventKeysChangeFailed>(this);
+
+            // Cleared so a reply from an earlier run cannot end this wait at once.
+            _message = null;
+            _error = string.Empty;
+            var cmd = new ZProfileCmdTrySpendKeys
+            {
+                value = _keys,
+                destination = _destination,
+                context = _context
+            };
+
+            ZCommandBus.GetBus("appLogic").Publish(cmd);
+
+            // The job finishes only once one of the two events has arrived.
+            yield return new WaitWhile(() => { return _message == null; });
+            
+            // Unregistered after the reply so later key changes no longer reach this job.
+            ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventKeysChanged>(this);
+            ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventKeysChangeFailed>(this);
+
+            Fetch(new ZAnsProfileEvent(_message, _error));
+        }
+    }
+}

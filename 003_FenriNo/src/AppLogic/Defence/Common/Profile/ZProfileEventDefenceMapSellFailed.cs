@@ -1,0 +1,23 @@
+using System;
+using FenriNo.AppLogic.Defence.Common.Settings;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile {
+
+/// <summary>
+/// Event holding the map that could not be sold and an error text.
+/// </summary>
+[Serializable]
+public class ZProfileEventDefenceMapSellFailed : ZProfileEvent {
+
+    #region Variables
+
+    public ZDefenceMapBaseSettings map;
+
+    public string error;
+
+    #endregion
+
+}
+
+}

@@ -1,0 +1,21 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile {
+
+/// <summary>
+/// Event for a slot that could not be unlocked, with an error text.
+/// </summary>
+[Serializable]
+public class ZProfileEventDefenceMapUnsealedSlotUnclockFailed : ZProfileEvent {
+
+    #region Variables
+
+    public int slotIndex;
+
+    public string error;
+    #endregion
+
+}
+
+}

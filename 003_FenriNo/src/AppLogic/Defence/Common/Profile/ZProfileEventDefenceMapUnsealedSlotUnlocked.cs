@@ -1,0 +1,20 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile {
+
+/// <summary>
+/// Event for the slot at slotIndex being unlocked.
+/// </summary>
+[Serializable]
+public class ZProfileEventDefenceMapUnsealedSlotUnlocked : ZProfileEvent {
+
+    #region Variables
+
+    public int slotIndex;
+
+    #endregion
+
+}
+
+}

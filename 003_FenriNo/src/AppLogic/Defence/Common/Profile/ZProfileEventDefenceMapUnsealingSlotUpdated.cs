@@ -1,0 +1,20 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile {
+
+/// <summary>
+/// Event carrying the current unsealing state.
+/// </summary>
+[Serializable]
+public class ZProfileEventDefenceMapUnsealingSlotUpdated : ZProfileEvent {
+
+    #region Variables
+
+    public ZProfileDataDefenceUnsealing unsealingData;
+
+    #endregion
+
+}
+
+}

@@ -1,0 +1,14 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile {
+
+/// <summary>
+/// Event with no payload. Only its type is used.
+/// </summary>
+[Serializable]
+public class ZProfileEventDefenceSpecialDialogShowed : ZProfileEvent {
+
+}
+
+}

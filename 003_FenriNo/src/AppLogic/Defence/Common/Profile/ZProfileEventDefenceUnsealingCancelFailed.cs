@@ -1,0 +1,23 @@
+using System;
+using FenriNo.AppLogic.Defence.Common.Settings;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile {
+
+/// <summary>
+/// Event holding the map whose unsealing could not be cancelled and an error text.
+/// </summary>
+[Serializable]
+public class ZProfileEventDefenceUnsealingCancelFailed : ZProfileEvent {
+
+    #region Variables
+
+    public ZDefenceMapSealedSettings map;
+
+    public string error;
+
+    #endregion
+    
+}
+
+}

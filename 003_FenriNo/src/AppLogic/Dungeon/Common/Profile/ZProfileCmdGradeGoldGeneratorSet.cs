@@ -1,0 +1,19 @@
+using System;
+using FenriNo.Profile.Core.Commands;
+
+namespace FenriNo.AppLogic.Dungeon.Common.Profile {
+
+/// <summary>
+/// Command to set the gold generator grade.
+/// </summary>
+[Serializable]
+public class ZProfileCmdGradeGoldGeneratorSet : ZProfileCmd {
+    
+    #region Variables
+    
+    public int grade;
+    
+    #endregion
+}
+
+}

@@ -1,0 +1,21 @@
+using System;
+using FenriNo.Profile.Core.Commands;
+
+namespace FenriNo.AppLogic.Dungeon.Common.Profile {
+
+/// <summary>
+/// Command to set the grade of the room object given by objectType.
+/// </summary>
+[Serializable]
+public class ZProfileCmdGradeRoomObjectSet : ZProfileCmd {
+    
+    #region Variables
+    
+    public string objectType;
+    
+    public int grade;
+    
+    #endregion
+}
+
+}

@@ -1,0 +1,20 @@
+using System;
+using FenriNo.Profile.Core.Events;
+using FenriNo.Settings.Gameplay;
+
+namespace FenriNo.AppLogic.Dungeon.Common.Profile {
+
+/// <summary>
+/// Raised when the dungeon is built, carrying the gameplay mode settings used.
+/// </summary>
+[Serializable]
+public class ZProfileEventDungeonConstructed : ZProfileEvent {
+    
+    #region Variables
+    
+    public ZGameplayModeSettings gameplayModeSettings;
+    
+    #endregion
+}
+
+}

@@ -1,0 +1,19 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Dungeon.Common.Profile {
+
+/// <summary>
+/// Grade change carrying both the old and the new value.
+/// </summary>
+[Serializable]
+public class ZProfileEventGradeOrbBoosterSet : ZProfileEvent {
+
+    #region Variables
+    
+    public int oldValue;
+
+    public int newValue;
+    #endregion
+}
+}

@@ -1,0 +1,26 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Dungeon.Common.Profile {
+
+/// <summary>
+/// Orbs collection result, with the generator settings at that time.
+/// </summary>
+[Serializable]
+public class ZProfileEventOrbsGeneratorDevasted : ZProfileEvent {
+
+    #region Variables
+    
+    public int devastatedValue;
+    
+    public DateTime time;
+    
+    public int grade;
+
+    public int valueToDevastate;
+    
+    public TimeSpan duration;
+    #endregion
+}
+
+}

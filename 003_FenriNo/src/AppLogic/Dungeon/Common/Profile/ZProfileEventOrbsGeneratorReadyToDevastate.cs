@@ -1,0 +1,18 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.Dungeon.Common.Profile {
+
+/// <summary>
+/// Raised with the value that is ready to be collected.
+/// </summary>
+[Serializable]
+public class ZProfileEventOrbsGeneratorReadyToDevastate : ZProfileEvent {
+    
+    #region Variables
+    
+    public int value;
+    #endregion
+}
+
+}

@@ -1,0 +1,23 @@
+using System;
+using FenriNo.Profile.Core.Events;
+
+namespace FenriNo.AppLogic.League.Common.Profile {
+
+/// <summary>
+/// Rank change carrying both the old and the new position.
+/// </summary>
+[Serializable]
+public class ZProfileEventLeaguePositionChanged : ZProfileEvent {
+
+    #region Variables
+    
+    public int previousPosition;
+
+    public int newPosition;
+
+
+    #endregion
+
+}
+
+}

@@ -1,0 +1,22 @@
+namespace FenriNo.AppLogic.Ritual.Common.Profile
+{
+    using System;
+    using FenriNo.Profile.Core.Commands;
+
+    /// <summary>
+    /// Destroy orb profile command
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdOrbDestroy : ZProfileCmd
+    {
+        /// <summary>
+        /// Slot whose orb is destroyed.
+        /// </summary>
+        public int slotId;
+
+        /// <summary>
+        /// Orb value carried with the destroy command.
+        /// </summary>
+        public int orbValue;
+    }
+}

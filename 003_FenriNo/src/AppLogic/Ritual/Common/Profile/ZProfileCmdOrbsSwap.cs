@@ -1,0 +1,22 @@
+namespace FenriNo.AppLogic.Ritual.Common.Profile
+{
+    using System;
+    using FenriNo.Profile.Core.Commands;
+
+    /// <summary>
+    /// Profile command swap orbs
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdOrbsSwap : ZProfileCmd
+    {
+        /// <summary>
+        /// Source slot of the swap.
+        /// </summary>
+        public int fromSlotId;
+
+        /// <summary>
+        /// Destination slot of the swap.
+        /// </summary>
+        public int toSlotId;
+    }
+}

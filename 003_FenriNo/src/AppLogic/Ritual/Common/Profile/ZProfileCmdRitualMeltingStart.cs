@@ -1,0 +1,17 @@
+namespace FenriNo.AppLogic.Ritual.Common.Profile
+{
+    using System;
+    using FenriNo.Profile.Core.Commands;
+
+    /// <summary>
+    /// Start melting profile command
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdRitualMeltingStart : ZProfileCmd
+    {
+        /// <summary>
+        /// Becomes the ritual's start time used in the progress math.
+        /// </summary>
+        public DateTime startTime;
+    }
+}

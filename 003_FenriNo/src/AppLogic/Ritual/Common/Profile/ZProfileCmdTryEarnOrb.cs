@@ -1,0 +1,17 @@
+namespace FenriNo.AppLogic.Ritual.Common.Profile
+{
+    using System;
+    using FenriNo.Profile.Core.Commands;
+
+    /// <summary>
+    /// Earn orb profile command
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdTryEarnOrb : ZProfileCmd
+    {
+        /// <summary>
+        /// Orb value the player tries to earn.
+        /// </summary>
+        public int value;
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections;
+using UnityEngine;
+using FenriNo.Common.Settings.Gameplay.PowerUp;
+using FenriNo.Common.Jobs.PowerUp;
+using FenriNo.Gameplay.Common.Commands;
+using FenriNo.Skeleton.Commands;
+using FenriNo.Gameplay.Controller;
+using JalriNor.Skeleton;
+using ZCommandBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand>;
+
+namespace FenriNo.Common.Jobs.Powerup
+{
+    /// <summary>
+    /// Blizzard applies to every calculated target at once, so no selection step is needed.
+    /// </summary>
+    public class ZJobGpPowerUpBlizzardUse : ZJobGpPowerUpUse
+    {
+        public override ZGpPowerUpType powerUpType => ZGpPowerUpType.Blizzard;
+
+        protected override IEnumerator DoUse()
+        {
+            var powerUpUseCmd = new ZGpCmdGpPowerUpBlizzardUse(){targets = _targets, powerUpType = ZGpPowerUpType.Blizzard};
+            ZNewGlob<ZCommandBus>.instance.Publish(powerUpUseCmd);
+            // Completion depends on the power-up used event; without it this job never finishes.
+            yield return new WaitWhile(() => !_powerUpUsed);
+
+            _result = true;
+        }
+    }
+}

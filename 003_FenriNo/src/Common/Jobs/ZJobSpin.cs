@@ -1,0 +1,111 @@
+using System.Collections;
+using System.Collections.Generic;
+using FenriNo.AppLogic.Ritual.Common.Profile;
+using FenriNo.Common.Commands;
+using FenriNo.Common.Events;
+using FenriNo.Gameplay.Controller;
+using FenriNo.Jobs;
+using FenriNo.Settings.Gameplay;
+using FenriNo.Skeleton.Commands;
+using FenriNo.Skeleton.Events;
+using JalriNor;
+using JalriNor.Global;
+using JalriNor.Skeleton;
+
+namespace FenriNo.Common.Jobs
+{
+    public class ZJobSpin : JalriNor.ZJob<ZJobSpin.Ans>,
+        ZIEventHandler<ZEventSpinDone>
+    {
+        private float _probability;
+        private int _orbValue;
+        private bool _isSpinMade;
+        private ZEventSpinDone _resultMessage;
+        private bool? _expeсtedResult;
+        private ZGameplayModeType _gameplayModeType;
+      
+        public ZJobSpin(ZGameplayModeType gameplayModeType, float probability, int orbValue, bool? expeсtedResult = null)
+        {
+            _gameplayModeType = gameplayModeType;
+            _probability = probability;
+            _orbValue = orbValue;
+            _expeсtedResult = expeсtedResult;
+        }
+
+        //  Base
+        protected override void DoExecute()
+        {
+            // The handler is registered before the coroutine publishes the spin command, so a
+            // synchronously raised result is caught.
+            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZEventSpinDone>(this);
+            StartCoroutine(CoExecute());
+        }
+
+        /// <summary>
+        /// Unregistering in DoFetch removes the handler once the answer is fetched.
+        /// </summary>
+        protected override void DoFetch(Ans ans)
+        {
+            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZEventSpinDone>(this);
+        }
+
+        //  ZIEventHandler
+        public void Handle(ZEventSpinDone message)
+        {
+            _isSpinMade = true;
+            _resultMessage = message;
+        }
+
+        private IEnumerator CoExecute()
+        {
+            var cmdSpin = new ZCmdSpin
+            {
+                gameplayModeType = _gameplayModeType,
+                orbValue = _orbValue,
+                probability = _probability,
+                expectedResult = _expeсtedResult
+            };
+            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(cmdSpin);
+            // Waits one frame at a time with no timeout; the job stays pending until a spin result
+            // event arrives.
+            while (!_isSpinMade)
+            {
+                yield return null;
+            }
+            // The orb is only credited on a winning spin, using the value the job was created
+            // with.
+            if (_resultMessage.isSuccessful)
+            {
+                var cmdEarnOrb = new ZProfileCmdTryEarnOrb
+                {
+                    value = _orbValue
+                };
+                ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(cmdEarnOrb);
+            }
+            var analyticsParams = new Dictionary<string, object>()
+            { 
+                    { "spinner_chance", _probability }, 
+                    { "spinner_result", _resultMessage.isSuccessful} 
+            };
+            ZObjectExtEvent.SendEvent(this, "spinner_result", analyticsParams);
+            // The answer itself is always successful; whether the spin was won is in isWon.
+            Fetch(new Ans(true, _resultMessage.result, _resultMessage.isSuccessful));
+        }
+
+        public class Ans : ZAns
+        {
+            private bool _isSuccessful;
+
+            public Ans(bool isSuccessful, float result, bool isWon) {
+                this.result = result;
+                this.isWon = isWon;
+                _isSuccessful = isSuccessful;
+            }
+
+            public override bool isSuccessful { get { return _isSuccessful; } }
+
+            public float result { get; set; }
+            public bool isWon { get; set; }
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+
+using FenriNo.Gameplay.Common.Events;
+using FenriNo.Gameplay.Common.Events.Room.Obstacle;
+using FenriNo.Gameplay.Logic.Core;
+using FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module;
+using FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module.Utility;
+using FenriNo.Gameplay.Logic.Ext;
+using FenriNo.Settings.Dungeon;
+using FenriNo.Skeleton.Events;
+
+namespace FenriNo.Gameplay.Logic.Dungeon
+{
+    /// <summary>
+    /// Floor trap that hits heroes and monsters on its own cell and cycles through ZThornTrapState,
+    /// one step per turn.
+    /// </summary>
+    public class ZObstacleThornTrap : ZObstacleBase<ZObstacleThornTrapSettings>, ZITurnable
+    {
+        public int turnInitiative { get; private set; }
+
+        public int postTurnInitiative { get; private set; }
+
+        public bool isAlive { get { return true; } }
+
+        protected override void DoInit(ZRoomCellBase cell)
+        {
+            base.DoInit(cell);
+
+            AddModule(new ZFieldOfViewCheckerModule());
+            AddModule(new ZAttackableAreaModule(ZAttackType.CurrentPosition));
+            AddModule(new ZAttackModule(_settings.attack.value, ZAttackModuleUtility.GetHeroAndMonstersAttackableTargets()));
+            // One step per ZThornTrapState value, so currentStep always casts back to a defined
+            // state. The second argument here is 0; the fire trap passes 1.
+            AddModule(new ZPreparationModule(Enum.GetValues(typeof(ZThornTrapState)).Length, 0));
+
+            turnInitiative = ZTurnInitiativeValue.obstaclesInitiative;
+            postTurnInitiative = ZPostTurnInitiativeValue.obstaclesInitiative;
+        }
+
+        public void Turn(ref ZTurnContext turnContext)
+        {
+            var events = new List<ZIEvent>();
+
+            if (isActive == true)
+            {
+                // The attack happens before the cycle advances. The state event below reports the
+                // advanced step.
+                var attackCell = GetAttackCell();
+                if (attackCell != null)
+                {
+                    var damageEvents = GetComponent<ZAttackModule>().Atack(attackCell);
+                    events.AddRange(damageEvents);
+                }
+            }
+
+            // Runs even while inactive, so the cycle keeps moving.
+            var preparationModule = GetComponent<ZPreparationModule>();
+
+            if (preparationModule != null)
+            {
+                preparationModule.Turn();
+            }
+
+            // Sent every turn, whether the trap is active or not.
+            events.Add(GetStateChanged());
+            turnContext.AddGpEvents(events);
+        }
+
+        public void PostTurn(ref ZTurnContext turnContext)
+        {
+        }
+
+        private ZIEvent GetStateChanged()
+        {
+            var preparationModule = GetComponent<ZPreparationModule>();
+            return new ZGpEventObstacleThornTrapStateChanged() {
+                roomIndex = transform.currentCell.room.index,
+                objectId = id,
+                thornTrapState = (ZThornTrapState)preparationModule.currentStep
+            };
+        }
+    }
+}

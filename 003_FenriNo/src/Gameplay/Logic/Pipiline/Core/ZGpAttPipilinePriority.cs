@@ -1,0 +1,13 @@
+using System;
+
+namespace FenriNo.Gameplay.Logic.Pipiline.Core
+{
+    /// <summary>
+    /// Attribute carrying a priority value for pipeline methods.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ZGpAttPipilinePriority : Attribute
+    {
+        public int value { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using JalriNor.Model;
+
+namespace JalriNor.Purchase
+{
+	/// <summary>
+	/// A job that exposes the answer of its purchase.
+	/// </summary>
+	public interface ZIPurchaseJob : ZIJob
+	{
+		ZPurchaseAns purchaseAns { get; }
+	}
+}

@@ -1,0 +1,17 @@
+namespace FenriNo.Profile.Commands
+{
+    using System;
+    using Core.Commands;
+
+    /// <summary>
+    /// Unlock orb slot profile command
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdUnlockOrbSlot : ZProfileCmd
+    {
+        /// <summary>
+        /// Slot whose locked flag is targeted.
+        /// </summary>
+        public int slotId;
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using FenriNo.Settings.Core;
+
+namespace FenriNo.Settings.Dungeon
+{
+    /// <summary>
+    /// Fireball obstacle. Its attack component starts at -1.
+    /// </summary>
+    [Serializable]
+    public class ZObstacleFireBallSettings : ZObstacleBaseSettings
+    {
+        public ZObstacleFireBallSettings()
+        {
+            var attackComponent = new ZAttackComponentSettings()
+            {
+                baseValue=-1,
+            };
+
+            components.Add(attackComponent);
+        }
+
+        public ZAttackComponentSettings attack { get { return GetComponent<ZAttackComponentSettings>(); } }
+
+        /// <summary>
+        /// The default attack component is replaced by the source's components in Clone.
+        /// </summary>
+        protected override ZRoomObjectBaseSettings DoClone()
+        {
+            var clone = new ZObstacleFireBallSettings();
+            return clone;
+        }
+    }
+}

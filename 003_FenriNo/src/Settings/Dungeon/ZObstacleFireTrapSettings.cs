@@ -1,0 +1,33 @@
+using System;
+using FenriNo.Settings.Core;
+
+namespace FenriNo.Settings.Dungeon
+{
+    /// <summary>
+    /// Fire trap obstacle. Its attack component starts at -1.
+    /// </summary>
+    [Serializable]
+    public class ZObstacleFireTrapSettings : ZObstacleBaseSettings
+    {
+        public ZObstacleFireTrapSettings()
+        {
+            var attackComponent = new ZAttackComponentSettings()
+            {
+                baseValue=-1,
+            };
+
+            components.Add(attackComponent);
+        }
+
+        public ZAttackComponentSettings attack { get { return GetComponent<ZAttackComponentSettings>(); } }
+
+        /// <summary>
+        /// The default attack component is replaced by the source's components in Clone.
+        /// </summary>
+        protected override ZRoomObjectBaseSettings DoClone()
+        {
+            var clone = new ZObstacleFireTrapSettings();
+            return clone;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using FenriNo.AppLogic.Profile.Common;
+using System;
+
+namespace FenriNo.AppLogic.Chest.Common.Profile
+{
+	[System.Serializable]
+	public class ZProfileEventChestPutToSlot : ZProfileEvent
+	{
+		public int slotIndex;		
+		public string chestType;
+
+		protected override void DoCloneMembers(ZProfileEvent toObject)
+		{
+			ZProfileEventChestPutToSlot to = toObject as ZProfileEventChestPutToSlot;
+
+			if (to != null)
+			{
+				to.chestType = string.IsNullOrEmpty(this.chestType) ? string.Empty : string.Copy(this.chestType);
+				to.slotIndex = this.slotIndex;
+			}
+		}
+	}
+}

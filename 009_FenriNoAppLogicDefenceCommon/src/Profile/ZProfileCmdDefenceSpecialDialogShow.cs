@@ -1,0 +1,13 @@
+using System;
+using FenriNo.AppLogic.Profile.Common;
+
+namespace FenriNo.AppLogic.Defence.Common.Profile
+{
+    /// <summary>
+    /// Carries no data beyond the base command.
+    /// </summary>
+    [Serializable]
+    public class ZProfileCmdDefenceSpecialDialogShow : ZProfileCmd
+    {
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using FenriNo.AppLogic.Mission.Common.GameComponent;
+using FenriNo.AppLogic.Profile.Common;
+using FenriNo.Skeleton.Events;
+using FenriNo.Skeleton.Messages;
+using FenriNo.AppLogic.Ritual.Common.Profile;
+
+
+namespace FenriNo.AppLogic.Mission.Common.Logic
+{
+	/// <summary>
+	/// Adds one for every completed ritual, whatever its outcome; the target is the "count"
+	/// parameter, 0 when absent.
+	/// </summary>
+	public class ZMissionFinishRitualMechanics : ZMissionBaseMechanics,
+		ZIEventHandler<ZProfileEventRitualCompleted>, ZIMessageHandler<ZProfileEventRitualCompleted>
+	{
+		private int _count;
+
+		#region properties
+		public override int target
+		{
+			get
+			{
+				return _count;
+			}
+		}
+		#endregion
+
+
+		#region ZMissionBaseMechanics
+		public ZMissionFinishRitualMechanics(Func<ZProfileData> getProfileFunc, ZIMessageDispatcher<ZIEventHandler<ZIEvent>, ZIEvent> appLogicEventDispatcher, ZIMessageDispatcher<ZIEventHandler<ZIEvent>, ZIEvent> gameplayEventDispatcher, Dictionary<string, object> parameters, int current)
+			: base(getProfileFunc, appLogicEventDispatcher, gameplayEventDispatcher, parameters, current)
+		{
+			_count = parameters.ContainsKey("count") ? Convert.ToInt32(parameters["count"]) : 0;
+			this.current = current == 0 ? 0 : current;
+		}
+
+		protected override void DoAttach()
+		{
+			if (_appLogicEventDispatcher != null)
+				_appLogicEventDispatcher.RegisterHandler(this);
+		}
+
+		protected override void DoDetach()
+		{
+			if (_appLogicEventDispatcher != null)
+				_appLogicEventDispatcher.UnRegisterHandler(this);
+		}
+		#endregion
+
+
+		#region ZIEventHandler
+		/// <summary>
+		/// Every ritual-completed event counts, with no check on its contents.
+		/// </summary>
+		public void Handle(ZProfileEventRitualCompleted message)
+		{
+			++current;
+		}
+		#endregion
+	}
+}

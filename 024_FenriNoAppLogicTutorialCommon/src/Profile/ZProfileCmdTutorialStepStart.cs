@@ -1,0 +1,22 @@
+using System;
+using FenriNo.AppLogic.Profile.Common;
+
+namespace FenriNo.AppLogic.Tutorial.Common.Profile {
+    [Serializable]
+    public class ZProfileCmdTutorialStepStart : ZProfileCmd {
+        /// <summary>
+        /// Index of the step being started.
+        /// </summary>
+        public int step;
+
+        protected override void DoCloneMembers(ZProfileCmd toObject)
+        {
+            // A target of another command type is left unchanged.
+            var c = toObject as ZProfileCmdTutorialStepStart;
+            if (c != null)
+            {
+                c.step = step;
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using FenriNo.Settings.Dungeon;
+using FenriNo.Skeleton.Events;
+using System;
+
+namespace FenriNo.Gameplay.Common.Events.Dungeon.Room
+{
+    /// <summary>
+    /// A gate on one border of a room closed.
+    /// </summary>
+    [Serializable]
+    public class ZGpEventGateClosed : ZIEvent
+    {
+        //Input data
+        public int roomIndex;
+        public ZBorderType borderType;
+
+        public object Clone()
+        {
+            return new ZGpEventGateClosed
+            {
+                roomIndex = this.roomIndex,
+                borderType = this.borderType
+            };
+        }
+    }
+}

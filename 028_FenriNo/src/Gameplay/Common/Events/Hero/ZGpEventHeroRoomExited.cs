@@ -1,0 +1,14 @@
+using FenriNo.Gameplay.Common.Events.Room.Object;
+using System;
+
+namespace FenriNo.Gameplay.Common.Events.Hero
+{
+    /// <summary>
+    /// Hero left a room. It adds no fields.
+    /// </summary>
+    [Serializable]
+    public class ZGpEventHeroRoomExited : ZGpEventRoomObject
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using FenriNo.Gameplay.Common.Events.Room.Object;
+using System;
+
+namespace FenriNo.Gameplay.Common.Events.Room.Monster
+{
+    /// <summary>
+    /// Monster removed. It adds no fields.
+    /// </summary>
+    [Serializable]
+    public class ZGpEventMonsterDestroyed : ZGpEventRoomObjectDestroyed
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using FenriNo.Gameplay.Common.Events.Room.Object;
+using System;
+
+namespace FenriNo.Gameplay.Common.Events.Room.Monster
+{
+    /// <summary>
+    /// Monster turned. It adds no fields.
+    /// </summary>
+    [Serializable]
+    public class ZGpEventMonsterRotated : ZGpEventRoomObjectRotated
+    {
+    }
+}

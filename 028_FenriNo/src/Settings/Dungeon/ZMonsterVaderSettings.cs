@@ -1,0 +1,17 @@
+using System;
+
+
+namespace FenriNo.Settings.Dungeon
+{
+	[Serializable]
+	public class ZMonsterVaderSettings : ZMonsterBaseSettings
+	{
+		#region overrides
+		protected override ZRoomObjectBaseSettings DoClone ()
+		{
+			// Has no fields of its own; the base Clone copies the rest.
+			return new ZMonsterVaderSettings ();
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,15 @@
+namespace FenriNo.Settings.Gameplay
+{
+    /// <summary>
+    /// Raide is 0, so it is the default. The names are used as they stand.
+    /// </summary>
+    public enum ZGameplayModeType
+    {
+        Raide = 0,
+        Revenge,
+        Retrive,
+        Escape,
+        Explore,
+        Test
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using JalriNor.Network.Common.Protocol;
+
+namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
+{
+    [Serializable]
+    public class ZServerTryRecoverSessionResponse : ZProtocolResponse<ZServerTryRecoverSessionResponse.AnsCode>
+    {
+        public ZServerTryRecoverSessionResponse()
+        {
+
+        }
+
+        /// <summary>
+        /// Codes for the recover reply: success is positive, the failures are negative.
+        /// </summary>
+        [Serializable]
+        public class AnsCode : ZBaseAnsCode<ZServerTryRecoverSessionResponse.AnsCode>
+        {
+            public AnsCode()
+            {
+
+            }
+
+            /// <summary>
+            /// Instances are built once, when the type is first used, so replies can share them.
+            /// </summary>
+            static AnsCode()
+            {
+                recoveredSuccessfully = new AnsCode { _privateCode = 1002 };
+                wrongParameters = new AnsCode { _privateCode = -1003 };
+                recoveringFailed = new AnsCode { _privateCode = -1008 };
+            }
+        }
+    }
+}
