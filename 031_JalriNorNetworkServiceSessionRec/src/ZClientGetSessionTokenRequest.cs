@@ -1,4 +1,5 @@
 using System;
+using JalriNor.Network.Common.Attribute;
 using JalriNor.Network.Common.Protocol;
 
 namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
@@ -7,6 +8,7 @@ namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
 	/// Carries no fields of its own, so whatever the request sends comes from ZProtocolRequest.
 	/// </summary>
 	[Serializable]
+	[ZAttProtocolMessage("SessionRecovery.V1")]
 	public class ZClientGetSessionTokenRequest : ZProtocolRequest
 	{
 		public ZClientGetSessionTokenRequest()

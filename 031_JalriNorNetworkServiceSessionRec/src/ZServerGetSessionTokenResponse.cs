@@ -1,4 +1,5 @@
 using System;
+using JalriNor.Network.Common.Attribute;
 using JalriNor.Network.Common.Protocol;
 
 namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
@@ -8,8 +9,11 @@ namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
 	/// own.
 	/// </summary>
 	[Serializable]
+	[ZAttProtocolMessage("SessionRecovery.V1")]
 	public class ZServerGetSessionTokenResponse : ZProtocolResponse<ZSimpleAnsCode>
 	{
+		public string sessionToken;
+
 		public ZServerGetSessionTokenResponse()
 		{
 

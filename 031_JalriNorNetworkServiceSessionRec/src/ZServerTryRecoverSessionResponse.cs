@@ -1,11 +1,15 @@
 using System;
+using JalriNor.Network.Common.Attribute;
 using JalriNor.Network.Common.Protocol;
 
 namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
 {
     [Serializable]
+    [ZAttProtocolMessage("SessionRecovery.V1")]
     public class ZServerTryRecoverSessionResponse : ZProtocolResponse<ZServerTryRecoverSessionResponse.AnsCode>
     {
+        public string updatedSessionToken;
+
         public ZServerTryRecoverSessionResponse()
         {
 
@@ -17,6 +21,10 @@ namespace JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1
         [Serializable]
         public class AnsCode : ZBaseAnsCode<ZServerTryRecoverSessionResponse.AnsCode>
         {
+            public static readonly AnsCode recoveredSuccessfully;
+            public static readonly AnsCode wrongParameters;
+            public static readonly AnsCode recoveringFailed;
+
             public AnsCode()
             {
 

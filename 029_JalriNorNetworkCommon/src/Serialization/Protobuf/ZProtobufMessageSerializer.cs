@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using JalriNor.Network.Common.Attribute;
-using JalriNor.Network.Common.Legacy;
+using JalriNor.Collections;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
