@@ -43,7 +43,7 @@ namespace FenriNo.AppLogic.Rateus.Client
         {
             // Registered before the command is published, so the answer event cannot arrive before
             // the handler exists.
-            ZEventBus.GetBus(ZNetChannelName.appLogic).RegisterHandler<ZProfileEventAppRated>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventAppRated>(this);
             _hasAnswer = false;
 
             var rater = ZNewGlob<ZRateUsManager>.instance.rater;
@@ -54,7 +54,7 @@ namespace FenriNo.AppLogic.Rateus.Client
                 isAppRated = _isAppRated
             };
 
-            ZCommandBus.GetBus(ZNetChannelName.appLogic).Publish(command);
+            ZCommandBus.GetBus(ZBusTag.appLogic).Publish(command);
 
             // Waits with no timeout; the job finishes only after Handle has run.
             yield return new WaitWhile(() =>
@@ -62,7 +62,7 @@ namespace FenriNo.AppLogic.Rateus.Client
                 return _hasAnswer == false;
             });
 
-            ZEventBus.GetBus(ZNetChannelName.appLogic).UnRegisterHandler<ZProfileEventAppRated>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventAppRated>(this);
 
             // The answer carries the flag given to the constructor, not data from the event.
             base.Fetch(new ZAnsSimple(_isAppRated));
