@@ -29,7 +29,7 @@ namespace JalriNor.Network.Common.Serialization.Protobuf
 
         public void Reset()
         {
-            _runtimeTypeModel = TypeModel.Create();
+            _runtimeTypeModel = RuntimeTypeModel.Create();
             _messagesTable.Clear();
             _builtTypes.Clear();
             _subTypes.Clear();
@@ -152,6 +152,7 @@ namespace JalriNor.Network.Common.Serialization.Protobuf
                 }
 
                 var typeModel = _runtimeTypeModel.Add(type, false);
+                _builtTypes.Add(type);
                 var fields = GetFields(type);
 
                 var i = 1;
@@ -172,8 +173,6 @@ namespace JalriNor.Network.Common.Serialization.Protobuf
                 {
                     TryBuild(nextType);
                 }
-
-                _builtTypes.Add(type);
             }
 
             return true;
