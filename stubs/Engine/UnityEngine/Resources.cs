@@ -1,0 +1,172 @@
+// Stand-in for UnityEngine.Resources: loads text assets from the resources folder on disk, Assets/Resources at the
+// repository root (found upwards from the working folder and from this assembly), or the folder FENRINO_RESOURCES names.
+// A path names a file without its extension. Prefabs and art are not files: loading them gives null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, TextAsset> _loaded = new Dictionary<string, TextAsset>();
+		static string _folder;
+
+		internal static string Folder
+		{
+			get
+			{
+				string env = Environment.GetEnvironmentVariable("FENRINO_RESOURCES");
+				if (!string.IsNullOrEmpty(env))
+					return env;
+				if (_folder == null)
+					_folder = FindFolder(Directory.GetCurrentDirectory()) ?? FindFolder(AppContext.BaseDirectory)
+						?? Path.Combine(Directory.GetCurrentDirectory(), "Assets", "Resources");
+				return _folder;
+			}
+		}
+
+		static string FindFolder(string start)
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+			{
+				string candidate = Path.Combine(dir.FullName, "Assets", "Resources");
+				if (Directory.Exists(candidate))
+					return candidate;
+			}
+			return null;
+		}
+
+		// The file whose path without extension is `path` (a .meta file never counts).
+		static string FindFile(string path)
+		{
+			string full = Path.Combine(Folder, path.Replace('\\', '/'));
+			string dir = Path.GetDirectoryName(full);
+			string stem = Path.GetFileName(full);
+			if (!Directory.Exists(dir))
+				return null;
+			return Directory.GetFiles(dir)
+				.Where(f => !f.EndsWith(".meta") && Path.GetFileNameWithoutExtension(f) == stem)
+				.OrderBy(f => f)
+				.FirstOrDefault();
+		}
+
+		static TextAsset LoadText(string path)
+		{
+			string file = FindFile(path);
+			if (file == null)
+				return null;
+			lock (_loaded)
+			{
+				if (!_loaded.TryGetValue(file, out TextAsset asset) || asset._destroyed)
+				{
+					asset = new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
+					_loaded[file] = asset;
+				}
+				return asset;
+			}
+		}
+
+		public static Object Load(string path)
+		{
+			return LoadText(path);
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		// A text asset, or a ScriptableObject filled from a JSON file of the same path.
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
+			{
+				TextAsset json = LoadText(path);
+				if (json == null)
+					return null;
+				ScriptableObject so = ScriptableObject.CreateInstance(systemTypeInstance);
+				JsonConvert.PopulateObject(json.text, so);
+				so.name = json.name;
+				return so;
+			}
+			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+				return LoadText(path);
+			return null;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			return LoadAll(path, typeof(T)).Cast<T>().ToArray();
+		}
+
+		public static Object[] LoadAll(string path)
+		{
+			return LoadAll(path, typeof(Object));
+		}
+
+		// Every asset in the folder `path` (and its subfolders).
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			string dir = Path.Combine(Folder, path.Replace('\\', '/'));
+			if (!Directory.Exists(dir))
+				return new Object[0];
+			return Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
+				.Where(f => !f.EndsWith(".meta"))
+				.OrderBy(f => f)
+				.Select(f => Path.GetRelativePath(Folder, f))
+				.Select(f => Path.Combine(Path.GetDirectoryName(f), Path.GetFileNameWithoutExtension(f)))
+				.Distinct()
+				.Select(p => Load(p, systemTypeInstance))
+				.Where(o => o != null)
+				.ToArray();
+		}
+
+		public static ResourceRequest LoadAsync(string path)
+		{
+			return LoadAsync(path, typeof(Object));
+		}
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object
+		{
+			return LoadAsync(path, typeof(T));
+		}
+
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var request = new ResourceRequest(Load(path, type));
+			request.isDone = true;
+			return request;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			op.isDone = true;
+			return op;
+		}
+
+		internal static void ResetCache()
+		{
+			lock (_loaded)
+				_loaded.Clear();
+			_folder = null;
+		}
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal ResourceRequest(Object asset)
+		{
+			this.asset = asset;
+		}
+
+		public Object asset { get; }
+	}
+}

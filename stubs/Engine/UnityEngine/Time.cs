@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.Time: read from EngineLoop's clock.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get { return (float)EngineLoop._time; } }
+		public static double timeAsDouble { get { return EngineLoop._time; } }
+		public static float unscaledTime { get { return (float)EngineLoop._unscaledTime; } }
+		public static float deltaTime { get { return EngineLoop._deltaTime; } }
+		public static float unscaledDeltaTime { get { return EngineLoop._unscaledDeltaTime; } }
+		public static float smoothDeltaTime { get { return EngineLoop._deltaTime; } }
+		public static float realtimeSinceStartup { get { return (float)EngineLoop._realtime; } }
+		public static float timeSinceLevelLoad { get { return (float)EngineLoop._time; } }
+		public static int frameCount { get { return EngineLoop._frameCount; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedTime { get { return (float)EngineLoop._time; } }
+		public static float maximumDeltaTime { get; set; } = 1f / 3f;
+
+		public static float timeScale
+		{
+			get { return EngineLoop._timeScale; }
+			set { EngineLoop._timeScale = value < 0f ? 0f : value; }
+		}
+	}
+}
