@@ -30,8 +30,8 @@ using FenriNo.Menu.Popups;
 using FenriNo.Skeleton.Commands;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
-using ZEventBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent>;
-using ZCommandBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand>;
+using ZEventBus = FenriNo.Common.Messaging.ZEventBus;
+using ZCommandBus = FenriNo.Common.Messaging.ZCommandBus;
 
 namespace FenriNo.Common.Jobs
 {
@@ -71,14 +71,14 @@ namespace FenriNo.Common.Jobs
 
             // Registered before the coroutine starts so the game-started event cannot arrive
             // unseen after the start command is published.
-            ZNewGlob<ZEventBus>.instance.RegisterHandler<ZGpEventGameStarted>(this);
+            ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventGameStarted>(this);
             StartCoroutine(CoExecute());
         }
 
         protected override void DoFetch(ZAnsSimple ans)
         {
             ZNewGlob<ZInputManager>.instance.EnableLayer(ZInputLayer.mainGame);
-            ZNewGlob<ZEventBus>.instance.UnRegisterHandler<ZGpEventGameStarted>(this);
+            ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventGameStarted>(this);
             
             // Reads _heroSettings, which CoExecute assigns; fetching before that point would throw
             // here.
@@ -97,7 +97,7 @@ namespace FenriNo.Common.Jobs
             // the game_started event is not sent on this path.
             StopAllCoroutines();
             ZNewGlob<ZInputManager>.instance.EnableLayer(ZInputLayer.mainGame);
-            ZNewGlob<ZEventBus>.instance.UnRegisterHandler<ZGpEventGameStarted>(this);
+            ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventGameStarted>(this);
         }
 
         public void Handle(ZGpEventGameStarted eventGameStarted)
@@ -132,7 +132,7 @@ namespace FenriNo.Common.Jobs
                 heroSettings = _heroSettings
             };
             
-            ZNewGlob<ZCommandBus>.instance.Publish(cmdGame);
+            ZCommandBus.GetBus("gameplay").Publish(cmdGame);
             
             // Gives the command bus at least one frame before polling for the dungeon-created
             // event.

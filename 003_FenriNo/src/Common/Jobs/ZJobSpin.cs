@@ -37,7 +37,7 @@ namespace FenriNo.Common.Jobs
         {
             // The handler is registered before the coroutine publishes the spin command, so a
             // synchronously raised result is caught.
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZEventSpinDone>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZEventSpinDone>(this);
             StartCoroutine(CoExecute());
         }
 
@@ -46,7 +46,7 @@ namespace FenriNo.Common.Jobs
         /// </summary>
         protected override void DoFetch(Ans ans)
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZEventSpinDone>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZEventSpinDone>(this);
         }
 
         //  ZIEventHandler
@@ -65,7 +65,7 @@ namespace FenriNo.Common.Jobs
                 probability = _probability,
                 expectedResult = _expeсtedResult
             };
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(cmdSpin);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").Publish(cmdSpin);
             // Waits one frame at a time with no timeout; the job stays pending until a spin result
             // event arrives.
             while (!_isSpinMade)
@@ -80,7 +80,7 @@ namespace FenriNo.Common.Jobs
                 {
                     value = _orbValue
                 };
-                ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(cmdEarnOrb);
+                FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(cmdEarnOrb);
             }
             var analyticsParams = new Dictionary<string, object>()
             { 

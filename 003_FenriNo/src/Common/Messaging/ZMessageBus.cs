@@ -5,7 +5,7 @@ using FenriNo.Skeleton.Messages;
 
 namespace FenriNo.Common.Messaging
 {
-  public class ZMessageBus<THandler, TMessage> : ZIMessageDispatcher<THandler, TMessage>
+  public partial class ZMessageBus<THandler, TMessage> : ZIMessageDispatcher<THandler, TMessage>
     where THandler : ZIMessageHandler<TMessage>
     where TMessage : class, ZIMessage
   {

@@ -22,8 +22,8 @@ namespace FenriNo.Gameplay.Controller
         {
             // Both registrations are needed for this instance to receive the start and end
             // commands.
-            ZCommandBus.instance.RegisterHandler<ZGpCmdGameStart>(this);
-            ZCommandBus.instance.RegisterHandler<ZGpCmdGameEnd>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").RegisterHandler<ZGpCmdGameStart>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").RegisterHandler<ZGpCmdGameEnd>(this);
         }
 
         public void DestroySession()
@@ -39,7 +39,7 @@ namespace FenriNo.Gameplay.Controller
         {
             var profile = JalriNor.Skeleton.ZNewGlob<Profile.ZProfileManager>.instance.profile;
             // A new start replaces the current session without disposing it first.
-            currentSession = new ZGpSession(ZCommandBus.instance, ZEventBus.instance);
+            currentSession = new ZGpSession(FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay"), FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay"));
             currentSession.Init(cmdGameStart.gameplayModeSettings, cmdGameStart.heroSettings, profile, cmdGameStart.keys);
         }
 

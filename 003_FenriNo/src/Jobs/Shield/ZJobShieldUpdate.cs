@@ -38,17 +38,17 @@ namespace FenriNo.Jobs.Shield
         {
             // Registers before publishing so an event raised synchronously during Publish is not
             // missed.
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<
                 ZProfileEventShieldUpdated>(this);
             _hasAnswer = false;
             var cmdShieldUpdate = new ZProfileCmdShieldUpdate();
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(
                 cmdShieldUpdate);
             // There is no timeout: if no shield event ever arrives, the job never fetches.
             yield return new WaitWhile(
                 () => { return _hasAnswer == false; }
             );
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic")
                 .UnRegisterHandler<ZProfileEventShieldUpdated>(this);
             // The answer is always successful once reached; failure is never reported from here.
             Fetch(new ZShieldAns(true, _endTime));

@@ -15,8 +15,8 @@ using JalriNor.Localization;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
-using ZEventBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent>;
-using ZCommandBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand>;
+using ZEventBus = FenriNo.Common.Messaging.ZEventBus;
+using ZCommandBus = FenriNo.Common.Messaging.ZCommandBus;
 
 namespace FenriNo.Profile.Jobs
 {

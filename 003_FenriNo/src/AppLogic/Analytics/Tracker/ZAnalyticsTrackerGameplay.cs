@@ -41,12 +41,12 @@ namespace FenriNo.AppLogic.Analytics.Tracker
         /// </summary>
         protected override void DoBegin()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZGpEventHeroRoomTransfered>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZGpEventHeroDamageGot>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZGpEventGameFinished>(this);
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.RegisterHandler<ZGpCmdGpPowerUpHammerUse>(this);
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.RegisterHandler<ZGpCmdGpPowerUpBlizzardUse>(this);
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.RegisterHandler<ZGpCmdGameInterrupt>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventHeroRoomTransfered>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventHeroDamageGot>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventGameFinished>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").RegisterHandler<ZGpCmdGpPowerUpHammerUse>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").RegisterHandler<ZGpCmdGpPowerUpBlizzardUse>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").RegisterHandler<ZGpCmdGameInterrupt>(this);
             this.SubscribeEvent("game_started",       OnGameStarted);
             this.SubscribeEvent("hammer_activated",   OnHammerActivated);
             this.SubscribeEvent("hammer_deactivated", OnHammerDeactivated);
@@ -54,12 +54,12 @@ namespace FenriNo.AppLogic.Analytics.Tracker
 
         protected override void DoEnd()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZGpEventHeroRoomTransfered>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZGpEventHeroDamageGot>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZGpEventGameFinished>(this);
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.UnRegisterHandler<ZGpCmdGpPowerUpHammerUse>(this);
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.UnRegisterHandler<ZGpCmdGpPowerUpBlizzardUse>(this);
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.UnRegisterHandler<ZGpCmdGameInterrupt>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventHeroRoomTransfered>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventHeroDamageGot>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventGameFinished>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").UnRegisterHandler<ZGpCmdGpPowerUpHammerUse>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").UnRegisterHandler<ZGpCmdGpPowerUpBlizzardUse>(this);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").UnRegisterHandler<ZGpCmdGameInterrupt>(this);
             this.TryUnsubscribeEvent("game_started",       OnGameStarted);
             this.TryUnsubscribeEvent("hammer_activated",   OnHammerActivated);
             this.TryUnsubscribeEvent("hammer_deactivated", OnHammerDeactivated);

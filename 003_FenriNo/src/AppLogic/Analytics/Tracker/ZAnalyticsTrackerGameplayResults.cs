@@ -26,7 +26,7 @@ namespace FenriNo.AppLogic.Analytics.Tracker
 
         protected override void DoBegin()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZGpEventGameFinished>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventGameFinished>(this);
             this.SubscribeEvent(ZAnalyticsEventGameplayResults.eventSpinnerResult, OnSpinnerResult);
             this.SubscribeEvent(ZAnalyticsEventGameplayResults.eventStoneSelected, OnStoneSelected);
             // This event name is spelled "geme" and must match the name the sender publishes, or
@@ -36,7 +36,7 @@ namespace FenriNo.AppLogic.Analytics.Tracker
 
         protected override void DoEnd()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZGpEventGameFinished>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventGameFinished>(this);
             this.TryUnsubscribeEvent(ZAnalyticsEventGameplayResults.eventSpinnerResult, OnSpinnerResult);
             this.TryUnsubscribeEvent(ZAnalyticsEventGameplayResults.eventStoneSelected, OnStoneSelected);
             this.TryUnsubscribeEvent("geme_result_reward_claim", OnGameResultRewardClaim);

@@ -40,9 +40,9 @@ namespace FenriNo.AppLogic.Analytics.Tracker
                 { typeof(ZProfileEventLeagueRewardsConsumed).FullName, TrackProfileEventLeagueRewardsConsumed }
             };
 
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLeagueUpdated>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLeaguePositionChanged>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeagueUpdated>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeaguePositionChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
 
             this.SubscribeEvent("profile_set", this.OnProfileInited);
 
@@ -61,9 +61,9 @@ namespace FenriNo.AppLogic.Analytics.Tracker
             _eventHolder.Clear();
             _handlers.Clear();
 
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLeagueUpdated>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLeaguePositionChanged>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeagueUpdated>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeaguePositionChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
 
             this.TryUnsubscribeEvent("profile_set", this.OnProfileInited);
             this.TryUnsubscribeEvent("logout", this.OnProfileLogout);

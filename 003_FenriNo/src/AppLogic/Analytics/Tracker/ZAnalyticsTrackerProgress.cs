@@ -14,12 +14,12 @@ namespace FenriNo.AppLogic.Analytics.Tracker
     {
         protected override void DoBegin()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLevelChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLevelChanged>(this);
         }
 
         protected override void DoEnd()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLevelChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLevelChanged>(this);
         }
 
         /// <summary>

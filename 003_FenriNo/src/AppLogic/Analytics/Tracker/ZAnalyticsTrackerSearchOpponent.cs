@@ -18,12 +18,12 @@ namespace FenriNo.AppLogic.Analytics.Tracker
     {
         protected override void DoBegin()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZEventOpponentFound>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZEventOpponentFound>(this);
         }
 
         protected override void DoEnd()
         {
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZEventOpponentFound>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZEventOpponentFound>(this);
         }
 
         public void Handle(ZEventOpponentFound message)

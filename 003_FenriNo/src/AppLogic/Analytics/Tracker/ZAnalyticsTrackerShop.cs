@@ -29,7 +29,7 @@ namespace FenriNo.AppLogic.Analytics.Tracker
             this.SubscribeEvent("mystic_chest_purchased", OnMysticChestPurchased);
             this.SubscribeEvent("epic_chest_purchased", OnEpicChestPurchased);
             this.SubscribeEvent(ZEvent.purchaseMade, OnPurchaseMade);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventGemsChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventGemsChanged>(this);
         }
 
         protected override void DoEnd()
@@ -37,7 +37,7 @@ namespace FenriNo.AppLogic.Analytics.Tracker
             this.TryUnsubscribeEvent("mystic_chest_purchased", OnMysticChestPurchased);
             this.TryUnsubscribeEvent("epic_chest_purchased", OnEpicChestPurchased);
             this.TryUnsubscribeEvent(ZEvent.purchaseMade, OnPurchaseMade);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventGemsChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventGemsChanged>(this);
         }
 
         public void Handle(ZProfileEventGemsChanged message)
@@ -85,7 +85,7 @@ namespace FenriNo.AppLogic.Analytics.Tracker
             {
                 // This is not sent as an analytics event directly. A profile command is published
                 // on the command bus so the profile side records the product id.
-                ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(
+                FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(
                         new ZProfileCmdAnalyticsPurchaseMade
                         {
                             productId = product.productId

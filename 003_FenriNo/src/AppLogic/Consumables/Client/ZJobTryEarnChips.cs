@@ -38,9 +38,9 @@ namespace FenriNo.AppLogic.Consumables.Client
         {
             // Handlers register before publishing, so an event raised while Publish runs is still
             // caught.
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic")
                 .RegisterHandler<ZProfileEventChipsChanged>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic")
                 .RegisterHandler<ZProfileEventChipsChangeFailed>(this);
 
             // Reset state so a rerun does not finish at once on an old message.
@@ -53,15 +53,15 @@ namespace FenriNo.AppLogic.Consumables.Client
                 count = _count
             };
 
-            ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(command);
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(command);
 
             // Waits with no timeout; if neither event arrives, the job never finishes and stays
             // registered.
             yield return new WaitWhile(() => _message == null);
 
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic")
                 .UnRegisterHandler<ZProfileEventChipsChanged>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic")
                 .UnRegisterHandler<ZProfileEventChipsChangeFailed>(this);
 
             // An empty error means success; on failure it holds the event's error text.

@@ -38,19 +38,19 @@ namespace FenriNo.AppLogic.Consumables.Client
 		{
 			// Handlers are registered before the command is published, so an event raised during
 			// Publish is not missed.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventGemsChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventGemsChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventGemsChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventGemsChangeFailed>(this);
 			_message = null;
 			_error = string.Empty;
 			var command = new ZProfileCmdTryEarnGems { value = _value, source = _source, context = _context };
-			ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(command);
+			FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(command);
 			// Waits with no timeout; if neither event ever arrives, the job never finishes and
 			// stays registered.
 			yield return new WaitWhile(() => _message == null);
 			// Unregistering after the first reply keeps a later gems event from overwriting this
 			// job's result.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventGemsChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventGemsChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventGemsChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventGemsChangeFailed>(this);
 			// On success the error stays empty; on failure it carries the event's error text.
 			Fetch(new ZAnsProfileEvent(_message, _error));
 		}

@@ -38,19 +38,19 @@ namespace FenriNo.AppLogic.Consumables.Client
 		{
 			// Handlers are registered before the command is published, so an event raised during
 			// Publish is not missed.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventGoldChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventGoldChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventGoldChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventGoldChangeFailed>(this);
 			_message = null;
 			_error = string.Empty;
 			var command = new ZProfileCmdTryEarnGold { value = _value, source = _source, context = _context };
-			ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(command);
+			FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(command);
 			// Waits with no timeout; if neither event ever arrives, the job never finishes and
 			// stays registered.
 			yield return new WaitWhile(() => _message == null);
 			// Unregistering after the first reply keeps a later gold event from overwriting this
 			// job's result.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventGoldChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventGoldChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventGoldChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventGoldChangeFailed>(this);
 			// On success the error stays empty; on failure it carries the event's error text.
 			Fetch(new ZAnsProfileEvent(_message, _error));
 		}

@@ -46,18 +46,18 @@ namespace FenriNo.AppLogic.Consumables.Client
 		{
 			// Handlers are registered before the command is published, so an event raised during
 			// Publish is not missed.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventKeysChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventKeysChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventKeysChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventKeysChangeFailed>(this);
 			_message = null;
 			_error = string.Empty;
 			var command = new ZProfileCmdTryEarnKeys { value = _keys, source = _source, context = _context };
-			ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(command);
+			FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(command);
 			// Waits with no timeout; if neither event ever arrives, the job never finishes.
 			yield return new WaitWhile(() => _message == null);
 			// Unregistering after the first reply keeps a later keys event from overwriting this
 			// result.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventKeysChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventKeysChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventKeysChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventKeysChangeFailed>(this);
 			Fetch(new ZAnsProfileEvent(_message, _error));
 		}
 

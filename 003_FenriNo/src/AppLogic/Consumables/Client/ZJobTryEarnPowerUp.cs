@@ -36,19 +36,19 @@ namespace FenriNo.AppLogic.Consumables.Client
 		{
 			// Handlers are registered before the command is published, so an event raised during
 			// Publish is not missed.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventPowerUpChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventPowerUpChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventPowerUpChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventPowerUpChangeFailed>(this);
 			_message = null;
 			_error = string.Empty;
 			// Unlike the other earn commands, this one sends no source or context.
 			var command = new ZProfileCmdTryEarnPowerUp { powerUpType = _powerUpType, count = _count };
-			ZNewGlob<ZMessageBus<ZICommandHandler<ZICommand>, ZICommand>>.instance.Publish(command);
+			FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(command);
 			// Waits with no timeout; any power-up change event, for any type, ends the wait.
 			yield return new WaitWhile(() => _message == null);
 			// Unregistering after the first reply keeps a later power-up event from overwriting
 			// this result.
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventPowerUpChanged>(this);
-			ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventPowerUpChangeFailed>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventPowerUpChanged>(this);
+			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventPowerUpChangeFailed>(this);
 			Fetch(new ZAnsProfileEvent(_message, _error));
 		}
 

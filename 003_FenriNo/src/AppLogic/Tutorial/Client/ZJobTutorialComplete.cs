@@ -28,13 +28,13 @@ namespace FenriNo.AppLogic.Tutorial.Client
         {
             // The handler is registered and the flag cleared before publishing, so an event raised
             // during Publish is not missed.
-            ZEventBus.GetBus(Bus.appLogic).RegisterHandler<ZProfileEventTutorialCompleted>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventTutorialCompleted>(this);
             _hasAnswer = false;
             var command = new ZProfileCmdTutorialComplete();
-            ZCommandBus.GetBus(Bus.appLogic).Publish(command);
+            ZCommandBus.GetBus(ZBusTag.appLogic).Publish(command);
             yield return new UnityEngine.WaitWhile(() => !_hasAnswer);
             Fetch(new ZAnsSimple(true));
-            ZEventBus.GetBus(Bus.appLogic).UnRegisterHandler<ZProfileEventTutorialCompleted>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventTutorialCompleted>(this);
         }
     }
 }

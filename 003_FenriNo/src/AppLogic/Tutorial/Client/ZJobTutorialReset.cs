@@ -32,15 +32,15 @@ namespace FenriNo.AppLogic.Tutorial.Client
         {
             // The handler is registered and the flag cleared before publishing, so a reset event
             // raised during Publish is caught.
-            ZEventBus.GetBus(Bus.appLogic).RegisterHandler<ZProfileEventTutorialReset>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventTutorialReset>(this);
             _hasAnswer = false;
             var command = new ZProfileCmdTutorialReset{step = _stepIndex};
-            ZCommandBus.GetBus(Bus.appLogic).Publish(command);
+            ZCommandBus.GetBus(ZBusTag.appLogic).Publish(command);
             // The reset event is published ahead of the step-started event, so this wait ends
             // first.
             yield return new UnityEngine.WaitWhile(() => !_hasAnswer);
             Fetch(new ZAnsSimple(true));
-            ZEventBus.GetBus(Bus.appLogic).UnRegisterHandler<ZProfileEventTutorialReset>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventTutorialReset>(this);
         }
     }
 }

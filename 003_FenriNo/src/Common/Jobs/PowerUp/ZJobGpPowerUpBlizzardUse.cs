@@ -6,7 +6,7 @@ using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Skeleton.Commands;
 using FenriNo.Gameplay.Controller;
 using JalriNor.Skeleton;
-using ZCommandBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand>;
+using ZCommandBus = FenriNo.Common.Messaging.ZCommandBus;
 
 namespace FenriNo.Common.Jobs.Powerup
 {
@@ -20,7 +20,7 @@ namespace FenriNo.Common.Jobs.Powerup
         protected override IEnumerator DoUse()
         {
             var powerUpUseCmd = new ZGpCmdGpPowerUpBlizzardUse(){targets = _targets, powerUpType = ZGpPowerUpType.Blizzard};
-            ZNewGlob<ZCommandBus>.instance.Publish(powerUpUseCmd);
+            ZCommandBus.GetBus("gameplay").Publish(powerUpUseCmd);
             // Completion depends on the power-up used event; without it this job never finishes.
             yield return new WaitWhile(() => !_powerUpUsed);
 

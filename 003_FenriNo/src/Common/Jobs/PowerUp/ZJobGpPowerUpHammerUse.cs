@@ -10,7 +10,7 @@ using JalriNor;
 using JalriNor.Skeleton;
 using FenriNo.AppLogic.Consumables.Common.Profile;
 using FenriNo.Gameplay.View.Dungeon;
-using ZCommandBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand>;
+using ZCommandBus = FenriNo.Common.Messaging.ZCommandBus;
 
 namespace FenriNo.Common.Jobs.PowerUp
 {
@@ -63,7 +63,7 @@ namespace FenriNo.Common.Jobs.PowerUp
             }
             
             var powerUpUseCmd = new ZGpCmdGpPowerUpHammerUse {targetId = _target, powerUpType = ZGpPowerUpType.Hammer};
-            ZNewGlob<ZCommandBus>.instance.Publish(powerUpUseCmd);
+            ZCommandBus.GetBus("gameplay").Publish(powerUpUseCmd);
             yield return new WaitWhile(() => !_powerUpUsed);
             _result = true;
         }

@@ -16,8 +16,8 @@ using FenriNo.Gameplay.Controller;
 using FenriNo.Skeleton.Messages;
 using JalriNor;
 using JalriNor.Skeleton;
-using ZEventBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent>;
-using ZCommandBus = FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand>;
+using ZEventBus = FenriNo.Common.Messaging.ZEventBus;
+using ZCommandBus = FenriNo.Common.Messaging.ZCommandBus;
 
 namespace FenriNo.Common.Jobs.PowerUp
 {
@@ -45,8 +45,8 @@ namespace FenriNo.Common.Jobs.PowerUp
 
         protected override void DoExecute()
         {
-            ZNewGlob<ZEventBus>.instance.RegisterHandler<ZGpEventGpPowerUpAvailableTargetsCalculated>(this);
-            ZNewGlob<ZEventBus>.instance.RegisterHandler<ZGpEventGpPowerUpUsed>(this);
+            ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventGpPowerUpAvailableTargetsCalculated>(this);
+            ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventGpPowerUpUsed>(this);
 
             // Flags are reset on each execute so a reused job does not start with stale state.
             _powerUpUsed = false;
@@ -58,8 +58,8 @@ namespace FenriNo.Common.Jobs.PowerUp
 
         protected override void DoFetch(ZAnsSimple ans)
         {
-            ZNewGlob<ZEventBus>.instance.UnRegisterHandler<ZGpEventGpPowerUpAvailableTargetsCalculated>(this);
-            ZNewGlob<ZEventBus>.instance.UnRegisterHandler<ZGpEventGpPowerUpUsed>(this);
+            ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventGpPowerUpAvailableTargetsCalculated>(this);
+            ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventGpPowerUpUsed>(this);
         }
 
         public void Handle(ZGpEventGpPowerUpAvailableTargetsCalculated message)
@@ -85,7 +85,7 @@ namespace FenriNo.Common.Jobs.PowerUp
                 if (jobTrySpentPowerUp.ans.isSuccessful)
                 {
                     ZGpCmdGpPowerUpGetAvailableTargets command = new ZGpCmdGpPowerUpGetAvailableTargets {powerUpType = powerUpType};
-                    ZNewGlob<ZCommandBus>.instance.Publish(command);
+                    ZCommandBus.GetBus("gameplay").Publish(command);
                     // No timeout; the job waits until the target calculation event arrives.
                     yield return new WaitWhile(() => !_targetsCalculated);
 

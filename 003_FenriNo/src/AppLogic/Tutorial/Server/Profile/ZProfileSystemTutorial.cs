@@ -46,7 +46,7 @@ namespace FenriNo.AppLogic.Tutorial.Server.Profile
                 _commandDispatcher.RegisterHandler<ZProfileCmdTutorialComplete>(this);
             }
 
-            ZEventBus.GetBus(Bus.gameplay).RegisterHandler<ZGpEventGameFinished>(this);
+            ZEventBus.GetBus(ZBusTag.gameplay).RegisterHandler<ZGpEventGameFinished>(this);
         }
 
         protected override void DoCleanup()
@@ -60,7 +60,7 @@ namespace FenriNo.AppLogic.Tutorial.Server.Profile
                 _commandDispatcher.UnRegisterHandler<ZProfileCmdTutorialComplete>(this);
             }
 
-            ZEventBus.GetBus(Bus.gameplay).UnRegisterHandler<ZGpEventGameFinished>(this);
+            ZEventBus.GetBus(ZBusTag.gameplay).UnRegisterHandler<ZGpEventGameFinished>(this);
         }
 
         protected override void DoBegin()

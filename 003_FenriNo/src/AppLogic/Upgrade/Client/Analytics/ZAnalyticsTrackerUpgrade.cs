@@ -21,15 +21,15 @@ namespace FenriNo.AppLogic.Upgrade.Client.Analytics
             // Every subscription made here has a matching removal in DoEnd. Add or remove them in
             // pairs so the handlers don't outlive the tracker.
             ZObjectExtEvent.SubscribeEvent(this, "screen_did_show", OnScreenDidShow);
-            ZEventBus.GetBus(Bus.appLogic).RegisterHandler<ZProfileEventUpgradeStarted>(this);
-            ZEventBus.GetBus(Bus.appLogic).RegisterHandler<ZProfileEventUpgradeCompleted>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventUpgradeStarted>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventUpgradeCompleted>(this);
         }
 
         protected override void DoEnd()
         {
             ZObjectExtEvent.TryUnsubscribeEvent(this, "screen_did_show", OnScreenDidShow);
-            ZEventBus.GetBus(Bus.appLogic).UnRegisterHandler<ZProfileEventUpgradeStarted>(this);
-            ZEventBus.GetBus(Bus.appLogic).UnRegisterHandler<ZProfileEventUpgradeCompleted>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventUpgradeStarted>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventUpgradeCompleted>(this);
         }
 
         public void Handle(ZProfileEventUpgradeStarted message)

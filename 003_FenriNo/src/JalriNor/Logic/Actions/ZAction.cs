@@ -1,0 +1,93 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace JalriNor.Logic.Actions
+{
+	/// <summary>
+	/// A piece of presentation (a move, a fade, a sound) played by a ZAspectAction with a context of
+	/// values. Begin starts it; it is begun until End, which the action calls itself when done or a
+	/// caller calls to cut it short. Ending stops the coroutines the action started.
+	/// </summary>
+	public abstract class ZAction : MonoBehaviour
+	{
+		public bool isBegun { get; private set; }
+
+		/// <summary>
+		/// The values the action is played with.
+		/// </summary>
+		public ZActionContext context { get; private set; }
+
+		/// <summary>
+		/// The aspect that played the action.
+		/// </summary>
+		public ZAspectAction aspect { get; private set; }
+
+		/// <summary>
+		/// Starts the action; one already begun is ended first.
+		/// </summary>
+		public void Begin(ZAspectAction aspect, ZActionContext context)
+		{
+			TryEnd();
+			this.aspect = aspect;
+			this.context = context ?? new ZActionContext();
+			isBegun = true;
+			DoBegin();
+		}
+
+		public void End()
+		{
+			if (!isBegun)
+			{
+				return;
+			}
+
+			isBegun = false;
+			StopAllCoroutines();
+			DoEnd();
+		}
+
+		/// <summary>
+		/// Ends the action if it is begun; returns whether it was.
+		/// </summary>
+		public bool TryEnd()
+		{
+			if (!isBegun)
+			{
+				return false;
+			}
+
+			End();
+			return true;
+		}
+
+		/// <summary>
+		/// Starts the work; an action that does not override it ends at once.
+		/// </summary>
+		protected virtual void DoBegin()
+		{
+			End();
+		}
+
+		protected virtual void DoEnd()
+		{
+		}
+
+		/// <summary>
+		/// Calls apply with the share of duration passed, from 0 each frame up to 1 at the end, by
+		/// the frame clock; a duration of 0 or less applies 1 at once.
+		/// </summary>
+		protected IEnumerator CoTween(float duration, Action<float> apply)
+		{
+			float passed = 0f;
+			while (passed < duration)
+			{
+				apply(passed / duration);
+				yield return null;
+				passed += Time.deltaTime;
+			}
+
+			apply(1f);
+		}
+	}
+}

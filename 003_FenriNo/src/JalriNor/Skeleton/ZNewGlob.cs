@@ -1,0 +1,73 @@
+using UnityEngine;
+
+namespace JalriNor.Skeleton
+{
+	/// <summary>
+	/// Singleton of a component. instance hands out the live T: the one already set, else one found
+	/// among the live objects, else a new game object named after T holding a new T. DoLoad runs
+	/// when the object wakes and DoUnload when it is destroyed. A destroyed instance compares equal
+	/// to null, so the next read of instance makes a fresh one.
+	/// </summary>
+	public abstract class ZNewGlob<T> : MonoBehaviour where T : MonoBehaviour
+	{
+		private static T _instance;
+
+		private bool _isLoaded;
+
+		public static T instance
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					_instance = FindObjectOfType<T>();
+					if (_instance == null)
+					{
+						// AddComponent wakes the new component at once, so DoLoad has run when this
+						// returns.
+						var holder = new GameObject(typeof(T).Name);
+						_instance = holder.AddComponent<T>();
+					}
+				}
+
+				return _instance;
+			}
+		}
+
+		protected virtual void Awake()
+		{
+			if (_instance == null)
+			{
+				_instance = this as T;
+			}
+
+			if (!_isLoaded)
+			{
+				_isLoaded = true;
+				DoLoad();
+			}
+		}
+
+		protected virtual void OnDestroy()
+		{
+			if (_isLoaded)
+			{
+				_isLoaded = false;
+				DoUnload();
+			}
+
+			if (ReferenceEquals(_instance, this))
+			{
+				_instance = null;
+			}
+		}
+
+		protected virtual void DoLoad()
+		{
+		}
+
+		protected virtual void DoUnload()
+		{
+		}
+	}
+}

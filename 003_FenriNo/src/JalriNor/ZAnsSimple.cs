@@ -1,0 +1,20 @@
+namespace JalriNor
+{
+	/// <summary>
+	/// An answer that is only success or failure.
+	/// </summary>
+	public class ZAnsSimple : ZAns
+	{
+		private bool _isSuccessful;
+
+		public ZAnsSimple(bool isSuccessful)
+		{
+			_isSuccessful = isSuccessful;
+		}
+
+		public override bool isSuccessful
+		{
+			get { return _isSuccessful; }
+		}
+	}
+}
