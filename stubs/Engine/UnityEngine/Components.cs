@@ -38,6 +38,11 @@ namespace UnityEngine
 			get { return (float)Screen.width / Screen.height; }
 		}
 
+		public Rect pixelRect
+		{
+			get { return new Rect(0f, 0f, Screen.width, Screen.height); }
+		}
+
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 

@@ -69,39 +69,6 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public enum TextAnchor
-	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight,
-	}
-
-	public enum FontStyle
-	{
-		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic,
-	}
-
-	public enum HorizontalWrapMode
-	{
-		Wrap,
-		Overflow,
-	}
-
-	public enum VerticalWrapMode
-	{
-		Truncate,
-		Overflow,
-	}
-
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] string m_Text = "";
@@ -193,5 +160,41 @@ namespace UnityEngine.UI
 
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
 		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
+	}
+}
+
+namespace UnityEngine
+{
+	public enum TextAnchor
+	{
+		UpperLeft,
+		UpperCenter,
+		UpperRight,
+		MiddleLeft,
+		MiddleCenter,
+		MiddleRight,
+		LowerLeft,
+		LowerCenter,
+		LowerRight,
+	}
+
+	public enum FontStyle
+	{
+		Normal,
+		Bold,
+		Italic,
+		BoldAndItalic,
+	}
+
+	public enum HorizontalWrapMode
+	{
+		Wrap,
+		Overflow,
+	}
+
+	public enum VerticalWrapMode
+	{
+		Truncate,
+		Overflow,
 	}
 }

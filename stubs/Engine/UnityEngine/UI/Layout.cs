@@ -24,29 +24,6 @@ namespace UnityEngine.UI
 		void SetLayoutVertical();
 	}
 
-	[System.Serializable]
-	public class RectOffset
-	{
-		public RectOffset()
-		{
-		}
-
-		public RectOffset(int left, int right, int top, int bottom)
-		{
-			this.left = left;
-			this.right = right;
-			this.top = top;
-			this.bottom = bottom;
-		}
-
-		public int left;
-		public int right;
-		public int top;
-		public int bottom;
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
-	}
-
 	public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutController
 	{
 		[SerializeField] protected RectOffset m_Padding = new RectOffset();
@@ -235,5 +212,31 @@ namespace UnityEngine.UI
 		public static float GetFlexibleHeight(RectTransform rect) { return Get(rect, e => e.flexibleHeight, 0f); }
 		public static float GetMinSize(RectTransform rect, int axis) { return axis == 0 ? GetMinWidth(rect) : GetMinHeight(rect); }
 		public static float GetPreferredSize(RectTransform rect, int axis) { return axis == 0 ? GetPreferredWidth(rect) : GetPreferredHeight(rect); }
+	}
+}
+
+namespace UnityEngine
+{
+	[System.Serializable]
+	public class RectOffset
+	{
+		public RectOffset()
+		{
+		}
+
+		public RectOffset(int left, int right, int top, int bottom)
+		{
+			this.left = left;
+			this.right = right;
+			this.top = top;
+			this.bottom = bottom;
+		}
+
+		public int left;
+		public int right;
+		public int top;
+		public int bottom;
+		public int horizontal { get { return left + right; } }
+		public int vertical { get { return top + bottom; } }
 	}
 }
