@@ -321,7 +321,7 @@ namespace JalriNor.Network.Client
 
 			if(_socketConnectionThread != null && _socketConnectionThread.IsAlive)
 			{
-				_socketConnectionThread.Abort();
+				_socketConnectionThread.Interrupt();
 				_socketConnectionThread = null;
 			}
 		}
