@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using FenriNo.Profile;
 using FenriNo.Common.Settings.Profile;
-using FenriNo.Gameplay.Controller;
+using FenriNo.Common.Messaging;
 using FenriNo.Profile.Core.Events;
 using FenriNo.Profile.Events;
 using FenriNo.Settings.Store;

@@ -22,15 +22,15 @@ namespace FenriNo.Common.Managers
         {
             // Storage is keyed by the chest slot widget type name, so the widget reading it must
             // use the same key.
-            _eventHolderChestMachine = new FenriNo.Gameplay.Controller.ZFileEventStorage<FenriNo.Skeleton.Events.ZIEvent>(typeof(FenriNo.AppLogic.Chest.Client.Ui.ZUiChestSlotWidget).FullName);
+            _eventHolderChestMachine = new FenriNo.Common.Messaging.ZFileEventStorage<FenriNo.Skeleton.Events.ZIEvent>(typeof(FenriNo.AppLogic.Chest.Client.Ui.ZUiChestSlotWidget).FullName);
             // Stale events from a previous session are dropped at load.
             _eventHolderChestMachine.Clear();
-            JalriNor.Skeleton.ZNewGlob<FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent>>.instance.RegisterHandler<FenriNo.AppLogic.Chest.Common.Profile.ZProfileEventChestStarsAdded>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus(FenriNo.Common.Messaging.ZBusTag.appLogic).RegisterHandler<FenriNo.AppLogic.Chest.Common.Profile.ZProfileEventChestStarsAdded>(this);
         }
 
         protected override void DoUnload()
         {
-            JalriNor.Skeleton.ZNewGlob<FenriNo.Gameplay.Controller.ZMessageBus<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent>>.instance.UnRegisterHandler<FenriNo.AppLogic.Chest.Common.Profile.ZProfileEventChestStarsAdded>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus(FenriNo.Common.Messaging.ZBusTag.appLogic).UnRegisterHandler<FenriNo.AppLogic.Chest.Common.Profile.ZProfileEventChestStarsAdded>(this);
         }
 
         public void Handle(FenriNo.AppLogic.Chest.Common.Profile.ZProfileEventChestStarsAdded eventSlotsUpdated)

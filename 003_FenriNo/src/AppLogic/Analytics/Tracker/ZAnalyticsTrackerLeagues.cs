@@ -3,7 +3,7 @@ using System.Linq;
 using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.AppLogic.League.Server;
 using FenriNo.AppLogic.League.Server.Profile;
-using FenriNo.Gameplay.Controller;
+using FenriNo.Common.Messaging;
 using FenriNo.Profile;
 using FenriNo.Profile.Core.Events;
 using FenriNo.Skeleton.Events;
