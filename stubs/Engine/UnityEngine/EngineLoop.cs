@@ -110,9 +110,17 @@ namespace UnityEngine
 
 		static double _realtimeBase;
 
+		// Wall time since the start (or the last Reset) when paced; else the loop's own clock.
+		internal static double Realtime
+		{
+			get { return paced ? _wall.Elapsed.TotalSeconds - _realtimeBase : _realtime; }
+		}
+
 		static void AdvanceClock()
 		{
 			double dt;
+			if (_frameCount == 0)
+				_lastFrameWall = _wall.Elapsed.TotalSeconds - FrameSeconds;
 			if (paced)
 			{
 				double now = _wall.Elapsed.TotalSeconds;

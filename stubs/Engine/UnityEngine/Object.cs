@@ -40,8 +40,9 @@ namespace UnityEngine
 
 		public override bool Equals(object other)
 		{
+			// By reference (a destroyed object also equals null), so collections tell objects apart.
 			if (other is Object o)
-				return this == o;
+				return ReferenceEquals(this, o);
 			return other == null && !IsAlive(this);
 		}
 

@@ -63,7 +63,8 @@ namespace UnityEngine
 				if (f.GetValue(c) != null)
 					continue;
 				Type type = f.FieldType;
-				if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
+				if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract
+					&& type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour)))
 				{
 					if (depth >= MaxDepth || c._destroyed)
 						continue;

@@ -1,11 +1,14 @@
 // Stand-in for UnityEngine.Resources: loads text assets from the resources folder on disk, Assets/Resources at the
 // repository root (found upwards from the working folder and from this assembly), or the folder FENRINO_RESOURCES names.
-// A path names a file without its extension. Prefabs and art are not files: loading them gives null.
+// A path names a file without its extension. A ScriptableObject asset is a JSON file `<name>.asset` holding its
+// serialized fields by name, and "m_Script" (the full name of its class) for loads that do not name the type.
+// Prefabs and art are not files: loading them gives null.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -71,7 +74,7 @@ namespace UnityEngine
 
 		public static Object Load(string path)
 		{
-			return LoadText(path);
+			return Load(path, typeof(Object));
 		}
 
 		public static T Load<T>(string path) where T : Object
@@ -79,22 +82,41 @@ namespace UnityEngine
 			return (T)Load(path, typeof(T));
 		}
 
-		// A text asset, or a ScriptableObject filled from a JSON file of the same path.
+		// A ScriptableObject from a .asset file, or else the file as a text asset; null when it is neither of the type asked.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
+			string file = FindFile(path);
+			if (file == null)
+				return null;
+			Object asset = file.EndsWith(".asset") ? LoadScriptable(file, systemTypeInstance) : LoadText(path);
+			return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+		}
+
+		static ScriptableObject LoadScriptable(string file, Type asked)
+		{
+			JObject json = JObject.Parse(File.ReadAllText(file));
+			Type type = asked;
+			string script = (string)json["m_Script"];
+			if (script != null)
 			{
-				TextAsset json = LoadText(path);
-				if (json == null)
-					return null;
-				ScriptableObject so = ScriptableObject.CreateInstance(systemTypeInstance);
-				JsonConvert.PopulateObject(json.text, so);
-				so.name = json.name;
-				return so;
+				type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(script)).FirstOrDefault(t => t != null);
+				if (type == null)
+					throw new TypeLoadException("No class " + script + " for " + file);
 			}
-			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
-				return LoadText(path);
-			return null;
+			if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
+				return null;
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			foreach (FieldInfo f in Placeholders.SerializedFields(type))
+			{
+				JToken value = json[f.Name];
+				if (value != null)
+					f.SetValue(so, value.ToObject(f.FieldType));
+			}
+			Placeholders.InitSerializedValues(so);
+			so.name = Path.GetFileNameWithoutExtension(file);
+			Messages.CallPlain(so, "Awake");
+			Messages.CallPlain(so, "OnEnable");
+			return so;
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object

@@ -9,7 +9,7 @@ namespace UnityEngine
 		public static float deltaTime { get { return EngineLoop._deltaTime; } }
 		public static float unscaledDeltaTime { get { return EngineLoop._unscaledDeltaTime; } }
 		public static float smoothDeltaTime { get { return EngineLoop._deltaTime; } }
-		public static float realtimeSinceStartup { get { return (float)EngineLoop._realtime; } }
+		public static float realtimeSinceStartup { get { return (float)EngineLoop.Realtime; } }
 		public static float timeSinceLevelLoad { get { return (float)EngineLoop._time; } }
 		public static int frameCount { get { return EngineLoop._frameCount; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
