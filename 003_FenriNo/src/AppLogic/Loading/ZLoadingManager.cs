@@ -24,7 +24,7 @@ namespace FenriNo.AppLogic.Loading
 		{
 			// Time.deltaTime is read once, so this waits about two frames' worth of time as
 			// measured at the first step.
-			yield return new WaitForSeconds(2.0f * Time.deltaTime);
+			yield return new WaitForSeconds(2.0f * UnityEngine.Time.deltaTime);
 
 			yield return SceneManager.LoadSceneAsync("scene/scene_main", LoadSceneMode.Additive);
 
