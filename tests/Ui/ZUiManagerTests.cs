@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FenriNo.Menu.Common;
+using FenriNo.Menu.Popups;
+using FenriNo.Menu.Utils;
+using JalriNor.Global;
+using JalriNor.Skeleton;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace FenriNo.Tests.Ui
+{
+    [Collection("EngineLoop")]
+    public class ZUiManagerTests : IDisposable
+    {
+        private string _resources;
+
+        public ZUiManagerTests()
+        {
+            EngineLoop.Reset();
+            EngineLoop.paced = false;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            if (_resources != null)
+            {
+                Environment.SetEnvironmentVariable("FENRINO_RESOURCES", null);
+                Directory.Delete(_resources, true);
+            }
+        }
+
+        /// <summary>
+        /// Points the resources at a view list of this test's own.
+        /// </summary>
+        private ZUiManager ManagerWithViews(string viewsJson)
+        {
+            _resources = Path.Combine(Path.GetTempPath(), "fenrino-ui-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(_resources, "ui"));
+            File.WriteAllText(Path.Combine(_resources, "ui", "views.json"), viewsJson);
+            Environment.SetEnvironmentVariable("FENRINO_RESOURCES", _resources);
+            return ZNewGlob<ZUiManager>.instance;
+        }
+
+        [Fact]
+        public void ShowsAndHidesAPopupAndAScreenFromTheViewList()
+        {
+            ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+
+            ZUiBaseWidget popup = ui.ShowPopup(ZUiPopupKey.messageBoxPopup, new Dictionary<string, object>
+            {
+                { "message", "no such term" }, { "title", "Title" }, { "buttons", ZMessageBoxButtons.YesNo },
+            });
+            var box = popup.GetComponent<ZUiMessageBoxPopupController>();
+            Assert.True(ui.IsPopupShown(ZUiPopupKey.messageBoxPopup));
+            Assert.Equal("no such term", popup.transform.Find("_messageText").GetComponent<Text>().text);
+            Assert.False(popup.transform.Find("_okButton").gameObject.activeSelf);
+
+            popup.transform.Find("_noButton").GetComponent<ZButton>().OnPointerClick(null);
+
+            Assert.False(ui.IsPopupShown(ZUiPopupKey.messageBoxPopup));
+            Assert.False(popup.gameObject.activeSelf);
+            Assert.Equal(ZDialogResult.No, box.result);
+
+            ui.ShowScreen("game_screen");
+            Assert.True(ui.IsScreenShown("game_screen"));
+            Assert.Equal(new[] { ZUiFrameKey.gameHudFrame }, ui.shownFrames.Select(x => x.uiName));
+
+            ui.HideScreen();
+            Assert.False(ui.isScreenShown);
+            Assert.Empty(ui.shownFrames);
+        }
+
+        [Fact]
+        public void OneScreenAtATimeWithItsFramesAndTheWayBack()
+        {
+            ZUiManager ui = ManagerWithViews(@"{
+                ""frames"": [ { ""key"": ""hud"" }, { ""key"": ""back"" } ],
+                ""screens"": [ { ""key"": ""a"", ""frames"": [""hud"", ""back""] }, { ""key"": ""b"", ""frames"": [""back""] }, { ""key"": ""c"" } ] }");
+            var hidden = new List<string>();
+            ui.GetScreen("a").eventDidHide += (sender, context) => hidden.Add(sender.uiName);
+
+            ui.ShowScreen("a");
+            ui.ShowScreen("b");
+
+            Assert.Equal(new[] { "a" }, hidden);
+            Assert.False(ui.GetScreen("a").gameObject.activeSelf);
+            Assert.Equal("b", ui.shownScreen.uiName);
+            Assert.Equal("a", ui.previousScreenName);
+            Assert.Equal(new[] { "back" }, ui.shownFrames.Select(x => x.uiName));
+
+            Assert.False(ui.TryShowScreen("b"));
+            ui.ShowScreen("c");
+            Assert.Empty(ui.shownFrames);
+
+            ui.ShowPreviousScreen();
+            Assert.Equal("b", ui.shownScreen.uiName);
+            ui.ShowPreviousScreen();
+            Assert.Equal("a", ui.shownScreen.uiName);
+            Assert.False(ui.TryShowPreviousScreen(ZUiGroupKey.defaultGroup, null));
+            Assert.True(ui.TryShowPreviousScreen(ZUiGroupKey.defaultGroup, "c"));
+            Assert.Equal("c", ui.shownScreen.uiName);
+
+            Assert.Throws<KeyNotFoundException>(() => ui.ShowScreen("nowhere"));
+        }
+
+        [Fact]
+        public void PopupsStackInTheOrderShownAndHideFromAnyPlace()
+        {
+            ZUiManager ui = ManagerWithViews(@"{ ""popups"": [ { ""key"": ""p1"" }, { ""key"": ""p2"" }, { ""key"": ""p3"" } ] }");
+            object hideContext = null;
+
+            ui.ShowPopup("p1", null, (Action<object>)(context => hideContext = context));
+            ui.ShowPopup("p2");
+            ui.ShowPopup("p3");
+            Assert.Equal(new[] { "p1", "p2", "p3" }, ui.shownPopups.Select(x => x.uiName));
+
+            Assert.True(ui.TryHidePopup("p1", "closed"));
+            Assert.Equal("closed", hideContext);
+            Assert.Equal(new[] { "p2", "p3" }, ui.shownPopups.Select(x => x.uiName));
+            Assert.False(ui.TryHidePopup("p1"));
+
+            ui.ShowPopup("p2", "again");
+            Assert.Equal(new[] { "p3", "p2" }, ui.shownPopups.Select(x => x.uiName));
+            Assert.Equal("p2", ui.GetPopup("p2").transform.parent.GetChild(ui.GetPopup("p2").transform.parent.childCount - 1).name);
+
+            foreach (ZUiBaseWidget popup in ui.shownPopups)
+            {
+                ui.HidePopup(popup.uiName);
+            }
+            Assert.False(ui.isPopupShown);
+        }
+    }
+}
