@@ -13,9 +13,9 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
+		public static bool IsInitialized { get; internal set; }
 
-		public static string AppId { get; private set; }
+		public static string AppId { get; internal set; }
 
 		public static bool IsLoggedIn
 		{

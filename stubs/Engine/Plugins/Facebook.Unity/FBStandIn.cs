@@ -1,6 +1,7 @@
 // Part of the stand-in for the social sign-in plug-in (Facebook.Unity): the switches and records a test uses.
 // Set `account` to make the next sign-in succeed with that token; read `appEvents`, `purchases` and
-// `activations` to see what the game reported. Clear() puts everything back (not signed in, nothing recorded).
+// `activations` to see what the game reported. Clear() puts everything back (not initialised, not signed in,
+// nothing recorded).
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -48,6 +49,8 @@ namespace Facebook.Unity
 
 		public static void Clear()
 		{
+			FB.IsInitialized = false;
+			FB.AppId = null;
 			account = null;
 			AccessToken.CurrentAccessToken = null;
 			appEvents.Clear();

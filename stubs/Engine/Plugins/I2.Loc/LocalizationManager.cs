@@ -1,6 +1,7 @@
 // Stand-in for the localisation plug-in's term table (I2.Loc.LocalizationManager). The terms and their
-// texts are read once from the plain data file Localization.json in the resources folder (a JSON object of
-// term -> text); GetTranslation answers a term's text, or the term itself when the file lacks it.
+// texts come from the plain data file Localization.json in the resources folder (a JSON object of
+// term -> text), read again whenever the engine's resources hand back another file; GetTranslation answers
+// a term's text, or the term itself when there is no file or the file lacks it.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -11,26 +12,20 @@ namespace I2.Loc
 	{
 		public const string resourceName = "Localization";
 
-		private static Dictionary<string, string> _terms;
+		private static TextAsset _source;
+		private static Dictionary<string, string> _terms = new Dictionary<string, string>();
 
 		public static string GetTranslation(string Term)
 		{
-			if (_terms == null)
+			TextAsset asset = Resources.Load<TextAsset>(resourceName);
+			if (!ReferenceEquals(asset, _source))
 			{
-				_terms = LoadTerms();
+				_source = asset;
+				_terms = asset == null ? new Dictionary<string, string>()
+					: JsonConvert.DeserializeObject<Dictionary<string, string>>(asset.text) ?? new Dictionary<string, string>();
 			}
 			string text;
 			return Term != null && _terms.TryGetValue(Term, out text) ? text : Term;
-		}
-
-		private static Dictionary<string, string> LoadTerms()
-		{
-			TextAsset asset = Resources.Load<TextAsset>(resourceName);
-			if (asset == null)
-			{
-				return new Dictionary<string, string>();
-			}
-			return JsonConvert.DeserializeObject<Dictionary<string, string>>(asset.text) ?? new Dictionary<string, string>();
 		}
 	}
 }
