@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Reflection;
-using FenriNo.AppLogic.Reward.Common.Settings;
 
 namespace FenriNo.Menu.Utils
 {
@@ -87,7 +86,7 @@ namespace FenriNo.Menu.Utils
 		/// The amount of a reward: a counted reward (chests, maps) as "x 2", an amount (gold,
 		/// gems, xp) as GetString writes it.
 		/// </summary>
-		public static string ConvertRewardString(ZRewardBaseSettings reward)
+		public static string ConvertRewardString(object reward)
 		{
 			object count = ReadMember(reward, "count");
 			if (count != null)
