@@ -11,8 +11,6 @@ namespace JalriNor.Network.Client
 	using Common.Serialization;
 	using Common.Serialization.Json;
 
-	using Data;
-
 	using DotNet;
 
 	using Global;
