@@ -38,6 +38,28 @@ namespace FenriNo.Tests.Network
             Assert.NotNull(transport.transform.Find("output_history_container/client_check_app_version_request_0"));
         }
 
+        [Fact]
+        public void NetworkJobWaitsForTheConnectionBeforeItsRequestGoesOut()
+        {
+            EngineLoop.Reset();
+            var transport = CreateTransport<ZNetworkLocalTransport>(predefinedInput =>
+            {
+                AddInput<ZNetworkMessageScriptObject>(predefinedInput, "server_connect_response",
+                    new ZServerConnectResponse { ansCode = ZServerConnectResponse.AnsCode.ok });
+                AddInput<ZServerCheckAppVersionResponseScript>(predefinedInput, "server_check_app_version_response",
+                    new ZServerCheckAppVersionResponse { ansCode = ZServerCheckAppVersionResponse.AnsCode.playable });
+            });
+            var request = new ZNetworkJobRequest<ZServerCheckAppVersionResponse>(new ZClientCheckAppVersionRequest { version = "1.0.0" });
+            var job = new FenriNo.Jobs.ZNetworkJob<ZNetworkJobRequest<ZServerCheckAppVersionResponse>.Ans>(request, "check_app_version");
+
+            job.Schedule();
+            Assert.False(transport.isConnected);
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+
+            Assert.True(job.ans.isSuccessful);
+            Assert.True(job.ans.innerAns.response.ansCode == ZServerCheckAppVersionResponse.AnsCode.playable);
+        }
+
         /// <summary>
         /// The scene's network object: the manager with the transport as its current one, woken
         /// after predefinedInput (the local transport's container) is filled.
