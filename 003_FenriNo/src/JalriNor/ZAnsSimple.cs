@@ -7,6 +7,14 @@ namespace JalriNor
 	{
 		private bool _isSuccessful;
 
+		/// <summary>
+		/// The answer of a job that ended with nothing more to report: a success.
+		/// </summary>
+		public ZAnsSimple()
+			: this(true)
+		{
+		}
+
 		public ZAnsSimple(bool isSuccessful)
 		{
 			_isSuccessful = isSuccessful;

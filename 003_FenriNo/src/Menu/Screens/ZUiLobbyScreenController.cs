@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using JalriNor;
 using JalriNor.Global;
 using JalriNor.Logic.Actions;
 using JalriNor.Skeleton;

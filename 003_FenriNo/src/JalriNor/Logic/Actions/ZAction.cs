@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace JalriNor.Logic.Actions
@@ -11,6 +12,30 @@ namespace JalriNor.Logic.Actions
 	/// </summary>
 	public abstract class ZAction : MonoBehaviour
 	{
+		/// <summary>
+		/// Whether a value is set to the one given or moved by it.
+		/// </summary>
+		public enum ChangeType
+		{
+			ChangeTo,
+			ChangeBy
+		}
+
+		/// <summary>
+		/// One frame of an eased change: dt is the share of the whole change this frame makes.
+		/// </summary>
+		public struct Tick
+		{
+			public float dt;
+		}
+
+		private ZActionTimer _actionTimer = new ZActionTimer();
+
+		public ZActionTimer actionTimer
+		{
+			get { return _actionTimer; }
+		}
+
 		public bool isBegun { get; private set; }
 
 		/// <summary>
@@ -71,6 +96,23 @@ namespace JalriNor.Logic.Actions
 
 		protected virtual void DoEnd()
 		{
+		}
+
+		/// <summary>
+		/// One tick a frame over duration seconds of the clock: the shares of change they make follow
+		/// easeFunc and add up to 1. Meant for a coroutine that yields once per tick.
+		/// </summary>
+		protected IEnumerable<Tick> EnEaseTime(ZEaseFunc easeFunc, float duration, ZTimeType timeType)
+		{
+			float passed = 0f;
+			float done = 0f;
+			while (passed < duration)
+			{
+				passed = Mathf.Min(duration, passed + ZActionTimer.DeltaTime(timeType));
+				float eased = easeFunc != null ? easeFunc.Evaluate(passed / duration) : passed / duration;
+				yield return new Tick { dt = eased - done };
+				done = eased;
+			}
 		}
 
 		/// <summary>
