@@ -87,10 +87,23 @@ namespace JalriNor.Logic.Actions
 		}
 
 		/// <summary>
-		/// Starts the work; an action that does not override it ends at once.
+		/// Starts the work. The action stays begun until something calls End.
 		/// </summary>
 		protected virtual void DoBegin()
 		{
+		}
+
+		/// <summary>
+		/// Runs routine as the action's main coroutine: the action ends when it finishes.
+		/// </summary>
+		protected Coroutine RunMainCoroutine(IEnumerator routine)
+		{
+			return StartCoroutine(CoMain(routine));
+		}
+
+		private IEnumerator CoMain(IEnumerator routine)
+		{
+			yield return routine;
 			End();
 		}
 
