@@ -25,7 +25,9 @@ namespace JalriNor.Skeleton
 					{
 						// AddComponent wakes the new component at once, so DoLoad has run when this
 						// returns.
+						// A singleton made on demand belongs to no scene, so loading another scene keeps it.
 						var holder = new GameObject(typeof(T).Name);
+						DontDestroyOnLoad(holder);
 						_instance = holder.AddComponent<T>();
 					}
 				}
