@@ -97,5 +97,33 @@ namespace FenriNo.Tests.Core
             Assert.False(wait.ans.isSuccessful);
             Assert.Null(wait.ans.message);
         }
+
+        [Fact]
+        public void TimeTaskPriceShrinksWithTheTimeLeftAndCancelAnswersFailure()
+        {
+            var task = new ZJobTimeTask(DateTime.UtcNow - TimeSpan.FromMinutes(30), TimeSpan.FromMinutes(60), 10);
+            task.Schedule();
+            EngineLoop.Run(2);
+
+            Assert.True(task.isExecuting);
+            Assert.Equal(5, task.gemsToComplete);
+            Assert.InRange(task.leftTime.TotalMinutes, 29.0, 30.0);
+
+            task.Cancel();
+
+            Assert.True(task.isFetched);
+            Assert.False(task.ans.isSuccessful);
+        }
+
+        [Fact]
+        public void TimeTaskThatHasRunOutAnswersSuccess()
+        {
+            var task = new ZJobTimeTask(DateTime.UtcNow - TimeSpan.FromMinutes(61), TimeSpan.FromMinutes(60), 10);
+            task.Schedule();
+
+            Assert.True(EngineLoop.RunUntil(() => task.isFetched, 5));
+            Assert.True(task.ans.isSuccessful);
+            Assert.Equal(0, task.gemsToComplete);
+        }
     }
 }
