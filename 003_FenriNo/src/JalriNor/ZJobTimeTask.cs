@@ -69,6 +69,18 @@ namespace JalriNor
 		}
 
 		/// <summary>
+		/// Ends an executing timer successfully now, as when it was finished early.
+		/// </summary>
+		public void Complete()
+		{
+			if (isExecuting)
+			{
+				StopAllCoroutines();
+				Fetch(new ZAnsSimple(true));
+			}
+		}
+
+		/// <summary>
 		/// Ends an executing timer unsuccessfully.
 		/// </summary>
 		public void Cancel()

@@ -63,7 +63,7 @@ namespace JalriNor.Logic.Actions
 			if (name.StartsWith("Power"))
 			{
 				float power = _power;
-				return t => Mathf.Pow(t, power);
+				return t => (float) Math.Pow(t, power);
 			}
 
 			if (name.StartsWith("Back"))
@@ -74,22 +74,22 @@ namespace JalriNor.Logic.Actions
 
 			if (name.StartsWith("Sine"))
 			{
-				return t => 1f - Mathf.Cos(t * Mathf.PI / 2f);
+				return t => 1f - (float) Math.Cos(t * (float) Math.PI / 2f);
 			}
 
 			if (name.StartsWith("Expo"))
 			{
-				return t => t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
+				return t => t <= 0f ? 0f : (float) Math.Pow(2f, 10f * (t - 1f));
 			}
 
 			if (name.StartsWith("Circ"))
 			{
-				return t => 1f - Mathf.Sqrt(1f - t * t);
+				return t => 1f - (float) Math.Sqrt(1f - t * t);
 			}
 
 			if (name.StartsWith("Elastic"))
 			{
-				return t => t <= 0f || t >= 1f ? t : -Mathf.Pow(2f, 10f * (t - 1f)) * Mathf.Sin((t - 1.075f) * 2f * Mathf.PI / 0.3f);
+				return t => t <= 0f || t >= 1f ? t : -(float) Math.Pow(2f, 10f * (t - 1f)) * (float) Math.Sin((t - 1.075f) * 2f * (float) Math.PI / 0.3f);
 			}
 
 			// Bounce: the mirror of the bouncing fall.
