@@ -7,7 +7,6 @@ using JalriNor.Skeleton;
 
 using FenriNo.Menu.Common;
 using JalriNor.Global;
-using FenriNo.Skeleton.Notification;
 using FenriNo.Common;
 
 namespace FenriNo.Menu.Jobs
