@@ -7,7 +7,8 @@ namespace JalriNor.Global
 	/// Events by name between any objects: a sender sends a name with key/value pairs, and every
 	/// handler subscribed to that name is called at once, in the order they subscribed. Handlers
 	/// subscribed or removed while an event is being sent take effect from the next send, except
-	/// that a removed handler is not called any more.
+	/// that a removed handler is not called any more. A transport sends from its own thread, so the
+	/// subscriptions are guarded by a lock; handlers run on the sender's thread, outside it.
 	/// </summary>
 	public static class ZObjectExtEvent
 	{
@@ -15,14 +16,17 @@ namespace JalriNor.Global
 
 		public static void SubscribeEvent(this object subscriber, string eventName, ZEventEntry.EventDelegate handler)
 		{
-			List<ZEventEntry> entries;
-			if (!_entries.TryGetValue(eventName, out entries))
+			lock (_entries)
 			{
-				entries = new List<ZEventEntry>();
-				_entries[eventName] = entries;
-			}
+				List<ZEventEntry> entries;
+				if (!_entries.TryGetValue(eventName, out entries))
+				{
+					entries = new List<ZEventEntry>();
+					_entries[eventName] = entries;
+				}
 
-			entries.Add(new ZEventEntry(subscriber, handler));
+				entries.Add(new ZEventEntry(subscriber, handler));
+			}
 		}
 
 		/// <summary>
@@ -41,20 +45,23 @@ namespace JalriNor.Global
 		/// </summary>
 		public static bool TryUnsubscribeEvent(this object subscriber, string eventName, ZEventEntry.EventDelegate handler)
 		{
-			List<ZEventEntry> entries;
-			if (!_entries.TryGetValue(eventName, out entries))
+			lock (_entries)
 			{
-				return false;
-			}
+				List<ZEventEntry> entries;
+				if (!_entries.TryGetValue(eventName, out entries))
+				{
+					return false;
+				}
 
-			int index = entries.FindIndex(x => x.Matches(subscriber, handler));
-			if (index < 0)
-			{
-				return false;
-			}
+				int index = entries.FindIndex(x => x.Matches(subscriber, handler));
+				if (index < 0)
+				{
+					return false;
+				}
 
-			entries.RemoveAt(index);
-			return true;
+				entries.RemoveAt(index);
+				return true;
+			}
 		}
 
 		public static void SendEvent(this object sender, string eventName)
@@ -98,16 +105,28 @@ namespace JalriNor.Global
 		private static void Send(ZEventContext context)
 		{
 			List<ZEventEntry> entries;
-			if (!_entries.TryGetValue(context.eventName, out entries))
+			ZEventEntry[] snapshot;
+			lock (_entries)
 			{
-				return;
+				if (!_entries.TryGetValue(context.eventName, out entries))
+				{
+					return;
+				}
+
+				// Subscriptions whose subscriber was destroyed are dropped here.
+				entries.RemoveAll(x => !x.isSubscriberAlive);
+				snapshot = entries.ToArray();
 			}
 
-			// Subscriptions whose subscriber was destroyed are dropped here.
-			entries.RemoveAll(x => !x.isSubscriberAlive);
-			foreach (ZEventEntry entry in entries.ToArray())
+			foreach (ZEventEntry entry in snapshot)
 			{
-				if (entries.Contains(entry))
+				bool isSubscribed;
+				lock (_entries)
+				{
+					isSubscribed = entries.Contains(entry);
+				}
+
+				if (isSubscribed)
 				{
 					entry.handler(context);
 				}
