@@ -26,7 +26,6 @@ using FenriNo.AppLogic.Rateus.Client;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;
-using JalriNor.Skeleton.Debug;
 
 namespace FenriNo.Menu.Jobs
 {
