@@ -17,7 +17,6 @@ namespace UnityEngine
 
 	public abstract class PropertyAttribute : Attribute
 	{
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
@@ -71,52 +70,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class MinAttribute : PropertyAttribute
-	{
-		public readonly float min;
-
-		public MinAttribute(float min)
-		{
-			this.min = min;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class MultilineAttribute : PropertyAttribute
-	{
-		public readonly int lines;
-
-		public MultilineAttribute()
-		{
-			lines = 3;
-		}
-
-		public MultilineAttribute(int lines)
-		{
-			this.lines = lines;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TextAreaAttribute : PropertyAttribute
-	{
-		public readonly int minLines;
-		public readonly int maxLines;
-
-		public TextAreaAttribute()
-		{
-			minLines = 3;
-			maxLines = 3;
-		}
-
-		public TextAreaAttribute(int minLines, int maxLines)
-		{
-			this.minLines = minLines;
-			this.maxLines = maxLines;
-		}
-	}
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -154,29 +107,6 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteAlways : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName)
-		{
-			componentMenu = menuName;
-		}
-
-		public AddComponentMenu(string menuName, int order)
-		{
-			componentMenu = menuName;
-			componentOrder = order;
-		}
-
-		public string componentMenu { get; }
-		public int componentOrder { get; }
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class CreateAssetMenuAttribute : Attribute
 	{
 		public string menuName { get; set; }
@@ -200,36 +130,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class ContextMenuItemAttribute : PropertyAttribute
-	{
-		public readonly string name;
-		public readonly string function;
-
-		public ContextMenuItemAttribute(string name, string function)
-		{
-			this.name = name;
-			this.function = function;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Method)]
-	public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
-	{
-		public RuntimeInitializeOnLoadMethodAttribute()
-		{
-		}
-
-		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
-		{
-		}
-	}
-
-	public enum RuntimeInitializeLoadType
-	{
-		AfterSceneLoad,
-		BeforeSceneLoad,
-	}
 }
 
 namespace UnityEngine.Serialization

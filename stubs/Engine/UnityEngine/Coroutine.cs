@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal MonoBehaviour _owner;
 		internal IEnumerator _root;
 		internal string _methodName;
-		internal bool _isInvoke;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal bool _done;
 		internal bool _running;
@@ -68,10 +67,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 
@@ -137,7 +132,6 @@ namespace UnityEngine
 				if (_isDone || !value)
 					return;
 				_isDone = true;
-				completed?.Invoke(this);
 			}
 		}
 
@@ -145,11 +139,5 @@ namespace UnityEngine
 		{
 			get { return _isDone ? 1f : 0f; }
 		}
-
-		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
-
-		public event Action<AsyncOperation> completed;
 	}
 }

@@ -28,30 +28,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StartInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
-		{
-			if (owner._destroyed)
-				return;
-			var co = new Coroutine { _owner = owner, _methodName = methodName, _isInvoke = true };
-			co._root = InvokeRoutine(owner, methodName, time, repeatRate);
-			co._stack.Push(co._root);
-			owner._coroutines.Add(co);
-			_all.Add(co);
-			Advance(co);
-		}
-
-		static IEnumerator InvokeRoutine(MonoBehaviour owner, string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			while (true)
-			{
-				Messages.Invoke(owner, methodName, null);
-				if (repeatRate < 0)
-					yield break;
-				yield return new WaitForSeconds(repeatRate);
-			}
-		}
-
 		internal static void Stop(Coroutine co)
 		{
 			if (co._done)
@@ -62,9 +38,9 @@ namespace UnityEngine
 			_all.Remove(co);
 		}
 
-		internal static void StopAll(MonoBehaviour owner, bool includeInvokes)
+		internal static void StopAll(MonoBehaviour owner)
 		{
-			foreach (Coroutine co in owner._coroutines.Where(c => includeInvokes || !c._isInvoke).ToArray())
+			foreach (Coroutine co in owner._coroutines.ToArray())
 				Stop(co);
 		}
 

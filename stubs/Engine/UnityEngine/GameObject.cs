@@ -52,8 +52,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool isStatic { get; set; }
-
 		public Scene scene
 		{
 			get { return SceneManager.GetActiveScene(); }
@@ -129,31 +127,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components)
-			{
-				if (!c._destroyed && (c.GetType().Name == type || c.GetType().FullName == type))
-					return c;
-			}
-			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return GetComponents(typeof(T)).Cast<T>().ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponents<T>());
 		}
 
 		public Component[] GetComponents(Type type)
@@ -174,17 +150,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponentsInChildren<T>(includeInactive));
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			GetComponentsInChildren(false, results);
 		}
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -236,30 +201,6 @@ namespace UnityEngine
 
 		#endregion
 
-		#region messages
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Component c in _components.ToArray())
-			{
-				if (c is MonoBehaviour mb)
-					Messages.Invoke(mb, methodName, value);
-			}
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject go in Descendants(this, false).ToArray())
-				go.SendMessage(methodName, parameter, options);
-		}
-
-		#endregion
-
 		#region find
 
 		// Finds an active game object by name, or by a path of names ("a/b/c"; a leading '/' means a root object).
@@ -290,21 +231,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineLoop.AllGameObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
-		}
-
 		#endregion
 
 		internal override void OnDestroyInternal()
@@ -312,11 +238,5 @@ namespace UnityEngine
 			base.OnDestroyInternal();
 			EngineLoop.Unregister(this);
 		}
-	}
-
-	public enum SendMessageOptions
-	{
-		RequireReceiver,
-		DontRequireReceiver,
 	}
 }

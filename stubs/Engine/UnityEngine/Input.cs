@@ -1,58 +1,17 @@
-// Stand-in for UnityEngine.Input: plain values that a host sets (touches, whether a key is held).
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.Input: plain values that a host sets (how many touches are down, whether a key is held).
 namespace UnityEngine
 {
-	public enum TouchPhase
-	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled,
-	}
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-	}
-
 	public static class Input
 	{
-		static readonly List<Touch> _touches = new List<Touch>();
-
 		public static bool multiTouchEnabled { get; set; } = true;
-
-		// Whether a key or mouse button is held, as a host sets it.
 		public static bool anyKey { get; set; }
-
-		public static Vector3 mousePosition { get; set; }
-
-		public static int touchCount
-		{
-			get { return _touches.Count; }
-		}
-
-		public static Touch GetTouch(int index)
-		{
-			return _touches[index];
-		}
-
-		// For a host: the touches of the coming frames.
-		public static void SetTouches(params Touch[] touches)
-		{
-			_touches.Clear();
-			_touches.AddRange(touches);
-		}
+		public static int touchCount { get; set; }
 
 		internal static void ResetState()
 		{
-			_touches.Clear();
-			anyKey = false;
 			multiTouchEnabled = true;
+			anyKey = false;
+			touchCount = 0;
 		}
 	}
 }

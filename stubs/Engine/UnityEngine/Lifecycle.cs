@@ -84,7 +84,7 @@ namespace UnityEngine
 				else
 				{
 					Disable(mb);
-					Coroutines.StopAll(mb, false);
+					Coroutines.StopAll(mb);
 				}
 			}
 			foreach (Transform child in go.transform._children.ToArray())
@@ -153,7 +153,7 @@ namespace UnityEngine
 				return;
 			if (c is MonoBehaviour mb)
 			{
-				Coroutines.StopAll(mb, true);
+				Coroutines.StopAll(mb);
 				if (mb._awoken)
 					Messages.Call(mb, "OnDestroy");
 				EngineLoop.Unregister(mb);
@@ -216,11 +216,6 @@ namespace UnityEngine
 			object result = Run(mb, method, null);
 			if (result is System.Collections.IEnumerator routine && name == "Start" && !mb._destroyed)
 				Coroutines.Start(mb, routine, null);
-		}
-
-		internal static void Invoke(MonoBehaviour mb, string name, object value)
-		{
-			InvokeForResult(mb, name, value);
 		}
 
 		internal static object InvokeForResult(MonoBehaviour mb, string name, object value)

@@ -14,13 +14,6 @@ namespace UnityEngine
 		internal bool _enableCalled;
 		internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		#region coroutines
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -66,44 +59,8 @@ namespace UnityEngine
 
 		public void StopAllCoroutines()
 		{
-			foreach (Coroutine co in _coroutines.Where(c => !c._isInvoke).ToArray())
+			foreach (Coroutine co in _coroutines.ToArray())
 				Coroutines.Stop(co);
-		}
-
-		#endregion
-
-		#region invoke
-
-		public void Invoke(string methodName, float time)
-		{
-			Coroutines.StartInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Coroutines.StartInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			foreach (Coroutine co in _coroutines.Where(c => c._isInvoke).ToArray())
-				Coroutines.Stop(co);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			foreach (Coroutine co in _coroutines.Where(c => c._isInvoke && c._methodName == methodName).ToArray())
-				Coroutines.Stop(co);
-		}
-
-		public bool IsInvoking()
-		{
-			return _coroutines.Any(c => c._isInvoke);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return _coroutines.Any(c => c._isInvoke && c._methodName == methodName);
 		}
 
 		#endregion

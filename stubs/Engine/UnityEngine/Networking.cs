@@ -17,11 +17,6 @@ namespace UnityEngine.Networking
 
 		public byte[] data { get; private set; }
 
-		public string text
-		{
-			get { return data == null ? null : System.Text.Encoding.UTF8.GetString(data); }
-		}
-
 		public virtual void Dispose()
 		{
 		}
@@ -48,12 +43,9 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		internal UnityWebRequestAsyncOperation(UnityWebRequest request)
+		internal UnityWebRequestAsyncOperation()
 		{
-			webRequest = request;
 		}
-
-		public UnityWebRequest webRequest { get; }
 	}
 
 	public class UnityWebRequest : IDisposable
@@ -69,7 +61,7 @@ namespace UnityEngine.Networking
 		public DownloadHandler downloadHandler { get; set; }
 		public bool disposeDownloadHandlerOnDispose { get; set; }
 		public int timeout { get; set; }
-		public long responseCode { get; private set; }
+		long responseCode { get; set; }
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
 		public bool isNetworkError { get; private set; }
@@ -77,7 +69,7 @@ namespace UnityEngine.Networking
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
-			var op = new UnityWebRequestAsyncOperation(this);
+			var op = new UnityWebRequestAsyncOperation();
 			Task.Run(async () =>
 			{
 				try
@@ -159,11 +151,6 @@ namespace UnityEngine
 		public byte[] bytes
 		{
 			get { return _request.downloadHandler?.data ?? new byte[0]; }
-		}
-
-		public string text
-		{
-			get { return _request.downloadHandler?.text ?? ""; }
 		}
 
 		public void Dispose()

@@ -26,8 +26,6 @@ namespace UnityEngine
 			set { _name = value ?? ""; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID()
 		{
 			return _instanceId;
@@ -199,19 +197,5 @@ namespace UnityEngine
 		}
 
 		#endregion
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61,
 	}
 }

@@ -16,12 +16,6 @@ namespace UnityEngine
 			_height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-		{
-		}
-
-		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
 		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
 		{
 			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
@@ -31,33 +25,18 @@ namespace UnityEngine
 		public float y { get { return _y; } set { _y = value; } }
 		public float width { get { return _width; } set { _width = value; } }
 		public float height { get { return _height; } set { _height = value; } }
-		public Vector2 position { get { return new Vector2(_x, _y); } set { _x = value.x; _y = value.y; } }
-		public Vector2 size { get { return new Vector2(_width, _height); } set { _width = value.x; _height = value.y; } }
-		public Vector2 center
-		{
-			get { return new Vector2(_x + _width / 2f, _y + _height / 2f); }
-			set { _x = value.x - _width / 2f; _y = value.y - _height / 2f; }
-		}
+		public Vector2 size { get { return new Vector2(_width, _height); } }
+		public Vector2 center { get { return new Vector2(_x + _width / 2f, _y + _height / 2f); } }
 		public Vector2 min { get { return new Vector2(xMin, yMin); } }
 		public Vector2 max { get { return new Vector2(xMax, yMax); } }
-		public float xMin { get { return Math.Min(_x, _x + _width); } set { float old = xMax; _x = value; _width = old - _x; } }
-		public float yMin { get { return Math.Min(_y, _y + _height); } set { float old = yMax; _y = value; _height = old - _y; } }
-		public float xMax { get { return Math.Max(_x, _x + _width); } set { _width = value - _x; } }
-		public float yMax { get { return Math.Max(_y, _y + _height); } set { _height = value - _y; } }
+		public float xMin { get { return Math.Min(_x, _x + _width); } }
+		public float yMin { get { return Math.Min(_y, _y + _height); } }
+		public float xMax { get { return Math.Max(_x, _x + _width); } }
+		public float yMax { get { return Math.Max(_y, _y + _height); } }
 
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains(new Vector2(point.x, point.y));
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
@@ -83,7 +62,7 @@ namespace UnityEngine
 
 		public Vector3 center { get { return _center; } set { _center = value; } }
 		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
-		public Vector3 extents { get { return _extents; } set { _extents = value; } }
+		public Vector3 extents { get { return _extents; } }
 		public Vector3 min { get { return _center - _extents; } }
 		public Vector3 max { get { return _center + _extents; } }
 
@@ -91,25 +70,6 @@ namespace UnityEngine
 		{
 			Vector3 a = min, b = max;
 			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
-		}
-
-		public void Encapsulate(Vector3 point)
-		{
-			Vector3 a = Vector3.Min(min, point), b = Vector3.Max(max, point);
-			_center = (a + b) * 0.5f;
-			_extents = (b - a) * 0.5f;
-		}
-
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
-		public bool Intersects(Bounds other)
-		{
-			Vector3 a = min, b = max, c = other.min, d = other.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
 		}
 	}
 }

@@ -146,49 +146,11 @@ namespace UnityEngine
 				.ToArray();
 		}
 
-		public static ResourceRequest LoadAsync(string path)
-		{
-			return LoadAsync(path, typeof(Object));
-		}
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object
-		{
-			return LoadAsync(path, typeof(T));
-		}
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			var request = new ResourceRequest(Load(path, type));
-			request.isDone = true;
-			return request;
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			var op = new AsyncOperation();
-			op.isDone = true;
-			return op;
-		}
-
 		internal static void ResetCache()
 		{
 			lock (_loaded)
 				_loaded.Clear();
 			_folder = null;
 		}
-	}
-
-	public class ResourceRequest : AsyncOperation
-	{
-		internal ResourceRequest(Object asset)
-		{
-			this.asset = asset;
-		}
-
-		public Object asset { get; }
 	}
 }

@@ -4,16 +4,10 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get { return (float)EngineLoop._time; } }
-		public static double timeAsDouble { get { return EngineLoop._time; } }
-		public static float unscaledTime { get { return (float)EngineLoop._unscaledTime; } }
 		public static float deltaTime { get { return EngineLoop._deltaTime; } }
 		public static float unscaledDeltaTime { get { return EngineLoop._unscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return EngineLoop._deltaTime; } }
 		public static float realtimeSinceStartup { get { return (float)EngineLoop.Realtime; } }
-		public static float timeSinceLevelLoad { get { return (float)EngineLoop._time; } }
 		public static int frameCount { get { return EngineLoop._frameCount; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return (float)EngineLoop._time; } }
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
 		public static float timeScale

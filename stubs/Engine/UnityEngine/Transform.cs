@@ -18,8 +18,6 @@ namespace UnityEngine
 		{
 		}
 
-		public bool hasChanged { get; set; }
-
 		#region tree
 
 		public Transform parent
@@ -66,7 +64,6 @@ namespace UnityEngine
 				Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
 				_localScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
 			}
-			hasChanged = true;
 			bool nowActive = gameObject.activeInHierarchy;
 			if (wasActive != nowActive)
 				Lifecycle.PropagateActive(gameObject, nowActive);
@@ -97,21 +94,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform FindChild(string n)
-		{
-			return Find(n);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-			{
-				if (t == parent)
-					return true;
-			}
-			return false;
-		}
-
 		public int GetSiblingIndex()
 		{
 			return _parent == null ? 0 : _parent._children.IndexOf(this);
@@ -135,12 +117,6 @@ namespace UnityEngine
 			SetSiblingIndex(int.MaxValue);
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in _children.ToArray())
-				child.SetParent(null);
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return _children.ToList().GetEnumerator();
@@ -153,19 +129,19 @@ namespace UnityEngine
 		public Vector3 localPosition
 		{
 			get { return _localPosition; }
-			set { _localPosition = value; hasChanged = true; }
+			set { _localPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return _localRotation; }
-			set { _localRotation = value; hasChanged = true; }
+			set { _localRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return _localScale; }
-			set { _localScale = value; hasChanged = true; }
+			set { _localScale = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -197,37 +173,10 @@ namespace UnityEngine
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.rotation = rotation;
-			this.position = position;
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = _localRotation * Vector3.Scale(_localScale, point) + _localPosition;
 			return _parent == null ? p : _parent.TransformPoint(p);
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 point)
@@ -237,83 +186,7 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, _localScale.x), Div(p.y, _localScale.y), Div(p.z, _localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			return TransformPoint(vector) - TransformPoint(Vector3.zero);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-				localRotation = _localRotation * q;
-			else
-				rotation = q * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self)
-				localRotation = _localRotation * q;
-			else
-				rotation = q * rotation;
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 dir = worldPosition - position;
-			if (dir != Vector3.zero)
-				rotation = Quaternion.LookRotation(dir);
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
-		}
-
 		#endregion
-	}
-
-	public enum Space
-	{
-		World,
-		Self,
 	}
 
 	public class UnityException : Exception

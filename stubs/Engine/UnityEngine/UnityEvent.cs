@@ -7,7 +7,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -28,11 +27,6 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners()
 		{
 			_listeners.Clear();
-		}
-
-		public int GetPersistentEventCount()
-		{
-			return 0;
 		}
 
 		// Listeners in the order they were added; one added or removed during a call takes effect next time.

@@ -1,4 +1,4 @@
-// Stand-in for the engine's vector types: UnityEngine.Vector2, Vector3, Vector4, Vector2Int, Vector3Int.
+// Stand-in for the engine's vector types: UnityEngine.Vector2, Vector3, Vector4, Vector2Int.
 using System;
 
 namespace UnityEngine
@@ -29,8 +29,6 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 down { get { return new Vector2(0f, -1f); } }
-		public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
@@ -45,47 +43,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
-		public void Set(float newX, float newY)
-		{
-			x = newX;
-			y = newY;
-		}
-
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-		public static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y)); }
-		public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y)); }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-
-		public static float Angle(Vector2 from, Vector2 to)
-		{
-			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-		}
-
-		public static float SignedAngle(Vector2 from, Vector2 to)
-		{
-			return Angle(from, to) * Math.Sign(from.x * to.y - from.y * to.x);
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-		{
-			Vector2 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-		{
-			return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -143,11 +103,8 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -161,58 +118,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
-		public void Set(float newX, float newY, float newZ)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
-
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Magnitude(Vector3 v) { return v.magnitude; }
-		public static Vector3 Normalize(Vector3 v) { return v.normalized; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
-		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) { return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
-		public static Vector3 Project(Vector3 v, Vector3 onNormal)
-		{
-			float sqr = Dot(onNormal, onNormal);
-			return sqr < 1e-15f ? zero : onNormal * (Dot(v, onNormal) / sqr);
-		}
-
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-		}
-
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float angle = Angle(from, to);
-			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-		}
-
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -246,15 +157,9 @@ namespace UnityEngine
 		}
 
 		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-		public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
 
-		public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w); }
-		public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
-		public static Vector4 operator *(Vector4 a, float d) { return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d); }
 		public static bool operator ==(Vector4 a, Vector4 b) { return a.Equals(b); }
 		public static bool operator !=(Vector4 a, Vector4 b) { return !a.Equals(b); }
-		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
-		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
 
 		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Vector4 v && Equals(v); }
@@ -275,19 +180,7 @@ namespace UnityEngine
 		}
 
 		public static Vector2Int zero { get { return new Vector2Int(0, 0); } }
-		public static Vector2Int one { get { return new Vector2Int(1, 1); } }
-		public static Vector2Int up { get { return new Vector2Int(0, 1); } }
-		public static Vector2Int down { get { return new Vector2Int(0, -1); } }
-		public static Vector2Int left { get { return new Vector2Int(-1, 0); } }
-		public static Vector2Int right { get { return new Vector2Int(1, 0); } }
 
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-		public int sqrMagnitude { get { return x * x + y * y; } }
-
-		public static float Distance(Vector2Int a, Vector2Int b) { return (a - b).magnitude; }
-		public static Vector2Int operator +(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x + b.x, a.y + b.y); }
-		public static Vector2Int operator -(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x - b.x, a.y - b.y); }
-		public static Vector2Int operator *(Vector2Int a, int d) { return new Vector2Int(a.x * d, a.y * d); }
 		public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
 		public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
 		public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
@@ -296,34 +189,5 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Vector2Int v && Equals(v); }
 		public override int GetHashCode() { return x ^ (y << 2); }
 		public override string ToString() { return string.Format("({0}, {1})", x, y); }
-	}
-
-	[Serializable]
-	public struct Vector3Int : IEquatable<Vector3Int>
-	{
-		public int x;
-		public int y;
-		public int z;
-
-		public Vector3Int(int x, int y, int z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
-
-		public static Vector3Int zero { get { return new Vector3Int(0, 0, 0); } }
-		public static Vector3Int one { get { return new Vector3Int(1, 1, 1); } }
-
-		public static Vector3Int operator +(Vector3Int a, Vector3Int b) { return new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z); }
-		public static Vector3Int operator -(Vector3Int a, Vector3Int b) { return new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static bool operator ==(Vector3Int a, Vector3Int b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
-		public static bool operator !=(Vector3Int a, Vector3Int b) { return !(a == b); }
-		public static implicit operator Vector3(Vector3Int v) { return new Vector3(v.x, v.y, v.z); }
-
-		public bool Equals(Vector3Int other) { return this == other; }
-		public override bool Equals(object other) { return other is Vector3Int v && Equals(v); }
-		public override int GetHashCode() { return x ^ (y << 2) ^ (z >> 2); }
-		public override string ToString() { return string.Format("({0}, {1}, {2})", x, y, z); }
 	}
 }
