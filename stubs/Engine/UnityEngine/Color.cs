@@ -28,6 +28,12 @@ namespace UnityEngine
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
+		public static Color Lerp(Color x, Color y, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
+		}
+
 		public static bool operator ==(Color x, Color y) { return x.Equals(y); }
 		public static bool operator !=(Color x, Color y) { return !x.Equals(y); }
 

@@ -83,10 +83,16 @@ namespace UnityEngine
 		public Vector3 GetPosition(int index) { return _positions[index]; }
 	}
 
-	// Plays nothing; keeps its clip, volume and whether it is playing.
+	// Plays nothing; keeps its clip, volume and whether it is playing, and the clips played once over it.
 	public sealed class AudioSource : Behaviour
 	{
+		readonly System.Collections.Generic.List<AudioClip> _playedOnce = new System.Collections.Generic.List<AudioClip>();
 		bool _playing;
+
+		public System.Collections.Generic.IReadOnlyList<AudioClip> playedOnce
+		{
+			get { return _playedOnce; }
+		}
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
@@ -100,5 +106,6 @@ namespace UnityEngine
 
 		public void Play() { _playing = clip != null; }
 		public void Stop() { _playing = false; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { _playedOnce.Add(clip); }
 	}
 }

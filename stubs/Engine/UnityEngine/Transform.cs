@@ -173,6 +173,12 @@ namespace UnityEngine
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
 		}
 
+		// Turns by the Euler angles (degrees) about the object's own axes.
+		public void Rotate(float xAngle, float yAngle, float zAngle)
+		{
+			localRotation = _localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
+		}
+
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = _localRotation * Vector3.Scale(_localScale, point) + _localPosition;
