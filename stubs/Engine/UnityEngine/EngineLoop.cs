@@ -1,6 +1,7 @@
 // Part of the engine stand-in: the frame loop that the engine would run. A host (the example program, a test)
-// calls Step/Run/RunUntil; each frame starts new scripts, calls Update, advances coroutines, calls LateUpdate,
-// runs end-of-frame coroutines and carries out the destroys that are due. Time follows this loop's clock.
+// calls Step/Run/RunUntil; each frame starts new scripts, calls FixedUpdate (once per fixed step passed) and Update,
+// advances coroutines, calls LateUpdate, runs end-of-frame coroutines and carries out the destroys that are due.
+// Time follows this loop's clock.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -30,6 +31,7 @@ namespace UnityEngine
 		internal static float _unscaledDeltaTime;
 		internal static int _frameCount;
 		internal static float _timeScale = 1f;
+		static double _fixedAccumulator;
 
 		public static int frameCount
 		{
@@ -55,6 +57,14 @@ namespace UnityEngine
 					mb._started = true;
 					Messages.Call(mb, "Start");
 				}
+			}
+
+			// FixedUpdate once per fixed step (Time.fixedDeltaTime) of the loop's clock that has passed.
+			_fixedAccumulator += _deltaTime;
+			while (_fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
+			{
+				_fixedAccumulator -= Time.fixedDeltaTime;
+				CallAll("FixedUpdate");
 			}
 
 			CallAll("Update");
@@ -98,6 +108,7 @@ namespace UnityEngine
 			_deltaTime = _unscaledDeltaTime = 0;
 			_frameCount = 0;
 			_timeScale = 1f;
+			_fixedAccumulator = 0;
 			_lastFrameWall = _wall.Elapsed.TotalSeconds;
 			_realtimeBase = _lastFrameWall;
 			PlayerPrefs.ResetCache();

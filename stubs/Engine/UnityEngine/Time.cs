@@ -9,6 +9,7 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return (float)EngineLoop.Realtime; } }
 		public static int frameCount { get { return EngineLoop._frameCount; } }
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		public static float timeScale
 		{
