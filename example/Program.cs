@@ -1,0 +1,178 @@
+// The start of the game where Unity would load it: creates the loading scene's ZLoadingManager, runs the engine
+// stand-in's frame loop, prints what is shown after each step and reads typed lines:
+//   press <path>          press the button at <path> (as printed)
+//   type <path> <text>    type into the input field at <path>
+//   swipe <up|down|left|right>
+//   wait <frames>         run that many frames
+//   quit
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using JalriNor.Global;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace FenriNo.Example
+{
+	public static class Program
+	{
+		const int SettledFrames = 30;
+		const int MaxFrames = 60 * 60;
+
+		public static int Main(string[] args)
+		{
+			// The loading scene's entry, by name while it is not yet in the build.
+			System.Type loadingManager = System.Type.GetType("FenriNo.AppLogic.Loading.ZLoadingManager, FenriNo");
+			if (loadingManager == null)
+			{
+				Console.WriteLine("ZLoadingManager is not built yet");
+				return 1;
+			}
+			new GameObject("loading_scene").AddComponent(loadingManager);
+			string shown = RunUntilSettled(null);
+			Console.WriteLine(shown);
+
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0)
+					continue;
+				Console.WriteLine("> " + line);
+				string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+				string error = null;
+				switch (words[0])
+				{
+					case "quit":
+						return 0;
+					case "wait":
+						int frames;
+						EngineLoop.Run(words.Length > 1 && int.TryParse(words[1], out frames) ? frames : SettledFrames);
+						break;
+					case "press":
+						error = words.Length > 1 ? Press(words[1]) : "press <path>";
+						break;
+					case "type":
+						error = words.Length > 2 ? Type(words[1], words[2]) : "type <path> <text>";
+						break;
+					case "swipe":
+						error = words.Length > 1 ? Swipe(words[1]) : "swipe <up|down|left|right>";
+						break;
+					default:
+						error = "commands: press <path>, type <path> <text>, swipe <direction>, wait <frames>, quit";
+						break;
+				}
+				if (error != null)
+					Console.WriteLine("! " + error);
+				string now = RunUntilSettled(shown);
+				Console.WriteLine(now);
+				shown = now;
+			}
+			return 0;
+		}
+
+		// Runs frames until what is shown has stayed the same for a while.
+		static string RunUntilSettled(string before)
+		{
+			string last = Describe();
+			int same = 0;
+			for (int i = 0; i < MaxFrames && same < SettledFrames; i++)
+			{
+				EngineLoop.Step();
+				string now = Describe();
+				same = now == last ? same + 1 : 0;
+				last = now;
+			}
+			return last;
+		}
+
+		static IEnumerable<ZUiBaseWidget> ShownViews()
+		{
+			ZUiManager ui = UnityEngine.Object.FindObjectOfType<ZUiManager>();
+			if (ui == null)
+				return Enumerable.Empty<ZUiBaseWidget>();
+			return new[] { ui.shownScreen }.Concat(ui.shownPopups).Concat(ui.shownFrames).Where(w => w != null);
+		}
+
+		static string Describe()
+		{
+			StringBuilder text = new StringBuilder();
+			ZUiManager ui = UnityEngine.Object.FindObjectOfType<ZUiManager>();
+			if (ui == null)
+				return "(nothing shown)";
+			Describe(text, "screen", ui.shownScreen == null ? new ZUiBaseWidget[0] : new[] { ui.shownScreen });
+			Describe(text, "popup", ui.shownPopups);
+			Describe(text, "frame", ui.shownFrames);
+			return text.Length == 0 ? "(nothing shown)" : text.ToString().TrimEnd();
+		}
+
+		static void Describe(StringBuilder text, string kind, IEnumerable<ZUiBaseWidget> views)
+		{
+			foreach (ZUiBaseWidget view in views)
+			{
+				text.AppendLine(kind + " " + view.uiName);
+				Describe(text, view.transform, view.uiName);
+			}
+		}
+
+		static void Describe(StringBuilder text, Transform node, string path)
+		{
+			foreach (Text label in node.GetComponents<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+				text.AppendLine("  " + path + ": \"" + label.text + "\"");
+			if (node.GetComponent<InputField>() != null)
+				text.AppendLine("  [input] " + path + " = \"" + node.GetComponent<InputField>().text + "\"");
+			if (node.GetComponent<Button>() != null)
+				text.AppendLine("  [button] " + path + (node.GetComponent<Button>().interactable ? "" : " (disabled)"));
+			for (int i = 0; i < node.childCount; i++)
+			{
+				Transform child = node.GetChild(i);
+				if (child.gameObject.activeSelf)
+					Describe(text, child, path + "/" + child.name);
+			}
+		}
+
+		// A shown view's node by its printed path: the view's name, then the names of the children.
+		static Transform Find(string path)
+		{
+			foreach (ZUiBaseWidget view in ShownViews().Reverse())
+			{
+				if (path == view.uiName)
+					return view.transform;
+				if (path.StartsWith(view.uiName + "/"))
+				{
+					Transform found = view.transform.Find(path.Substring(view.uiName.Length + 1));
+					if (found != null && found.gameObject.activeInHierarchy)
+						return found;
+				}
+			}
+			return null;
+		}
+
+		static string Press(string path)
+		{
+			Button button = Find(path) != null ? Find(path).GetComponent<Button>() : null;
+			if (button == null)
+				return "no button at " + path;
+			if (!button.interactable)
+				return "the button is disabled";
+			button.onClick.Invoke();
+			return null;
+		}
+
+		static string Type(string path, string value)
+		{
+			InputField input = Find(path) != null ? Find(path).GetComponent<InputField>() : null;
+			if (input == null)
+				return "no input field at " + path;
+			input.text = value;
+			input.onEndEdit.Invoke(value);
+			return null;
+		}
+
+		static string Swipe(string direction)
+		{
+			return "swipes are not joined yet";
+		}
+	}
+}
