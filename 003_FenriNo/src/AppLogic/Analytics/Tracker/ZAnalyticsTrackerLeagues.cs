@@ -3,7 +3,7 @@ using System.Linq;
 using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.AppLogic.League.Server;
 using FenriNo.AppLogic.League.Server.Profile;
-using FenriNo.Gameplay.Controller;
+using FenriNo.Common.Messaging;
 using FenriNo.Profile;
 using FenriNo.Profile.Core.Events;
 using FenriNo.Skeleton.Events;
@@ -40,9 +40,9 @@ namespace FenriNo.AppLogic.Analytics.Tracker
                 { typeof(ZProfileEventLeagueRewardsConsumed).FullName, TrackProfileEventLeagueRewardsConsumed }
             };
 
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLeagueUpdated>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLeaguePositionChanged>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.RegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeagueUpdated>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeaguePositionChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
 
             this.SubscribeEvent("profile_set", this.OnProfileInited);
 
@@ -61,9 +61,9 @@ namespace FenriNo.AppLogic.Analytics.Tracker
             _eventHolder.Clear();
             _handlers.Clear();
 
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLeagueUpdated>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLeaguePositionChanged>(this);
-            ZNewGlob<ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>>.instance.UnRegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeagueUpdated>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeaguePositionChanged>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
 
             this.TryUnsubscribeEvent("profile_set", this.OnProfileInited);
             this.TryUnsubscribeEvent("logout", this.OnProfileLogout);

@@ -11,8 +11,6 @@ namespace JalriNor.Network.Client
 	using Common.Serialization;
 	using Common.Serialization.Json;
 
-	using Data;
-
 	using DotNet;
 
 	using Global;
@@ -321,7 +319,7 @@ namespace JalriNor.Network.Client
 
 			if(_socketConnectionThread != null && _socketConnectionThread.IsAlive)
 			{
-				_socketConnectionThread.Abort();
+				_socketConnectionThread.Interrupt();
 				_socketConnectionThread = null;
 			}
 		}
