@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input: plain values that a host sets (touches, whether a key is held).
+// Stand-in for UnityEngine.Input: plain values that a host sets. The host gives the touches of the coming frames with
+// SetTouches (a swipe is a Began touch, Moved touches along the way and an Ended one, one per frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +17,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -26,10 +26,8 @@ namespace UnityEngine
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
-		// Whether a key or mouse button is held, as a host sets it.
+		// Whether a key or mouse button is held, as the host sets it.
 		public static bool anyKey { get; set; }
-
-		public static Vector3 mousePosition { get; set; }
 
 		public static int touchCount
 		{
@@ -41,7 +39,6 @@ namespace UnityEngine
 			return _touches[index];
 		}
 
-		// For a host: the touches of the coming frames.
 		public static void SetTouches(params Touch[] touches)
 		{
 			_touches.Clear();
@@ -51,8 +48,8 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			_touches.Clear();
-			anyKey = false;
 			multiTouchEnabled = true;
+			anyKey = false;
 		}
 	}
 }
