@@ -124,11 +124,13 @@ namespace JalriNor.Network.Client
 
 		public override IEnumerator Connect()
 		{
-			// An Open socket returns at once. Otherwise it polls ReadyState each step until the
-			// socket leaves Connecting.
+			// An Open socket returns at once. Otherwise it connects, blocking the calling thread (the
+			// transport's connection thread; the websocket's own asynchronous connect is not
+			// supported on this runtime), and polls ReadyState each step until the socket leaves
+			// Connecting.
 			if(state == ZWebSocketState.Closed || state == ZWebSocketState.Connecting)
 			{
-				_webSocket.ConnectAsync();
+				_webSocket.Connect();
 
 				while(_webSocket.ReadyState == WebSocketSharp.WebSocketState.Connecting)
 				{
