@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
+using GameServer;
 using JalriNor.Global;
 using JalriNor.Network.Client;
 using JalriNor.Network.Common.Protocol.Connection;
@@ -19,7 +20,7 @@ namespace FenriNo.Tests.Network
         [Fact]
         public void LocalTransportAnswersARequestFromItsPredefinedInput()
         {
-            EngineLoop.Reset();
+            Begin();
             var transport = CreateTransport<ZNetworkLocalTransport>(predefinedInput =>
             {
                 AddInput<ZNetworkMessageScriptObject>(predefinedInput, "server_connect_response",
@@ -41,7 +42,7 @@ namespace FenriNo.Tests.Network
         [Fact]
         public void NetworkJobWaitsForTheConnectionBeforeItsRequestGoesOut()
         {
-            EngineLoop.Reset();
+            Begin();
             var transport = CreateTransport<ZNetworkLocalTransport>(predefinedInput =>
             {
                 AddInput<ZNetworkMessageScriptObject>(predefinedInput, "server_connect_response",
@@ -58,6 +59,76 @@ namespace FenriNo.Tests.Network
 
             Assert.True(job.ans.isSuccessful);
             Assert.True(job.ans.innerAns.response.ansCode == ZServerCheckAppVersionResponse.AnsCode.playable);
+        }
+
+        [Fact]
+        public void ReconnectServiceRecoversTheSessionAfterTheConnectionDrops()
+        {
+            var server = StartServer();
+            try
+            {
+                Begin();
+                new GameObject("session_recovery").AddComponent<ZNetworkReconnectService>();
+                bool hasToken = false, restored = false;
+                var listener = new object();
+                listener.SubscribeEvent("network_session_token_got", context => hasToken = true);
+                listener.SubscribeEvent("network_session_restored_successfully", context => restored = true);
+
+                var network = ZNewGlob<ZConfigManager>.instance.GetConfig("network");
+                network.SetupValue(string.Format("ws://127.0.0.1:{0}/", server.port), "server_url");
+                network.SetupValue(1, "ping_timeout");
+                network.SetupValue(1, "ping_receive_delay");
+                var transport = CreateTransport<ZNetworkSocketTransport>(null);
+                Assert.True(EngineLoop.RunUntil(() => hasToken, _maxFrames));
+
+                server.DropConnections();
+
+                Assert.True(EngineLoop.RunUntil(() => restored, _maxFrames));
+                Assert.True(transport.isConnected);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        /// <summary>
+        /// A fresh engine loop whose frames take their wall time, so network answers arrive in time.
+        /// </summary>
+        private static void Begin()
+        {
+            EngineLoop.Reset();
+            EngineLoop.paced = true;
+        }
+
+        private static ZGameServer StartServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var server = new ZGameServer(port);
+            server.Start();
+            return server;
+        }
+
+        /// <summary>
+        /// Destroying the transport ends its connection thread before the server goes.
+        /// </summary>
+        private static void Stop(ZGameServer server)
+        {
+            EngineLoop.Reset();
+            server.Dispose();
+        }
+
+        private static ZNetworkSocketTransport ConnectSocketTransport(int port)
+        {
+            Begin();
+            ZNewGlob<ZConfigManager>.instance.GetConfig("network").SetupValue(string.Format("ws://127.0.0.1:{0}/", port), "server_url");
+            var transport = CreateTransport<ZNetworkSocketTransport>(null);
+            Assert.True(EngineLoop.RunUntil(() => transport.isConnected, _maxFrames));
+            return transport;
         }
 
         /// <summary>

@@ -1,0 +1,256 @@
+// Stands in for the game's server, which is not rebuilt. Listens on 127.0.0.1 and answers each
+// request from what earlier requests stored (profiles by id, saved profiles, leaderboard entries,
+// session tokens), from its clock, and from the settings data that ships with the game.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
+using FenriNo.AppLogic.Time.Common.Protocol.V1;
+using JalriNor.Network.Common.Protocol;
+using JalriNor.Network.Common.Protocol.Connection;
+using JalriNor.Network.Common.Protocol.General;
+using JalriNor.Network.Service.PurchaseVerification.Common.Protocol.V1;
+using JalriNor.Network.Service.SessionRecovery.Common.Protocol.V1;
+using WebSocketSharp.Server;
+
+namespace GameServer
+{
+    public class ZGameServer : IDisposable
+    {
+        public class Session
+        {
+            public string token;
+            public string profileId;
+        }
+
+        private const string _servicePath = "/";
+
+        private readonly object _lock = new object();
+
+        private readonly WebSocketServer _webSocketServer;
+
+        private readonly Dictionary<string, object> _profiles = new Dictionary<string, object>();
+
+        private readonly Dictionary<string, ZLeaderboardUserInfo> _leaderboard = new Dictionary<string, ZLeaderboardUserInfo>();
+
+        private readonly Dictionary<string, Session> _sessionsByToken = new Dictionary<string, Session>();
+
+        public int port { get; private set; }
+
+        /// <summary>
+        /// Every type a request or answer may carry: the protocol messages and the profile events
+        /// that saved snapshots hold.
+        /// </summary>
+        public List<Type> messageTypes { get; private set; }
+
+        public ZGameServer(int port)
+        {
+            this.port = port;
+            messageTypes = ZProtocolsUtility.GetMessageTypes().ToList();
+
+            _webSocketServer = new WebSocketServer(IPAddress.Loopback, port);
+            _webSocketServer.AddWebSocketService(_servicePath, () => new ZGameServerConnection(this));
+        }
+
+        /// <summary>
+        /// The port of the server url in the network config that ships with the game.
+        /// </summary>
+        public static int ReadConfiguredPort()
+        {
+            return new Uri(ZGameServerData.ReadServerUrl()).Port;
+        }
+
+        public void Start()
+        {
+            _webSocketServer.Start();
+        }
+
+        public void Stop()
+        {
+            if (_webSocketServer.IsListening)
+            {
+                _webSocketServer.Stop();
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        /// <summary>
+        /// Closes every open connection; what the server stored stays, so a client can recover its
+        /// session on the next connection.
+        /// </summary>
+        public void DropConnections()
+        {
+            var sessions = _webSocketServer.WebSocketServices[_servicePath].Sessions;
+            foreach (var id in sessions.ActiveIDs.ToList())
+            {
+                sessions.CloseSession(id);
+            }
+        }
+
+        /// <summary>
+        /// The answer to one request, carrying the request's transaction id, or null for a message
+        /// that wants no answer.
+        /// </summary>
+        public object Answer(object request, ZGameServerConnection connection)
+        {
+            ZProtocolMessage answer;
+            lock (_lock)
+            {
+                answer = Compute(request, connection);
+            }
+            if (answer != null)
+            {
+                answer.transactionId = ((ZProtocolMessage)request).transactionId;
+            }
+            return answer;
+        }
+
+        private ZProtocolMessage Compute(object request, ZGameServerConnection connection)
+        {
+            if (request is ZClientConnectRequest) return Connect((ZClientConnectRequest)request, connection);
+            if (request is ZClientGetSessionTokenRequest) return GetSessionToken(connection);
+            if (request is ZClientTryRecoverSessionRequest) return TryRecoverSession((ZClientTryRecoverSessionRequest)request, connection);
+            if (request is ZClientSyncTimeRequest) return SyncTime((ZClientSyncTimeRequest)request);
+            if (request is ZClientPutRequest) return PutLeaderboard((ZClientPutRequest)request);
+            if (request is ZClientListRequest) return ListLeaderboard((ZClientListRequest)request);
+            if (request is ZClientPurchaseVerificationRequest) return VerifyPurchase((ZClientPurchaseVerificationRequest)request);
+            if (request is ZProtocolNotification) return null;
+
+            return new ZServerErrorNotification
+            {
+                responseAnsCode = ZServerErrorNotification.AnsCode.wrongMessageReceived,
+                errorMessage = string.Format("{0} is not a request this server answers", request.GetType().Name)
+            };
+        }
+
+        private ZProtocolMessage Connect(ZClientConnectRequest request, ZGameServerConnection connection)
+        {
+            var known = ZProtocolsUtility.protocols.ToList();
+            var unknown = request.protocols.Where(protocol => !known.Contains(protocol)).ToList();
+            if (unknown.Count > 0)
+            {
+                return new ZServerConnectResponse
+                {
+                    ansCode = ZServerConnectResponse.AnsCode.wrongParameters,
+                    errorMessage = "unknown protocols: " + string.Join(", ", unknown)
+                };
+            }
+
+            connection.session = new Session();
+            return new ZServerConnectResponse { ansCode = ZServerConnectResponse.AnsCode.ok, sessionId = connection.connectionId };
+        }
+
+        private ZProtocolMessage GetSessionToken(ZGameServerConnection connection)
+        {
+            return new ZServerGetSessionTokenResponse { ansCode = ZSimpleAnsCode.ok, sessionToken = NewToken(SessionOf(connection)) };
+        }
+
+        /// <summary>
+        /// A known token hands its session (with the profile logged in on it) to this connection;
+        /// either way the connection's session gets a fresh token.
+        /// </summary>
+        private ZProtocolMessage TryRecoverSession(ZClientTryRecoverSessionRequest request, ZGameServerConnection connection)
+        {
+            if (string.IsNullOrEmpty(request.sessionToken))
+            {
+                return new ZServerTryRecoverSessionResponse
+                {
+                    ansCode = ZServerTryRecoverSessionResponse.AnsCode.wrongParameters,
+                    updatedSessionToken = NewToken(SessionOf(connection))
+                };
+            }
+
+            Session recovered;
+            var code = ZServerTryRecoverSessionResponse.AnsCode.recoveringFailed;
+            if (_sessionsByToken.TryGetValue(request.sessionToken, out recovered))
+            {
+                connection.session = recovered;
+                code = ZServerTryRecoverSessionResponse.AnsCode.recoveredSuccessfully;
+            }
+
+            return new ZServerTryRecoverSessionResponse { ansCode = code, updatedSessionToken = NewToken(SessionOf(connection)) };
+        }
+
+        private ZProtocolMessage SyncTime(ZClientSyncTimeRequest request)
+        {
+            return new ZServerSyncTimeResponse
+            {
+                ansCode = ZSimpleAnsCode.ok,
+                clientTime = request.clientTime,
+                serverTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
+            };
+        }
+
+
+
+
+
+        private ZProtocolMessage PutLeaderboard(ZClientPutRequest request)
+        {
+            if (request.userInfo == null || string.IsNullOrEmpty(request.userInfo.userId) || !_profiles.ContainsKey(request.userInfo.userId))
+            {
+                return new ZServerPutResponse { ansCode = ZServerPutResponse.AnsCode.forbiddenRequest, errorMessage = "unknown player" };
+            }
+            _leaderboard[request.userInfo.userId] = request.userInfo;
+            return new ZServerPutResponse { ansCode = ZServerPutResponse.AnsCode.ok };
+        }
+
+        /// <summary>
+        /// Entries ordered by power, then level, at most limit of them (all when limit is not
+        /// positive).
+        /// </summary>
+        private ZProtocolMessage ListLeaderboard(ZClientListRequest request)
+        {
+            IEnumerable<ZLeaderboardUserInfo> entries = _leaderboard.Values
+                .OrderByDescending(entry => entry.power)
+                .ThenByDescending(entry => entry.userLevel);
+            if (request.limit > 0)
+            {
+                entries = entries.Take(request.limit);
+            }
+            return new ZServerListResponse { ansCode = ZServerListResponse.AnsCode.ok, results = entries.ToList() };
+        }
+
+        /// <summary>
+        /// No store can be asked from here, so a well-formed receipt is never confirmed.
+        /// </summary>
+        private ZProtocolMessage VerifyPurchase(ZClientPurchaseVerificationRequest request)
+        {
+            bool wellFormed = request.purchase != null && !string.IsNullOrEmpty(request.purchase.receipt) && !string.IsNullOrEmpty(request.purchase.productId);
+            return new ZServerPurchaseVerificationResponse
+            {
+                ansCode = wellFormed ? ZServerPurchaseVerificationResponse.AnsCode.cannotBeVerified : ZServerPurchaseVerificationResponse.AnsCode.wrongParameters
+            };
+        }
+
+
+
+        private Session SessionOf(ZGameServerConnection connection)
+        {
+            if (connection.session == null)
+            {
+                connection.session = new Session();
+            }
+            return connection.session;
+        }
+
+        /// <summary>
+        /// Gives the session a fresh token; its old token recovers nothing any more.
+        /// </summary>
+        private string NewToken(Session session)
+        {
+            if (session.token != null)
+            {
+                _sessionsByToken.Remove(session.token);
+            }
+            session.token = Guid.NewGuid().ToString("N");
+            _sessionsByToken[session.token] = session;
+            return session.token;
+        }
+    }
+}
