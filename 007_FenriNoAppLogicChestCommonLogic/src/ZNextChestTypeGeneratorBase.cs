@@ -1,7 +1,6 @@
 using System;
 using FenriNo.AppLogic.Chest.Common.Settings;
 using FenriNo.AppLogic.Profile.Common;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Chest.Common.Logic
 {

@@ -25,7 +25,6 @@ using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Defence.Common;
 using FenriNo.AppLogic.Upgrade.Common;
 using FenriNo.AppLogic.League.Common;
-using FenriNo.AppLogic.Common;
 using FenriNo.AppLogic.Ritual.Common;
 using FenriNo.AppLogic.Dungeon.Common;
 using FenriNo.AppLogic.Chest.Common;

@@ -23,7 +23,7 @@ namespace FenriNo.AppLogic.Profile.Common
     /// construction in the constructor and a line in Clone, or it is left null or lost in a copy.
     /// </summary>
     [Serializable]
-    public class ZProfileData : JalriNor.Network.Service.Profile.Common.ZProfile, ICloneable
+    public class ZProfileData : FenriNo.Profile.Data.ZProfileDataBase, ICloneable
     {
         //---Data sub-structures  
         public ZProfileDataUser                   user;

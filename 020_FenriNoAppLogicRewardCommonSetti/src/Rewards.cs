@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Profile.Common;
 
-using FenriNo.Common.Util;
+using JalriNor.Collections;
 using FenriNo.Settings.Core;
 
 namespace FenriNo.AppLogic.Reward.Common.Settings

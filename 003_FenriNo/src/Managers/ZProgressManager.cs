@@ -3,7 +3,7 @@ using UnityEngine;
 using FenriNo.Profile;
 using FenriNo.Common.Settings.Profile;
 using FenriNo.Common.Messaging;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Profile.Events;
 using FenriNo.Settings.Store;
 using FenriNo.Skeleton.Events;

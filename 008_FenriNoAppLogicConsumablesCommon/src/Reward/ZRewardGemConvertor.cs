@@ -1,5 +1,4 @@
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Consumables.Common.Reward
 {

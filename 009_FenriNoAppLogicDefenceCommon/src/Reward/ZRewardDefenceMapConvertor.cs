@@ -1,6 +1,5 @@
 using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.Settings.Core;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Defence.Common.Reward
 {

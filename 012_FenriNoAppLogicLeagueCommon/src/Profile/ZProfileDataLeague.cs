@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using FenriNo.Common.Core;
-using FenriNo.Common.Core.Ext;
 using FenriNo.AppLogic.League.Common.Settings;
 
 namespace FenriNo.AppLogic.League.Common.Profile {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using FenriNo.AppLogic.Common;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Offer.Common.Settings;
 

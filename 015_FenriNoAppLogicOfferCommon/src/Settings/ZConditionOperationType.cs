@@ -1,4 +1,3 @@
-using FenriNo.AppLogic.Common;
 using FenriNo.AppLogic.Settings.Common;
 
 namespace FenriNo.AppLogic.Offer.Common.Settings

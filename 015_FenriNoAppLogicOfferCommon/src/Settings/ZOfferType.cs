@@ -1,6 +1,5 @@
 using System;
 
-using FenriNo.AppLogic.Common;
 using FenriNo.AppLogic.Settings.Common;
 
 namespace FenriNo.AppLogic.Offer.Common.Settings

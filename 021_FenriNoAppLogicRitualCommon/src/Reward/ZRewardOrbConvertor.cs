@@ -1,7 +1,6 @@
 using System;
 
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Ritual.Common.Reward
 {

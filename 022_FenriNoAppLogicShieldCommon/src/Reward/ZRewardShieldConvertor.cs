@@ -1,6 +1,5 @@
 using System;
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Shield.Common.Reward
 {

@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using FenriNo.AppLogic.Common;
 using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.Tutorial.Common.Profile {

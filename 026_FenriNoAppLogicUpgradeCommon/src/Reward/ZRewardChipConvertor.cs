@@ -1,7 +1,6 @@
 using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Common.Settings.Ext;
-using FenriNo.Common.Util;
 using FenriNo.Settings.Core;
 
 

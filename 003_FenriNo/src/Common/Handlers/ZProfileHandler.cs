@@ -18,6 +18,8 @@ using FenriNo.AppLogic.Offer.Server.Profile;
 using FenriNo.AppLogic.Tutorial.Server.Profile;
 using FenriNo.AppLogic.Pve.Server.Profile;
 using FenriNo.AppLogic.User.Server.Profile;
+using FenriNo.AppLogic.Shield.Server.Profile;
+using ZProfileSystemProgress = FenriNo.AppLogic.Progress.Server.Profile.ZProfileSystemProgress;
 
 namespace FenriNo.Common.Handlers
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using FenriNo.Common.Core;
 using FenriNo.Common.Core.States;
 using FenriNo.Menu.Utils;
 using FenriNo.Skeleton.Events;

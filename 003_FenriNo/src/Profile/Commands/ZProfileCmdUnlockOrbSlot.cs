@@ -1,7 +1,7 @@
 namespace FenriNo.Profile.Commands
 {
     using System;
-    using Core.Commands;
+    using FenriNo.AppLogic.Profile.Common;
 
     /// <summary>
     /// Unlock orb slot profile command

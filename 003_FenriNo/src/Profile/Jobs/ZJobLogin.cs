@@ -6,7 +6,7 @@ using FenriNo.Menu.Common;
 using FenriNo.Menu.Jobs;
 using FenriNo.Menu.Popups;
 using FenriNo.Profile.Commands;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Profile.Events;
 using JalriNor;
 using JalriNor.Global;

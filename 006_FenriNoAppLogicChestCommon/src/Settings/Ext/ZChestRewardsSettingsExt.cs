@@ -1,7 +1,6 @@
 using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.AppLogic.Reward.Common.Settings.Ext;
 using System.Collections.Generic;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Chest.Common.Settings.Ext
 {

@@ -5,7 +5,7 @@ using FenriNo.AppLogic.League.Server;
 using FenriNo.AppLogic.League.Server.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.Profile;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using JalriNor.DotNet;

@@ -7,7 +7,6 @@ using FenriNo.AppLogic.Consumables.Common.Profile;
 using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.Common.Core;
 using FenriNo.Common.Messaging;
 using FenriNo.Profile;
 using FenriNo.Skeleton.Commands;

@@ -7,7 +7,7 @@ namespace FenriNo.AppLogic.Consumables.Client
 	using FenriNo.AppLogic.Consumables.Common.Profile;
 	using FenriNo.Gameplay.Controller;
 	using FenriNo.Profile.Client;
-	using FenriNo.Profile.Core.Events;
+	using FenriNo.AppLogic.Profile.Common;
 	using FenriNo.Skeleton.Commands;
 	using FenriNo.Skeleton.Events;
 	using FenriNo.Skeleton.Messages;

@@ -1,5 +1,4 @@
 using System;
-using FenriNo.AppLogic.Common;
 using FenriNo.AppLogic.Dungeon.Common.Settings;
 using FenriNo.AppLogic.Time.Client;
 using FenriNo.Common.Messaging;

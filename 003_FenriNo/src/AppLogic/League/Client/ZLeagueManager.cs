@@ -5,7 +5,6 @@ using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.AppLogic.League.Common.Settings;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.Common.Core;
 using FenriNo.Common.Managers;
 using FenriNo.Common.Messaging;
 using FenriNo.Menu.Jobs;

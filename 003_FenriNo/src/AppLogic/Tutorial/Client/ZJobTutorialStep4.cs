@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 using FenriNo.AppLogic.Offer.Common.Logic;
-using FenriNo.Common.Core;
 using FenriNo.Common.Jobs;
 using FenriNo.Common.Messaging;
 using FenriNo.Common.StateMachine;

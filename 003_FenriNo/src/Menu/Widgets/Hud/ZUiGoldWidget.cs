@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using FenriNo.Common.Core;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Utils;

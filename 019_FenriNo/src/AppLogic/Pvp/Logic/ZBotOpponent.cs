@@ -5,7 +5,6 @@ using FenriNo.AppLogic.Pvp.Common.Settings.Ext;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Gameplay;
 using FenriNo.Common.Settings.Gameplay;
-using FenriNo.Common.Util;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Ext.Gameplay;
 

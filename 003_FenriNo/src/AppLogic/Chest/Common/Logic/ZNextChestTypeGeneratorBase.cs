@@ -1,6 +1,6 @@
 using System;
 using FenriNo.AppLogic.Chest.Common.Settings;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using JalriNor.Model;
 
 namespace FenriNo.AppLogic.Chest.Common.Logic

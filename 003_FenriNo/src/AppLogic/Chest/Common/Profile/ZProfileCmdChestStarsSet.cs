@@ -1,7 +1,6 @@
 using System;
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Profile.Core.Commands;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.Chest.Common.Profile
 {

@@ -3,7 +3,7 @@ namespace FenriNo.AppLogic.Consumables.Common.Profile
 	using System;
 	using System.Collections.Generic;
 	using FenriNo.Common.Settings.Gameplay.PowerUp;
-	using FenriNo.Profile.Core.Commands;
+	using FenriNo.AppLogic.Profile.Common;
 
 	/// <summary>
 	/// Chips are counted per upgradable object key rather than as one shared balance.

@@ -3,7 +3,7 @@ namespace FenriNo.AppLogic.Consumables.Common.Profile
 	using System;
 	using System.Collections.Generic;
 	using FenriNo.Common.Settings.Gameplay.PowerUp;
-	using FenriNo.Profile.Core.Events;
+	using FenriNo.AppLogic.Profile.Common;
 
 	[Serializable]
 	public class ZProfileEventChipsChanged : ZProfileEvent

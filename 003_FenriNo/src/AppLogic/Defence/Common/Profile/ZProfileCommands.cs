@@ -3,7 +3,7 @@ namespace FenriNo.AppLogic.Defence.Common.Profile
 	using System;
 	using FenriNo.AppLogic.Defence.Common.Settings;
 	using FenriNo.AppLogic.Time.Common.Profile;
-	using FenriNo.Profile.Core.Commands;
+	using FenriNo.AppLogic.Profile.Common;
 
 	/// <summary>
 	/// Records a dungeon attack with its time and result.

@@ -1,5 +1,5 @@
 using System;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.Defence.Common.Profile {
 

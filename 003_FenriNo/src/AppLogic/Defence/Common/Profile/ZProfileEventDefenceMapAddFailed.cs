@@ -1,6 +1,6 @@
 using System;
 using FenriNo.AppLogic.Defence.Common.Settings;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.Defence.Common.Profile {
 

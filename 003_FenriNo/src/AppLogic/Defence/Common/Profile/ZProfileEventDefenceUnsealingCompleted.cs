@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FenriNo.AppLogic.Defence.Common.Settings;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.Defence.Common.Profile {
     

@@ -1,6 +1,6 @@
 using System;
 using FenriNo.AppLogic.League.Common.Settings;
-using FenriNo.Profile.Core.Commands;
+using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.League.Common.Profile {
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using FenriNo.AppLogic.League.Common.Settings;
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Profile.Core.Events;
+using FenriNo.AppLogic.Profile.Common;
 
 namespace FenriNo.AppLogic.League.Common.Profile {
 

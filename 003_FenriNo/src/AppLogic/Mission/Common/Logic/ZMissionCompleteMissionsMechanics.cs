@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FenriNo.AppLogic.Mission.Common.Profile;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FenriNo.AppLogic.Dungeon.Common.Profile;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 

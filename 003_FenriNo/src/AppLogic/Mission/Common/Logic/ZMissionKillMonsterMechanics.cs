@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FenriNo.Gameplay.Common.Events.Room.Object;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Settings.Gameplay.Dungeon;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;

@@ -1,6 +1,6 @@
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using System;

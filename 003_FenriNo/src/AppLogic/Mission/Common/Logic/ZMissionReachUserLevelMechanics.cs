@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Profile.Events;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;

@@ -1,5 +1,5 @@
 using FenriNo.Gameplay.Common.Events;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;

@@ -1,5 +1,5 @@
 using FenriNo.Common.Events;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using System;

@@ -22,7 +22,6 @@ using FenriNo.Common.Commands;
 using FenriNo.Common.Events;
 using FenriNo.Common.Messaging;
 using FenriNo.Common.Profile;
-using FenriNo.Common.Util;
 using FenriNo.Events;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Controller;

@@ -1,7 +1,7 @@
 namespace FenriNo.AppLogic.Ritual.Common.Profile
 {
     using System;
-    using FenriNo.Profile.Core.Commands;
+    using FenriNo.AppLogic.Profile.Common;
 
     /// <summary>
     /// Update melting profile command

@@ -1,7 +1,6 @@
 using FenriNo.AppLogic.Consumables.Common.Reward;
 using FenriNo.AppLogic.Consumables.Common.Settings.Ext;
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Util;
 
 namespace FenriNo.Gameplay.Common.Reward
 {

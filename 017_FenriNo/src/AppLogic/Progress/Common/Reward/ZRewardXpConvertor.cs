@@ -1,7 +1,6 @@
 using System;
 
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Util;
 using FenriNo.Settings.Core;
 
 namespace FenriNo.AppLogic.Progress.Common.Reward

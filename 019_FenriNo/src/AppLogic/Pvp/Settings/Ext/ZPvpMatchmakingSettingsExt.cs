@@ -1,5 +1,4 @@
 using FenriNo.AppLogic.Pvp.Common.Settings;
-using FenriNo.Common.Util;
 
 namespace FenriNo.AppLogic.Pvp.Settings.Ext
 {

@@ -8,7 +8,6 @@ using FenriNo.Settings.Ext.Gameplay.Dungeon.Room;
 
 using FenriNo.Settings.Mode;
 
-using FenriNo.Common.Util;
 using FenriNo.Common.Settings.Gameplay;
 
 namespace FenriNo.Settings.Ext.Gameplay.Dungeon.Room

@@ -1,0 +1,14 @@
+using FenriNo.AppLogic.Settings.Common;
+
+namespace FenriNo.AppLogic.Shop.Common.Settings
+{
+	[ZAttSettingsKeyClass]
+	public static class ZSettingsKey
+	{
+		[ZAttSettingsKeyMethod(typeof(ZShopItemTableSettings))]
+		public static string GetKeyForShopItems(object[] args = null)
+		{
+			return "shop_items";
+		}
+	}
+}
