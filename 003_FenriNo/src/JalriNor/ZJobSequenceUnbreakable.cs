@@ -5,21 +5,21 @@ using System.Linq;
 namespace JalriNor
 {
 	/// <summary>
-	/// Runs all its jobs one after another, whatever each answers. It succeeds when every job has
-	/// succeeded.
+	/// Runs jobs one after another, each whatever the one before answered: refreshes that must
+	/// follow an attempt even when it fails. Succeeds when every job did.
 	/// </summary>
-	public class ZJobSequenceUnbreakable : ZJobSimple<ZAnsSimple>
+	public class ZJobSequenceUnbreakable : ZJob<ZAnsSimple>
 	{
-		private List<ZIJob> _jobs;
+		private readonly ZIJob[] _jobs;
+		private ZIJob _runningJob;
 
 		public ZJobSequenceUnbreakable(params ZIJob[] jobs)
-			: this((IEnumerable<ZIJob>) jobs)
 		{
+			_jobs = jobs;
 		}
 
-		public ZJobSequenceUnbreakable(IEnumerable<ZIJob> jobs)
+		public ZJobSequenceUnbreakable(IEnumerable<ZIJob> jobs) : this(jobs.ToArray())
 		{
-			_jobs = jobs.Where(x => x != null).ToList();
 		}
 
 		protected override IEnumerator CoExecute()
@@ -27,7 +27,9 @@ namespace JalriNor
 			bool allSuccessful = true;
 			foreach (ZIJob job in _jobs)
 			{
+				_runningJob = job;
 				yield return ScheduleAndWaitJob(job);
+				_runningJob = null;
 				allSuccessful &= job.isSuccessful;
 			}
 
@@ -37,9 +39,10 @@ namespace JalriNor
 		protected override void DoForceFetch(ZAnsSimple forcedAns, ref ZIJob restoringJob)
 		{
 			StopAllCoroutines();
-			foreach (ZIJob job in _jobs)
+			if (_runningJob != null)
 			{
-				job.ForceFetch(forcedAns != null && forcedAns.isSuccessful);
+				_runningJob.ForceFetch(forcedAns.isSuccessful);
+				_runningJob = null;
 			}
 		}
 	}
