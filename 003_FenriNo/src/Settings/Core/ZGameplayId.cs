@@ -3,7 +3,7 @@ using System;
 namespace FenriNo.Settings.Core
 {
     [Serializable]
-    public class ZGameplayId
+    public partial class ZGameplayId
     {
         public String value;
 

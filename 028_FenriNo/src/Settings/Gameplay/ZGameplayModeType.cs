@@ -10,6 +10,16 @@ namespace FenriNo.Settings.Gameplay
         Retrive,
         Escape,
         Explore,
-        Test
+        Test,
+        // The modes the profile data, the profile systems and the settings keys name.
+        Campaign,
+        Normal,
+        Pve,
+        PVE,
+        PVE25,
+        Pvp,
+        Tournament,
+        DefenceMap,
+        DungeonDefault
     }
 }
