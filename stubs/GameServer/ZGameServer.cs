@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
+using FenriNo.AppLogic.Profile.Common;
+using FenriNo.AppLogic.Profile.Common.Protocol.V1;
 using FenriNo.AppLogic.Time.Common.Protocol.V1;
 using JalriNor.Network.Common.Protocol;
 using JalriNor.Network.Common.Protocol.Connection;
@@ -30,7 +32,7 @@ namespace GameServer
 
         private readonly WebSocketServer _webSocketServer;
 
-        private readonly Dictionary<string, object> _profiles = new Dictionary<string, object>();
+        private readonly Dictionary<string, ZProfileData> _profiles = new Dictionary<string, ZProfileData>();
 
         private readonly Dictionary<string, ZLeaderboardUserInfo> _leaderboard = new Dictionary<string, ZLeaderboardUserInfo>();
 
@@ -48,6 +50,8 @@ namespace GameServer
         {
             this.port = port;
             messageTypes = ZProtocolsUtility.GetMessageTypes().ToList();
+            messageTypes.AddRange(typeof(ZProfileEvent).Assembly.GetTypes()
+                .Where(type => typeof(ZProfileEvent).IsAssignableFrom(type) && !type.IsAbstract));
 
             _webSocketServer = new WebSocketServer(IPAddress.Loopback, port);
             _webSocketServer.AddWebSocketService(_servicePath, () => new ZGameServerConnection(this));
@@ -116,9 +120,13 @@ namespace GameServer
             if (request is ZClientGetSessionTokenRequest) return GetSessionToken(connection);
             if (request is ZClientTryRecoverSessionRequest) return TryRecoverSession((ZClientTryRecoverSessionRequest)request, connection);
             if (request is ZClientSyncTimeRequest) return SyncTime((ZClientSyncTimeRequest)request);
+            if (request is ZClientLoginRequest) return Login((ZClientLoginRequest)request, connection);
+            if (request is ZClientSaveProfileRequest) return SaveProfile((ZClientSaveProfileRequest)request);
             if (request is ZClientPutRequest) return PutLeaderboard((ZClientPutRequest)request);
             if (request is ZClientListRequest) return ListLeaderboard((ZClientListRequest)request);
             if (request is ZClientPurchaseVerificationRequest) return VerifyPurchase((ZClientPurchaseVerificationRequest)request);
+            if (request is ZClientFacebookBindRequest) return FacebookBind((ZClientFacebookBindRequest)request);
+            if (request is ZClientFacebookAcceptBindingRequest) return FacebookAcceptBinding((ZClientFacebookAcceptBindingRequest)request);
             if (request is ZProtocolNotification) return null;
 
             return new ZServerErrorNotification
@@ -188,7 +196,76 @@ namespace GameServer
 
 
 
+        /// <summary>
+        /// No id: a new profile for the given name. An id: the profile stored under it.
+        /// </summary>
+        private ZProtocolMessage Login(ZClientLoginRequest request, ZGameServerConnection connection)
+        {
+            ZProfileData profile = null;
+            string error = null;
 
+            if (string.IsNullOrEmpty(request.userId))
+            {
+                if (string.IsNullOrEmpty(request.userName) || request.userName.Trim().Length == 0)
+                {
+                    error = "a new profile needs a name";
+                }
+                else
+                {
+                    profile = new ZProfileData();
+                    profile.id = Guid.NewGuid().ToString("N");
+                    profile.user.name = request.userName.Trim();
+                    _profiles[profile.id] = profile;
+                }
+            }
+            else if (!_profiles.TryGetValue(request.userId, out profile))
+            {
+                error = string.Format("no profile with id {0}", request.userId);
+            }
+
+            if (profile == null)
+            {
+                return new ZServerLoginResponse { ansCode = ZServerLoginResponse.AnsCode.wrongParameters, errorMessage = error };
+            }
+
+            profile.lastActiveTime = DateTime.UtcNow;
+            SessionOf(connection).profileId = profile.id;
+            return new ZServerLoginResponse { ansCode = ZServerLoginResponse.AnsCode.ok, profileData = profile };
+        }
+
+        /// <summary>
+        /// Each snapshot is the profile after its events; they are applied in order, so the stored
+        /// profile ends as the last one.
+        /// </summary>
+        private ZProtocolMessage SaveProfile(ZClientSaveProfileRequest request)
+        {
+            if (string.IsNullOrEmpty(request.userId) || !_profiles.ContainsKey(request.userId))
+            {
+                return new ZServerSaveProfileResponse
+                {
+                    ansCode = ZServerSaveProfileResponse.AnsCode.wrongParameters,
+                    errorMessage = string.Format("no profile with id {0}", request.userId)
+                };
+            }
+            if (request.snapshots.Any(snapshot => snapshot.profile == null || snapshot.profile.id != request.userId))
+            {
+                return new ZServerSaveProfileResponse
+                {
+                    ansCode = ZServerSaveProfileResponse.AnsCode.wrongParameters,
+                    errorMessage = "a snapshot holds no profile or another profile"
+                };
+            }
+
+            foreach (var snapshot in request.snapshots)
+            {
+                var profile = snapshot.profile;
+                profile.lastActiveTime = DateTime.UtcNow;
+                _profiles[request.userId] = profile;
+                Console.WriteLine("profile {0} saved after {1}", request.userId,
+                    string.Join(", ", snapshot.events.Select(profileEvent => profileEvent.GetType().Name)));
+            }
+            return new ZServerSaveProfileResponse { ansCode = ZServerSaveProfileResponse.AnsCode.ok };
+        }
 
         private ZProtocolMessage PutLeaderboard(ZClientPutRequest request)
         {
@@ -228,7 +305,28 @@ namespace GameServer
             };
         }
 
+        /// <summary>
+        /// The social network cannot be asked from here, so no access token is taken as valid.
+        /// </summary>
+        private ZProtocolMessage FacebookBind(ZClientFacebookBindRequest request)
+        {
+            ZProfileData profile;
+            bool known = !string.IsNullOrEmpty(request.profileId) && _profiles.TryGetValue(request.profileId, out profile);
+            return new ZServerFacebookBindResponse
+            {
+                ansCode = known ? ZServerFacebookBindResponse.AnsCode.invalidAccessToken : ZServerFacebookBindResponse.AnsCode.wrongParameters
+            };
+        }
 
+        private ZProtocolMessage FacebookAcceptBinding(ZClientFacebookAcceptBindingRequest request)
+        {
+            ZProfileData profile;
+            bool known = !string.IsNullOrEmpty(request.profileId) && _profiles.TryGetValue(request.profileId, out profile);
+            return new ZServerFacebookAcceptBindingResponse
+            {
+                ansCode = known ? ZServerFacebookAcceptBindingResponse.AnsCode.invalidAccessToken : ZServerFacebookAcceptBindingResponse.AnsCode.wrongParameters
+            };
+        }
 
         private Session SessionOf(ZGameServerConnection connection)
         {

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using FenriNo.AppLogic.Profile.Common.Protocol.V1;
 using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
 using GameServer;
 using JalriNor.Global;
@@ -16,6 +17,50 @@ namespace FenriNo.Tests.Network
     public class ZNetworkTransportTests
     {
         private const int _maxFrames = 600;
+
+        [Fact]
+        public void SocketTransportLogsInANewNameAndThenTheReturnedId()
+        {
+            var server = StartServer();
+            try
+            {
+                var transport = ConnectSocketTransport(server.port);
+
+                var first = Login(transport, null, "Ayla");
+                Assert.True(first.ansCode == ZServerLoginResponse.AnsCode.ok);
+                Assert.Equal("Ayla", first.profileData.user.name);
+
+                var again = Login(transport, first.profileData.id, null);
+                Assert.True(again.ansCode == ZServerLoginResponse.AnsCode.ok);
+                Assert.Equal(first.profileData.id, again.profileData.id);
+                Assert.Equal("Ayla", again.profileData.user.name);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        [Theory]
+        [InlineData("no-such-id", null)]
+        [InlineData(null, "  ")]
+        public void ServerRefusesAnUnknownIdOrAnEmptyName(string userId, string userName)
+        {
+            var server = StartServer();
+            try
+            {
+                var transport = ConnectSocketTransport(server.port);
+
+                var answer = Login(transport, userId, userName);
+
+                Assert.True(answer.ansCode == ZServerLoginResponse.AnsCode.wrongParameters);
+                Assert.Null(answer.profileData);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
 
         [Fact]
         public void LocalTransportAnswersARequestFromItsPredefinedInput()
@@ -129,6 +174,15 @@ namespace FenriNo.Tests.Network
             var transport = CreateTransport<ZNetworkSocketTransport>(null);
             Assert.True(EngineLoop.RunUntil(() => transport.isConnected, _maxFrames));
             return transport;
+        }
+
+        private static ZServerLoginResponse Login(ZNetworkTransport transport, string userId, string userName)
+        {
+            var job = new ZNetworkJobRequest<ZServerLoginResponse>(new ZClientLoginRequest { userId = userId, userName = userName }, transport);
+            job.Schedule();
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+            Assert.True(job.isSuccessful);
+            return job.ans.response;
         }
 
         /// <summary>
