@@ -16,5 +16,13 @@ namespace JalriNor
 		{
 			get { return _isSuccessful; }
 		}
+
+		/// <summary>
+		/// The answer's code: true for success.
+		/// </summary>
+		public bool code
+		{
+			get { return _isSuccessful; }
+		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using FenriNo.Common.AppSettings.Deprecated.Settings;
 using FenriNo.Jobs;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Jobs;
@@ -58,7 +57,7 @@ namespace FenriNo.Profile.Jobs
             if (string.IsNullOrEmpty(profileId))
             {
                 // Show 'enter name popup'
-                ZUiPopup popup = ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.enterNamePopup);
+                ZUiBaseWidget popup = ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.enterNamePopup);
                 ZUiEnterNamePopupController enterNamePopupContoller = popup.GetComponent<ZUiEnterNamePopupController>();
                 enterNamePopupContoller.eventDidHide += OnPopupEnterNameDidHide;
 
