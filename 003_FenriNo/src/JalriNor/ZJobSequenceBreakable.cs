@@ -5,31 +5,28 @@ using System.Linq;
 namespace JalriNor
 {
 	/// <summary>
-	/// Runs jobs one after another and stops at the first that does not succeed: a check, then a
-	/// payment, then the work paid for. Succeeds when every job did.
+	/// Runs its jobs one after another and stops at the first that fails. It succeeds when every
+	/// job has succeeded; with no jobs it succeeds at once.
 	/// </summary>
-	public class ZJobSequenceBreakable : ZJob<ZAnsSimple>
+	public class ZJobSequenceBreakable : ZJobSimple<ZAnsSimple>
 	{
-		private readonly ZIJob[] _jobs;
-		private ZIJob _runningJob;
+		private List<ZIJob> _jobs;
 
 		public ZJobSequenceBreakable(params ZIJob[] jobs)
+			: this((IEnumerable<ZIJob>) jobs)
 		{
-			_jobs = jobs;
 		}
 
-		public ZJobSequenceBreakable(IEnumerable<ZIJob> jobs) : this(jobs.ToArray())
+		public ZJobSequenceBreakable(IEnumerable<ZIJob> jobs)
 		{
+			_jobs = jobs.Where(x => x != null).ToList();
 		}
 
 		protected override IEnumerator CoExecute()
 		{
 			foreach (ZIJob job in _jobs)
 			{
-				_runningJob = job;
 				yield return ScheduleAndWaitJob(job);
-				_runningJob = null;
-
 				if (!job.isSuccessful)
 				{
 					Fetch(new ZAnsSimple(false));
@@ -40,16 +37,12 @@ namespace JalriNor
 			Fetch(new ZAnsSimple(true));
 		}
 
-		/// <summary>
-		/// An interrupted sequence interrupts the job it is waiting for.
-		/// </summary>
 		protected override void DoForceFetch(ZAnsSimple forcedAns, ref ZIJob restoringJob)
 		{
 			StopAllCoroutines();
-			if (_runningJob != null)
+			foreach (ZIJob job in _jobs)
 			{
-				_runningJob.ForceFetch(forcedAns.isSuccessful);
-				_runningJob = null;
+				job.ForceFetch(forcedAns != null && forcedAns.isSuccessful);
 			}
 		}
 	}

@@ -5,21 +5,21 @@ using System.Linq;
 namespace JalriNor
 {
 	/// <summary>
-	/// Runs jobs one after another, each whatever the one before answered: refreshes that must
-	/// follow an attempt even when it fails. Succeeds when every job did.
+	/// Runs all its jobs one after another, whatever each answers. It succeeds when every job has
+	/// succeeded.
 	/// </summary>
-	public class ZJobSequenceUnbreakable : ZJob<ZAnsSimple>
+	public class ZJobSequenceUnbreakable : ZJobSimple<ZAnsSimple>
 	{
-		private readonly ZIJob[] _jobs;
-		private ZIJob _runningJob;
+		private List<ZIJob> _jobs;
 
 		public ZJobSequenceUnbreakable(params ZIJob[] jobs)
+			: this((IEnumerable<ZIJob>) jobs)
 		{
-			_jobs = jobs;
 		}
 
-		public ZJobSequenceUnbreakable(IEnumerable<ZIJob> jobs) : this(jobs.ToArray())
+		public ZJobSequenceUnbreakable(IEnumerable<ZIJob> jobs)
 		{
+			_jobs = jobs.Where(x => x != null).ToList();
 		}
 
 		protected override IEnumerator CoExecute()
@@ -27,9 +27,7 @@ namespace JalriNor
 			bool allSuccessful = true;
 			foreach (ZIJob job in _jobs)
 			{
-				_runningJob = job;
 				yield return ScheduleAndWaitJob(job);
-				_runningJob = null;
 				allSuccessful &= job.isSuccessful;
 			}
 
@@ -39,10 +37,9 @@ namespace JalriNor
 		protected override void DoForceFetch(ZAnsSimple forcedAns, ref ZIJob restoringJob)
 		{
 			StopAllCoroutines();
-			if (_runningJob != null)
+			foreach (ZIJob job in _jobs)
 			{
-				_runningJob.ForceFetch(forcedAns.isSuccessful);
-				_runningJob = null;
+				job.ForceFetch(forcedAns != null && forcedAns.isSuccessful);
 			}
 		}
 	}
