@@ -134,5 +134,50 @@ namespace FenriNo.Tests.Ui
             }
             Assert.False(ui.isPopupShown);
         }
+
+        [Fact]
+        public void EveryKeyOfTheViewListOpensAndHidesWithoutError()
+        {
+            ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+            var failures = new List<string>();
+
+            foreach (string key in ui.allScreensNames)
+            {
+                Try(failures, key, () => { ui.ShowScreen(key); ui.HideScreen(); });
+            }
+
+            // The data a popup is always shown with.
+            var contexts = new Dictionary<string, object>
+            {
+                { ZUiPopupKey.messageBoxPopup, new Dictionary<string, object> { { "message", "m" }, { "title", "t" }, { "buttons", ZMessageBoxButtons.Ok } } },
+                { ZUiPopupKey.hintPopup, new Dictionary<string, object> { { "hint", "h" }, { "target", new GameObject("target").GetComponent<RectTransform>() }, { "align", TextAnchor.MiddleLeft } } },
+                { ZUiPopupKey.dialogPopup, new Dictionary<string, object> { { "dialog_id", "tutorial_dialog_1" } } },
+                { ZUiPopupKey.tutorialTooltipPopup, "tooltip_1" },
+            };
+
+            foreach (string key in ui.allPopupsNames)
+            {
+                object context;
+                contexts.TryGetValue(key, out context);
+                Try(failures, key, () => { ui.ShowPopup(key, context); ui.HidePopup(key); });
+            }
+
+            Assert.Empty(failures);
+            Assert.Contains(ZUiPopupKey.splashPopup, ui.allPopupsNames);
+            Assert.Contains(ZUiFrameKey.lobbyHudFrame, ui.allFramesNames);
+            Assert.False(ui.isScreenShown || ui.isPopupShown);
+        }
+
+        private static void Try(List<string> failures, string key, Action open)
+        {
+            try
+            {
+                open();
+            }
+            catch (Exception e)
+            {
+                failures.Add(key + ": " + e.GetType().Name + " " + e.Message);
+            }
+        }
     }
 }
