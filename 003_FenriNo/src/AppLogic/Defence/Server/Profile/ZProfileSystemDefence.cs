@@ -9,7 +9,6 @@ using FenriNo.AppLogic.Mission.Common.Logic;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.AppLogic.Settings.Communicator;
 using FenriNo.AppLogic.VersionControl.Common;
 using FenriNo.Common.Commands;
 using FenriNo.Settings;

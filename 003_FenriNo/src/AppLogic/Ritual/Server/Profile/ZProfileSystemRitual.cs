@@ -7,7 +7,6 @@ using FenriNo.AppLogic.Ritual.Common.Settings;
 using FenriNo.AppLogic.Time.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Settings.Ext;
 using FenriNo.AppLogic.Ritual.Common;
-using JalriNor.Model;
 using JalriNor.Global;
 using FenriNo.Settings.UnlockConditions;
 using System;

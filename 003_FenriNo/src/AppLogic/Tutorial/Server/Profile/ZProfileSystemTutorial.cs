@@ -7,7 +7,6 @@ using FenriNo.AppLogic.Chest.Common.Profile;
 using FenriNo.AppLogic.Chest.Common.Settings;
 using FenriNo.AppLogic.Chest.Server.Profile;
 using FenriNo.AppLogic.Profile.Common;
-using FenriNo.AppLogic.Profile.Server;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Shield.Common.Profile;
 using FenriNo.AppLogic.Tutorial.Common.Logic;
@@ -15,7 +14,6 @@ using FenriNo.AppLogic.Tutorial.Common.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Skeleton.Commands;
-using FenriNo.Skeleton.Entity;
 using FenriNo.Skeleton.Events;
 
 namespace FenriNo.AppLogic.Tutorial.Server.Profile

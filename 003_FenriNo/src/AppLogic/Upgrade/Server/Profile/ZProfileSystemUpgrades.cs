@@ -12,7 +12,6 @@ using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Common.Settings.Ext;
 using FenriNo.Skeleton.Commands;
 using FenriNo.Skeleton.Messages;
-using FenriNo.Skeleton.Platform;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 
