@@ -3,7 +3,6 @@ using UnityEngine;
 using JalriNor;
 using JalriNor.Logic.Actions;
 using System.Collections.Generic;
-using FenriNo.AppLogic.Time.Client;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Settings.Common.Serialization;
 using FenriNo.AppLogic.Settings.Client;

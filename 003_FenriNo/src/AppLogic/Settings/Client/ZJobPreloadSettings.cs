@@ -9,37 +9,23 @@ using FenriNo.Menu.Common;
 using FenriNo.Menu.Jobs;
 using FenriNo.Settings.Gameplay;
 using FenriNo.SettingsExtraction.Common;
-using FenriNo.SettingsExtraction.Common.Versioning;
 using System.Collections.Generic;
 using UnityEngine;
 using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Dungeon.Common.Settings;
-using FenriNo.AppLogic.Dungeon.Common.Settings.Gameplay;
 using FenriNo.AppLogic.League.Common.Settings;
-using FenriNo.AppLogic.League.Common.Settings.Game;
 using FenriNo.AppLogic.Mission.Common.Settings;
 using FenriNo.AppLogic.Offer.Common.Settings;
 using FenriNo.AppLogic.Pve.Common.Settings;
 using FenriNo.AppLogic.Pvp.Common.Settings;
 using FenriNo.AppLogic.Ritual.Common.Settings;
-using FenriNo.AppLogic.Shield.Common.Settings;
 using FenriNo.AppLogic.Chest.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.AppLogic.Bot.League.Common.Settings;
-using FenriNo.AppLogic.Profile.Common.Level;
-using FenriNo.AppLogic.Profile.Common.Nickname;
-using FenriNo.AppLogic.Profile.Common.Noob;
-using FenriNo.AppLogic.Profile.Common.Poi;
-using FenriNo.AppLogic.Profile.Common.Status;
 using FenriNo.AppLogic.Shop.Common.Settings;
 using JalriNor;
-using JalriNor.Network.Common.Protocol.Type;
-using JalriNor.Network.PurchaseVerification.Common.Protocol;
-using JalriNor.Network.SessionRecovery.Common.Protocol.V1;
-using JalriNor.Utils;
 using JalriNor.Network.Common.Protocol;
-using JalriNor.Network.Common.Protocol.Leaderboard;
 
 namespace FenriNo.AppLogic.Settings.Client
 {

@@ -6,7 +6,6 @@ using FenriNo.Jobs;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Network.Client;
-using FenriNo.Uis.PopUps;
 using FenriNo.Menu.Utils;
 using FenriNo.Menu.Common;
 using FenriNo.AppLogic.Loading.Client;

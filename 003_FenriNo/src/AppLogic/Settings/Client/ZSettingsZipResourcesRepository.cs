@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenriNo.AppLogic.Settings.Common.Versioning;
-using JalriNor.System;
 using System;
 using System.IO;
 using ICSharpCode.SharpZipLib.Core;

@@ -1,0 +1,136 @@
+using System;
+using System.Linq;
+using FenriNo.AppLogic.Consumables.Common.Profile;
+using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Progress.Server.Profile;
+using FenriNo.AppLogic.Shield.Common.Profile;
+using FenriNo.AppLogic.Shield.Server.Profile;
+using FenriNo.AppLogic.Upgrade.Common.Profile;
+using FenriNo.AppLogic.Upgrade.Common.Settings;
+using FenriNo.AppLogic.Upgrade.Server.Profile;
+using FenriNo.Profile.Commands;
+using FenriNo.Profile.Events;
+using Xunit;
+
+namespace FenriNo.Tests.Profile
+{
+    /// <summary>
+    /// Each profile system from a command to its events and the changed profile data.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ProfileSystemsTests
+    {
+        [Fact]
+        public void GoldIsSpentAndASpendBeyondTheStockFails()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gold = 300;
+                bed.Join(new ZProfileSystemConsumables());
+
+                bed.Publish(new ZProfileCmdTrySpendGold { value = 120, destination = "shop" });
+                bed.Publish(new ZProfileCmdTrySpendGold { value = 500, destination = "shop" });
+
+                Assert.Equal(180, bed.profile.consumables.gold);
+                var changed = Assert.Single(bed.Events<ZProfileEventGoldChanged>());
+                Assert.Equal(-120, changed.delta);
+                Assert.Equal("profile-1", changed.profileId);
+                Assert.Single(bed.Events<ZProfileEventGoldChangeFailed>());
+                // Both batches went to the provider to be saved.
+                Assert.Equal(2, bed.saved.Count);
+            }
+        }
+
+        [Fact]
+        public void XpRaisesTheLevelAtTheThresholdOfTheSettings()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.progress.level = 1;
+                bed.profile.progress.xp = 90;
+                bed.Join(new ZProfileSystemProgress());
+
+                // Level 2 needs 100 xp in the shipped progress settings.
+                bed.Publish(new ZProfileCmdXpAdd { value = 30, source = "game_result" });
+
+                Assert.Equal(2, bed.profile.progress.level);
+                Assert.Equal(20, bed.profile.progress.xp);
+                var levelChanged = Assert.Single(bed.Events<ZProfileEventLevelChanged>());
+                Assert.Equal(1, levelChanged.oldValue);
+                Assert.Equal(2, levelChanged.newValue);
+            }
+        }
+
+        [Fact]
+        public void AnUpgradeCostsItsGoldRunsItsTimeAndRaisesTheGrade()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gold = 500;
+                bed.profile.consumables.chips["slime"] = 3;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemUpgrades());
+
+                bed.Publish(new ZProfileCmdUpgradeStart { upgradeId = "slime_2", group = ZUpgradeGroup.Objects });
+
+                Assert.Single(bed.Events<ZProfileEventUpgradeStarted>());
+                Assert.Equal(400, bed.profile.consumables.gold);
+                var running = Assert.Single(bed.profile.upgrades.items);
+
+                // The upgrade runs 10 minutes: an update before its end completes nothing.
+                bed.Publish(new ZProfileCmdUpgradesUpdate());
+                Assert.Empty(bed.Events<ZProfileEventUpgradeCompleted>());
+
+                running.startTime -= TimeSpan.FromMinutes(11);
+                bed.Publish(new ZProfileCmdUpgradesUpdate());
+
+                Assert.Single(bed.Events<ZProfileEventUpgradeCompleted>());
+                Assert.Empty(bed.profile.upgrades.items);
+                Assert.Equal(2, bed.profile.upgrades.grades["slime"]);
+                Assert.Equal(1, bed.profile.consumables.chips["slime"]);
+            }
+        }
+
+        [Fact]
+        public void AnUpgradeWithoutEnoughGoldDoesNotStart()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gold = 50;
+                bed.profile.consumables.chips["slime"] = 3;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemUpgrades());
+
+                bed.Publish(new ZProfileCmdUpgradeStart { upgradeId = "slime_2", group = ZUpgradeGroup.Objects });
+
+                var failed = Assert.Single(bed.Events<ZProfileEventUpgradeStartFailed>());
+                Assert.Equal(ZProfileEventUpgradeStartFailed.failReasonGold, failed.reason);
+                Assert.Equal(50, bed.profile.consumables.gold);
+                Assert.Empty(bed.profile.upgrades.items);
+            }
+        }
+
+        [Fact]
+        public void AShieldIsSetLengthenedAndRemoved()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.Join(new ZProfileSystemShield());
+
+                var before = DateTime.UtcNow;
+                bed.Publish(new ZProfileCmdShieldIncreaseTime { value = TimeSpan.FromHours(2), source = "shop" });
+                var firstEnd = bed.profile.shield.endTime;
+                Assert.InRange(firstEnd, before.AddHours(2), DateTime.UtcNow.AddHours(2));
+
+                // A running shield grows from its end, not from now.
+                bed.Publish(new ZProfileCmdShieldIncreaseTime { value = TimeSpan.FromHours(1), source = "reward" });
+                Assert.Equal(firstEnd.AddHours(1), bed.profile.shield.endTime);
+
+                bed.Publish(new ZProfileCmdShieldRemove());
+                Assert.True(bed.profile.shield.endTime <= DateTime.UtcNow);
+
+                var updates = bed.Events<ZProfileEventShieldUpdated>();
+                Assert.Equal(3, updates.Count);
+                Assert.Equal(bed.profile.shield.endTime, updates.Last().endTime);
+            }
+        }
+    }
+}
