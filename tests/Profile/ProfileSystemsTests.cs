@@ -1,5 +1,11 @@
 using System;
 using System.Linq;
+using FenriNo.AppLogic.Chest.Common.Logic;
+using FenriNo.AppLogic.Chest.Common.Profile;
+using FenriNo.AppLogic.Chest.Common.Settings;
+using FenriNo.AppLogic.Chest.Server.Profile;
+using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Consumables.Common.Profile;
 using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Progress.Server.Profile;
@@ -38,6 +44,45 @@ namespace FenriNo.Tests.Profile
                 Assert.Single(bed.Events<ZProfileEventGoldChangeFailed>());
                 // Both batches went to the provider to be saved.
                 Assert.Equal(2, bed.saved.Count);
+            }
+        }
+
+        [Fact]
+        public void AChestPutIntoASlotUnlocksOverTimeAndOpensIntoRewards()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                var chest = new ZProfileSystemChest();
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), chest);
+                // The tutorial system sets the generator of the next chest type once it has begun.
+                chest.nextChestGenerator = new ZNextChestTypeGeneratorBase(
+                    ZSettingsManager.instance.GetSettings<ZChestGeneralSettings>(), () => bed.profile);
+
+                bed.Publish(new ZProfileCmdChestAdd { chestType = "wooden", stars = 0 });
+
+                var put = Assert.Single(bed.Events<ZProfileEventChestPutToSlot>());
+                var slot = bed.profile.chest.slots[put.slotIndex];
+                Assert.Equal("wooden", slot.chestType);
+                Assert.Equal(ZProfileDataChestSlot.State.Closed, slot.state);
+
+                bed.Publish(new ZProfileCmdChestUnlockingStart { slotIndex = put.slotIndex });
+                Assert.Equal(ZProfileDataChestSlot.State.UnlockingProgress, bed.profile.chest.slots[put.slotIndex].state);
+                // A wooden chest unlocks in 15 minutes: before that it stays locked.
+                bed.Publish(new ZProfileCmdChestUnlockingUpdate { slotIndex = put.slotIndex });
+                Assert.Equal(ZProfileDataChestSlot.State.UnlockingProgress, bed.profile.chest.slots[put.slotIndex].state);
+
+                bed.profile.chest.slots[put.slotIndex].startTime -= TimeSpan.FromMinutes(16);
+                bed.Publish(new ZProfileCmdChestUnlockingUpdate { slotIndex = put.slotIndex });
+                Assert.Equal(ZProfileDataChestSlot.State.Unlocked, bed.profile.chest.slots[put.slotIndex].state);
+
+                bed.Publish(new ZProfileCmdChestOpen { slotIndex = put.slotIndex, chestType = "wooden" });
+
+                var consumed = Assert.Single(bed.Events<ZProfileEventChestRewardsConsumed>());
+                Assert.Equal(2, consumed.consumedRewards.Length);
+                Assert.All(consumed.consumedRewards, Assert.NotNull);
+                // The gold of the gold_small table (50 to 100) lands in the profile.
+                Assert.InRange(bed.profile.consumables.gold, 50, 100);
+                Assert.Equal(ZProfileDataChestSlot.State.Empty, bed.profile.chest.slots[put.slotIndex].state);
             }
         }
 

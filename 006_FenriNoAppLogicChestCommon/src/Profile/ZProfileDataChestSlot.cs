@@ -15,7 +15,11 @@ namespace FenriNo.AppLogic.Chest.Common.Profile
 			Undefined,
 			LockedAndLoaded,
 			Unlocking,
-			Unlocked
+			Unlocked,
+			// Names the chest system and the chest screens use for the same states.
+			Empty = Undefined,
+			Closed = LockedAndLoaded,
+			UnlockingProgress = Unlocking
 		}
 
 

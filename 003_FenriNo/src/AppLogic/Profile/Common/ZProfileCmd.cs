@@ -16,10 +16,17 @@ namespace FenriNo.AppLogic.Profile.Common
         /// </summary>
         public string profileId;
 
+        /// <summary>
+        /// Set by the job that publishes the command (a new guid); the system copies it onto the
+        /// events it answers with, so the job knows its own answer.
+        /// </summary>
+        public string transactionId;
+
         public object Clone()
         {
             var clone = CreateInstanceForClone();
             clone.profileId = string.IsNullOrEmpty(profileId) ? string.Empty : string.Copy(profileId);
+            clone.transactionId = transactionId;
             DoCloneMembers(clone);
             return clone;
         }

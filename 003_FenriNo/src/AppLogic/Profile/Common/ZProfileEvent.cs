@@ -16,10 +16,16 @@ namespace FenriNo.AppLogic.Profile.Common
         /// </summary>
         public string profileId;
 
+        /// <summary>
+        /// The transaction id of the command this event answers, when it answers one.
+        /// </summary>
+        public string transactionId;
+
         public object Clone()
         {
             var clone = CreateInstanceForClone();
             clone.profileId = string.IsNullOrEmpty(profileId) ? string.Empty : string.Copy(profileId);
+            clone.transactionId = transactionId;
             DoCloneMembers(clone);
             return clone;
         }

@@ -1,6 +1,7 @@
 using FenriNo.AppLogic.Consumables.Common.Reward;
 using FenriNo.AppLogic.Consumables.Common.Settings.Ext;
 using FenriNo.AppLogic.Reward.Common.Settings;
+using ZRewardPowerUpSettings = FenriNo.AppLogic.Consumables.Common.Reward.ZRewardPowerUpSettings;
 
 namespace FenriNo.Gameplay.Common.Reward
 {
