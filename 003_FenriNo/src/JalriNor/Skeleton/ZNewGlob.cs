@@ -12,6 +12,8 @@ namespace JalriNor.Skeleton
 	{
 		private static T _instance;
 
+		private static bool _isApplicationQuitting;
+
 		private bool _isLoaded;
 
 		public static T instance
@@ -36,8 +38,18 @@ namespace JalriNor.Skeleton
 			}
 		}
 
+		/// <summary>
+		/// Whether instance may be used: false once the application quits, so code run while the
+		/// objects are torn down does not make a new singleton.
+		/// </summary>
+		public static bool isAvailable
+		{
+			get { return !_isApplicationQuitting; }
+		}
+
 		protected virtual void Awake()
 		{
+			_isApplicationQuitting = false;
 			if (_instance == null)
 			{
 				_instance = this as T;
@@ -48,6 +60,11 @@ namespace JalriNor.Skeleton
 				_isLoaded = true;
 				DoLoad();
 			}
+		}
+
+		protected virtual void OnApplicationQuit()
+		{
+			_isApplicationQuitting = true;
 		}
 
 		protected virtual void OnDestroy()
