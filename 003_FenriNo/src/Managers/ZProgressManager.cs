@@ -132,14 +132,14 @@ namespace FenriNo.Managers
             _currentXp = ZProfileManager.instance.profile.xp;
             // Handlers are registered on each profile set and removed on logout, so events are
             // only queued while a profile is active.
-            ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>.instance.RegisterHandler<ZProfileEventLevelChanged>(this);
-            ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>.instance.RegisterHandler<ZProfileEventXpChanged>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventLevelChanged>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventXpChanged>(this);
         }
 
         private void OnProfileLogout(ZEventContext eventContext)
         {
-            ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>.instance.UnRegisterHandler<ZProfileEventLevelChanged>(this);
-            ZMessageBus<ZIEventHandler<ZIEvent>, ZIEvent>.instance.UnRegisterHandler<ZProfileEventXpChanged>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventLevelChanged>(this);
+            ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventXpChanged>(this);
         }
     }
 }
