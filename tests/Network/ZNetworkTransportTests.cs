@@ -1,5 +1,8 @@
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using FenriNo.AppLogic.Leaderboard.Client;
+using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
 using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
 using GameServer;
@@ -55,6 +58,34 @@ namespace FenriNo.Tests.Network
 
                 Assert.True(answer.ansCode == ZServerLoginResponse.AnsCode.wrongParameters);
                 Assert.Null(answer.profileData);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        [Fact]
+        public void LeaderboardListsThePutPlayersStrongestFirst()
+        {
+            var server = StartServer();
+            try
+            {
+                var transport = ConnectSocketTransport(server.port);
+                foreach (var player in new[] { new { name = "Ayla", power = 5 }, new { name = "Bron", power = 9 } })
+                {
+                    var profile = Login(transport, null, player.name).profileData;
+                    var put = new ZJobLeaderboardPut(new ZLeaderboardUserInfo { userId = profile.id, userName = player.name, power = player.power });
+                    put.Schedule();
+                    Assert.True(EngineLoop.RunUntil(() => put.isFetched, _maxFrames));
+                    Assert.True(put.isSuccessful);
+                }
+
+                var list = new ZNetworkJobRequest<ZServerListResponse>(new ZClientListRequest { limit = 10 }, transport);
+                list.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => list.isFetched, _maxFrames));
+
+                Assert.Equal(new[] { "Bron", "Ayla" }, list.ans.response.results.Select(entry => entry.userName));
             }
             finally
             {
