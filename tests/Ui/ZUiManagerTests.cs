@@ -136,6 +136,25 @@ namespace FenriNo.Tests.Ui
         }
 
         [Fact]
+        public void AButtonOfTheViewListCallsItsControllerAndTheNamePopupClosesOnlyWithAName()
+        {
+            ZUiManager ui = ManagerWithViews(@"{ ""popups"": [ { ""key"": ""enter_name_popup"",
+                ""controllers"": [""ZUiEnterNamePopupController""], ""buttons"": { ""ok_button"": ""OnOkButtonClicked"" } } ] }");
+            ZUiBaseWidget popup = ui.ShowPopup(ZUiPopupKey.enterNamePopup);
+            var input = popup.transform.Find("_nameInputField").GetComponent<InputField>();
+            var ok = popup.transform.Find("ok_button").GetComponent<Button>();
+
+            input.text = "   ";
+            ok.OnPointerClick(null);
+            Assert.True(ui.IsPopupShown(ZUiPopupKey.enterNamePopup));
+
+            input.text = " Anna ";
+            ok.OnPointerClick(null);
+            Assert.False(ui.IsPopupShown(ZUiPopupKey.enterNamePopup));
+            Assert.Equal("Anna", popup.GetComponent<ZUiEnterNamePopupController>().enteredName);
+        }
+
+        [Fact]
         public void EveryKeyOfTheViewListOpensAndHidesWithoutError()
         {
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
