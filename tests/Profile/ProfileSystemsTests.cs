@@ -11,6 +11,8 @@ using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Progress.Server.Profile;
 using FenriNo.AppLogic.Shield.Common.Profile;
 using FenriNo.AppLogic.Shield.Server.Profile;
+using FenriNo.AppLogic.Tutorial.Common.Profile;
+using FenriNo.AppLogic.Tutorial.Server.Profile;
 using FenriNo.AppLogic.Upgrade.Common.Profile;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Server.Profile;
@@ -83,6 +85,34 @@ namespace FenriNo.Tests.Profile
                 // The gold of the gold_small table (50 to 100) lands in the profile.
                 Assert.InRange(bed.profile.consumables.gold, 50, 100);
                 Assert.Equal(ZProfileDataChestSlot.State.Empty, bed.profile.chest.slots[put.slotIndex].state);
+            }
+        }
+
+        [Fact]
+        public void ATutorialStepIsSavedWhileOtherChangesOfANewPlayerAreNot()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gold = 100;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemChest(), new ZProfileSystemTutorial());
+                // The tutorial system gave the chest system its generator and a next chest type.
+                Assert.False(string.IsNullOrEmpty(bed.profile.chest.nextChestType));
+                var saves = bed.saved.Count;
+
+                bed.Publish(new ZProfileCmdTutorialStepStart { step = 3 });
+                Assert.Equal("3", bed.profile.tutorial.currentStep);
+                Assert.Single(bed.Events<ZProfileEventTutorialStarted>());
+                Assert.Equal(saves + 1, bed.saved.Count);
+
+                // During the tutorial a plain change is not saved (step 3 saves nothing by itself).
+                bed.Publish(new ZProfileCmdTrySpendGold { value = 10, destination = "tutorial" });
+                Assert.Equal(90, bed.profile.consumables.gold);
+                Assert.Equal(saves + 1, bed.saved.Count);
+
+                bed.Publish(new ZProfileCmdTutorialComplete());
+                Assert.Equal(ZProfileDataTutorial.Status.Completed, bed.profile.tutorial.status);
+                Assert.Equal(saves + 2, bed.saved.Count);
+                Assert.IsType<ZProfileEventTutorialCompleted>(Assert.Single(bed.saved.Last()));
             }
         }
 

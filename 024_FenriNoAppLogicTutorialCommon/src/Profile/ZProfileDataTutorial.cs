@@ -9,6 +9,10 @@ namespace FenriNo.AppLogic.Tutorial.Common.Profile {
 			InProgress,
 			Cancelled,
 			Completed,
+			// Names the tutorial system uses for the same states.
+			new_player = InProgress,
+			canceled = Cancelled,
+			completed = Completed,
 		};
 			
 		/// <summary>
