@@ -1,6 +1,8 @@
 using System.Net;
 using System.Net.Sockets;
+using FenriNo.AppLogic.Profile.Common.Protocol.V1;
 using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
+using GameServer;
 using JalriNor.Global;
 using JalriNor.Network.Client;
 using JalriNor.Network.Common.Protocol.Connection;
@@ -17,9 +19,53 @@ namespace FenriNo.Tests.Network
         private const int _maxFrames = 600;
 
         [Fact]
+        public void SocketTransportLogsInANewNameAndThenTheReturnedId()
+        {
+            var server = StartServer();
+            try
+            {
+                var transport = ConnectSocketTransport(server.port);
+
+                var first = Login(transport, null, "Ayla");
+                Assert.True(first.ansCode == ZServerLoginResponse.AnsCode.ok);
+                Assert.Equal("Ayla", first.profileData.user.name);
+
+                var again = Login(transport, first.profileData.id, null);
+                Assert.True(again.ansCode == ZServerLoginResponse.AnsCode.ok);
+                Assert.Equal(first.profileData.id, again.profileData.id);
+                Assert.Equal("Ayla", again.profileData.user.name);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        [Theory]
+        [InlineData("no-such-id", null)]
+        [InlineData(null, "  ")]
+        public void ServerRefusesAnUnknownIdOrAnEmptyName(string userId, string userName)
+        {
+            var server = StartServer();
+            try
+            {
+                var transport = ConnectSocketTransport(server.port);
+
+                var answer = Login(transport, userId, userName);
+
+                Assert.True(answer.ansCode == ZServerLoginResponse.AnsCode.wrongParameters);
+                Assert.Null(answer.profileData);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        [Fact]
         public void LocalTransportAnswersARequestFromItsPredefinedInput()
         {
-            EngineLoop.Reset();
+            Begin();
             var transport = CreateTransport<ZNetworkLocalTransport>(predefinedInput =>
             {
                 AddInput<ZNetworkMessageScriptObject>(predefinedInput, "server_connect_response",
@@ -41,7 +87,7 @@ namespace FenriNo.Tests.Network
         [Fact]
         public void NetworkJobWaitsForTheConnectionBeforeItsRequestGoesOut()
         {
-            EngineLoop.Reset();
+            Begin();
             var transport = CreateTransport<ZNetworkLocalTransport>(predefinedInput =>
             {
                 AddInput<ZNetworkMessageScriptObject>(predefinedInput, "server_connect_response",
@@ -58,6 +104,85 @@ namespace FenriNo.Tests.Network
 
             Assert.True(job.ans.isSuccessful);
             Assert.True(job.ans.innerAns.response.ansCode == ZServerCheckAppVersionResponse.AnsCode.playable);
+        }
+
+        [Fact]
+        public void ReconnectServiceRecoversTheSessionAfterTheConnectionDrops()
+        {
+            var server = StartServer();
+            try
+            {
+                Begin();
+                new GameObject("session_recovery").AddComponent<ZNetworkReconnectService>();
+                bool hasToken = false, restored = false;
+                var listener = new object();
+                listener.SubscribeEvent("network_session_token_got", context => hasToken = true);
+                listener.SubscribeEvent("network_session_restored_successfully", context => restored = true);
+
+                var network = ZNewGlob<ZConfigManager>.instance.GetConfig("network");
+                network.SetupValue(string.Format("ws://127.0.0.1:{0}/", server.port), "server_url");
+                network.SetupValue(1, "ping_timeout");
+                network.SetupValue(1, "ping_receive_delay");
+                var transport = CreateTransport<ZNetworkSocketTransport>(null);
+                Assert.True(EngineLoop.RunUntil(() => hasToken, _maxFrames));
+
+                server.DropConnections();
+
+                Assert.True(EngineLoop.RunUntil(() => restored, _maxFrames));
+                Assert.True(transport.isConnected);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        /// <summary>
+        /// A fresh engine loop whose frames take their wall time, so network answers arrive in time.
+        /// </summary>
+        private static void Begin()
+        {
+            EngineLoop.Reset();
+            EngineLoop.paced = true;
+        }
+
+        private static ZGameServer StartServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var server = new ZGameServer(port);
+            server.Start();
+            return server;
+        }
+
+        /// <summary>
+        /// Destroying the transport ends its connection thread before the server goes.
+        /// </summary>
+        private static void Stop(ZGameServer server)
+        {
+            EngineLoop.Reset();
+            server.Dispose();
+        }
+
+        private static ZNetworkSocketTransport ConnectSocketTransport(int port)
+        {
+            Begin();
+            ZNewGlob<ZConfigManager>.instance.GetConfig("network").SetupValue(string.Format("ws://127.0.0.1:{0}/", port), "server_url");
+            var transport = CreateTransport<ZNetworkSocketTransport>(null);
+            Assert.True(EngineLoop.RunUntil(() => transport.isConnected, _maxFrames));
+            return transport;
+        }
+
+        private static ZServerLoginResponse Login(ZNetworkTransport transport, string userId, string userName)
+        {
+            var job = new ZNetworkJobRequest<ZServerLoginResponse>(new ZClientLoginRequest { userId = userId, userName = userName }, transport);
+            job.Schedule();
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+            Assert.True(job.isSuccessful);
+            return job.ans.response;
         }
 
         /// <summary>
