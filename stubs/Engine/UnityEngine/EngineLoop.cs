@@ -1,5 +1,6 @@
 // Part of the engine stand-in: the frame loop that the engine would run. A host (the example program, a test)
-// calls Step/Run/RunUntil; each frame starts new scripts, calls Update, advances coroutines, calls LateUpdate,
+// calls Step/Run/RunUntil; each frame starts new scripts, calls FixedUpdate (one fixed step per frame) and Update,
+// advances coroutines, calls LateUpdate,
 // runs end-of-frame coroutines and carries out the destroys that are due. Time follows this loop's clock.
 using System;
 using System.Collections.Generic;
@@ -57,6 +58,7 @@ namespace UnityEngine
 				}
 			}
 
+			CallAll("FixedUpdate");
 			CallAll("Update");
 			Coroutines.Tick(false);
 			CallAll("LateUpdate");

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.MonoBehaviour: the base of the game's scripts. Its messages (Awake, OnEnable, Start,
-// Update, LateUpdate, OnDisable, OnDestroy) are found by reflection and called by EngineLoop; coroutines run there too.
+// FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy) are found by reflection and called by EngineLoop; coroutines run there too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
