@@ -128,7 +128,7 @@ namespace FenriNo.Common.Jobs
             {
                 profileId = ZNewGlob<ZProfileManager>.instance.profile.id,
                 gameplayModeSettings = _gameplayModeSettings,
-                keys = _spentKeys,
+                orbBooster = _spentKeys,
                 heroSettings = _heroSettings
             };
             

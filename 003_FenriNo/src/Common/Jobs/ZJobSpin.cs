@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.Common.Commands;
 using FenriNo.Common.Events;
+using FenriNo.AppLogic.Reward.Common.Settings;
+using FenriNo.Gameplay.Common.Commands;
+using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Jobs;
 using FenriNo.Settings.Gameplay;
@@ -15,12 +18,12 @@ using JalriNor.Skeleton;
 namespace FenriNo.Common.Jobs
 {
     public class ZJobSpin : JalriNor.ZJob<ZJobSpin.Ans>,
-        ZIEventHandler<ZEventSpinDone>
+        ZIEventHandler<ZGpEventSpinDone>
     {
         private float _probability;
         private int _orbValue;
         private bool _isSpinMade;
-        private ZEventSpinDone _resultMessage;
+        private ZGpEventSpinDone _resultMessage;
         private bool? _expeсtedResult;
         private ZGameplayModeType _gameplayModeType;
       
@@ -37,7 +40,7 @@ namespace FenriNo.Common.Jobs
         {
             // The handler is registered before the coroutine publishes the spin command, so a
             // synchronously raised result is caught.
-            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZEventSpinDone>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventSpinDone>(this);
             StartCoroutine(CoExecute());
         }
 
@@ -46,11 +49,11 @@ namespace FenriNo.Common.Jobs
         /// </summary>
         protected override void DoFetch(Ans ans)
         {
-            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZEventSpinDone>(this);
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventSpinDone>(this);
         }
 
         //  ZIEventHandler
-        public void Handle(ZEventSpinDone message)
+        public void Handle(ZGpEventSpinDone message)
         {
             _isSpinMade = true;
             _resultMessage = message;
@@ -58,10 +61,10 @@ namespace FenriNo.Common.Jobs
 
         private IEnumerator CoExecute()
         {
-            var cmdSpin = new ZCmdSpin
+            var cmdSpin = new ZGpCmdSpin
             {
                 gameplayModeType = _gameplayModeType,
-                orbValue = _orbValue,
+                rewards = { new ZRewardOrbSettings { value = _orbValue } },
                 probability = _probability,
                 expectedResult = _expeсtedResult
             };

@@ -1,7 +1,6 @@
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.Common.Events;
-using FenriNo.Gameplay.Common.Extensions;
 using FenriNo.Gameplay.Common.Settings.Ext;
 using FenriNo.Settings.Gameplay;
 using FenriNo.AppLogic.Settings.Common;

@@ -16,7 +16,7 @@ namespace FenriNo.AppLogic.Dungeon.Client
     public class ZJobTestDungeon : ZJob<ZGameplayModeAns>,
         ZIEventHandler<ZProfileEventDungeonConstructed>
     {
-        #region Implement ZJob<ZAnsGameplayMode>
+        #region Implement ZJob<ZGameplayModeAns>
 
         protected override void DoExecute()
         {

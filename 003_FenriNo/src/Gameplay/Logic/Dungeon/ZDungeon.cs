@@ -7,7 +7,6 @@ using FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Ext.Gameplay.Dungeon.Room;
-using FenriNo.Settings.Hero.Damage;
 using FenriNo.Settings.Mode;
 using FenriNo.Skeleton.Events;
 

@@ -99,7 +99,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon
             {
                 // A target already in the straight attack area is hit, and the ball is spent in
                 // the same turn.
-                var attackCell = GetAttackCell();
+                var attackCell = this.GetAttackCell();
 
                 if (attackCell != null)
                 {

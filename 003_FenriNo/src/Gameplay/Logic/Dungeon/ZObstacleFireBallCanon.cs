@@ -58,7 +58,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon
                 // line lets it be removed in the same turn.
                 events.AddIfNotNull(GenerateFireBall(out fireBall));
 
-                var attackCell = GetAttackCell();
+                var attackCell = this.GetAttackCell();
                 if (attackCell != null)
                 {
                     var damageEvents = GetComponent<ZAttackModule>().Atack(attackCell);

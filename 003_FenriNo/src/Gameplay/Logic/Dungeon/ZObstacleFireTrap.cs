@@ -46,7 +46,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon
             {
                 // The attack happens before the cycle advances. The state event below reports the
                 // advanced step.
-                var attackCell = GetAttackCell();
+                var attackCell = this.GetAttackCell();
                 if (attackCell != null)
                 {
                     var damageEvents = GetComponent<ZAttackModule>().Atack(attackCell);

@@ -55,7 +55,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon
 
             if (isActive == true)
             {
-                var attackCell = GetAttackCell();
+                var attackCell = this.GetAttackCell();
 
                 if (attackCell != null)
                 {

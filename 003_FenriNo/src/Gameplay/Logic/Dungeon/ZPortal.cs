@@ -4,13 +4,13 @@ using FenriNo.Settings.Core;
 namespace FenriNo.Gameplay.Logic.Dungeon
 {
     /// <summary>
-    /// Built straight from a cell rather than from settings, and always faces Top.
+    /// Built straight from a cell rather than from settings, and always faces Up.
     /// </summary>
     public class ZPortal : ZRoomObject
     {
         public ZPortal(ZRoomCellBase cell)
         {
-            AddModule(new ZTransformModule(cell, ZDirection.Top));
+            AddModule(new ZTransformModule(cell, ZDirection.Up));
         }
     }
 }

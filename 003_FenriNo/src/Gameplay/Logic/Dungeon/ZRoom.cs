@@ -504,10 +504,10 @@ namespace FenriNo.Gameplay.Logic.Dungeon
                     ZRoomObjectBaseSettings newSettings = null;
                     switch (turnContext.GetValue<FennoDorSession>(ZTurnContextKey.session).gameplayModeType)
                     {
-                        case ZGameplayModeType.freeMode:
-                        case ZGameplayModeType.nightmareMode:
-                        case ZGameplayModeType.difficult:
-                        case ZGameplayModeType.realMode:
+                        case ZGameplayModeType.Raide:
+                        case ZGameplayModeType.Revenge:
+                        case ZGameplayModeType.Retrive:
+                        case ZGameplayModeType.Test:
                             newSettings = new ZObstacleChestSettings()
                             {
                                 positionInRoom = cell.roomPosition
@@ -518,8 +518,8 @@ namespace FenriNo.Gameplay.Logic.Dungeon
                                 baseValue = 1
                             });
                             break;
-                        case ZGameplayModeType.qualificationMode:
-                        case ZGameplayModeType.leagueMode:
+                        case ZGameplayModeType.Explore:
+                        case ZGameplayModeType.Escape:
                         {
                             bool hasExit = false;
                             // At most one exit is placed: if the room already holds one, nothing

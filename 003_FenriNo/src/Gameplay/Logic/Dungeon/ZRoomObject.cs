@@ -267,7 +267,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon
         internal static ZDirection FindRotation(this ZRoomObject roomObject, ZVector3 targetCellPosition, ZVector3 heroCellPosition)
         {
             ZVector3 monsterPosition = roomObject.transform.positionInRoom;
-            ZDirection direction = ZDirection.top;
+            ZDirection direction = ZDirection.Up;
             // Throws when the object already faces the computed direction.
             ZDirection calculatedRotation = monsterPosition.FindRotation(targetCellPosition);
             if (roomObject.transform.rotation == calculatedRotation)
@@ -280,26 +280,26 @@ namespace FenriNo.Gameplay.Logic.Dungeon
             // top or bot, a hero x below gives right, otherwise left.
             if (Math.Abs((int)roomObject.transform.rotation - (int)calculatedRotation) == 2)
             {
-                if (calculatedRotation == ZDirection.left || calculatedRotation == ZDirection.right)
+                if (calculatedRotation == ZDirection.Left || calculatedRotation == ZDirection.Right)
                 {
                     if (heroCellPosition.y < monsterPosition.y)
                     {
-                        direction = ZDirection.top;
+                        direction = ZDirection.Up;
                     }
                     else
                     {
-                        direction = ZDirection.bot;
+                        direction = ZDirection.Down;
                     }
                 }
                 else
                 {
                     if (heroCellPosition.x < monsterPosition.x)
                     {
-                        direction = ZDirection.right;
+                        direction = ZDirection.Right;
                     }
                     else
                     {
-                        direction = ZDirection.left;
+                        direction = ZDirection.Left;
                     }
                 }
             }

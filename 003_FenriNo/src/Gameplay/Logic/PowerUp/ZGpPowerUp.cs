@@ -3,7 +3,6 @@ using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Common.Events.Bonus;
 using FenriNo.Gameplay.Common.Events.Room.Object.Effects;
-using FenriNo.Gameplay.Common.Extensions;
 using FenriNo.Gameplay.Logic.Dungeon;
 using FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module;
 using FenriNo.Skeleton.Events;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.Common.Extensions;
 using FenriNo.Common.Messaging;
 using FenriNo.Common.Settings.Gameplay;
 using FenriNo.Gameplay.Common.Commands;
@@ -109,9 +108,9 @@ namespace FenriNo.Gameplay.Logic.Session
             _commandsResetEvent.Dispose();
             if (_processThread != null && _processThread.IsAlive)
             {
-                // Aborting also ends a worker that is blocked in WaitOne. Process catches the
-                // abort exception.
-                _processThread.Abort();
+                // Interrupting also ends a worker that is blocked in WaitOne. Process catches the
+                // interrupt exception.
+                _processThread.Interrupt();
                 _processThread = null;
             }
             

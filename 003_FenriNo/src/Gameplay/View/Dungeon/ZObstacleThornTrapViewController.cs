@@ -13,7 +13,6 @@ using FenriNo.Settings.Mode;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using JalriNor.Logic.Events;
-using FenriNo.Gameplay.View.ZEffects;
 
 namespace FenriNo.Gameplay.View.Dungeon
 {

@@ -7,7 +7,6 @@ using JalriNor.Logic.Actions;
 using FenriNo.Menu.Common;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Mode;
-using FenriNo.Gameplay.View.ZEffects;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Object;
 using FenriNo.Gameplay.View.Ext;

@@ -50,7 +50,7 @@ namespace FenriNo.Gameplay.View.Ext
             }
             else if (fromPosition.x < toPosition.x)
             {
-                return ZDirection.Rigth;
+                return ZDirection.Right;
             }
             else if (fromPosition.y < toPosition.y)
             {

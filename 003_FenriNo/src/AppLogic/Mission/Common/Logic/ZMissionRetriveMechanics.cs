@@ -1,4 +1,5 @@
 using FenriNo.Common.Events;
+using FenriNo.Gameplay.Common.Events;
 using FenriNo.Profile.Data;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Events;
@@ -13,7 +14,7 @@ namespace FenriNo.AppLogic.Mission.Common.Logic
     /// </summary>
     public class ZMissionRetriveMechanics :
         ZMissionBaseMechanics,
-        ZIEventHandler<ZEventSpinDone>
+        ZIEventHandler<ZGpEventSpinDone>
     {
         // --- Fields ---
         // -------------
@@ -47,15 +48,15 @@ namespace FenriNo.AppLogic.Mission.Common.Logic
 
         protected override void DoAttach()
         {
-            _eventDispatcher.RegisterHandler<ZEventSpinDone>(this);
+            _eventDispatcher.RegisterHandler<ZGpEventSpinDone>(this);
         }
 
         protected override void DoDetach()
         {
-            _eventDispatcher.UnRegisterHandler<ZEventSpinDone>(this);
+            _eventDispatcher.UnRegisterHandler<ZGpEventSpinDone>(this);
         }
 
-        public void Handle(ZEventSpinDone message)
+        public void Handle(ZGpEventSpinDone message)
         {
             // Both the mode and success must hold; failed or other-mode spins are ignored.
             if (message.gameplayModeType == ZGameplayModeType.Retrive && message.isSuccessful)

@@ -1,4 +1,5 @@
 using FenriNo.Common.Events;
+using FenriNo.Gameplay.Common.Events;
 using FenriNo.Profile.Data;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
@@ -12,7 +13,7 @@ namespace FenriNo.AppLogic.Mission.Common.Logic
     /// </summary>
     public class ZMissionStealStonesMechanics :
         ZMissionBaseMechanics,
-        ZIEventHandler<ZEventSpinDone>
+        ZIEventHandler<ZGpEventSpinDone>
     {
         // --- Fields ---
         // -------------
@@ -46,15 +47,15 @@ namespace FenriNo.AppLogic.Mission.Common.Logic
 
         protected override void DoAttach()
         {
-            _eventDispatcher.RegisterHandler<ZEventSpinDone>(this);
+            _eventDispatcher.RegisterHandler<ZGpEventSpinDone>(this);
         }
 
         protected override void DoDetach()
         {
-            _eventDispatcher.UnRegisterHandler<ZEventSpinDone>(this);
+            _eventDispatcher.UnRegisterHandler<ZGpEventSpinDone>(this);
         }
 
-        public void Handle(ZEventSpinDone message)
+        public void Handle(ZGpEventSpinDone message)
         {
             // Unlike the Retrive tracker, the gameplay mode is not checked here.
             if (message.isSuccessful)

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using FenriNo.AppLogic.Consumables.Common.Settings;
-using FenriNo.AppLogic.Leaderboard.Common.Settings.PowerUp;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.Common.Events.Bonus;
-using FenriNo.Gameplay.Common.Events.Room.Object.Module;
 using FenriNo.Gameplay.Logic.Core;
 using FenriNo.Gameplay.Logic.Dungeon;
 using FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module;
@@ -39,29 +37,29 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         /// </summary>
         private static Dictionary<ZGpPowerUpType, Func<ZRoom, List<ZGameplayId>>> _powerUpTargetMethods = new Dictionary<ZGpPowerUpType, Func<ZRoom, List<ZGameplayId>>>
         {
-            {ZGpPowerUpType.PowerUpType_Hammer, ZGpPowerUpHammer.GetAvailableTargets},
-            {ZGpPowerUpType.PowerUpType_Blizzard, ZGpPowerUpBlizzard.GetAvailableTargets}
+            {ZGpPowerUpType.Hammer, ZGpPowerUpHammer.GetAvailableTargets},
+            {ZGpPowerUpType.Blizzard, ZGpPowerUpBlizzard.GetAvailableTargets}
         };
 
         
-        [ZGpAttPipilinePriority(2)]
+        [ZGpAttPipilinePriority(value = 2)]
         public void Handle(ZGpCmdSwipe message, Func<ZHandleContext> contextGetter)
         {
             // Counts down one step per swipe and ends the effect only once the count drops below
             // zero. With FREEZE_STEPS = 3 the count goes 2, 1, 0, -1, so the finished event comes
             // on the fourth swipe after use.
-            if (_powerUpDictionary.ContainsKey(ZGpPowerUpType.PowerUpType_Blizzard))
+            if (_powerUpDictionary.ContainsKey(ZGpPowerUpType.Blizzard))
             { 
-                _powerUpDictionary[ZGpPowerUpType.PowerUpType_Blizzard]--;
-                if (_powerUpDictionary[ZGpPowerUpType.PowerUpType_Blizzard] < 0)
+                _powerUpDictionary[ZGpPowerUpType.Blizzard]--;
+                if (_powerUpDictionary[ZGpPowerUpType.Blizzard] < 0)
                 {
                     contextGetter.Invoke().AddEvents(new ZGpEventGpPowerUpEffectFinished()
                     {
-                        powerUpType = ZGpPowerUpType.PowerUpType_Blizzard
+                        powerUpType = ZGpPowerUpType.Blizzard
                     });
                     // Removing the key stops further countdown and finished events until the
                     // blizzard is used again.
-                    _powerUpDictionary.Remove(ZGpPowerUpType.PowerUpType_Blizzard);
+                    _powerUpDictionary.Remove(ZGpPowerUpType.Blizzard);
                 }
             }
             
@@ -76,7 +74,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         {
             // Using blizzard again while it is active resets the count to the full value rather
             // than adding to it.
-            _powerUpDictionary[ZGpPowerUpType.PowerUpType_Blizzard] = ZGpEffectModuleFreeze.FREEZE_STEPS;
+            _powerUpDictionary[ZGpPowerUpType.Blizzard] = ZGpEffectModuleFreeze.FREEZE_STEPS;
             ApplyPowerUp(new ZGpPowerUpBlizzard(contextGetter.Invoke().GetHero().currentRoom, message.targets), contextGetter);
         }
 

@@ -19,7 +19,6 @@ using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Ext.Gameplay.Dungeon;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Settings.Hero;
-using FenriNo.Settings.Item;
 using FenriNo.Skeleton.Events;
 using JalriNor.Model;
 
@@ -61,7 +60,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         /// Reacts to events already queued in the context for this swipe, rather than to the swipe
         /// itself.
         /// </summary>
-        [ZGpAttPipilinePriority(1)]
+        [ZGpAttPipilinePriority(value = 1)]
         public void Handle(ZGpCmdSwipe command, Func<ZHandleContext> contextGetter)
         {
             List<ZIEvent> events = contextGetter.Invoke().GetEvents();
@@ -102,7 +101,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
             }
         }
         
-        [ZGpAttPipilinePriority(1)]
+        [ZGpAttPipilinePriority(value = 1)]
         public void Handle(ZGpCmdGameInterrupt command, Func<ZHandleContext> contextGetter)
         {
             FinishGame(isSuccessful: false, contextGetter: contextGetter);
@@ -110,7 +109,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
 
         public void FinishGame(bool isSuccessful, Func<ZHandleContext> contextGetter)
         {
-            // Random index into roomsExplorationSettings. It is only read for PVE and Segment
+            // Random index into roomsExplorationSettings. It is only read for Explore and Raide
             // modes.
             int explorationIndex = ZRandomUtility.Range(0, 2);
             int orbCount = 0;
@@ -119,17 +118,17 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
             ZGameplayModeSettings sessionGameplayModeSettings =
                 contextGetter.Invoke().GetSession().gameplayModeSettings;
             // Any mode not listed keeps orbCount at 0 and gets no orb reward.
-            if (_gameplayModeSettings.type == ZGameplayModeType.Type_PGE)
+            if (_gameplayModeSettings.type == ZGameplayModeType.Retrive)
             {
                 // int.Parse throws if the stored value is not a plain integer.
                 orbCount = int.Parse(_gameplayModeSettings.context["stolen_orb"]);
             }
-            else if(_gameplayModeSettings.type == ZGameplayModeType.Type_PVE 
-                    || _gameplayModeSettings.type == ZGameplayModeType.Type_Segment)
+            else if(_gameplayModeSettings.type == ZGameplayModeType.Explore 
+                    || _gameplayModeSettings.type == ZGameplayModeType.Raide)
             {
                 orbCount = _gameplayModeSettings.dungeonSettings.roomsExplorationSettings[explorationIndex].orbs;
             }
-            else if (_gameplayModeSettings.type == ZGameplayModeType.Type_Tournament)
+            else if (_gameplayModeSettings.type == ZGameplayModeType.Revenge)
             {
                 orbCount = _gameplayModeSettings.dungeonSettings.GetOrbs();
             }
@@ -156,10 +155,10 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
                 });
             if (isSuccessful)
             {
-                // Only PVE, Tournament and Segment runs earn a star, so PGE gets none.
-                if (_gameplayModeSettings.type == ZGameplayModeType.Type_PVE || 
-                    _gameplayModeSettings.type == ZGameplayModeType.Type_Tournament 
-                    || _gameplayModeSettings.type == ZGameplayModeType.Type_Segment)
+                // Only Explore, Revenge and Raide runs earn a star, so Retrive gets none.
+                if (_gameplayModeSettings.type == ZGameplayModeType.Explore || 
+                    _gameplayModeSettings.type == ZGameplayModeType.Revenge 
+                    || _gameplayModeSettings.type == ZGameplayModeType.Raide)
                 {
                     gpEventGameFinished.rewards.Add(new ZRewardStarSettings()
                     {
@@ -206,10 +205,10 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         private int GetXp(int stars)
         {
             int xp = 0;
-            if (_gameplayModeSettings.type == ZGameplayModeType.Type_PVE ||
-                _gameplayModeSettings.type == ZGameplayModeType.Type_Segment ||
-                _gameplayModeSettings.type == ZGameplayModeType.Type_PGE ||
-                _gameplayModeSettings.type == ZGameplayModeType.Type_Tournament)
+            if (_gameplayModeSettings.type == ZGameplayModeType.Explore ||
+                _gameplayModeSettings.type == ZGameplayModeType.Raide ||
+                _gameplayModeSettings.type == ZGameplayModeType.Retrive ||
+                _gameplayModeSettings.type == ZGameplayModeType.Revenge)
                 xp = this._starsSettings.xp[stars];
             return xp;
         }

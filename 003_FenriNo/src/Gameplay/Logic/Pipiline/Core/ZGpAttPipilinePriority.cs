@@ -1,6 +1,6 @@
 using System;
 
-namespace FenriNo.Gameplay.Logic.Pipiline.Core
+namespace FenriNo.Gameplay.Logic.Pipeline.Core
 {
     /// <summary>
     /// Attribute carrying a priority value for pipeline methods.

@@ -3,32 +3,40 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using FenriNo.Skeleton.Messages;
-using FenriNo.Gameplay.Logic.Pipiline.Ext;
+using FenriNo.Gameplay.Logic.Pipeline.Ext;
 
-namespace FenriNo.Gameplay.Logic.Pipiline.Core
+namespace FenriNo.Gameplay.Logic.Pipeline.Core
 {
     /// <summary>
     /// Base for a command pipeline: modules register Handle methods by message type, and Process
-    /// runs them in priority order, then publishes the events they left in the context.
+    /// runs them in priority order, then publishes the events they left in the context when it has
+    /// an event dispatcher.
     /// </summary>
-    public abstract class ZGpPipiline : IDisposable
+    public class ZGpPipeline : IDisposable
     {
         protected ZIMessageDispatcher<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent> _eventDispatcher;
         protected ZIMessageDispatcher<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand> _commandDispatcher;
         
-        private List<ZGpPipilineModule> _modules;
+        private List<ZGpPipelineModule> _modules;
         /// <summary>
         /// Keyed by the message type's full name, so only an exact runtime type matches; a derived
         /// command type does not reach handlers registered for its base.
         /// </summary>
         private Dictionary<string, List<ZGpPipileHandlerInfo>> _handlers;
 
-        protected ZGpPipiline(ZIMessageDispatcher<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand> commandDispatcher, ZIMessageDispatcher<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent> eventDispatcher)
+        /// <summary>
+        /// Without dispatchers the events stay in the context for the caller to publish.
+        /// </summary>
+        public ZGpPipeline() : this(null, null)
+        {
+        }
+
+        protected ZGpPipeline(ZIMessageDispatcher<FenriNo.Skeleton.Commands.ZICommandHandler<FenriNo.Skeleton.Commands.ZICommand>, FenriNo.Skeleton.Commands.ZICommand> commandDispatcher, ZIMessageDispatcher<FenriNo.Skeleton.Events.ZIEventHandler<FenriNo.Skeleton.Events.ZIEvent>, FenriNo.Skeleton.Events.ZIEvent> eventDispatcher)
         {
             _commandDispatcher = commandDispatcher;
             _eventDispatcher = eventDispatcher;
 
-            _modules = new List<ZGpPipilineModule>();
+            _modules = new List<ZGpPipelineModule>();
             _handlers = new Dictionary<string, List<ZGpPipileHandlerInfo>>();
         }
 
@@ -38,7 +46,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Core
             Clear();
         }
 
-        public void AddModule(ZGpPipilineModule module)
+        public void AddModule(ZGpPipelineModule module)
         {
             if (module != null)
             {
@@ -47,13 +55,13 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Core
                 _modules.Add(module);
 
                 {
-                    // Registration reflects over every closed ZIGpPipileneHandler<T> the module
+                    // Registration reflects over every closed ZIGpPipelineHandler<T> the module
                     // implements, so one module can serve several message types.
                     var type = module.GetType();
                     var interfaces = type.GetInterfaces();
                     foreach (var it in interfaces)
                     {
-                        if (it.IsGenericType && it.GetGenericTypeDefinition() == typeof(ZIGpPipileneHandler<>))
+                        if (it.IsGenericType && it.GetGenericTypeDefinition() == typeof(ZIGpPipelineHandler<>))
                         {
                             var messageType = it.GetGenericArguments()[0];
                             var mapping = type.GetInterfaceMap(it);
@@ -94,7 +102,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Core
             }
         }
 
-        public void RemoveModule(ZGpPipilineModule module)
+        public void RemoveModule(ZGpPipelineModule module)
         {
             if (_modules.Contains(module))
             {
@@ -123,7 +131,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Core
         /// Every handler shares the same context, so events one handler adds are visible to later
         /// ones and all are published together after the last.
         /// </summary>
-        protected void Process(object message, ZHandleContext context)
+        public void Process(object message, ZHandleContext context)
         {
             var handlers = GetHandlers(message);
 
@@ -189,7 +197,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Core
             foreach (var evt in events)
             {
                 // Null entries in the event list are dropped instead of passed to the dispatcher.
-                if (evt != null)
+                if (evt != null && _eventDispatcher != null)
                 {
                     _eventDispatcher.Publish(evt);
                 }

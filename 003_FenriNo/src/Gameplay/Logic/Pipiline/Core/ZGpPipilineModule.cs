@@ -1,21 +1,21 @@
 using JalriNor.Skeleton;
 
-namespace FenriNo.Gameplay.Logic.Pipiline.Core
+namespace FenriNo.Gameplay.Logic.Pipeline.Core
 {
-    public abstract class ZGpPipilineModule : ZIAttachable<ZGpPipiline>
+    public abstract class ZGpPipelineModule : ZIAttachable<ZGpPipeline>
     {
-        protected ZGpPipilineModule()
+        protected ZGpPipelineModule()
         {
         }
 
         public bool isAttached { get; private set; }
-        public ZGpPipiline pipiline { get; private set; }
+        public ZGpPipeline pipiline { get; private set; }
         
         /// <summary>
         /// The holder is assigned before DoAttach so overrides can already use pipiline; isAttached
         /// turns true only after DoAttach returns.
         /// </summary>
-        public void Attach(ZGpPipiline holder)
+        public void Attach(ZGpPipeline holder)
         {
             pipiline = holder;
             DoAttach();

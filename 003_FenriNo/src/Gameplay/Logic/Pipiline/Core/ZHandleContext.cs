@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace FenriNo.Gameplay.Logic.Pipiline.Core
+namespace FenriNo.Gameplay.Logic.Pipeline.Core
 {
     /// <summary>
     /// Loose string-keyed bag shared by the handlers of one command; typed access lives in

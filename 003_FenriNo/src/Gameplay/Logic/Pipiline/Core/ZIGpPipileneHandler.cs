@@ -1,4 +1,4 @@
-namespace FenriNo.Gameplay.Logic.Pipiline.Core
+namespace FenriNo.Gameplay.Logic.Pipeline.Core
 {
 	using System;
 
@@ -7,7 +7,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Core
 	/// <summary>
 	/// The context is reached through contextGetter at call time, not passed as a value.
 	/// </summary>
-	public interface ZIGpPipileneHandler<in TCommand>
+	public interface ZIGpPipelineHandler<in TCommand>
 		where TCommand : ZICommand
 	{
 		void Handle(TCommand command, Func<ZHandleContext> contextGetter);

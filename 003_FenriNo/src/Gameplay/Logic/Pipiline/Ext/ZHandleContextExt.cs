@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using FenriNo.Gameplay.Logic.Dungeon;
-using FenriNo.Gameplay.Logic.Pipiline.Core;
+using FenriNo.Gameplay.Logic.Pipeline.Core;
 using FenriNo.Gameplay.Logic.Session;
 using FenriNo.Skeleton.Events;
 
-namespace FenriNo.Gameplay.Logic.Pipiline.Ext
+namespace FenriNo.Gameplay.Logic.Pipeline.Ext
 {
     public static class ZHandleContextExt
     {
@@ -69,19 +69,19 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Ext
             context.SetValue(_heroKey, hero);
         }
         
-        public static ZGpSession GetSession(this ZHandleContext context)
+        public static FennoDorSession GetSession(this ZHandleContext context)
         {
-            ZGpSession session = null;
+            FennoDorSession session = null;
 
             if (context.HasValue(_sessionKey))
             {
-                session = context.GetValue<ZGpSession>(_sessionKey);
+                session = context.GetValue<FennoDorSession>(_sessionKey);
             }
 
             return session;
         }
         
-        public static void SetSession(this ZHandleContext context, ZGpSession session)
+        public static void SetSession(this ZHandleContext context, FennoDorSession session)
         {
             context.SetValue(_sessionKey, session);
         }

@@ -7,24 +7,24 @@ using FenriNo.Gameplay.Common.Events.Hero;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
 using FenriNo.Gameplay.Logic.Core;
 using FenriNo.Gameplay.Logic.Dungeon;
-using FenriNo.Gameplay.Logic.Pipiline.Core;
-using FenriNo.Gameplay.Logic.Pipiline.Ext;
+using FenriNo.Gameplay.Logic.Pipeline.Core;
+using FenriNo.Gameplay.Logic.Pipeline.Ext;
 using FenriNo.Gameplay.Logic.Session;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Skeleton.Events;
 
-namespace FenriNo.Gameplay.Logic.Pipiline.Module
+namespace FenriNo.Gameplay.Logic.Pipeline.Module
 {
     /// <summary>
     /// Runs one swipe: room objects, the room, the hero and the dungeon act in initiative order,
     /// and all their events are collected into one batch.
     /// </summary>
-    public class ZGpPipilineModuleTurn :
-        ZGpPipilineModule,
-        ZIGpPipileneHandler<ZGpCmdGameInterrupt>,
-        ZIGpPipileneHandler<ZGpCmdSwipe>
+    public class ZGpPipelineModuleTurn :
+        ZGpPipelineModule,
+        ZIGpPipelineHandler<ZGpCmdGameInterrupt>,
+        ZIGpPipelineHandler<ZGpCmdSwipe>
     {
-        #region Implementation of ZIGpPipileneHandler<in ZGpCmdGameInterrupt>
+        #region Implementation of ZIGpPipelineHandler<in ZGpCmdGameInterrupt>
 
         [ZGpAttPipilinePriority(value = 3)]
         public void Handle(ZGpCmdGameInterrupt command, Func<ZHandleContext> contextGetter)
@@ -36,12 +36,12 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Module
 
         #endregion
 
-        #region Implementation of ZIGpPipileneHandler<in ZGpCmdSwipe>
+        #region Implementation of ZIGpPipelineHandler<in ZGpCmdSwipe>
 
         [ZGpAttPipilinePriority(value = 3)]
         public void Handle(ZGpCmdSwipe message, Func<ZHandleContext> contextGetter)
         {
-            ZGpSession session = contextGetter.Invoke().GetSession();
+            FennoDorSession session = contextGetter.Invoke().GetSession();
             ZTurnContext turnContext = new ZTurnContext();
             turnContext.SetValue(ZTurnContextKey.direction, message.direction);
             // Every turnable appends to this shared list, and the checks in the loop read it to
