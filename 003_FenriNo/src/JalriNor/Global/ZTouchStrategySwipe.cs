@@ -21,8 +21,8 @@ namespace JalriNor.Global {
                     Vector2 offset = touch.curPosition - touch.startPosition;
                     if (offset.magnitude >= _minDistance && swiped != null) {
                         swiped(Mathf.Abs(offset.x) >= Mathf.Abs(offset.y)
-                            ? new Vector2(Mathf.Sign(offset.x), 0f)
-                            : new Vector2(0f, Mathf.Sign(offset.y)));
+                            ? new Vector2(Math.Sign(offset.x), 0f)
+                            : new Vector2(0f, Math.Sign(offset.y)));
                     }
                 }
             }

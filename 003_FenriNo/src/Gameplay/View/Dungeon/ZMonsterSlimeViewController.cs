@@ -3,7 +3,6 @@ using JalriNor.Skeleton;
 using FenriNo.Skeleton.Events;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Monster;
-using FenriNo.Gameplay.View.Level;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Common.Managers;
 

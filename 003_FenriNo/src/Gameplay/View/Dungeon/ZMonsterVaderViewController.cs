@@ -4,7 +4,6 @@ using JalriNor.Skeleton;
 using FenriNo.Skeleton.Events;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Monster;
-using FenriNo.Gameplay.View.Level;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Core;
 

@@ -3,7 +3,6 @@ using FenriNo.Skeleton.Logic;
 using JalriNor.Skeleton;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
-using FenriNo.Gameplay.View.Level;
 using FenriNo.Settings.Dungeon;
 
 namespace FenriNo.Gameplay.View.Dungeon {

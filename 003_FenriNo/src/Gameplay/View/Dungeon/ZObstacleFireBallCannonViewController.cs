@@ -9,7 +9,6 @@ using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Monster;
 using FenriNo.Gameplay.Common.Events.Room.Object;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
-using FenriNo.Gameplay.View.Level;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Dungeon;
 

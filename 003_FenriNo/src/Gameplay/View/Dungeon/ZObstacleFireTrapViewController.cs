@@ -4,7 +4,6 @@ using JalriNor.Skeleton;
 using FenriNo.Skeleton.Events;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
-using FenriNo.Gameplay.View.Level;
 using FenriNo.Settings.Dungeon;
 
 namespace FenriNo.Gameplay.View.Dungeon {

@@ -6,7 +6,6 @@ using JalriNor.Logic.Actions;
 using FenriNo.Skeleton.Events;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
-using FenriNo.Gameplay.View.Level;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Dungeon;
 
