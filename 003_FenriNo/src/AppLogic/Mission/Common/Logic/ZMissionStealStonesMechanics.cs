@@ -1,6 +1,6 @@
 using FenriNo.Common.Events;
 using FenriNo.Gameplay.Common.Events;
-using FenriNo.Profile.Data;
+using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using System;
