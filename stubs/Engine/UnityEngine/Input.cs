@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine.Input: plain values that a host sets (the touches on the screen, whether a key is held).
+// Stand-in for UnityEngine.Input: plain values that a host sets. The host gives the touches of the coming frames with
+// SetTouches (a swipe is a Began touch, Moved touches along the way and an Ended one, one per frame).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum TouchPhase
@@ -19,29 +22,34 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static Touch[] _touches = new Touch[0];
+		static readonly List<Touch> _touches = new List<Touch>();
 
 		public static bool multiTouchEnabled { get; set; } = true;
+
+		// Whether a key or mouse button is held, as the host sets it.
 		public static bool anyKey { get; set; }
-		public static int touchCount { get; set; }
+
+		public static int touchCount
+		{
+			get { return _touches.Count; }
+		}
 
 		public static Touch GetTouch(int index)
 		{
 			return _touches[index];
 		}
 
-		// For a host: the touches of the coming frames (touchCount follows them).
 		public static void SetTouches(params Touch[] touches)
 		{
-			_touches = touches;
-			touchCount = touches.Length;
+			_touches.Clear();
+			_touches.AddRange(touches);
 		}
 
 		internal static void ResetState()
 		{
+			_touches.Clear();
 			multiTouchEnabled = true;
 			anyKey = false;
-			SetTouches();
 		}
 	}
 }
