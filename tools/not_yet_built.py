@@ -1,7 +1,8 @@
 #!/usr/bin/env python3
 """Keeps the not-yet-built list of game/Game.csproj: builds the game, and leaves out each
 first-commit file that fails until the game builds. --reset first empties the list, so that
-every file that compiles now comes back into the build."""
+every file that compiles now comes back into the build. --any also leaves out new files that
+fail because a first-commit file they need is not built yet."""
 import os, re, subprocess, sys
 
 root = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
@@ -36,10 +37,11 @@ while True:
     for l in errors:
         m = re.match(r"\s*(/[^(]+\.cs)\(\d+,\d+\): error", l)
         rel = os.path.relpath(m.group(1), root) if m else None
-        if rel is None or rel not in first_files:
-            sys.exit("not a first-commit file, mend it:\n" + l)
+        if rel is None or (rel not in first_files and "--any" not in sys.argv):
+            sys.exit("not a first-commit file, mend it (or wait for what it needs with --any):\n" + l)
         failing.add(rel)
     print("leaving out %d more" % len(failing), flush=True)
+    if "-v" in sys.argv: print("\n".join(l for l in errors if "Logic/Actions" in l))
     paths += failing
     write(paths)
 print("game builds; %d files not yet built" % len(set(paths)))
