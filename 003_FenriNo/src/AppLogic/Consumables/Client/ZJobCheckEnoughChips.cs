@@ -63,7 +63,7 @@ namespace FenriNo.AppLogic.Consumables.Client
             // choice.
             yield return new WaitWhile(() => { return ZNewGlob<ZUiManager>.instance.IsPopupShown("not_enough_chips_popup"); });
 
-            if (popupController.dialogResult == ZUiNotEnoughChipsPopupController.ZDialogResult.Positive)
+            if (popupController.dialogResult == ZUiNotEnoughChipsPopupController.DialogResult.Store)
             {
                 ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.shopPopup, "chip");
                 yield return new WaitWhile(() => { return ZNewGlob<ZUiManager>.instance.IsPopupShown(ZUiPopupKey.shopPopup); });
