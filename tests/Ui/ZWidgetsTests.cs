@@ -2,6 +2,8 @@ using System;
 using FenriNo.AppLogic.Leaderboard.Client;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using JalriNor.Network.Client;
+using JalriNor.Purchase;
+using JalriNor.Skeleton;
 using JalriNor.Network.Common.Protocol.Connection;
 using UnityEngine;
 using Xunit;
@@ -22,6 +24,20 @@ namespace FenriNo.Tests.Ui
         public void Dispose()
         {
             EngineLoop.Reset();
+            PlatformBilling.Store.Clear();
+        }
+
+        [Fact]
+        public void StorePurchaseGoesToTheBillingStandInWhichAnswersUnpaid()
+        {
+            var job = new ZPurchaseJobBuy("gems_pack_1");
+            job.Schedule();
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+
+            Assert.False(job.isSuccessful);
+            Assert.Equal(ZPurchaseAnsCode.Failed, job.ans.code);
+            Assert.Equal(new[] { "com.fenrino.game.gems_pack_1" }, PlatformBilling.Store.requests);
+            Assert.Equal("$0.99", ZNewGlob<ZPurchaseManager>.instance.GetProductInfoForAlias("gems_pack_1").formattedPrice);
         }
 
         [Fact]

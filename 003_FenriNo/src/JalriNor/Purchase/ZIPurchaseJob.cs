@@ -1,5 +1,3 @@
-using JalriNor.Model;
-
 namespace JalriNor.Purchase
 {
 	/// <summary>
