@@ -1,0 +1,19 @@
+using FenriNo.Menu.Widgets;
+using JalriNor;
+
+namespace FenriNo.AppLogic.Defence.Client.Ui
+{
+	/// <summary>
+	/// A place on the workshop screen that holds defence maps. A dragged map asks the slot under
+	/// it whether it takes the map, and then runs the slot's job that puts it there; the slot the
+	/// map came from runs its job that lets the map go.
+	/// </summary>
+	public abstract class ZUiDefenceMapSlotBaseWidget : ZUiInteractableWidget
+	{
+		public abstract bool CanSet(ZUiDefenceMapBaseWidget widget);
+
+		public abstract ZIJob GetSetJob(ZUiDefenceMapBaseWidget widget);
+
+		public abstract ZIJob GetResetJob();
+	}
+}
