@@ -55,7 +55,8 @@ namespace FenriNo.AppLogic.League.Client.Ui
 
 			for (float time = 0f; time < duration; time += UnityEngine.Time.deltaTime)
 			{
-				float t = Mathf.SmoothStep(0f, 1f, time / duration);
+				float t = Mathf.Clamp01(time / duration);
+				t = t * t * (3f - 2f * t);
 				_scrollRect.verticalNormalizedPosition = Mathf.Lerp(from, to, t);
 				_rankText.text = Mathf.RoundToInt(Mathf.Lerp(rankOld, rankNew, t)).GetString();
 				yield return null;
