@@ -4,6 +4,8 @@ using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using JalriNor.Network.Client;
 using JalriNor.Purchase;
 using JalriNor.Skeleton;
+using FenriNo.Menu.Widgets.Hud;
+using UnityEngine.EventSystems;
 using JalriNor.Network.Common.Protocol.Connection;
 using UnityEngine;
 using Xunit;
@@ -69,6 +71,26 @@ namespace FenriNo.Tests.Ui
 
             Assert.False(job.isSuccessful);
             Assert.Null(transport.transform.Find("output_history_container/client_put_request_0"));
+        }
+
+        [Fact]
+        public void PowerUpPressStartsAndEndsOnlyWhileThePlayerHoldsOne()
+        {
+            var widget = new GameObject("power_up").AddComponent<ZUiPowerUpWidget>();
+            var pressed = new System.Collections.Generic.List<string>();
+            widget.clickStarted += x => pressed.Add("started");
+            widget.clickEnded += x => pressed.Add("ended");
+            var pointer = new PointerEventData(null);
+
+            widget.value = 0;
+            widget.OnPointerDown(pointer);
+            widget.OnPointerUp(pointer);
+            Assert.Empty(pressed);
+
+            widget.value = 2;
+            widget.OnPointerDown(pointer);
+            widget.OnPointerUp(pointer);
+            Assert.Equal(new[] { "started", "ended" }, pressed);
         }
 
         /// <summary>
