@@ -2,6 +2,10 @@ using System;
 using FenriNo.AppLogic.Leaderboard.Client;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using JalriNor.Network.Client;
+using JalriNor.Purchase;
+using JalriNor.Skeleton;
+using FenriNo.Menu.Widgets.Hud;
+using UnityEngine.EventSystems;
 using JalriNor.Network.Common.Protocol.Connection;
 using UnityEngine;
 using Xunit;
@@ -22,6 +26,20 @@ namespace FenriNo.Tests.Ui
         public void Dispose()
         {
             EngineLoop.Reset();
+            PlatformBilling.Store.Clear();
+        }
+
+        [Fact]
+        public void StorePurchaseGoesToTheBillingStandInWhichAnswersUnpaid()
+        {
+            var job = new ZPurchaseJobBuy("gems_pack_1");
+            job.Schedule();
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+
+            Assert.False(job.isSuccessful);
+            Assert.Equal(ZPurchaseAnsCode.Failed, job.ans.code);
+            Assert.Equal(new[] { "com.fenrino.game.gems_pack_1" }, PlatformBilling.Store.requests);
+            Assert.Equal("$0.99", ZNewGlob<ZPurchaseManager>.instance.GetProductInfoForAlias("gems_pack_1").formattedPrice);
         }
 
         [Fact]
@@ -53,6 +71,26 @@ namespace FenriNo.Tests.Ui
 
             Assert.False(job.isSuccessful);
             Assert.Null(transport.transform.Find("output_history_container/client_put_request_0"));
+        }
+
+        [Fact]
+        public void PowerUpPressStartsAndEndsOnlyWhileThePlayerHoldsOne()
+        {
+            var widget = new GameObject("power_up").AddComponent<ZUiPowerUpWidget>();
+            var pressed = new System.Collections.Generic.List<string>();
+            widget.clickStarted += x => pressed.Add("started");
+            widget.clickEnded += x => pressed.Add("ended");
+            var pointer = new PointerEventData(null);
+
+            widget.value = 0;
+            widget.OnPointerDown(pointer);
+            widget.OnPointerUp(pointer);
+            Assert.Empty(pressed);
+
+            widget.value = 2;
+            widget.OnPointerDown(pointer);
+            widget.OnPointerUp(pointer);
+            Assert.Equal(new[] { "started", "ended" }, pressed);
         }
 
         /// <summary>
