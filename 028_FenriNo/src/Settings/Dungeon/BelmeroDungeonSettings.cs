@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Mode;
-using FenriNo.Settings.Mode.Ext;
 using FenriNo.Settings.Gameplay;
 
 namespace FenriNo.Settings.Dungeon

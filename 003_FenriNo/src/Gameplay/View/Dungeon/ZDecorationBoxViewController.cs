@@ -1,4 +1,3 @@
-using FenriNo.Common.Skeleton;
 using FenriNo.Gameplay.View.Dungeon;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Dungeon;

@@ -16,7 +16,6 @@ using FenriNo.Settings.Dungeon;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using JalriNor.Logic.Actions;
-using JalriNor.Logic.Actions.Aspect;
 using JalriNor.Model;
 using JalriNor.Skeleton;
 

@@ -5,7 +5,6 @@ using FenriNo.Common.Managers;
 using FenriNo.Gameplay.Common.Events.Room.Object;
 using FenriNo.Settings.Dungeon;
 using JalriNor.Logic.Actions;
-using JalriNor.Logic.Actions.Aspect;
 using JalriNor.Skeleton;
 
 namespace FenriNo.Gameplay.View.Dungeon

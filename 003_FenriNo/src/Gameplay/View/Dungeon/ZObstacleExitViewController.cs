@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenriNo.Skeleton.Logic;
 using JalriNor.Skeleton;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;

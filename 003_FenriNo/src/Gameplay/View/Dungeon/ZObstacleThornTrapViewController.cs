@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FenriNo.Common.Math;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
 using FenriNo.Gameplay.View.Ext;
@@ -12,7 +11,6 @@ using FenriNo.Settings.Core;
 using FenriNo.Settings.Mode;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
-using JalriNor.Logic.Events;
 
 namespace FenriNo.Gameplay.View.Dungeon
 {

@@ -1,5 +1,4 @@
 using FenriNo.Gameplay.View.Ext;
-using FenriNo.Settings.Common;
 using FenriNo.Settings.Dungeon;
 using UnityEngine;
 using FenriNo.Common.Utils;

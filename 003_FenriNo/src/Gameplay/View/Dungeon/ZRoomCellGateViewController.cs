@@ -68,10 +68,10 @@ namespace FenriNo.Gameplay.View.Dungeon
 
             name = string.Format("cell_entrance_{0}", settings.positionInRoom);
 
-            // Up and Down borders use the front art, and Left and Right use the side art. Exactly
+            // Top and Bottom borders use the front art, and Left and Right use the side art. Exactly
             // one is active for those four border types.
-            _gateFrontContent.SetActive(settings.borderType == ZBorderType.Down || settings.borderType == ZBorderType.Up);
-            _gateSideContent.SetActive(settings.borderType == ZBorderType.Rigth || settings.borderType == ZBorderType.Left);
+            _gateFrontContent.SetActive(settings.borderType == ZBorderType.Bottom || settings.borderType == ZBorderType.Top);
+            _gateSideContent.SetActive(settings.borderType == ZBorderType.Right || settings.borderType == ZBorderType.Left);
         }
 
         protected override void DoDispose()
@@ -91,7 +91,7 @@ namespace FenriNo.Gameplay.View.Dungeon
         {
             ZActionContext context = new ZActionContext();
 
-            context.SetupValue("target_hide", settings.borderType == ZBorderType.Left || settings.borderType == ZBorderType.Rigth ? _gateSideContent : _gateFrontContent);
+            context.SetupValue("target_hide", settings.borderType == ZBorderType.Left || settings.borderType == ZBorderType.Right ? _gateSideContent : _gateFrontContent);
 
             ZAction action = _aspectAction.PlayAction(_openDoorAction, context);
 
@@ -107,7 +107,7 @@ namespace FenriNo.Gameplay.View.Dungeon
         {
             ZActionContext context = new ZActionContext();
 
-            context.SetupValue("target_show", settings.borderType == ZBorderType.Left || settings.borderType == ZBorderType.Rigth ? _gateSideContent : _gateFrontContent);
+            context.SetupValue("target_show", settings.borderType == ZBorderType.Left || settings.borderType == ZBorderType.Right ? _gateSideContent : _gateFrontContent);
 
             ZAction action = _aspectAction.PlayAction(_closeDoorAction, context);
 

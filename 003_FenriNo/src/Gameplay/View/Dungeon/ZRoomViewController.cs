@@ -12,7 +12,6 @@ using FenriNo.Gameplay.Common.Events.Room.Object;
 using FenriNo.Gameplay.View.Ext;
 using FenriNo.Settings.Core;
 using FenriNo.Common.Utils;
-using FenriNo.Common.Math;
 
 namespace FenriNo.Gameplay.View.Dungeon
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using FenriNo.Gameplay.Common.Events;
-using FenriNo.Gameplay.Common.Events.Game;
 using FenriNo.Gameplay.Job;
 using FenriNo.Gameplay.View.Dungeon;
 using FenriNo.Menu.Frames;

@@ -1,0 +1,24 @@
+using FenriNo.Settings.Gameplay;
+using JalriNor;
+
+namespace FenriNo.Gameplay.Job
+{
+    /// <summary>
+    /// Answer of a job that finds the gameplay mode (dungeon, opponent, mode type) of the next run.
+    /// Without settings the job found none and the answer is unsuccessful.
+    /// </summary>
+    public class ZGameplayModeAns : ZAns
+    {
+        public ZGameplayModeSettings gameplayModeSettings { get; private set; }
+
+        public ZGameplayModeAns(ZGameplayModeSettings gameplayModeSettings)
+        {
+            this.gameplayModeSettings = gameplayModeSettings;
+        }
+
+        public override bool isSuccessful
+        {
+            get { return gameplayModeSettings != null; }
+        }
+    }
+}
