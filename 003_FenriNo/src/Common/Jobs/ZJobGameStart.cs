@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using FenriNo.AppLogic.Consumables.Client;
-using FenriNo.Common.AppEvents.Gameplay;
 using FenriNo.Common.Managers;
 using FenriNo.Common.Settings.Gameplay.PowerUp;
 using FenriNo.Gameplay.View.Dungeon;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.Common.Commands;
 using FenriNo.Common.Events;
-using FenriNo.AppLogic.Reward.Common.Settings;
+using FenriNo.AppLogic.Ritual.Common.Reward;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Controller;

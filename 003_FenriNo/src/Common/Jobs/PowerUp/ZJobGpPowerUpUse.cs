@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FenriNo.AppLogic.Consumables.Client;
 using FenriNo.AppLogic.Consumables.Common.Profile;
-using FenriNo.Common.AppEvents.Gameplay;
 using FenriNo.Common.Settings.Gameplay.PowerUp;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.View.Dungeon;

@@ -31,10 +31,10 @@ namespace FenriNo.Gameplay.View.Dungeon
             // At most one content object ends up active. A wall type that matches none of the four
             // leaves them all hidden, and all four references must be assigned or SetActive
             // throws.
-            _wallSkullContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.WallSkull);
-            _wallChainContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.WallChain);
-            _wallDestroyedSkullContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.WallDestroyedSkull);
-            _wallDestroyedChainContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.WallDestroyedChain);
+            _wallSkullContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.Skull);
+            _wallChainContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.Chain);
+            _wallDestroyedSkullContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.DestroyedSkull);
+            _wallDestroyedChainContent.SetActive(settings.wallType == ZDecorationWallSettings.WallType.DestroyedChain);
         }
 
         #endregion

@@ -44,8 +44,8 @@ namespace FenriNo.Gameplay.View.Dungeon {
             // must match.
             if (message.objectId != settings.id || message.roomIndex != _roomViewController.indexInDungeon)
                 return;
-            // Any state other than Active clears the flag.
-            _animator.SetBool("attack", message.monsterState == ZSlimeState.Active);
+            // Any state other than ReadyForAttack clears the flag.
+            _animator.SetBool("attack", message.monsterState == ZSlimeState.ReadyForAttack);
         }
 
         #endregion

@@ -17,13 +17,13 @@ namespace FenriNo.Gameplay.View.Dungeon
         #region Methods
 
         /// <summary>
-        /// Wall cell. Up and Down borders use the front art, and Left and Right use the side art.
+        /// Wall cell. Top and Bottom borders use the front art, and Left and Right use the side art.
         /// </summary>
         protected override void DoInit(ZRoomCellWallSettings settings)
         {
             name = string.Format("cell_wall_{0}", settings.positionInRoom);
-            _wallFrontContent.SetActive(settings.borderType == ZBorderType.Up || settings.borderType == ZBorderType.Down);
-            _wallSideContent.SetActive(settings.borderType == ZBorderType.Left || settings.borderType == ZBorderType.Rigth);
+            _wallFrontContent.SetActive(settings.borderType == ZBorderType.Top || settings.borderType == ZBorderType.Bottom);
+            _wallSideContent.SetActive(settings.borderType == ZBorderType.Left || settings.borderType == ZBorderType.Right);
         }
 
         #endregion
