@@ -9,9 +9,12 @@ using FenriNo.Gameplay.Common.Events.Dungeon.Room;
 using FenriNo.Gameplay.Common.Events.Hero;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
 using FenriNo.Gameplay.Common.Settings.Ext;
+using FenriNo.Gameplay.Logic;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Events;
+using JalriNor.Skeleton;
+using UnityEngine;
 using Xunit;
 
 namespace FenriNo.Tests.Gameplay
@@ -41,6 +44,34 @@ namespace FenriNo.Tests.Gameplay
             Assert.Equal(100, finished.GetGold());
             Assert.Equal(15, finished.GetXp());
             Assert.Contains(finished.rewards, x => x is ZRewardStarSettings);
+        }
+
+        /// <summary>
+        /// A lost spin after the run: the spin handler draws a result above the chance.
+        /// </summary>
+        [Fact]
+        public void ALostSpinReportsAResultAboveItsChance()
+        {
+            EngineLoop.Reset();
+            var spins = new ZSpinRecorder();
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").RegisterHandler<ZGpEventSpinDone>(spins);
+            Assert.NotNull(ZNewGlob<ZSpinHandler>.instance);
+
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").Publish(new ZGpCmdSpin { gameplayModeType = ZGameplayModeType.Raide, probability = 0.3f, expectedResult = false });
+
+            FenriNo.Common.Messaging.ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventSpinDone>(spins);
+            Assert.False(spins.done.Single().isSuccessful);
+            Assert.True(spins.done.Single().result > 0.3f);
+        }
+
+        private class ZSpinRecorder : ZIEventHandler<ZGpEventSpinDone>
+        {
+            public readonly List<ZGpEventSpinDone> done = new List<ZGpEventSpinDone>();
+
+            public void Handle(ZGpEventSpinDone message)
+            {
+                done.Add(message);
+            }
         }
 
         private static List<ZIEvent> SwipeUpUntil(ZGpTestDungeon dungeon, System.Func<ZIEvent, bool> done)
