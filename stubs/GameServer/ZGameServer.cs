@@ -8,7 +8,9 @@ using System.Net;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
+using FenriNo.AppLogic.Settings.Common.Protocol.V1;
 using FenriNo.AppLogic.Time.Common.Protocol.V1;
+using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
 using JalriNor.Network.Common.Protocol;
 using JalriNor.Network.Common.Protocol.Connection;
 using JalriNor.Network.Common.Protocol.General;
@@ -37,6 +39,8 @@ namespace GameServer
         private readonly Dictionary<string, ZLeaderboardUserInfo> _leaderboard = new Dictionary<string, ZLeaderboardUserInfo>();
 
         private readonly Dictionary<string, Session> _sessionsByToken = new Dictionary<string, Session>();
+
+        private readonly ZGameServerData _data = new ZGameServerData();
 
         public int port { get; private set; }
 
@@ -120,6 +124,8 @@ namespace GameServer
             if (request is ZClientGetSessionTokenRequest) return GetSessionToken(connection);
             if (request is ZClientTryRecoverSessionRequest) return TryRecoverSession((ZClientTryRecoverSessionRequest)request, connection);
             if (request is ZClientSyncTimeRequest) return SyncTime((ZClientSyncTimeRequest)request);
+            if (request is ZClientCheckAppVersionRequest) return CheckAppVersion((ZClientCheckAppVersionRequest)request);
+            if (request is ZClientSyncSettingsRequest) return SyncSettings((ZClientSyncSettingsRequest)request);
             if (request is ZClientLoginRequest) return Login((ZClientLoginRequest)request, connection);
             if (request is ZClientSaveProfileRequest) return SaveProfile((ZClientSaveProfileRequest)request);
             if (request is ZClientPutRequest) return PutLeaderboard((ZClientPutRequest)request);
@@ -194,7 +200,29 @@ namespace GameServer
             };
         }
 
+        private ZProtocolMessage CheckAppVersion(ZClientCheckAppVersionRequest request)
+        {
+            bool playable = !string.IsNullOrEmpty(request.version) && _data.playableVersions.Contains(request.version);
+            return new ZServerCheckAppVersionResponse
+            {
+                ansCode = playable ? ZServerCheckAppVersionResponse.AnsCode.playable : ZServerCheckAppVersionResponse.AnsCode.needUpdate
+            };
+        }
 
+        private ZProtocolMessage SyncSettings(ZClientSyncSettingsRequest request)
+        {
+            var response = new ZServerSyncSettingsResponse { version = _data.settingsVersion };
+            if (request.version == _data.settingsVersion)
+            {
+                response.ansCode = ZServerSyncSettingsResponse.Ans.upToDate;
+            }
+            else
+            {
+                response.ansCode = ZServerSyncSettingsResponse.Ans.needUpdate;
+                response.filesToUpdate = _data.SettingsFileUrls();
+            }
+            return response;
+        }
 
         /// <summary>
         /// No id: a new profile for the given name. An id: the profile stored under it.

@@ -93,6 +93,29 @@ namespace FenriNo.Tests.Network
             }
         }
 
+        [Theory]
+        [InlineData("1.0.0", true)]
+        [InlineData("0.9.0", false)]
+        public void ServerAnswersTheVersionFromTheShippedVersionSettings(string version, bool playable)
+        {
+            var server = StartServer();
+            try
+            {
+                var transport = ConnectSocketTransport(server.port);
+
+                var job = new ZNetworkJobRequest<ZServerCheckAppVersionResponse>(new ZClientCheckAppVersionRequest { version = version }, transport);
+                job.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+
+                var expected = playable ? ZServerCheckAppVersionResponse.AnsCode.playable : ZServerCheckAppVersionResponse.AnsCode.needUpdate;
+                Assert.True(job.ans.response.ansCode == expected);
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
         [Fact]
         public void LocalTransportAnswersARequestFromItsPredefinedInput()
         {
