@@ -11,6 +11,8 @@ namespace JalriNor.Network.Client
 	using Common.Serialization;
 	using Common.Serialization.Json;
 
+	using Data;
+
 	using DotNet;
 
 	using Global;
