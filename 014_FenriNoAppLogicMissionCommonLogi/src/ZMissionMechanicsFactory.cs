@@ -4,19 +4,9 @@ using System.Collections.Generic;
 using FenriNo.Skeleton.Messages;
 using FenriNo.Skeleton.Events;
 
-using FenriNo.Common.Logic;
-using FenriNo.Gameplay.Common.Logic;
-using FenriNo.AppLogic.Ritual.Common.Logic;
-using FenriNo.AppLogic.Dungeon.Common.Logic;
 using FenriNo.AppLogic.Chest.Common.Logic;
-using FenriNo.AppLogic.Pve.Common.Logic;
-using FenriNo.AppLogic.Progress.Common.Logic;
 
-using FenriNo.AppLogic.Consumables.Common.Logic;
-using FenriNo.AppLogic.Reward.Common.Logic;
-using FenriNo.AppLogic.Profile.Common.Logic;
 using FenriNo.AppLogic.Mission.Common.Logic;
-using FenriNo.AppLogic.Defence.Common.Logic;
 
 using FenriNo.Gameplay.Common;
 using FenriNo.AppLogic.Consumables.Common;

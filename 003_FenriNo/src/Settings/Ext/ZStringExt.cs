@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using FenriNo.AppLogic.League.Common.Settings;
 using FenriNo.Common.Settings.Gameplay.PowerUp;
-using FenriNo.Settings.Player;
 using FenriNo.Settings.UnlockConditions;
 
 namespace FenriNo.Settings.Ext

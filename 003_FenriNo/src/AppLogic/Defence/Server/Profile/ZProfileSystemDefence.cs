@@ -5,7 +5,6 @@ using FenriNo.AppLogic.Consumables.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
-using FenriNo.AppLogic.Mission.Common.Logic;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Settings.Common;
