@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace JalriNor.Purchase
 {
 	/// <summary>
-	/// What the store answered to a purchase: its code (ZPurchaseAnsCode), the store's transaction
-	/// id and what the store handed over with it, e.g. the "receipt". Successful only when paid.
+	/// The answer of a store purchase: its code (see ZPurchaseAnsCode), and for a paid purchase the
+	/// store's transaction id and what else the store handed over, such as the "receipt".
 	/// </summary>
 	public class ZPurchaseAns : ZAns
 	{
@@ -14,16 +14,16 @@ namespace JalriNor.Purchase
 
 		public Dictionary<string, string> additionalInfo { get; private set; }
 
+		public ZPurchaseAns(string code, string transactionId = "", Dictionary<string, string> additionalInfo = null)
+		{
+			this.code = code;
+			this.transactionId = transactionId ?? string.Empty;
+			this.additionalInfo = additionalInfo ?? new Dictionary<string, string>();
+		}
+
 		public override bool isSuccessful
 		{
 			get { return code == ZPurchaseAnsCode.Success; }
-		}
-
-		public ZPurchaseAns(string code, string transactionId = null, Dictionary<string, string> additionalInfo = null)
-		{
-			this.code = code;
-			this.transactionId = transactionId;
-			this.additionalInfo = additionalInfo ?? new Dictionary<string, string>();
 		}
 	}
 }

@@ -1,7 +1,8 @@
 namespace JalriNor.Purchase
 {
 	/// <summary>
-	/// The answers a store purchase can give.
+	/// The codes a store purchase answers with (ZPurchaseAns.code): paid, cancelled by the player,
+	/// or failed (not paid for any other reason).
 	/// </summary>
 	public static class ZPurchaseAnsCode
 	{

@@ -1,54 +1,69 @@
-using System.Collections;
 using System.Collections.Generic;
+using Billing;
+using JalriNor.Global;
 using JalriNor.Skeleton;
-using UnityEngine;
 
 namespace JalriNor.Purchase
 {
 	/// <summary>
-	/// Buys one product, by its alias, from the store through the purchase manager, and answers
-	/// with what the store said.
+	/// Buys one product, named by its alias, from the app store and answers the store's result.
+	/// Every purchase, paid or not, is announced as the ZEvent.purchaseMade object event with the
+	/// product and the answer; a paid one is also tracked as the purchase_completed analytics event
+	/// with its id, price and currency.
 	/// </summary>
-	public class ZPurchaseJobBuy : ZJob<ZPurchaseJobBuy.Ans>, ZIPurchaseJob
+	public class ZPurchaseJobBuy : ZJob<ZPurchaseJobBuy.Ans>
 	{
 		public class Ans : ZPurchaseAns
 		{
-			public Ans(string code, string transactionId = null, Dictionary<string, string> additionalInfo = null)
+			public Ans(string code, string transactionId = "", Dictionary<string, string> additionalInfo = null)
 				: base(code, transactionId, additionalInfo)
 			{
 			}
 		}
 
-		private readonly string _alias;
+		private string _productAlias;
 
-		public ZPurchaseJobBuy(string alias)
+		public ZPurchaseJobBuy(string productAlias)
 		{
-			_alias = alias;
+			_productAlias = productAlias;
 		}
 
-		public ZPurchaseAns purchaseAns
+		protected override void DoExecute()
 		{
-			get { return ans; }
-		}
-
-		protected override IEnumerator CoExecute()
-		{
-			ZPurchaseAns storeAns = null;
-			ZNewGlob<ZPurchaseManager>.instance.Purchase(_alias, answer => storeAns = answer);
-
-			yield return new WaitWhile(() => storeAns == null);
-
-			Fetch(new Ans(storeAns.code, storeAns.transactionId, storeAns.additionalInfo));
+			ZPurchaseProductInfo product = ZNewGlob<ZPurchaseManager>.instance.GetProductInfoForAlias(_productAlias);
+			Store.Purchase(product.productId, (result, receipt) => OnPurchased(product, result, receipt));
 		}
 
 		protected override Ans CreateForceFetchAns(bool ansCode)
 		{
-			return new Ans(ansCode ? ZPurchaseAnsCode.Success : ZPurchaseAnsCode.Cancelled);
+			// An interrupted purchase was not paid, whatever the caller asks.
+			return new Ans(ZPurchaseAnsCode.Cancelled);
 		}
 
-		protected override void DoForceFetch(Ans forcedAns, ref ZIJob restoringJob)
+		private void OnPurchased(ZPurchaseProductInfo product, PurchaseResult result, StoreReceipt receipt)
 		{
-			StopAllCoroutines();
+			Ans purchaseAns;
+			if (result == PurchaseResult.Paid && receipt != null)
+			{
+				purchaseAns = new Ans(ZPurchaseAnsCode.Success, receipt.transactionId, new Dictionary<string, string> { { "receipt", receipt.payload } });
+			}
+			else
+			{
+				purchaseAns = new Ans(result == PurchaseResult.Cancelled ? ZPurchaseAnsCode.Cancelled : ZPurchaseAnsCode.Failed);
+			}
+
+			this.SendEvent(ZEvent.purchaseMade, ZEventKey.purchaseProductInfo, product, ZEventKey.purchaseAns, purchaseAns);
+			if (purchaseAns.isSuccessful)
+			{
+				ZNewGlob<ZAnalyticsManager>.instance.TrackEvent(ZAnalyticsKey.eventPurchaseCompleted, new Dictionary<string, object>
+				{
+					{ ZAnalyticsKey.paramProductId, product.productId },
+					{ ZAnalyticsKey.paramProductPrice, product.price },
+					{ ZAnalyticsKey.paramProductCurrencyCode, product.currencyCode }
+				});
+			}
+
+			Fetch(purchaseAns);
 		}
 	}
 }

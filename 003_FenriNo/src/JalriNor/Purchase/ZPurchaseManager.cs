@@ -1,88 +1,63 @@
-using System;
-using System.Collections.Generic;
-using JalriNor.Global;
+using Billing;
 using JalriNor.Skeleton;
+using UnityEngine;
 
 namespace JalriNor.Purchase
 {
 	/// <summary>
-	/// Sells the game's products through the platform store. The products are known by the game's
-	/// aliases; the app store config (config/app_store) names the current store, whether it is the
-	/// sandbox, and for each alias its id in every store and its price. A purchase goes to the
-	/// store, and its answer is sent as the "purchase_made" event with the product and the answer.
+	/// The game's side of the app store: maps the game's product aliases to the store's product ids
+	/// (the app's identifier, a dot, the alias) and reads the store's price of each.
 	/// </summary>
 	public class ZPurchaseManager : ZNewGlob<ZPurchaseManager>
 	{
-		public const string configName = "app_store";
-
 		/// <summary>
-		/// The codes of ZPurchaseAnsCode under the names the analytics compare with; kNone is a
-		/// purchase that went through.
+		/// Result codes as the analytics read them; kNone (no error) is a paid purchase.
 		/// </summary>
 		public static class ResultCode
 		{
 			public const string kNone = ZPurchaseAnsCode.Success;
-			public const string kCancelled = ZPurchaseAnsCode.Cancelled;
-			public const string kFailed = ZPurchaseAnsCode.Failed;
-		}
-
-		private ZSection _config;
-
-		private ZSection config
-		{
-			get
-			{
-				if (_config == null)
-				{
-					_config = ZNewGlob<ZConfigManager>.instance.GetConfig(configName);
-				}
-
-				return _config;
-			}
-		}
-
-		public bool isSandBox
-		{
-			get { return config.GetValue<bool>("sandbox"); }
-		}
-
-		public ZPurchaseStore currentStore
-		{
-			get { return new ZPurchaseStore { storeId = config.GetValue<string>("current_store") }; }
-		}
-
-		public string GetProductIdForAlias(string alias)
-		{
-			return config.GetValue<string>("products", alias, currentStore.storeId);
-		}
-
-		public ZPurchaseProductInfo GetProductInfoForAlias(string alias)
-		{
-			return new ZPurchaseProductInfo
-			{
-				alias = alias,
-				productId = GetProductIdForAlias(alias),
-				formattedPrice = config.GetValue<string>("products", alias, "price")
-			};
 		}
 
 		/// <summary>
-		/// Buys the product of the alias from the store and calls done with the store's answer.
+		/// The store the purchases go to.
 		/// </summary>
-		public void Purchase(string alias, Action<ZPurchaseAns> done)
+		public class StoreInfo
 		{
-			var product = GetProductInfoForAlias(alias);
+			public string storeId { get; private set; }
 
-			PlatformBilling.Store.Buy(product.productId, (paid, transactionId, receipt) =>
+			public StoreInfo(string storeId)
 			{
-				var ans = paid
-					? new ZPurchaseAns(ZPurchaseAnsCode.Success, transactionId,
-						new Dictionary<string, string> { { "receipt", receipt } })
-					: new ZPurchaseAns(ZPurchaseAnsCode.Failed);
+				this.storeId = storeId;
+			}
+		}
 
-				this.SendEvent("purchase_made", "purchase_product_info", product, "purchase_ans", ans);
-				done(ans);
-			});
+		private StoreInfo _currentStore;
+
+		public bool isSandBox
+		{
+			get { return Store.isSandbox; }
+		}
+
+		public StoreInfo currentStore
+		{
+			get { return _currentStore ?? (_currentStore = new StoreInfo(Store.storeId)); }
+		}
+
+		public string GetProductIdForAlias(string productAlias)
+		{
+			return string.Format("{0}.{1}", Application.identifier, productAlias);
+		}
+
+		public ZPurchaseProductInfo GetProductInfoForAlias(string productAlias)
+		{
+			string productId = GetProductIdForAlias(productAlias);
+			StoreProduct product = Store.GetProduct(productId);
+			if (product == null)
+			{
+				return new ZPurchaseProductInfo(productAlias, productId, 0, string.Empty, string.Empty);
+			}
+
+			return new ZPurchaseProductInfo(productAlias, productId, (double) product.price, product.currencyCode, product.formattedPrice);
 		}
 	}
 }
