@@ -92,7 +92,10 @@ namespace FenriNo.Tests.Gameplay
             foreach (var file in System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "Assets", "Settings"), "*.json"))
             {
                 var envelope = serializer.Deserialize<ZSettingsEnvelope>(System.IO.File.ReadAllBytes(file));
-                repository.Add(envelope.key, envelope.value);
+                if (envelope.key != null)
+                {
+                    repository.Add(envelope.key, envelope.value);
+                }
             }
             ZSettingsManager.instance.Reset();
             ZSettingsManager.instance.SetRepository(repository);
