@@ -41,7 +41,6 @@ while True:
             sys.exit("not a first-commit file, mend it (or wait for what it needs with --any):\n" + l)
         failing.add(rel)
     print("leaving out %d more" % len(failing), flush=True)
-    if "-v" in sys.argv: print("\n".join(l for l in errors if "Logic/Actions" in l))
     paths += failing
     write(paths)
 print("game builds; %d files not yet built" % len(set(paths)))
