@@ -6,7 +6,6 @@ using FenriNo.Jobs;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Jobs;
 using FenriNo.Settings;
-using FenriNo.Settings.Offers;
 using FenriNo.Skeleton;
 using JalriNor;
 using JalriNor.Global;
