@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenriNo.AppLogic.Mission.Common.GameComponent;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Skeleton.Events;

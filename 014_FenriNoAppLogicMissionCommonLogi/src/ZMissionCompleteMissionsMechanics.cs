@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenriNo.AppLogic.Mission.Common.GameComponent;
 using FenriNo.AppLogic.Mission.Common.Profile;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;

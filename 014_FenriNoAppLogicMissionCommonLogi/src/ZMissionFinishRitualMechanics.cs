@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenriNo.AppLogic.Mission.Common.GameComponent;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;

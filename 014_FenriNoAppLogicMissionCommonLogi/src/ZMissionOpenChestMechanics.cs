@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FenriNo.AppLogic.Chest.Common.Profile;
-using FenriNo.AppLogic.Mission.Common.GameComponent;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;

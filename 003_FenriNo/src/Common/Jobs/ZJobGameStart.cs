@@ -18,8 +18,6 @@ using JalriNor.Global;
 using JalriNor.Input;
 using JalriNor.Input.Enum;
 using JalriNor.Skeleton;
-using FenriNo.Common.Settings.Hud;
-using FenriNo.Common.Profile;
 using FenriNo.Common.Settings.Gameplay;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.Common.Events;

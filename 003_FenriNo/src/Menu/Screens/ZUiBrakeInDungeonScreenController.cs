@@ -12,7 +12,6 @@ using FenriNo.Menu.Effects;
 using FenriNo.Menu.Utils;
 using FenriNo.Menu.Widgets;
 using FenriNo.Settings.Gameplay;
-using JalriNor.Global.Ext;
 using JalriNor.Model;
 using Debug = JalriNor.Global.ZDebug;
 

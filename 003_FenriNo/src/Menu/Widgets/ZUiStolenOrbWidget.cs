@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using FenriNo.AppLogic.Ritual.Client.Ui;
 using FenriNo.Menu.Utils;
-using FenriNo.Skeleton.Animations;
 using JalriNor.Global;
 using JalriNor.Logic.Actions;
 

@@ -8,7 +8,6 @@ namespace FenriNo.Menu.Widgets
     using UnityEngine;
     using UnityEngine.UI;
     using FenriNo.Menu.Common;
-    using FenriNo.Skeleton.Audio;
     using JalriNor.Global;
     using JalriNor.Logic.Actions;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Settings.Core;
-using FenriNo.Common.Loging;
 using FenriNo.Settings.Ext;
 
 namespace FenriNo.AppLogic.Ritual.Common.Settings.Ext

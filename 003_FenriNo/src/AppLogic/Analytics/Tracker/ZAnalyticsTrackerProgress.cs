@@ -3,7 +3,6 @@ using JalriNor.Skeleton;
 using FenriNo.Common.Events;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Skeleton.Events;
-using FenriNo.Skeleton.Settings;
 using FenriNo.Profile.Events;
 using System.Collections.Generic;
 using FenriNo.Skeleton.Messages;

@@ -3,7 +3,6 @@ using JalriNor.Skeleton;
 using FenriNo.Gameplay.Controller;
 using JalriNor.Purchase;
 using JalriNor.Global;
-using JalriNor.Exceptions;
 using System.Collections.Generic;
 using UnityEngine.Assertions;
 using FenriNo.AppLogic.Consumables.Common.Profile;

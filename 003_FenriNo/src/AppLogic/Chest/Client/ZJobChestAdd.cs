@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using FenriNo.AppLogic.Chest.Common;
-using FenriNo.AppLogic.Chest.Common.Base;
 using FenriNo.AppLogic.Chest.Common.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.Profile.Client;
@@ -10,7 +9,6 @@ using FenriNo.Skeleton.Messages;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;
-using JalriNor.Skeleton.NewSkeleton;
 
 namespace FenriNo.AppLogic.Chest.Client
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using FenriNo.AppLogic.Chest.Client.Ui;
 using FenriNo.AppLogic.Chest.Common;
-using FenriNo.AppLogic.Chest.Common.Base;
 using FenriNo.AppLogic.Chest.Common.Profile;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.Common.Messaging;
@@ -12,7 +11,6 @@ using FenriNo.Skeleton.Messages;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;
-using JalriNor.Skeleton.NewSkeleton;
 
 namespace FenriNo.AppLogic.Chest.Client
 {

@@ -5,18 +5,14 @@ using System.Linq;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using FenriNo.AppLogic.Progress.Common.State.Dto;
-using FenriNo.Common.Configs;
 using FenriNo.Common.Messaging;
 using FenriNo.Menu;
 using FenriNo.Menu.Widgets;
 using FenriNo.Profile;
-using FenriNo.Skeleton.Managers;
 using FenriNo.Skeleton.Messages;
 using JalriNor.Global;
 using JalriNor.Localization;
 using JalriNor.Model;
-using JalriNor.Profile;
 using JalriNor.Skeleton;
 
 namespace FenriNo.AppLogic.Loading.Client

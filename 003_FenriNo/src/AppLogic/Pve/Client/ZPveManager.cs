@@ -15,16 +15,11 @@ using JalriNor.Skeleton;
 using FenriNo.Profile;
 using FenriNo.Settings.UnlockConditions;
 using JalriNor.Serialization;
-using FenriNo.Skeleton.Helpers;
-using FenriNo.AppLogic.Pve.Common.Ext;
 using FenriNo.Menu.Screens;
-using FenriNo.Analytics;
 using FenriNo.AppLogic.Ritual.Client;
 using FenriNo.AppLogic.Analytics.Common;
 using FenriNo.AppLogic.Pve.Client.Ui;
-using Ext;
 using Newtonsoft.Json;
-using JalriNor.Utils;
 using UnityEngine.Events;
 
 namespace FenriNo.AppLogic.Pve.Client

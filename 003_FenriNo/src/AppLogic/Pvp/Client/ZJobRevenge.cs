@@ -2,7 +2,6 @@ using System.Collections;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.Common.Commands;
 using FenriNo.Common.Messaging;
-using FenriNo.Common.Profile;
 using FenriNo.Gameplay.Job;
 using JalriNor;
 using JalriNor.Global;

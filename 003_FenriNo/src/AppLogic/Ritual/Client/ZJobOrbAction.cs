@@ -5,12 +5,9 @@ using FenriNo.AppLogic.Ritual.Client.Ui;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Jobs;
-using FenriNo.Menu.UiBase;
 using FenriNo.Skeleton.Messages;
 using JalriNor;
-using JalriNor.Jobs;
 using JalriNor.Skeleton;
-using JalriNor.Skeleton.Front;
 
 namespace FenriNo.AppLogic.Ritual.Client
 {

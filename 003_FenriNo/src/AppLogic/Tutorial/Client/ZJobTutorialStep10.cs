@@ -16,10 +16,7 @@ using UnityEngine;
 using FenriNo.AppLogic.Defence.Client;
 using FenriNo.AppLogic.Dungeon.Client;
 using FenriNo.AppLogic.Tutorial.Common.Profile;
-using FenriNo.Leaderboard.jobs;
-using FenriNo.Leaderboard.window;
 using FenriNo.Profile;
-using FenriNo.Settings.Leaderboard;
 using static JalriNor.ZUtilTime;
 using static JalriNor.ZUtilValue;
 

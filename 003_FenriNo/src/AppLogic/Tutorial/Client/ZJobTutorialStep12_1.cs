@@ -6,7 +6,6 @@ using FenriNo.Common.Jobs;
 using FenriNo.Common.Messaging;
 using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.Menu.Screens;
-using FenriNo.Settings.Common.Setting.Pve;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;

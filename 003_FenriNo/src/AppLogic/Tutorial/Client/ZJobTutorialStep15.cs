@@ -16,14 +16,11 @@ using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Jobs;
 using FenriNo.Common.Jobs;
 using FenriNo.AppLogic.Profile.Common;
-using FenriNo.Common.Registration;
-using FenriNo.AppLogic.Leaderboard.Common.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.AppLogic.Upgrade.Common.Profile;
 using FenriNo.AppLogic.Mission.Client.Ui;
 using JalriNor.Skeleton;
 using JalriNor.Global;
-using FenriNo.Common.Extensions;
 
 namespace FenriNo.AppLogic.Tutorial.Client
 {

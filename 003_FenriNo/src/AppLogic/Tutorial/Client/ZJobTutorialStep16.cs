@@ -9,9 +9,7 @@ using FenriNo.AppLogic.Offer.Client.Ui;
 using FenriNo.AppLogic.Pve.Client.Ui;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Client.Ui;
-using FenriNo.Frames.Menu.Ui;
 using FenriNo.Menu.Frames;
-using FenriNo.Menu.Http.Ui;
 using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.Menu.Screens;
 using FenriNo.Menu.Utils;
@@ -19,14 +17,11 @@ using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Jobs;
 using FenriNo.Common.Jobs;
 using FenriNo.AppLogic.Profile.Common;
-using FenriNo.Common.Registration;
-using FenriNo.AppLogic.Leaderboard.Common.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.AppLogic.Upgrade.Common.Profile;
 using JalriNor.Skeleton;
 using FenriNo.AppLogic.Mission.Common.Profile;
 using JalriNor.Global;
-using FenriNo.Common.Extensions;
 
 namespace FenriNo.AppLogic.Tutorial.Client
 {

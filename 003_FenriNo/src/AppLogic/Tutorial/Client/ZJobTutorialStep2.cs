@@ -4,14 +4,12 @@ using System.Linq;
 using UnityEngine;
 using FenriNo.AppLogic.Pve.Client.Ui;
 using FenriNo.AppLogic.Upgrade.Client.Ui;
-using FenriNo.Frames.Menu.Ui;
 using FenriNo.Menu.Frames;
 using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.Menu.Screens;
 using FenriNo.Menu.Jobs;
 using JalriNor.Skeleton;
 using JalriNor.Global;
-using FenriNo.Common.Extensions;
 
 namespace FenriNo.AppLogic.Tutorial.Client
 {

@@ -1,10 +1,8 @@
 using System.Collections;
 using UnityEngine;
-using FenriNo.AppLogic.Tutorial.Client.Transitor;
 using FenriNo.Common.Jobs;
 using FenriNo.Menu.Frames;
 using FenriNo.Menu.Screens;
-using FenriNo.Menu.Widgets.Chest;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 

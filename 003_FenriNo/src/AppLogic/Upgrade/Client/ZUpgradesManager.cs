@@ -12,7 +12,6 @@ using JalriNor.Global;
 using FenriNo.Common.Managers;
 using FenriNo.Profile;
 using FenriNo.AppLogic.Upgrade.Common.Profile;
-using FenriNo.Common.Utility;
 using JalriNor;
 using FenriNo.Common.Messaging;
 using FenriNo.AppLogic.Profile.Common;

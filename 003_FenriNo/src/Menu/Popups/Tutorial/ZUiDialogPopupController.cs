@@ -2,8 +2,6 @@ using I2.Loc;
 using System.Collections.Generic;
 using UnityEngine;
 using FenriNo.AppLogic.Time.Common;
-using FenriNo.Common.Constants;
-using FenriNo.Gameplay.Player;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Utils;
 using JalriNor;

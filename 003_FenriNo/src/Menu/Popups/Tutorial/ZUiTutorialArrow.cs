@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using FenriNo.Gameplay.Player;
 using JalriNor.Logic.Actions;
 using JalriNor.Skeleton;
 

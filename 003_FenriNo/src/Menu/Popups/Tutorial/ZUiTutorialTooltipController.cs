@@ -1,7 +1,6 @@
 using I2.Loc;
 using UnityEngine;
 using FenriNo.Menu.Utils;
-using FenriNo.Gameplay.Player;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using FenriNo.Menu.Common;
-using FenriNo.Menu.Hud;
 using FenriNo.Menu.Utils;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;

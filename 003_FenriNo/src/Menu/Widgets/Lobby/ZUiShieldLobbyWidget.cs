@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using FenriNo.AppLogic.Shield.Client;
 using FenriNo.AppLogic.Shield.Common.Profile;
 using FenriNo.Menu.Common;
-using FenriNo.Skeleton.Animations;
 using JalriNor.Localization;
 using JalriNor.Skeleton;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using FenriNo.AppLogic.Ritual.Client.Ui;
 using JalriNor.Global;
 using JalriNor.Logic.Actions;
-using JalriNor.UnityAssets;
 
 namespace FenriNo.Menu.Widgets.Result
 {

@@ -8,7 +8,6 @@ namespace FenriNo.Menu.Widgets.Shop
 	using JalriNor.Global;
 	using JalriNor.Localization;
 	using System.Collections.Generic;
-	using Jobs.Shop;
 	using JalriNor.Skeleton;
 	using JalriNor.Purchase;
 	using Settings.Store;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FenriNo.AppLogic.Pvp.Common.Settings;
 using FenriNo.AppLogic.Pvp.Common.Settings.Ext;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.Common.Gameplay;
 using FenriNo.Common.Settings.Gameplay;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Ext.Gameplay;

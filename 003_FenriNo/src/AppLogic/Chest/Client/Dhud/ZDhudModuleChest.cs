@@ -1,8 +1,6 @@
 using System.Reflection;
 using JalriNor.Global.Dhud;
-using FenriNo.AppLogic.Chest.Client.Job;
 using FenriNo.AppLogic.Chest.Common.Settings;
-using JalriNor.Skeleton.Jobs;
 
 namespace FenriNo.AppLogic.Chest.Client.Dhud
 {

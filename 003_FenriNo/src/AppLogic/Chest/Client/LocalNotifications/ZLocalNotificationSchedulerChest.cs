@@ -7,7 +7,6 @@ using FenriNo.AppLogic.Time.Common.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
-using FenriNo.Skeleton.Reflection;
 using JalriNor.Global;
 using JalriNor.Localization;
 using JalriNor.LocalNotifications;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using FenriNo.AppLogic.Chest.Common.Settings;
 using FenriNo.Jobs.Shop;
-using FenriNo.Menu.Core;
 using FenriNo.Menu.Utils;
 using FenriNo.Menu.Widgets;
 using FenriNo.Settings.Store;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FenriNo.Common.Skeleton;
 using JalriNor.Global;
 using FenriNo.AppLogic.Analytics.Client;
 using FenriNo.AppLogic.Analytics.Common.Profile.Ext;

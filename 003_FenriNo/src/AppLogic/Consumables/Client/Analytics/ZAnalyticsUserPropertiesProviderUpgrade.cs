@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FenriNo.Common.Skeleton;
 using FenriNo.AppLogic.Upgrade.Client;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Common.Settings.Ext;

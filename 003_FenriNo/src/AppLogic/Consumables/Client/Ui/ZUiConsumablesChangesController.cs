@@ -10,7 +10,6 @@ using FenriNo.Common.Messaging;
 using FenriNo.Profile;
 using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
-using FenriNo.Skeleton.UI;
 using UnityEngine;
 using Lean.Pool;
 

@@ -12,7 +12,6 @@ namespace FenriNo.AppLogic.Consumables.Client.Ui
     using System.Collections.Generic;
     using UnityEngine;
     using UnityEngine.UI;
-    using FenriNo.Common.Skeleton;
     using FenriNo.AppLogic.Consumables.Common.Settings;
     using FenriNo.AppLogic.Reward.Client;
     using FenriNo.AppLogic.Consumables.Common.Reward;

@@ -14,7 +14,6 @@ using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using JalriNor.Global;
 using JalriNor.Skeleton;
-using ZMissions.Common.Logic;
 
 namespace FenriNo.AppLogic.Defence.Client.Analytics
 {

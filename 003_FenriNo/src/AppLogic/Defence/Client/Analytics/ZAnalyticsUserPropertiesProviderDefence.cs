@@ -3,10 +3,8 @@ using UnityEngine;
 using FenriNo.AppLogic.Tutorial.Common.Logic;
 using FenriNo.Common.Utils;
 using FenriNo.Profile;
-using FenriNo.Tutorial;
 using JalriNor.Global;
 using JalriNor.Skeleton;
-using ZSkeleton;
 
 namespace FenriNo.AppLogic.Defence.Client.Analytics
 {

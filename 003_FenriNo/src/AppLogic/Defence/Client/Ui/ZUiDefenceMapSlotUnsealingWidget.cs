@@ -12,7 +12,6 @@ using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Time.Client;
 using FenriNo.AppLogic.Time.Common.Profile;
 using FenriNo.Common.Messaging;
-using FenriNo.Common.Skeleton;
 using FenriNo.Common.Utils;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Jobs;

@@ -10,16 +10,12 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 	using FenriNo.Common.Managers;
 	using FenriNo.Common.Messaging;
 	using FenriNo.Common.Utils;
-	using FenriNo.Gameplay.Common.Definitions;
 	using FenriNo.Gameplay.Job;
-	using FenriNo.Gameplay.Logic.Manager;
-	using FenriNo.Gameplay.View.Preview;
 	using FenriNo.Menu.Effects;
 	using FenriNo.Menu.Utils;
 	using FenriNo.Menu.Widgets;
 	using FenriNo.Skeleton.Events;
 	using FenriNo.Skeleton.Messages;
-	using FenriNo.Skeleton.Units;
 	using JalriNor.Global;
 	using JalriNor.Logic;
 	using JalriNor.Logic.Actions;

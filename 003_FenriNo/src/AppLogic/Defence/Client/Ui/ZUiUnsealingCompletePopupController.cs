@@ -3,7 +3,6 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 	using UnityEngine;
 	using FenriNo.AppLogic.Defence.Common.Settings;
 	using FenriNo.Menu.Utils;
-	using FenriNo.Skeleton.Units;
 	using JalriNor.Global;
 	using JalriNor.Skeleton;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenriNo.Client.Analytics;
 using FenriNo.Common.Messaging;
 using JalriNor.Global;
 using JalriNor.Skeleton;

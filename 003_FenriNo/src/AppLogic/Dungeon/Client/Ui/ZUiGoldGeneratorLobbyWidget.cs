@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using FenriNo.AppLogic.Dungeon.Common.Concurrent;
-using FenriNo.AppLogic.DynamicOffers.Client;
-using FenriNo.AppLogic.DynamicOffers.Common.Tutorial;
 using FenriNo.Common.View;
 using FenriNo.Menu.Widgets;
 using JalriNor;

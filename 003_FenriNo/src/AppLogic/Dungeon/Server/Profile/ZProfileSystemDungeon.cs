@@ -7,7 +7,6 @@ using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Consumables.Common.Profile;
-using FenriNo.Gameplay.Logic.Manager;
 using FenriNo.Settings.Gameplay;
 using JalriNor.Global;
 using JalriNor.Model;

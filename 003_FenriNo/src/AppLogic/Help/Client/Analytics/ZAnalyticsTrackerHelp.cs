@@ -1,5 +1,4 @@
 using FenriNo.AppLogic.Time.Common;
-using JalriNor.Common.Extensions;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 

@@ -1,6 +1,5 @@
 using JalriNor;
 using JalriNor.Global.Dhud;
-using JalriNor.Logic.Character;
 
 namespace FenriNo.AppLogic.League.Client.Dhud
 {

@@ -10,19 +10,9 @@ using FenriNo.AppLogic.Consumables.Common.Reward;
 using FenriNo.AppLogic.League.Client.Localization;
 using FenriNo.AppLogic.League.Common.Settings;
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Moneys;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Effects;
-using FenriNo.Menu.Missions;
-using FenriNo.Menu.Shop;
-using FenriNo.Menu.Chests;
-using FenriNo.Menu.Traits;
 using JalriNor.Global;
-using zLibNetwork.Data.Common.Binders;
-using FenriNo.Menu.Traits;
-using FenriNo.Menu.Shields;
-using FenriNo.Menu.Leaderboard;
-using FenriNo.Menu.Connection.OneHourUrl;
 #endregion
 namespace FenriNo.AppLogic.League.Client.Ui
 {

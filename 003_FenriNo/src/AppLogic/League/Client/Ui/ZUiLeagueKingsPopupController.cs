@@ -5,22 +5,10 @@ using UnityEngine.UI;
 using FenriNo.AppLogic.Chest.Common.Reward;
 using FenriNo.AppLogic.Consumables.Common.Reward;
 using FenriNo.AppLogic.Reward.Common.Settings;
-using FenriNo.Common.Moneys;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Effects;
-using FenriNo.Menu.Missions;
-using FenriNo.Menu.Shop;
-using FenriNo.Menu.Chests;
-using FenriNo.Menu.Traits;
 using JalriNor.Global;
-using zLibNetwork.Data.Common.Binders;
-using FenriNo.Menu.Traits;
-using FenriNo.Menu.Shields;
-using FenriNo.Menu.Leaderboard;
-using FenriNo.Menu.Connection.OneHourUrl;
-using FenriNo.AppLogic.Settings.Common.Ui;
 using FenriNo.Menu;
-using FenriNo.AppLogic.League.Common.Settings.Uis;
 using FenriNo.AppLogic.League.Client.Ui;
 
 #endregion

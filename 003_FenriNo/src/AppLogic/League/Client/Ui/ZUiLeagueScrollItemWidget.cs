@@ -7,11 +7,8 @@ using FenriNo.Menu.Utils;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 using JalriNor.Logic.Actions;
-using JalriNor.Logic.Character;
 using FenriNo.AppLogic.Profile.Common;
-using FenriNo.AppLogic.Bot.Common.Logic;
 using FenriNo.Gameplay.Common;
-using FenriNo.Gameplay.Common.Attack;
 using JalriNor.Localization;
 
 namespace FenriNo.AppLogic.League.Client.Ui

@@ -4,8 +4,6 @@ using JalriNor.Global;
 using FenriNo.Common;
 using FenriNo.Common.Managers;
 using FenriNo.Profile;
-using FenriNo.AppLogic.LogicAdapters;
-using FenriNo.AppLogic.UnlockCondition.Client;
 using FenriNo.AppLogic.Analytics.Client;
 
 namespace FenriNo.AppLogic.Profile.Client.Analytics

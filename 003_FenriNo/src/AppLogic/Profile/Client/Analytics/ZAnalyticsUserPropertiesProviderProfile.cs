@@ -4,14 +4,11 @@ using System;
 
 using UnityEngine;
 using JalriNor;
-using JalriNor.Network.Api.Diagnostic;
 
 using FenriNo.Profile;
 using JalriNor.Skeleton;
 using FenriNo.Common;
 using FenriNo.AppLogic.Analytics.Client;
-using FenriNo.AppLogic.LocaleText.Common;
-using FenriNo.AppLogic.UnlockCondition.Client;
 
 namespace FenriNo.AppLogic.Profile.Client.Analytics
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using JalriNor.Global;
 using JalriNor.Global.Dhud;
-using JalriNor.Global.DhudImpl;
 using JalriNor;
 
 using FenriNo.AppLogic.Progress.Client;

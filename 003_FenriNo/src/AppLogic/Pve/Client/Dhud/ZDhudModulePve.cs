@@ -1,11 +1,8 @@
 using System.Linq;
 using UnityEngine;
 using FenriNo.AppLogic.Pve.Common.Profile;
-using FenriNo.AppLogic.Settings.Common.Logic;
-using FenriNo.AppLogic.Settings.Common.Settings;
 using FenriNo.Common.Messaging;
 using JalriNor.Global.Dhud;
-using FenriNo.Menu.Ext;
 using JalriNor.Skeleton;
 
 namespace FenriNo.AppLogic.Pve.Client.Dhud

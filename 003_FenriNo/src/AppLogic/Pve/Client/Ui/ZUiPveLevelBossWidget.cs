@@ -9,7 +9,6 @@ using FenriNo.Menu.Utils;
 using JalriNor;
 using JalriNor.Localization;
 using JalriNor.Skeleton;
-using JalriNor.Utils;
 
 namespace FenriNo.AppLogic.Pve.Client.Ui
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using FenriNo.AppLogic.Pve.Common.Profile;
 using FenriNo.AppLogic.Pve.Common.Settings;
-using FenriNo.AppLogic.Shop.Server.Profile;
 using FenriNo.Common.Jobs;
 using FenriNo.Common.Managers;
 using FenriNo.Common.Messaging;
@@ -13,16 +12,12 @@ using FenriNo.Menu.Widgets;
 using JalriNor.Localization;
 using JalriNor;
 using JalriNor.Global;
-using JalriNor.Logic.Fsm;
-using JalriNor.Logic.Timers;
-using JalriNor.Utils;
 using FenriNo.Gameplay.Job;
 using FenriNo.Menu.Screens;
 using FenriNo.AppLogic.Pve.Server.Profile;
 using System.Collections.Generic;
 using FenriNo.Common.Utils;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.AppLogic.Pve.Common.Ext;
 
 namespace FenriNo.AppLogic.Pve.Client.Ui
 {

@@ -1,4 +1,3 @@
-using Parameters;
 using System;
 using System.Collections;
 using System.Collections.Generic;

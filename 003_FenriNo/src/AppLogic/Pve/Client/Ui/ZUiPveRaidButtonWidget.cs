@@ -1,11 +1,6 @@
 using UnityEngine;
 using FenriNo.AppLogic.Progress.Client;
 using FenriNo.AppLogic.Settings.Common;
-using FenriNo.AppLogic.Settings.Common.Logic;
-using FenriNo.AppLogic.Settings.Common.Logic.Ext;
-using FenriNo.AppLogic.Settings.Common.Ext;
-using FenriNo.AppLogic.Settings.Common.Settings;
-using FenriNo.AppLogic.UnlockCondition.Common;
 using FenriNo.Menu.Utils;
 using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Widgets.Unlock;

@@ -10,7 +10,6 @@ using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Messaging;
 using FenriNo.Common.Utils;
-using FenriNo.Gameplay.Logic.Manager;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Settings.UnlockConditions;
 using FenriNo.Skeleton.Commands;

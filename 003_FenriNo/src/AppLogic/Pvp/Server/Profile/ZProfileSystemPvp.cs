@@ -24,7 +24,6 @@ using FenriNo.Common.Messaging;
 using FenriNo.Events;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Controller;
-using FenriNo.Gameplay.Logic.Manager;
 using FenriNo.Profile.Events;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Commands;

@@ -5,12 +5,10 @@ using JalriNor.Logic.Actions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using FenriNo.Common.Managers;
-using FenriNo.Menu.MenuBinding;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
-using FenriNo.Ad.Client.Ui;
 using JalriNor;
 using JalriNor.Skeleton;
 

@@ -11,7 +11,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using JalriNor;
 using JalriNor.Skeleton;
-using FenriNo.Menu.MenuBinding;
 
 namespace FenriNo.AppLogic.Ritual.Client.Ui
 {

@@ -4,17 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using FenriNo.Altar.Ui;
 using FenriNo.AppLogic.Consumables.Client;
 using FenriNo.AppLogic.Leaderboard.Client;
 using FenriNo.AppLogic.League.Client;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Time.Client;
 using FenriNo.AppLogic.Time.Common.Profile;
-using FenriNo.AppLogic.UnlockCondition.Client;
 using FenriNo.Common.Managers;
 using FenriNo.Menu.Common;
-using FenriNo.Menu.Common.Resources;
 using FenriNo.Menu.Effects;
 using FenriNo.Menu.Jobs;
 using FenriNo.Menu.Utils;
@@ -25,7 +22,6 @@ using JalriNor.Global;
 using JalriNor.Localization;
 using JalriNor.Logic.Actions;
 using JalriNor.Skeleton;
-using JalriNor.UiExtension;
 
 namespace FenriNo.AppLogic.Ritual.Client.Ui {
 	/// <summary>

@@ -7,7 +7,6 @@ using FenriNo.Menu.Utils;
 using JalriNor.Global;
 using JalriNor.Purchase;
 using JalriNor.Skeleton;
-using JalriNor.Utility;
 
 namespace FenriNo.AppLogic.Shop.Client.Ui
 {

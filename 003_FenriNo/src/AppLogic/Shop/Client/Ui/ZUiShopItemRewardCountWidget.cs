@@ -12,7 +12,6 @@ using FenriNo.AppLogic.Shield.Common.Reward;
 using FenriNo.AppLogic.Upgrade.Common.Reward;
 using FenriNo.Menu.Utils;
 using FenriNo.Menu.Widgets;
-using JalriNor.Utility;
 
 namespace FenriNo.AppLogic.Shop.Client.Ui
 {

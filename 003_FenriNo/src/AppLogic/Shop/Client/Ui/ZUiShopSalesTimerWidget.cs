@@ -9,7 +9,6 @@ using FenriNo.Menu.Widgets;
 using JalriNor.Global;
 using JalriNor.Localization;
 using JalriNor.Skeleton;
-using JalriNor.Timer;
 using Object = UnityEngine.Object;
 
 namespace FenriNo.AppLogic.Shop.Client.Ui

@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
-using FenriNo.AppLogic.Analytics.Common.Events;
 using FenriNo.AppLogic.Analytics.Ext;
-using FenriNo.AppLogic.Pvp.Common.Events;
 using FenriNo.AppLogic.Tutorial.Common.Profile;
-using FenriNo.AppLogic.UnlockCondition.Common.Bus;
-using FenriNo.AppLogic.VersionControl.Common.Events;
-using FenriNo.Common.Core.Collections;
-using FenriNo.Common.Core.Settings;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Hero;
 using FenriNo.Gameplay.Common.Events.Room.Object;
-using FenriNo.Menu.Ui.Tutorial;
 using FenriNo.Profile;
 using FenriNo.Settings;
 using FenriNo.Settings.Dungeon;

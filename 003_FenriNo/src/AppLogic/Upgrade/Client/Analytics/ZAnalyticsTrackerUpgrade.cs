@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using FenriNo.AppLogic.Upgrade.Common.Profile;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.Common.Messaging;
-using FenriNo.Menu.Analytics;
 using FenriNo.Skeleton.Events;
 using JalriNor.Global;
 using JalriNor.Skeleton;

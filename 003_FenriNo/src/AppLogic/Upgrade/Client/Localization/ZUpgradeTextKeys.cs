@@ -1,5 +1,4 @@
 using JalriNor.Localization;
-using JalriNor.MasterData;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 
 namespace FenriNo.AppLogic.Upgrade.Client.Localization

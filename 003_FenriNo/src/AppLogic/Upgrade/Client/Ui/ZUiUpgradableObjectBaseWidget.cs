@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using FenriNo.AppLogic.Upgrade.Common.Game;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Common.Settings.Ext;
 using FenriNo.AppLogic.Upgrade.Common.Profile;

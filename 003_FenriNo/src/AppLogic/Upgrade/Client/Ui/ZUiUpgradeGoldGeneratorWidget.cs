@@ -4,10 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using FenriNo.AppLogic.Dungeon.Common.Settings;
-using FenriNo.AppLogic.Gameplay.Common.Dungeon;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
-using FenriNo.Localization;
 using FenriNo.Menu.Widgets;
 using FenriNo.Settings.Hero;
 

@@ -6,9 +6,7 @@ using FenriNo.AppLogic.Dungeon.Common.Settings;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.Common.Settings.Gameplay;
-using FenriNo.Localization;
 using FenriNo.Menu.Widgets;
-using FenriNo.Network.Utils;
 using FenriNo.Settings.Hero;
 
 using JalriNor;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using FenriNo.AppLogic.Dungeon.Common.Settings;
-using FenriNo.AppLogic.Gameplay.Common.Dungeon;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.Menu.Widgets;

@@ -7,22 +7,16 @@ using JalriNor.Global;
 using JalriNor.Logic.Actions;
 using JalriNor.Skeleton;
 using FenriNo.AppLogic.Dungeon.Client;
-using FenriNo.AppLogic.Dungeon.Common.Local;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Managers;
 using FenriNo.Common.View;
 using FenriNo.Gameplay.Job;
-using FenriNo.Menu.Controls;
 using FenriNo.Menu.Effects;
-using FenriNo.Menu.Services.Ui;
 using FenriNo.Menu.Utils;
 using FenriNo.Menu.Widgets;
 using FenriNo.AppLogic.Defence.Client;
-using FenriNo.AppLogic.Dungeon.Common.Actions;
-using FenriNo.Menu.Managers;
 using FenriNo.Menu.Screens;
 using FenriNo.Settings.Gameplay.Dungeon;
-using JalriNor.Logic.Actions.Targets;
 
 namespace FenriNo.AppLogic.Upgrade.Client.Ui
 {

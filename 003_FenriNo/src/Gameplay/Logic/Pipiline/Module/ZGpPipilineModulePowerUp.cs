@@ -7,8 +7,6 @@ using FenriNo.Gameplay.Common.Events.Bonus;
 using FenriNo.Gameplay.Logic.Core;
 using FenriNo.Gameplay.Logic.Dungeon;
 using FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module;
-using FenriNo.Gameplay.Logic.Pipiline.Core;
-using FenriNo.Gameplay.Logic.Pipiline.Ext;
 using FenriNo.Gameplay.Logic.PowerUp;
 using FenriNo.Settings.Core;
 

@@ -7,8 +7,6 @@ using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Common.Events.Hero;
 using FenriNo.Gameplay.Common.Events.Room.Obstacle;
 using FenriNo.Gameplay.Logic.Dungeon;
-using FenriNo.Gameplay.Logic.Pipiline.Core;
-using FenriNo.Gameplay.Logic.Pipiline.Ext;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Ext.Gameplay.Dungeon;
 using FenriNo.Settings.Gameplay;

@@ -24,7 +24,6 @@ using UnityEngine;
 using FenriNo.Menu.Widgets.Lobby;
 using FenriNo.AppLogic.Pvp.Client;
 using FenriNo.Settings.Gameplay;
-using FenriNo.AppLogic.Abstraction;
 using JalriNor.Skeleton;
 using JalriNor.Input;
 using JalriNor.Global;

@@ -9,7 +9,6 @@ using FenriNo.AppLogic.Dungeon.Client.Ui;
 using FenriNo.AppLogic.Ritual.Client;
 using FenriNo.AppLogic.Ritual.Client.Ui;
 using FenriNo.AppLogic.Ritual.Common.Profile;
-using FenriNo.Common.Core.Base.Global;
 using FenriNo.Common.Jobs;
 using FenriNo.Common.Managers;
 using FenriNo.Common.Messaging;

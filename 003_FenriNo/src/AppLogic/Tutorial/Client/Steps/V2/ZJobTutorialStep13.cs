@@ -13,7 +13,6 @@ using FenriNo.Menu.Frames;
 using FenriNo.Menu.Jobs;
 using FenriNo.Menu.Screens;
 using FenriNo.Menu.Widgets.Lobby;
-using FenriNo.Menu.Widgets.Core.Widgets;
 using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.AppLogic.Chest.Common.Profile;
 using FenriNo.AppLogic.Chest.Client.Ui;

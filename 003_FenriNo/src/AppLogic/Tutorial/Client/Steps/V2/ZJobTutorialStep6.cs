@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using FenriNo.AppLogic.Chest.Client.Ui;
 using FenriNo.AppLogic.Dungeon.Client.Ui;
-using FenriNo.AppLogic.Leaderboard.Client.Ui;
 using FenriNo.AppLogic.League.Client.Ui;
 using FenriNo.AppLogic.Mission.Client.Ui;
 using FenriNo.AppLogic.Offer.Client.Ui;

@@ -14,13 +14,10 @@ using FenriNo.Menu.Screens;
 using UnityEngine;
 using FenriNo.AppLogic.Offer.Client.Ui;
 using FenriNo.AppLogic.Chest.Client.Ui;
-using FenriNo.AppLogic.Mission.Common.Leg;
-using FenriNo.Common.Core.Settings;
 using FenriNo.Menu.Widgets.Lobby;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;
-using FenriNo.Skeleton.Helpers;
 using FenriNo.Menu.Widgets;
 
 namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
