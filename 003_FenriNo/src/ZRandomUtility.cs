@@ -16,6 +16,14 @@ namespace FenriNo
 			return ZMath.RandomRange(min, max);
 		}
 
+		/// <summary>
+		/// A number from 0 up to, not including, 1.
+		/// </summary>
+		public static float Random0_1()
+		{
+			return ZMath.Random0_1();
+		}
+
 		public static float Range(float min, float max)
 		{
 			return ZMath.RandomRange(min, max);

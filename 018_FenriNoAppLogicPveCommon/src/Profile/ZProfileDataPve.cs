@@ -51,7 +51,7 @@ namespace FenriNo.AppLogic.Pve.Common.Profile
 
             modesPlayStatistic      = new Dictionary<ZGameplayModeType, int>()
             {
-                {ZGameplayModeType.PVE, 0},
+                {ZGameplayModeType.Pve, 0},
             };
         }
         #endregion // API methods

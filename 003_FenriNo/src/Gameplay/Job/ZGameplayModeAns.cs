@@ -7,11 +7,12 @@ namespace FenriNo.Gameplay.Job
     /// Answer of a job that finds the gameplay mode (dungeon, opponent, mode type) of the next run.
     /// Without settings the job found none and the answer is unsuccessful.
     /// </summary>
-    public class ZGameplayModeAns : ZAns
+    public class ZGameplayModeAns : ZAnsSimple
     {
         public ZGameplayModeSettings gameplayModeSettings { get; private set; }
 
         public ZGameplayModeAns(ZGameplayModeSettings gameplayModeSettings)
+            : base(gameplayModeSettings != null)
         {
             this.gameplayModeSettings = gameplayModeSettings;
         }

@@ -11,6 +11,7 @@ namespace FenriNo.AppLogic.Pve.Common.Settings.Ext
     using FenriNo.Settings.Dungeon;
     using FenriNo.Settings.Gameplay;
     using FenriNo.Settings.UnlockConditions;
+    using ZSettingsKey = FenriNo.AppLogic.Pve.Common.Settings.ZSettingsKey;
 
     /// <summary>
     /// Turns the JSON sections of the campaign tables into settings objects, one parse method per

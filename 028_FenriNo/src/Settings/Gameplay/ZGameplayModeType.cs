@@ -20,6 +20,10 @@ namespace FenriNo.Settings.Gameplay
         Pvp,
         Tournament,
         DefenceMap,
-        DungeonDefault
+        DungeonDefault,
+        // The modes ZDungeonSettingsFactory builds rooms for.
+        Defence,
+        Tutorial,
+        Stars
     }
 }

@@ -222,7 +222,7 @@ namespace FenriNo.AppLogic.League.Client
             else
             {
                 showedDialogList = leagueData.showedDialogsEnd;
-                if (currentLeagueType == ZLeagueSettings.Type.challenger && previousLeagueType == ZLeagueSettings.Type.challenger)
+                if (currentLeagueType == ZLeagueSettings.Type.Wooden && previousLeagueType == ZLeagueSettings.Type.Wooden)
                 {
                     key = currentLeagueType;
                 }

@@ -235,7 +235,7 @@ namespace FenriNo.AppLogic.Pve.Client
         {
             _pveLevelSettings = ZSettingsManager.instance.GetSettings<ZPveLevelSettingsHolder>();
             _pveLocationSettings = ZSettingsManager.instance.GetSettings<ZPveLocationSettingsHolder>();
-            _profileDataPve = ZProfileManager.instance.profile.pveData;
+            _profileDataPve = ZProfileManager.instance.profile.pve;
         }
 
     }

@@ -46,15 +46,15 @@ namespace FenriNo.Common.Jobs.League
             _rewards = rewards;
 
             _specialDialogs = new Dictionary<ZLeagueSettings.Type, string> {
-                { ZLeagueSettings.Type.wooden, "dialog_league_lost_wooden" },
-                { ZLeagueSettings.Type.bronze, "dialog_league_lost_bronze" },
-                { ZLeagueSettings.Type.silver, "dialog_league_lost_silver" },
-                { ZLeagueSettings.Type.gold, "dialog_league_lost_gold" },
-                { ZLeagueSettings.Type.diamond, "dialog_league_lost_diamond" },
+                { ZLeagueSettings.Type.Wooden, "dialog_league_lost_wooden" },
+                { ZLeagueSettings.Type.Bronze, "dialog_league_lost_bronze" },
+                { ZLeagueSettings.Type.Silver, "dialog_league_lost_silver" },
+                { ZLeagueSettings.Type.Gold, "dialog_league_lost_gold" },
+                { ZLeagueSettings.Type.Diamond, "dialog_league_lost_diamond" },
 
-                { ZLeagueSettings.Type.bigDwarfs, "dialog_league_lost_dwarfs" },
-                { ZLeagueSettings.Type.bigMiners, "dialog_league_lost_miners" },
-                { ZLeagueSettings.Type.bigDragons, "dialog_league_lost_dragons" }
+                { ZLeagueSettings.Type.Dwarfs, "dialog_league_lost_dwarfs" },
+                { ZLeagueSettings.Type.Miners, "dialog_league_lost_miners" },
+                { ZLeagueSettings.Type.Dragons, "dialog_league_lost_dragons" }
             };
         }
 
@@ -65,7 +65,7 @@ namespace FenriNo.Common.Jobs.League
             var prevTypeIndex = (ZLeagueSettings.Type)ZNewGlob<ZLeagueManager>.instance.leagueData.currentLeagueSettings.id;
             // The person dialog appears when the new type sorts below the current one, or when the
             // player stays in diamond.
-            if (_type < prevTypeIndex || ((_type == prevTypeIndex) && (prevTypeIndex == ZLeagueSettings.Type.diamond)))
+            if (_type < prevTypeIndex || ((_type == prevTypeIndex) && (prevTypeIndex == ZLeagueSettings.Type.Diamond)))
             {
                 ZNewGlob<ZLeagueManager>.instance.TryShowPersonDialog(false);
             }

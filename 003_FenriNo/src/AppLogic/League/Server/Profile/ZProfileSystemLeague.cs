@@ -19,6 +19,8 @@ using JalriNor.Model;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 using JalriNor.User;
+using ZLeagueBotSettings = FenriNo.AppLogic.Bot.League.Common.Settings.ZLeagueBotSettings;
+using ZLeaguesBotHolderSettings = FenriNo.AppLogic.Bot.League.Common.Settings.ZLeaguesBotHolderSettings;
 
 namespace FenriNo.AppLogic.League.Server.Profile
 {
@@ -73,8 +75,8 @@ namespace FenriNo.AppLogic.League.Server.Profile
 
             ZLeagueBotSettings[] array = new ZLeagueBotSettings[2];
 
-            array[0] = GetBotSettings(id, ZLeagueBotSettings.BehaviourType.STANDARD);
-            array[1] = GetBotSettings(id, ZLeagueBotSettings.BehaviourType.AGRESSIVE);
+            array[0] = GetBotSettings(id, ZLeagueBotSettings.BehaviourType.Normal);
+            array[1] = GetBotSettings(id, ZLeagueBotSettings.BehaviourType.Agressive);
 
             _botSettings.Add(id, array);
           }

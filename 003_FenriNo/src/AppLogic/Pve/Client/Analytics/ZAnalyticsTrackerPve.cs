@@ -74,8 +74,8 @@ namespace FenriNo.AppLogic.Pve.Client.Analytics
 
             // Zeroing per game resets the counts. Both keys then always appear in the finish data,
             // even when unused.
-            _usedPowerUps[ZGpPowerUpType.BOMB] = 0;
-            _usedPowerUps[ZGpPowerUpType.TIME] = 0;
+            _usedPowerUps[ZGpPowerUpType.Hammer] = 0;
+            _usedPowerUps[ZGpPowerUpType.Blizzard] = 0;
 
             var gameplayModeSettings = context.GetValue<ZGameplayModeSettings>("gameplay_mode_settings");
             

@@ -22,7 +22,7 @@ namespace FenriNo.AppLogic.Pve.Client.Analytics
                 ? ZNewGlob<ZPveManager>.instance.profileData.levelsProgress.Keys.Max()
                 : 0;
             // The PVE key must exist in modesPlayStatistic.
-            _values["pve_games_played"] = ZNewGlob<ZPveManager>.instance.profileData != null ? ZNewGlob<ZPveManager>.instance.profileData.modesPlayStatistic[ZGameplayModeType.PVE] : 0;
+            _values["pve_games_played"] = ZNewGlob<ZPveManager>.instance.profileData != null ? ZNewGlob<ZPveManager>.instance.profileData.modesPlayStatistic[ZGameplayModeType.Pve] : 0;
         }
 
         public Dictionary<string, object> GetUserProperties()

@@ -337,7 +337,7 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
             {
                 var lastLevelSettings =
                     levelsLocationSettings.FindLast(x => x != null);
-                if (lastLevelSettings != null && lastLevelSettings.type == ZPveLevelSettings.Type.boss)
+                if (lastLevelSettings != null && lastLevelSettings.type == ZPveLevelSettings.Type.Boss)
                 {
                     var goKingCastle =
                         ZNewGlob<ZPrefabric>.instance.GetLocationKingCastleObject(_verticalLayoutGroup.transform);

@@ -177,7 +177,7 @@ namespace FenriNo.AppLogic.Pve.Server.Profile
                 int levelPlayed = int.Parse(message.gameplayModeSettings.context["pve_level_played"]);
                 _levelSettings = _levelSettingsHolder.pveLevelSettingsList.Find(x => x.levelNo == levelPlayed);
                 
-                if (message.isSuccessful && _levelSettings.type == ZPveLevelSettings.Type.Regular)
+                if (message.isSuccessful && _levelSettings.type == ZPveLevelSettings.Type.Normal)
                 {
                     SetLevelProgress(_levelSettings.levelNo, 3);
                                         

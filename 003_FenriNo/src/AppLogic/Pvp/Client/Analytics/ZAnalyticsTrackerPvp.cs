@@ -66,9 +66,9 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 
     public void Handle(ZGpEventGameFinished message)
     {
-			if (_gameplayModeType == ZGameplayModeType.Pvp ||
+			if (_gameplayModeType == ZGameplayModeType.Raide ||
 				_gameplayModeType == ZGameplayModeType.Revenge ||
-				_gameplayModeType == ZGameplayModeType.Retrieve)
+				_gameplayModeType == ZGameplayModeType.Retrive)
 			{
 				_finishedMessage = message;
 			}
@@ -76,9 +76,9 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 
 		public void Handle(ZGpEventGpPowerUpUsed message)
 		{
-			if (_gameplayModeType == ZGameplayModeType.Pvp ||
+			if (_gameplayModeType == ZGameplayModeType.Raide ||
 				_gameplayModeType == ZGameplayModeType.Revenge ||
-				_gameplayModeType == ZGameplayModeType.Retrieve)
+				_gameplayModeType == ZGameplayModeType.Retrive)
 			{
 				// Only BallRotate and CoinsScale are seeded in OnGameStarted, and the increment
 				// needs an existing entry.
@@ -88,9 +88,9 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 		
 		public void Handle(ZGpEventSpinDone message)
 		{
-			if (_gameplayModeType == ZGameplayModeType.Pvp ||
+			if (_gameplayModeType == ZGameplayModeType.Raide ||
 				_gameplayModeType == ZGameplayModeType.Revenge ||
-				_gameplayModeType == ZGameplayModeType.Retrieve)
+				_gameplayModeType == ZGameplayModeType.Retrive)
 			{
 				_respinsCount++;
 				_spinMessage = message;
@@ -101,8 +101,8 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 		{
 			_finishedMessage = null;
 			_spinMessage = null;
-			_usedPowerUps[ZGpPowerUpType.BallRotate] = 0;
-			_usedPowerUps[ZGpPowerUpType.CoinsScale] = 0;
+			_usedPowerUps[ZGpPowerUpType.Hammer] = 0;
+			_usedPowerUps[ZGpPowerUpType.Blizzard] = 0;
 			// The first spin is the initial one, not a respin. Starting at -1, three spins report
 			// 2.
 			_respinsCount = -1;
@@ -127,13 +127,13 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 
 			switch (_gameplayModeType)
 			{
-				case ZGameplayModeType.Pvp:
+				case ZGameplayModeType.Raide:
 					TrackEvent("pvp_level_started", eventDictionary);
 					break;
 				case ZGameplayModeType.Revenge:
 					TrackEvent("revenge_level_started", eventDictionary);
 					break;
-				case ZGameplayModeType.Retrieve:
+				case ZGameplayModeType.Retrive:
 					TrackEvent("retrieve_level_started", eventDictionary);
 					break;
 			}
@@ -145,9 +145,9 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 			// without one tracks nothing.
 			if (_finishedMessage != null)
 			{
-				if (_gameplayModeType == ZGameplayModeType.Pvp ||
+				if (_gameplayModeType == ZGameplayModeType.Raide ||
 					_gameplayModeType == ZGameplayModeType.Revenge ||
-					_gameplayModeType == ZGameplayModeType.Retrieve)
+					_gameplayModeType == ZGameplayModeType.Retrive)
 				{
 					// "successful" comes from the last spin only. If there was no spin, it reports
 					// false.
@@ -169,13 +169,13 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 					// at start.
 					switch (_finishedMessage.gameplayModeSettings.type)
 					{
-						case ZGameplayModeType.Pvp:
+						case ZGameplayModeType.Raide:
 							TrackEvent("pvp_level_finished", eventParameters);
 							break;
 						case ZGameplayModeType.Revenge:
 							TrackEvent("revenge_level_finished", eventParameters);
 							break;
-						case ZGameplayModeType.Retrieve:
+						case ZGameplayModeType.Retrive:
 							TrackEvent("retrieve_level_finished", eventParameters);
 							break;
 					}

@@ -26,9 +26,9 @@ namespace FenriNo.AppLogic.Pvp.Client.Analytics
 
       if (ZPvpManager.instance.profileData != null)
       {
-        _values["raide_times"] = ZPvpManager.instance.profileData.modesPlayStatistic[ZGameplayModeType.Pvp];
+        _values["raide_times"] = ZPvpManager.instance.profileData.modesPlayStatistic[ZGameplayModeType.Raide];
         _values["revenge_times"] = ZPvpManager.instance.profileData.modesPlayStatistic[ZGameplayModeType.Revenge];
-        _values["retrieve_times"] = ZPvpManager.instance.profileData.modesPlayStatistic[ZGameplayModeType.Retrieve];
+        _values["retrieve_times"] = ZPvpManager.instance.profileData.modesPlayStatistic[ZGameplayModeType.Retrive];
         _values["stolen_stones"] = ZPvpManager.instance.profileData.stolenOrbsCount;
         _values["lost_stones"] = ZPvpManager.instance.profileData.lostOrbsCount;
       }

@@ -147,9 +147,9 @@ namespace FenriNo.AppLogic.Pvp.Server.Profile
         public void Handle(ZGpEventGameFinished message)
         {
             // Only these three modes are counted; other game types change no PvP data.
-            if (message.gameplayModeSettings.type == ZGameplayModeType.SIMPLE ||
-                message.gameplayModeSettings.type == ZGameplayModeType.EXPLORATION ||
-                message.gameplayModeSettings.type == ZGameplayModeType.HARD_EXPLORATION)
+            if (message.gameplayModeSettings.type == ZGameplayModeType.Raide ||
+                message.gameplayModeSettings.type == ZGameplayModeType.Revenge ||
+                message.gameplayModeSettings.type == ZGameplayModeType.Retrive)
             {
                 _dataProvider.data.pvp.modesPlayStatistic[message.gameplayModeSettings.type]++;
 
@@ -163,9 +163,9 @@ namespace FenriNo.AppLogic.Pvp.Server.Profile
 
         public void Handle(ZGpEventSpinDone message)
         {
-            if (message.gameplayModeType == ZGameplayModeType.SIMPLE ||
-                message.gameplayModeType == ZGameplayModeType.EXPLORATION ||
-                message.gameplayModeType == ZGameplayModeType.HARD_EXPLORATION)
+            if (message.gameplayModeType == ZGameplayModeType.Raide ||
+                message.gameplayModeType == ZGameplayModeType.Revenge ||
+                message.gameplayModeType == ZGameplayModeType.Retrive)
             {
                 // A success resets spinIndex, so it counts consecutive failed spins in these
                 // modes.
@@ -174,7 +174,7 @@ namespace FenriNo.AppLogic.Pvp.Server.Profile
                     _dataProvider.data.pvp.spinIndex = 0;
 
                     // A hard exploration success grants rewards but doesn't count as a stolen orb.
-                    if (message.gameplayModeType != ZGameplayModeType.HARD_EXPLORATION)
+                    if (message.gameplayModeType != ZGameplayModeType.Retrive)
                     {
                         _dataProvider.data.pvp.stolenOrbsCount++;
                     }
@@ -266,7 +266,7 @@ namespace FenriNo.AppLogic.Pvp.Server.Profile
             var gold = _dataProvider.data.consumables.gold;
             var bankAmount = (int)(_dataProvider.data.consumables.gold / 4.0F);
             var ritualData = _dataProvider.data.ritual;
-            bool isRitualOn = ritualData.state == ZProfileDataRitual.State.ON;
+            bool isRitualOn = ritualData.state == ZProfileDataRitual.State.Executing;
             
             for (int index = 0; index < attackTimes.Count; index++)
             {

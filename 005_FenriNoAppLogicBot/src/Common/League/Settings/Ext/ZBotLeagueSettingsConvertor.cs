@@ -5,6 +5,8 @@ using FenriNo.AppLogic.Bot.League.Common.Settings;
 using FenriNo.AppLogic.League.Common.Settings;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Settings.Core;
+using ZLeagueBotSettings = FenriNo.AppLogic.Bot.League.Common.Settings.ZLeagueBotSettings;
+using ZLeaguesBotHolderSettings = FenriNo.AppLogic.Bot.League.Common.Settings.ZLeaguesBotHolderSettings;
 
 namespace FenriNo.AppLogic.Bot.Common.League.Settings.Ext
 {

@@ -34,9 +34,9 @@ namespace FenriNo.AppLogic.Pvp.Common.Profile
             // its key.
             modesPlayStatistic = new Dictionary<ZGameplayModeType, int>
             {
-                {ZGameplayModeType.Explore, 0},
-                {ZGameplayModeType.Pvp, 0},
-                {ZGameplayModeType.Tournament, 0}
+                {ZGameplayModeType.Raide, 0},
+                {ZGameplayModeType.Revenge, 0},
+                {ZGameplayModeType.Retrive, 0}
             };
         }
 

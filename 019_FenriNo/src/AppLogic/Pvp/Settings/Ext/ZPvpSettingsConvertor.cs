@@ -6,6 +6,7 @@ using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Hero;
+using ZSettingsKey = FenriNo.AppLogic.Pvp.Common.Settings.ZSettingsKey;
 
 namespace FenriNo.AppLogic.Pvp.Settings.Ext
 {
