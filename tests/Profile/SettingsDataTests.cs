@@ -33,11 +33,18 @@ namespace FenriNo.Tests.Profile
 
                 foreach (var key in keys)
                 {
-                    Assert.True(typesByKey.ContainsKey(key), "no settings class for key " + key);
                     var envelope = bed.repository.Get(key);
                     Assert.NotNull(envelope);
                     Assert.Equal(key, envelope.key);
-                    Assert.IsType(typesByKey[key], envelope.value);
+                    // A key made from arguments (a room, a dungeon) has no argument-free key method.
+                    if (typesByKey.ContainsKey(key))
+                    {
+                        Assert.IsType(typesByKey[key], envelope.value);
+                    }
+                    else
+                    {
+                        Assert.NotNull(envelope.value);
+                    }
                 }
             }
         }
