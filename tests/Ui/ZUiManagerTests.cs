@@ -172,6 +172,7 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.hintPopup, new Dictionary<string, object> { { "hint", "h" }, { "target", new GameObject("target").GetComponent<RectTransform>() }, { "align", TextAnchor.MiddleLeft } } },
                 { ZUiPopupKey.dialogPopup, new Dictionary<string, object> { { "dialog_id", "tutorial_dialog_1" } } },
                 { ZUiPopupKey.tutorialTooltipPopup, "tooltip_1" },
+                { "location_unlocked_popup", "castle" },
             };
 
             foreach (string key in ui.allPopupsNames)

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FenriNo.AppLogic.Consumables.Common.Reward;
+using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Defence.Common.Profile;
+using FenriNo.AppLogic.League.Common.Profile;
+using FenriNo.AppLogic.League.Server.Profile;
+using FenriNo.AppLogic.Pve.Common.Profile;
+using FenriNo.AppLogic.Pve.Server.Profile;
+using FenriNo.AppLogic.Pvp.Common.Settings;
+using FenriNo.AppLogic.Pvp.Server.Profile;
+using FenriNo.AppLogic.Reward.Common.Settings;
+using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
+using FenriNo.AppLogic.Settings.Common;
+using FenriNo.Common.Commands;
+using FenriNo.Common.Events;
+using FenriNo.Common.Messaging;
+using FenriNo.Gameplay.Common.Events;
+using FenriNo.Settings.Gameplay;
+using FenriNo.Skeleton.Events;
+using FenriNo.Tests.Profile;
+using Xunit;
+
+namespace FenriNo.Tests.Pvp
+{
+    /// <summary>
+    /// PvP, PvE and leagues through their profile systems, joined on the appLogic buses over the
+    /// shipped settings, with the gameplay's answers published on the gameplay bus.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class PvpPveLeagueTests
+    {
+        private sealed class OpponentFound : ZIEventHandler<ZEventOpponentFound>, IDisposable
+        {
+            public readonly List<ZGameplayModeSettings> found = new List<ZGameplayModeSettings>();
+
+            public OpponentFound()
+            {
+                ZEventBus.GetBus("appLogic").RegisterHandler<ZEventOpponentFound>(this);
+            }
+
+            public void Handle(ZEventOpponentFound message)
+            {
+                found.Add(message.gameplayModeSettings);
+            }
+
+            public void Dispose()
+            {
+                ZEventBus.GetBus("appLogic").UnRegisterHandler<ZEventOpponentFound>(this);
+            }
+        }
+
+        [Fact]
+        public void ABotOpponentIsFoundRaidedAndRevengedAndThePvpDataChanges()
+        {
+            using (var bed = new ProfileTestBed())
+            using (var opponents = new OpponentFound())
+            {
+                bed.profile.progress.level = 2;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemPvp());
+                // Beginning schedules the bot raids on the player's dungeon.
+                Assert.Single(bed.Events<ZProfileEventDefenceDungeonAttackScheduled>());
+
+                ZCommandBus.GetBus("appLogic").Publish(new ZCmdSearchOpponent { level = 2 });
+                var raid = Assert.Single(opponents.found);
+                Assert.Equal(ZGameplayModeType.Raide, raid.type);
+                // A bot of a level one off the player's, its power from the opponent table.
+                var table = ZSettingsManager.instance.GetSettings<ZPvpOpponentTableSettings>().items.Find(x => x.level == raid.opponent.level);
+                Assert.InRange(raid.opponent.level, 1, 3);
+                Assert.InRange(raid.opponent.power, table.powerRange.min, table.powerRange.max);
+                Assert.Equal(2, raid.dungeonSettings.rooms.Count);
+
+                // The raid is won: the spin steals an orb and its gold is enrolled.
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventSpinDone
+                {
+                    gameplayModeType = ZGameplayModeType.Raide,
+                    isSuccessful = true,
+                    rewards = new List<ZRewardBaseSettings> { new ZRewardGoldSettings { value = 70 } }
+                });
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventGameFinished { gameplayModeSettings = raid, isSuccessful = true });
+                Assert.Equal(70, bed.profile.consumables.gold);
+                Assert.Equal(1, bed.profile.pvp.stolenOrbsCount);
+                Assert.Equal(1, bed.profile.pvp.modesPlayStatistic[ZGameplayModeType.Raide]);
+
+                // The raider who stole an orb is found again: its retrieve carries the orb.
+                ZCommandBus.GetBus("appLogic").Publish(new ZCmdSearchOpponent
+                {
+                    level = 2,
+                    defenceDungeonResult = new ZProfileDataDefenceDungeonResult { userName = "Raider", userLevel = 3, userPower = 320, stolenOrb = 150 }
+                });
+                var retrieve = opponents.found.Last();
+                Assert.Equal(ZGameplayModeType.Retrive, retrieve.type);
+                Assert.Equal("Raider", retrieve.opponent.name);
+                Assert.Equal("150", retrieve.context["stolen_orb"]);
+
+                // A failed spin of the retrieve counts towards the next spin and steals nothing.
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventSpinDone { gameplayModeType = ZGameplayModeType.Retrive, isSuccessful = false });
+                Assert.Equal(1, bed.profile.pvp.spinIndex);
+                Assert.Equal(1, bed.profile.pvp.stolenOrbsCount);
+            }
+        }
+
+        private static ZGameplayModeSettings ConstructPveLevel(ProfileTestBed bed, int levelNo)
+        {
+            bed.Publish(new ZProfileCmdPveLevelConstruct { pveLevelNo = levelNo });
+            return bed.Events<ZProfileEventPveLevelConstructed>().Last().gameplayModeSettings;
+        }
+
+        [Fact]
+        public void PveLevelsAreCompletedInOrderAndTheNextLocationUnlocks()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemPve());
+
+                foreach (var levelNo in new[] { 1, 2 })
+                {
+                    var level = ConstructPveLevel(bed, levelNo);
+                    Assert.Equal(ZGameplayModeType.Pve, level.type);
+                    ZEventBus.GetBus("gameplay").Publish(new ZGpEventGameFinished
+                    {
+                        gameplayModeSettings = level,
+                        isSuccessful = true,
+                        rewards = new List<ZRewardBaseSettings> { new ZRewardGoldSettings { value = 10 } }
+                    });
+                    Assert.Equal(3, bed.profile.pve.levelsProgress[levelNo]);
+                    // The next level of the location is unlocked without stars.
+                    Assert.Equal(-1, bed.profile.pve.levelsProgress[levelNo + 1]);
+                }
+                Assert.Equal(20, bed.profile.consumables.gold);
+                Assert.Empty(bed.Events<ZProfileEventPveLocationUnlocked>());
+
+                // The garden's boss is beaten by the spin after its game.
+                var boss = ConstructPveLevel(bed, 3);
+                Assert.Equal("rat", boss.opponent.id);
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventGameFinished { gameplayModeSettings = boss, isSuccessful = true });
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventSpinDone { gameplayModeType = ZGameplayModeType.Pve, isSuccessful = true });
+
+                var unlocked = Assert.Single(bed.Events<ZProfileEventPveLocationUnlocked>());
+                Assert.Equal("garden", unlocked.oldLocationId);
+                Assert.Equal("castle", unlocked.newLocationId);
+                Assert.Equal("castle", bed.profile.pve.currentLocationId);
+                Assert.Equal(-1, bed.profile.pve.levelsProgress[4]);
+                Assert.Equal(3, bed.profile.pve.modesPlayStatistic[ZGameplayModeType.Pve]);
+            }
+        }
+
+        [Fact]
+        public void ALostPveLevelKeepsItsStarsAndUnlocksNothing()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.Join(new ZProfileSystemPve());
+
+                var level = ConstructPveLevel(bed, 1);
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventGameFinished { gameplayModeSettings = level, isSuccessful = false });
+
+                Assert.Equal(-1, bed.profile.pve.levelsProgress[1]);
+                Assert.False(bed.profile.pve.levelsProgress.ContainsKey(2));
+                Assert.Equal(1, bed.profile.pve.lastPlayedLevel);
+            }
+        }
+
+        [Fact]
+        public void OrbsGainedMoveThePlayerUpTheLeagueAndItsEndPromotesWithTheTopRewards()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.user.name = "Player";
+                bed.profile.progress.level = 3;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemLeague());
+
+                var first = bed.Events<ZProfileEventLeagueUpdated>().Last();
+                Assert.Equal(10, first.leagueUserSettings.Count);
+                Assert.Equal(0, bed.profile.league.leagueIdCurrent);
+                int startRank = bed.profile.league.leagueRank["0"];
+
+                // The player's rating is the orbs gained since the league began.
+                bed.profile.ritual.orbsContainer.AddSlot(1000000);
+                ZCommandBus.GetBus("appLogic").Publish(new ZCmdLeagueUpdate());
+                Assert.Equal(1, bed.profile.league.leagueRank["0"]);
+                if (startRank != 1)
+                {
+                    var moved = bed.Events<ZProfileEventLeaguePositionChanged>().Last();
+                    Assert.Equal(startRank, moved.previousPosition);
+                    Assert.Equal(1, moved.newPosition);
+                }
+
+                ZCommandBus.GetBus("appLogic").Publish(new ZCmdLeagueUpdate { forceFinishLeague = true });
+                var consumed = Assert.Single(bed.Events<ZProfileEventLeagueRewardsConsumed>());
+                Assert.Equal(1, consumed.rank);
+                Assert.Equal(1, consumed.leagueChanges);
+                // Promoted to bronze, which the player's level lets in; the wooden top reward paid.
+                Assert.Equal(1, bed.profile.league.leagueIdCurrent);
+                Assert.False(bed.profile.league.isLocked);
+                Assert.Equal(300, bed.profile.consumables.gold);
+            }
+        }
+    }
+}
