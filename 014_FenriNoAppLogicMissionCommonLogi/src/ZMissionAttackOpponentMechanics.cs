@@ -56,9 +56,9 @@ namespace FenriNo.AppLogic.Mission.Common.Logic
 		/// </summary>
 		public void Handle(ZGpEventGameFinished message)
 		{
-			if (message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.DUNGEON_SIM ||
-				message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.HERO_SIM ||
-				message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.PVE)
+			if (message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.DUNGEON_SIM ||
+				message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.HERO_SIM ||
+				message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.PVE)
 			{
 				if (message.isSuccessful)
 					++current;

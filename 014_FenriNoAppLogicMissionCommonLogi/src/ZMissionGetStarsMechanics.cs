@@ -54,10 +54,10 @@ namespace FenriNo.AppLogic.Mission.Common.Logic
 		/// </summary>
 		public void Handle(ZGpEventGameFinished message)
 		{
-			if (message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.DUNGEON_SIM ||
-				message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.HERO_SIM ||
-				message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.PVE ||
-				message.gameplayModeSettings.type == Settings.Gameplay.ZGameplayModeType.PVP_BASE_ATTACK)
+			if (message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.DUNGEON_SIM ||
+				message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.HERO_SIM ||
+				message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.PVE ||
+				message.gameplayModeSettings.type == FenriNo.Settings.Gameplay.ZGameplayModeType.PVP_BASE_ATTACK)
 			{
 				if (message.isSuccessful)
 					++current;

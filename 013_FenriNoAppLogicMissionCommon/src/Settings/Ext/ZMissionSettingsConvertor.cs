@@ -193,7 +193,7 @@ namespace FenriNo.AppLogic.Mission.Common.Settings.Ext
 		/// </summary>
 		private static object ConvertLeagueType(object value)
 		{
-			ZLeagueSettings.Type res = ZLeagueSettings.Type.league_1;
+			ZLeagueSettings.Type res = ZLeagueSettings.Type.Wooden;
 			string strValue = value.ToString();
 			foreach (var e in Enum.GetValues(typeof(ZLeagueSettings.Type)))
 			{

@@ -20,6 +20,12 @@ namespace FenriNo.Settings.Gameplay
         Pvp,
         Tournament,
         DefenceMap,
-        DungeonDefault
+        DungeonDefault,
+        // The modes the mission mechanics name.
+        DUNGEON_SIM,
+        HERO_SIM,
+        PVP_BASE_ATTACK,
+        DEFENCE,
+        PVP
     }
 }
