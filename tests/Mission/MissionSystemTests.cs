@@ -1,6 +1,7 @@
 using System.Linq;
 using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Mission.Common.Profile;
+using FenriNo.AppLogic.Mission.Common.Settings;
 using FenriNo.AppLogic.Mission.Server.Profile;
 using FenriNo.AppLogic.Reward.Server.Profile;
 using FenriNo.Common.Messaging;
@@ -52,6 +53,28 @@ namespace FenriNo.Tests.Mission
                 // A second claim finds no active mission and grants nothing.
                 bed.Publish(new ZProfileCmdMissionRewardClaim { missionId = "kill_orks_1" });
                 Assert.Equal(100, bed.profile.consumables.gold);
+            }
+        }
+
+        [Fact]
+        public void SavedProgressIsRestoredAMissionGoneFromTheTableIsDroppedAndAnEarlyClaimGrantsNothing()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gold = 0;
+                bed.profile.missions.activeMissions["kill_orks_1"] = new ZMissionProgress { current = 1, target = 2 };
+                bed.profile.missions.activeMissions["retired_mission"] = new ZMissionProgress { current = 3, target = 5 };
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemMission());
+
+                Assert.Equal(new[] { "kill_orks_1", "open_chest_1" }, bed.profile.missions.activeMissions.Keys.ToArray());
+                Assert.Equal(1, bed.profile.missions.activeMissions["kill_orks_1"].current);
+
+                bed.Publish(new ZProfileCmdMissionRewardClaim { missionId = "kill_orks_1" });
+                Assert.Equal(0, bed.profile.consumables.gold);
+                Assert.Empty(bed.Events<ZProfileEventMissionCompleted>());
+
+                ZEventBus.GetBus(ZBusTag.gameplay).Publish(new ZGpEventMonsterDestroyed { objectType = typeof(ZMonsterOrkSettings).FullName });
+                Assert.Equal(2, bed.profile.missions.activeMissions["kill_orks_1"].current);
             }
         }
     }

@@ -62,8 +62,8 @@ namespace FenriNo.AppLogic.Mission.Client
 					// For example, slot index 2 gives "lobby_chest_slot_2_button". With no filled
 					// slot, the arrow falls back to the pvp button.
 					ZProfileDataChestSlot chestSlot = !string.IsNullOrEmpty(chestType) 
-						? ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().Find(x => x.state != ZProfileDataChestSlot.State.empty && x.chestType == chestType) 
-						: ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().Find(x => x.state != ZProfileDataChestSlot.State.empty);
+						? ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().Find(x => x.state != ZProfileDataChestSlot.State.Empty && x.chestType == chestType) 
+						: ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().Find(x => x.state != ZProfileDataChestSlot.State.Empty);
 
 					if (chestSlot != null)
 					{
