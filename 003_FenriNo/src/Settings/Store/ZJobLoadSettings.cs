@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
+using Object = System.Object;
 using FenriNo.Common.Utils;
 using JalriNor;
 

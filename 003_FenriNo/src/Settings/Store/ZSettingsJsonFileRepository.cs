@@ -6,6 +6,7 @@ using System.Reflection;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using UnityEngine;
+using Object = System.Object;
 using FenriNo.Common.Utils;
 using JalriNor;
 using JalriNor.Skeleton;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
+using Object = System.Object;
 using JalriNor;
 using JalriNor.Skeleton;
 

@@ -196,7 +196,7 @@ namespace FenriNo.Settings.Store
             return "nodes_description";
         }
 
-        [ZAttSettingsKey( typeof ( ZNodesMapSettingsHolder ) )]
+        [ZAttSettingsKey( typeof ( ZNodesMapSettings ) )]
         public static string GetKeyForOfferNodesMap( object[] args )
         {
             return "nodes_map";

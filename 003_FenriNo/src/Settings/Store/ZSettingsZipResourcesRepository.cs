@@ -5,6 +5,7 @@ using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using UnityEngine;
+using Object = System.Object;
 using JalriNor;
 using JalriNor.Skeleton;
 

@@ -26,6 +26,8 @@ using FenriNo.AppLogic.Bot.League.Common.Settings;
 using FenriNo.AppLogic.Shop.Common.Settings;
 using JalriNor;
 using JalriNor.Network.Common.Protocol;
+using ZSettingsKey = FenriNo.AppLogic.Settings.Common.ZSettingsKey;
+using ZLeaguesBotHolderSettings = FenriNo.AppLogic.Bot.League.Common.Settings.ZLeaguesBotHolderSettings;
 
 namespace FenriNo.AppLogic.Settings.Client
 {
