@@ -8,7 +8,6 @@ using System.Linq;
 using FenriNo.AppLogic.Settings.Client;
 using FenriNo.AppLogic.Settings.Common.Serialization;
 using FenriNo.AppLogic.VersionControl.Common.Settings;
-using FenriNo.Settings.Store;
 using JalriNor.Global;
 
 namespace GameServer
