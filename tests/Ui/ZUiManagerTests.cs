@@ -157,6 +157,8 @@ namespace FenriNo.Tests.Ui
         [Fact]
         public void EveryKeyOfTheViewListOpensAndHidesWithoutError()
         {
+            // The settings that popups read (the level-up popup reads the level table).
+            using var settings = new FenriNo.Tests.Profile.ProfileTestBed();
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
             var failures = new List<string>();
 
@@ -172,6 +174,7 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.hintPopup, new Dictionary<string, object> { { "hint", "h" }, { "target", new GameObject("target").GetComponent<RectTransform>() }, { "align", TextAnchor.MiddleLeft } } },
                 { ZUiPopupKey.dialogPopup, new Dictionary<string, object> { { "dialog_id", "tutorial_dialog_1" } } },
                 { ZUiPopupKey.tutorialTooltipPopup, "tooltip_1" },
+                { ZUiPopupKey.levelUpPopup, 2 },
             };
 
             foreach (string key in ui.allPopupsNames)

@@ -107,8 +107,8 @@ namespace FenriNo.AppLogic.Progress.Client
 
         private void OnProfileSet(ZEventContext eventContext)
         {
-            _currentLevel = ZNewGlob<ZProfileManager>.instance.profile.level;
-            _currentXp = ZNewGlob<ZProfileManager>.instance.profile.xp;
+            _currentLevel = ZNewGlob<ZProfileManager>.instance.profile.progress.level;
+            _currentXp = ZNewGlob<ZProfileManager>.instance.profile.progress.xp;
 
             // Registered on each profile set and unregistered on logout.
             ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLevelChanged>(this);

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Settings.Profile;
+using ZSettingsKey = FenriNo.Common.Settings.Profile.ZSettingsKey;
 
 namespace FenriNo.AppLogic.Progress.Common.Settings.Ext
 {
