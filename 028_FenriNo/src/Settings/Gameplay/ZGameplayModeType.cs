@@ -21,6 +21,12 @@ namespace FenriNo.Settings.Gameplay
         Tournament,
         DefenceMap,
         DungeonDefault,
+        // The modes the mission mechanics name.
+        DUNGEON_SIM,
+        HERO_SIM,
+        PVP_BASE_ATTACK,
+        DEFENCE,
+        PVP,
         // The modes ZDungeonSettingsFactory builds rooms for.
         Defence,
         Tutorial,
