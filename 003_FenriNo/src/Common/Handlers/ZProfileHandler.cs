@@ -8,7 +8,7 @@ using FenriNo.AppLogic.Reward.Server.Profile;
 using FenriNo.AppLogic.Mission.Server.Profile;
 using FenriNo.AppLogic.Defence.Server.Profile;
 using FenriNo.AppLogic.Pvp.Server.Profile;
-using FenriNo.Profile.Systems;
+using FenriNo.AppLogic.League.Server.Profile;
 using FenriNo.AppLogic.Progress.Server.Profile;
 using FenriNo.AppLogic.Dungeon.Server.Profile;
 using FenriNo.AppLogic.Ritual.Server.Profile;
@@ -57,7 +57,8 @@ namespace FenriNo.Common.Handlers
                 new ZProfileSystemOffer(),
                 new ZProfileSystemTutorial(),
                 new ZProfileSystemPve(),
-                new ZProfileSystemUser()
+                new ZProfileSystemUser(),
+                new ZProfileSystemLeague()
             );
             // Begin runs only after Setup has received the data and all systems.
             holder.Begin();
