@@ -19,6 +19,12 @@ namespace FenriNo.AppLogic.Ritual.Common.Profile
             Interrupted,
             ReadyToContinue,
             Cancelled,
+            // The profile system's names for the same states.
+            WaitingOrb = Empty,
+            Filling = ReadyToStart,
+            Melting = Executing,
+            Stolen = Interrupted,
+            InProgress = ReadyToContinue,
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ namespace FenriNo.AppLogic.Dungeon.Common.Settings.Ext
     using FenriNo.AppLogic.Settings.Common;
     using Newtonsoft.Json.Linq;
     using FenriNo.Settings.Core;
+    using ZSettingsKey = FenriNo.AppLogic.Dungeon.Common.Settings.ZSettingsKey;
 
 
 	/// <summary>

@@ -20,6 +20,9 @@ namespace FenriNo.Settings.Gameplay
         Pvp,
         Tournament,
         DefenceMap,
-        DungeonDefault
+        DungeonDefault,
+        Defence,
+        Tutorial,
+        Stars
     }
 }

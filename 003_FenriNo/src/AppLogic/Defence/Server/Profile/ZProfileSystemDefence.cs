@@ -18,6 +18,7 @@ using JalriNor;
 using JalriNor.Global;
 using JalriNor.Model;
 using JalriNor.Skeleton;
+using ZSettingsKey = FenriNo.AppLogic.Settings.Common.ZSettingsKey;
 
 namespace FenriNo.AppLogic.Defence.Server.Profile
 {
@@ -85,7 +86,7 @@ namespace FenriNo.AppLogic.Defence.Server.Profile
                     destination = "defence_result",
                 }
             });
-            if (_dataProvider.data.ritual.state == ZProfileDataRitual.State.Active && message.result.stolenOrb > 0)
+            if (_dataProvider.data.ritual.state == ZProfileDataRitual.State.Executing && message.result.stolenOrb > 0)
             {
                 PublishCommands(new ZProfileCmd[]
                 {

@@ -8,6 +8,7 @@ using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Consumables.Common.Profile;
 using FenriNo.Settings.Gameplay;
+using FenriNo.Gameplay.Logic.Manager;
 using JalriNor.Global;
 using JalriNor.Model;
 using JalriNor.Skeleton;

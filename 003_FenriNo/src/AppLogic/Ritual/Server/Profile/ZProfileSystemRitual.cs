@@ -168,7 +168,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
             {
                 case ZProfileDataRitual.State.WaitingOrb:
                 case ZProfileDataRitual.State.Completed:
-                case ZProfileDataRitual.State.Interrupted:
+                case ZProfileDataRitual.State.Cancelled:
                     for (int i = 0; i < _dataProvider.data.ritual.slotIds.Count; i++)
                     {
                         var slot = _dataProvider.data.ritual.orbsContainer.GetSlot(_dataProvider.data.ritual.slotIds[i]);
@@ -393,7 +393,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
             }
                 
             PublishEvents(events);
-            if (_dataProvider.data.ritual.state == ZProfileDataRitual.State.Interrupted
+            if (_dataProvider.data.ritual.state == ZProfileDataRitual.State.Cancelled
                 || _dataProvider.data.ritual.state == ZProfileDataRitual.State.Completed)
             {
                 if (HasEmptySlots())
@@ -454,7 +454,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
 
                     if (meltingHasChanged)
                     {
-                        events.AddRange(ChangeState(ZProfileDataRitual.State.Interrupted, "Unified orb was swapped from totem"));
+                        events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Unified orb was swapped from totem"));
                         
                         if (hasAnyEmptySlot)
                         {
@@ -474,7 +474,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
 
                     if (stateHasChanged)
                     {
-                        events.AddRange(ChangeState(ZProfileDataRitual.State.Interrupted, "Unified orb was swapped from totem"));
+                        events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Unified orb was swapped from totem"));
                         events.AddRange(ChangeState(ZProfileDataRitual.State.WaitingOrb, "Unified orb was swapped from totem"));
                     }
                     else if (toOrbSlot.id == _dataProvider.data.ritual.stolenSlotId)
@@ -489,7 +489,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
 
                     if (stateHasChanged)
                     {
-                        events.AddRange(ChangeState(ZProfileDataRitual.State.Interrupted, "Unified orb was swapped from totem"));
+                        events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Unified orb was swapped from totem"));
                         events.AddRange(ChangeState(ZProfileDataRitual.State.Filling, "Orb was swapped"));
                     }
                     
@@ -549,7 +549,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
                         
                     if (meltingHasChanged)
                     {
-                        events.AddRange(ChangeState(ZProfileDataRitual.State.Interrupted, "Final orb was unset from totem"));
+                        events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Final orb was unset from totem"));
 
                         if (hasAnyEmptySlot)
                         {
@@ -570,7 +570,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
                     }
                     else if (_dataProvider.data.ritual.slotIds.Contains(message.slotId))
                     {
-                        events.AddRange(ChangeState(ZProfileDataRitual.State.Interrupted, "Unified orb was unset from totem"));
+                        events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Unified orb was unset from totem"));
                         events.AddRange(ChangeState(ZProfileDataRitual.State.WaitingOrb, "Unified orb was unset from totem"));
                     }
                     break;
@@ -580,7 +580,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
                         
                     if (stateHasChanged)
                     {
-                        events.AddRange(ChangeState(ZProfileDataRitual.State.Interrupted, "Unified orb was unset from totem"));
+                        events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Unified orb was unset from totem"));
                         events.AddRange(ChangeState(ZProfileDataRitual.State.Filling, "Orb was reset"));
                     }
                     break;
