@@ -2,6 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Defence.Common.Profile;
+using FenriNo.AppLogic.Defence.Common.Settings;
+using FenriNo.AppLogic.Defence.Common.Settings.Ext;
+using FenriNo.AppLogic.Defence.Server.Profile;
+using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Server.Profile;
@@ -60,6 +65,62 @@ namespace FenriNo.Tests.Profile
                 Assert.False(bed.profile.ritual.orbsContainer.GetSlot(0).locked);
                 Assert.Equal(1, bed.profile.ritual.ritualIndex);
                 Assert.Equal(ZProfileDataRitual.State.WaitingOrb, bed.profile.ritual.state);
+            }
+        }
+
+        [Fact]
+        public void DefenceMapsAreAddedSoldUnsealedSetIntoASlotAndWornByAnAttack()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                var general = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>();
+                for (var i = 0; i < 3; i++)
+                {
+                    bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = i < 2 ? general.CreateBaseMap() : null });
+                }
+                bed.profile.consumables.gold = 100;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemDefence());
+
+                var first = new ZDefenceMapSealedSettings { id = "m1", rarity = 1 };
+                var second = new ZDefenceMapSealedSettings { id = "m2", rarity = 1 };
+                bed.Publish(new ZProfileCmdDefenceMapAdd { maps = { first, second }, source = "chest" });
+                Assert.Equal(2, bed.profile.defence.sealedMaps.Count);
+
+                // A common map sells for 40 gold.
+                bed.Publish(new ZProfileCmdDefenceMapSell { map = second });
+                Assert.Single(bed.Events<ZProfileEventDefenceMapSold>());
+                Assert.Equal(140, bed.profile.consumables.gold);
+                Assert.Equal("m1", Assert.Single(bed.profile.defence.sealedMaps).id);
+
+                bed.Publish(new ZProfileCmdDefenceMapSealedSetToUnseal { map = first });
+                bed.Publish(new ZProfileCmdDefenceUnsealingStart());
+                Assert.Single(bed.Events<ZProfileEventDefenceUnsealingStarted>());
+                // A common map unseals in 30 minutes.
+                bed.Publish(new ZProfileCmdDefenceUnsealingUpdate());
+                Assert.Empty(bed.Events<ZProfileEventDefenceUnsealingCompleted>());
+
+                bed.profile.defence.unsealing.startTime -= TimeSpan.FromMinutes(31);
+                bed.Publish(new ZProfileCmdDefenceUnsealingUpdate());
+                var unsealed = Assert.Single(bed.Events<ZProfileEventDefenceUnsealingCompleted>()).mapUnsealed;
+                Assert.Contains(unsealed.roomId.value, new[] { "room_1", "room_2" });
+                Assert.InRange(unsealed.initialDurability, 3, 5);
+                Assert.False(bed.profile.defence.unsealing.isExecuting);
+
+                bed.Publish(new ZProfileCmdDefenceMapUnsealedSet { slotIndex = 0, unsealedMap = bed.profile.defence.unsealing.unsealedMap });
+                Assert.Equal(unsealed.id, bed.profile.defence.inventory[0].map.id);
+                // The base map it replaced is gone.
+                Assert.Single(bed.Events<ZProfileEventDefenceMapDestroyed>());
+
+                var result = new ZProfileDataDefenceDungeonResult { userName = "raider", stolenGold = 30 };
+                result.roomResults.Add(new ZProfileDataDefenceExplorationRoomResult());
+                bed.Publish(new ZProfileCmdDefenceDungeonAttack { time = DateTime.UtcNow, result = result });
+
+                Assert.Equal(110, bed.profile.consumables.gold);
+                Assert.Equal(unsealed.initialDurability - 1, bed.profile.defence.inventory[0].map.currentDurability);
+                var recorded = Assert.Single(bed.profile.defence.results);
+                Assert.Equal("raider", recorded.userName);
+                Assert.Equal(2, recorded.defenceMaps.Count);
+                Assert.Single(bed.Events<ZProfileEventDefenceDungeonWasAttacked>());
             }
         }
     }
