@@ -6,7 +6,14 @@ using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
 using FenriNo.AppLogic.Defence.Server.Profile;
+using FenriNo.AppLogic.Dungeon.Common.Profile;
+using FenriNo.AppLogic.Dungeon.Server.Profile;
 using FenriNo.AppLogic.Settings.Common;
+using FenriNo.AppLogic.Upgrade.Common.Profile;
+using FenriNo.AppLogic.Upgrade.Common.Settings;
+using FenriNo.AppLogic.Upgrade.Server.Profile;
+using FenriNo.Settings.Dungeon;
+using FenriNo.Settings.Gameplay;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Server.Profile;
@@ -121,6 +128,64 @@ namespace FenriNo.Tests.Profile
                 Assert.Equal("raider", recorded.userName);
                 Assert.Equal(2, recorded.defenceMaps.Count);
                 Assert.Single(bed.Events<ZProfileEventDefenceDungeonWasAttacked>());
+            }
+        }
+
+        [Fact]
+        public void UpgradesGradeRoomObjectsAndGeneratorsThatYieldGoldAndOrbs()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                GiveOrbSlots(bed);
+                var general = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>();
+                for (var i = 0; i < 2; i++)
+                {
+                    bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = general.CreateBaseMap() });
+                }
+                foreach (var monster in new[] { typeof(ZMonsterOrkSettings), typeof(ZMonsterOctopusSettings), typeof(ZMonsterSlimeSettings), typeof(ZMonsterPoisonSlimeSettings), typeof(ZMonsterVaderSettings) })
+                {
+                    bed.profile.dungeon.objectsGrades[monster.FullName] = 1;
+                }
+                var dungeon = bed.profile.dungeon;
+                dungeon.goldGenerator.value = 100;
+                dungeon.goldGenerator.duration = TimeSpan.FromHours(1);
+                dungeon.goldGenerator.lastTimeGeneratorDevastated = DateTime.UtcNow.AddHours(-2);
+                dungeon.orbsGenerator.duration = TimeSpan.FromHours(1);
+                dungeon.orbsGenerator.valuesRange = new FenriNo.Settings.Core.ZRange<int> { min = 2, max = 4 };
+                dungeon.orbsGenerator.lastTimeGeneratorDevastated = DateTime.UtcNow.AddHours(-2);
+                bed.profile.consumables.gold = 1000;
+                bed.profile.consumables.chips["slime"] = 3;
+                bed.profile.consumables.chips["gold_mine"] = 3;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemRitual(), new ZProfileSystemUpgrades(), new ZProfileSystemDungeon());
+
+                bed.Publish(new ZProfileCmdUpgradeStart { upgradeId = "slime_2", group = ZUpgradeGroup.Objects });
+                bed.Publish(new ZProfileCmdUpgradeStart { upgradeId = "gold_mine_2", group = ZUpgradeGroup.Dungeon });
+                bed.profile.upgrades.items.ForEach(x => x.startTime -= TimeSpan.FromMinutes(21));
+                bed.Publish(new ZProfileCmdUpgradesUpdate());
+
+                Assert.Equal(2, dungeon.objectsGrades[typeof(ZMonsterSlimeSettings).FullName]);
+                Assert.Equal(2, dungeon.goldGenerator.gradeToApply);
+
+                // The mine yields its full 100 gold, then takes the new grade's 250.
+                bed.Publish(new ZProfileCmdDevastateGoldGenerator());
+                Assert.Equal(1000 - 300 + 100, bed.profile.consumables.gold);
+                Assert.Equal(100, Assert.Single(bed.Events<ZProfileEventGoldGeneratorDevasted>()).minedValue);
+                Assert.Equal(250, dungeon.goldGenerator.value);
+                Assert.Equal(2, dungeon.goldGenerator.grade);
+
+                var orb = dungeon.orbsGenerator.valueToDevastate;
+                Assert.InRange(orb, 2, 4);
+                bed.Publish(new ZProfileCmdDevastateOrbsGenerator());
+                Assert.Equal(orb, Assert.Single(bed.Events<ZProfileEventOrbsGeneratorDevasted>()).devastatedValue);
+                // The orb lands in a free inventory slot of the ritual.
+                Assert.Single(bed.profile.ritual.orbsContainer.slots, x => x.orbValue == orb && x.id >= 2);
+                Assert.False(dungeon.orbsGenerator.readyToDevastate);
+
+                bed.Publish(new ZProfileCmdTestDungeon());
+                var mode = Assert.Single(bed.Events<ZProfileEventDungeonConstructed>()).gameplayModeSettings;
+                Assert.Equal(ZGameplayModeType.Test, mode.type);
+                Assert.Equal(2, mode.dungeonSettings.rooms.Count);
+                Assert.Equal(2, mode.dungeonSettings.roomsExplorationSettings[0].monstersLevels[typeof(ZMonsterSlimeSettings).FullName]);
             }
         }
     }
