@@ -1,7 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FenriNo.AppLogic.Chest.Server.Profile;
 using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Progress.Server.Profile;
+using FenriNo.AppLogic.Reward.Common.Profile;
+using FenriNo.AppLogic.Reward.Common.Settings.Ext;
+using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Shield.Server.Profile;
+using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
@@ -186,6 +193,37 @@ namespace FenriNo.Tests.Profile
                 Assert.Equal(ZGameplayModeType.Test, mode.type);
                 Assert.Equal(2, mode.dungeonSettings.rooms.Count);
                 Assert.Equal(2, mode.dungeonSettings.roomsExplorationSettings[0].monstersLevels[typeof(ZMonsterSlimeSettings).FullName]);
+            }
+        }
+
+        [Fact]
+        public void EachKindOfRewardLandsInTheProfile()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                GiveOrbSlots(bed);
+                bed.profile.progress.level = 1;
+                bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer] = 0;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemChest(), new ZProfileSystemDefence(),
+                         new ZProfileSystemRitual(), new ZProfileSystemShield(), new ZProfileSystemProgress());
+
+                var codes = new[] { "gold-50", "gem-5", "key-2", "chip-slime-3", "defence_map-2-1", "powerup-Hammer-2", "shield-60", "xp-30", "orb-4", "star-3" };
+                var rewards = codes.Select(ZRewardSettingsFactory.Create).ToArray();
+                Assert.All(rewards, Assert.NotNull);
+                bed.Publish(new ZProfileCmdRewardEnroll { rewards = rewards, source = "test" });
+
+                var consumables = bed.profile.consumables;
+                Assert.Equal(50, consumables.gold);
+                Assert.Equal(5, consumables.gems);
+                Assert.Equal(2, consumables.keys.value);
+                Assert.Equal(3, consumables.chips["slime"]);
+                Assert.Equal(2, consumables.powerUps[ZGpPowerUpType.Hammer]);
+                Assert.Equal(2, Assert.Single(bed.profile.defence.sealedMaps).rarity);
+                Assert.InRange(bed.profile.shield.endTime, DateTime.UtcNow.AddMinutes(59), DateTime.UtcNow.AddMinutes(61));
+                Assert.Equal(30, bed.profile.progress.xp);
+                Assert.Single(bed.profile.ritual.orbsContainer.slots, x => x.orbValue == 4);
+                Assert.Equal(3, bed.profile.chest.stars);
+                Assert.Single(bed.Events<ZProfileEventRewardEnrolled>());
             }
         }
     }

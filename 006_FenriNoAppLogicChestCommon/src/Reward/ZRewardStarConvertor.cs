@@ -10,7 +10,7 @@ namespace FenriNo.AppLogic.Chest.Common.Reward
 		/// </summary>
 		public override ZRewardStarSettings CreateFromString(string[] strs)
 		{
-			var range = ParseRange(strs[2]);
+			var range = ParseRange(strs[1]);
 			int count = ZRandomUtility.Range(range.min, range.max);
 
 			return new ZRewardStarSettings { count = count };
