@@ -1,6 +1,7 @@
 namespace FenriNo.AppLogic.Consumables.Client
 {
 	using System.Collections;
+	using System.Linq;
 	using System.Collections.Generic;
 	using UnityEngine;
 	using JalriNor.Skeleton;
@@ -42,7 +43,7 @@ namespace FenriNo.AppLogic.Consumables.Client
 			FenriNo.Common.Messaging.ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventGoldChangeFailed>(this);
 			_message = null;
 			_error = string.Empty;
-			var command = new ZProfileCmdTryEarnGold { value = _value, source = _source, context = _context };
+			var command = new ZProfileCmdTryEarnGold { value = _value, source = _source, context = _context?.ToDictionary(x => x.Key, x => System.Convert.ToString(x.Value)) };
 			FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(command);
 			// Waits with no timeout; if neither event ever arrives, the job never finishes and
 			// stays registered.

@@ -11,6 +11,7 @@ namespace FenriNo.AppLogic.Consumables.Client
 	using FenriNo.Skeleton.Commands;
 	using FenriNo.Skeleton.Events;
 	using FenriNo.Skeleton.Messages;
+	using ZGpPowerUpType = FenriNo.AppLogic.Consumables.Common.Settings.ZGpPowerUpType;
 
 	/// <summary>
 	/// Asks the profile to add a count of one power-up type and finishes with the first power-up

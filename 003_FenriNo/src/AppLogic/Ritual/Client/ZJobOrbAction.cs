@@ -40,9 +40,9 @@ namespace FenriNo.AppLogic.Ritual.Client
         {
             var ids = ZNewGlob<ZRitualManager>.instance.totemSlotIds;
             var result = true;
-            if (ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.None ||
-                ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.Manipulate ||
-                ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.TotemComplete)
+            if (ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.Empty ||
+                ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.ReadyToStart ||
+                ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.Completed)
             {
                 yield return CoExecute();
             }
@@ -65,8 +65,8 @@ namespace FenriNo.AppLogic.Ritual.Client
                     yield return CoExecute();
                 }
             }
-            else if (ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.MeltingPaused ||
-                     ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.Stealing)
+            else if (ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.ReadyToContinue ||
+                     ZNewGlob<ZRitualManager>.instance.state == ZProfileDataRitual.State.Interrupted)
             {
                 // Takes the first totem slot other than the stolen one. If none differs, Find
                 // returns the element type's default.

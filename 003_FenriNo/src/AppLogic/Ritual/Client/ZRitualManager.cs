@@ -204,7 +204,7 @@ namespace FenriNo.AppLogic.Ritual.Client
             _ritualTotalOrbTableSettings = ZSettingsManager.instance.GetSettings<ZRitualTotalOrbTableSettings>();
             _profileData = ZProfileManager.instance.profileData.ritual;
 
-            if (state == ZProfileDataRitual.State.melting)
+            if (state == ZProfileDataRitual.State.Executing)
             {
                 StartSync();
             }
@@ -234,7 +234,7 @@ namespace FenriNo.AppLogic.Ritual.Client
         /// <summary>
         /// Defaults while no profile is set: ready, -1 for no stolen slot, and 0 gems.
         /// </summary>
-        public ZProfileDataRitual.State state { get { return _profileData == null ? ZProfileDataRitual.State.ready : _profileData.state; } }
+        public ZProfileDataRitual.State state { get { return _profileData == null ? ZProfileDataRitual.State.Empty : _profileData.state; } }
         public int stolenSlotId { get { return _profileData == null ? -1 : _profileData.stolenSlotId; } }
         public ZJobTimeTask meltingJob { get; private set; }
         public int gemsToComplete { get { return meltingJob == null ? 0 : meltingJob.gemsToComplete; } }
@@ -410,8 +410,8 @@ namespace FenriNo.AppLogic.Ritual.Client
                 _profileData.state = message.newState;
             }
 
-            if (message.newState == ZProfileDataRitual.State.restored ||
-                message.newState == ZProfileDataRitual.State.full)
+            if (message.newState == ZProfileDataRitual.State.ReadyToContinue ||
+                message.newState == ZProfileDataRitual.State.ReadyToStart)
             {
                 EndSync();
             }

@@ -29,6 +29,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui
 
         [SerializeField] 
         private List<ZLevelContentViewController> _contentLevels;
+        private GameObject _content;
         
         [SerializeField] 
         private GameObject _goElectroEffect;

@@ -68,15 +68,15 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui
             // States not listed here leave the view exactly as it was.
             switch (ZNewGlob<ZRitualManager>.instance.state)
             {
-                case ZProfileDataRitual.State.STATE_EMPTY:
-                case ZProfileDataRitual.State.STATE_NOT_AVAILABLE:
+                case ZProfileDataRitual.State.Empty:
+                case ZProfileDataRitual.State.ReadyToStart:
                     SetEmpty();
                     break;
-                case ZProfileDataRitual.State.STATE_EXECUTING:
+                case ZProfileDataRitual.State.Executing:
                     SetExecuting();
                     break;
-                case ZProfileDataRitual.State.STATE_INTERRUPTED_BY_CHEATING:
-                case ZProfileDataRitual.State.STATE_INTERRUPTED_BY_GLOVE:
+                case ZProfileDataRitual.State.ReadyToContinue:
+                case ZProfileDataRitual.State.Interrupted:
                     SetInterrupted();
                     break;
             }

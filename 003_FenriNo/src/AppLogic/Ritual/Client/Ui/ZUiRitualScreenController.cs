@@ -219,7 +219,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 
 			// Process sounds loop only in the executing view, so they only need stopping in that
 			// state.
-			if (ZRitualManager.instance.state == ZProfileDataRitual.State.executing) {
+			if (ZRitualManager.instance.state == ZProfileDataRitual.State.Executing) {
 				ZSfxManager.instance.Stop("ritual_process_screen");
 				ZSfxManager.instance.Stop("ritual_process_fire");
 			}
@@ -448,7 +448,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 		private IEnumerator CoCheckMeltingStarted() {
 			// Leaving while ready to start or continue asks first. Yes starts melting and stays on
 			// the screen. No goes to the lobby and posts leaderboard info, as a direct exit does.
-			if (ZRitualManager.instance.state == ZProfileDataRitual.State.ReadyToCommence || ZRitualManager.instance.state == ZProfileDataRitual.State.ReadyToContinue) {
+			if (ZRitualManager.instance.state == ZProfileDataRitual.State.ReadyToStart || ZRitualManager.instance.state == ZProfileDataRitual.State.ReadyToContinue) {
 				var jobShowPopup = new ZJobShowMessageBox("start_melting_popup_message", "start_melting_popup_title", ZMessageBoxButtons.YesNo);
 				yield return this.ScheduleAndWaitJob(jobShowPopup);
 				if (jobShowPopup.ans.dialogResult == ZDialogResult.Yes) {
@@ -473,7 +473,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 
 
 		private void OnDragOrbWidgetEnded(ZUiOrbWidget orbWidget) {
-			if (ZRitualManager.instance.state != ZProfileDataRitual.State.executing) {
+			if (ZRitualManager.instance.state != ZProfileDataRitual.State.Executing) {
 				foreach (var slotWidget in _totemSlots) {
 					slotWidget.HideEyeEffect();
 				}
@@ -481,7 +481,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 		}
 
 		private void OnDragOrbWidgetStarted(ZUiOrbWidget orbWidget) {
-			if (ZRitualManager.instance.state != ZProfileDataRitual.State.executing) {
+			if (ZRitualManager.instance.state != ZProfileDataRitual.State.Executing) {
 				foreach (var slotWidget in _totemSlots) {
 					// Only drop targets glow: empty totems, or the totem the dragged orb came
 					// from. Nothing glows while melting.
@@ -520,16 +520,16 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 
 		private void UpdateSettings(ZProfileDataRitual.State state) {
 			switch (state) {
-				case ZProfileDataRitual.State.ReadyToCommence:
+				case ZProfileDataRitual.State.ReadyToStart:
 					SetViewReadyToStart();
 					break;
-				case ZProfileDataRitual.State.executing:
+				case ZProfileDataRitual.State.Executing:
 					SetViewExecuting();
 					break;
-				case ZProfileDataRitual.State.empty:
+				case ZProfileDataRitual.State.Empty:
 					SetViewEmpty();
 					break;
-				case ZProfileDataRitual.State.paused:
+				case ZProfileDataRitual.State.Interrupted:
 					SetViewInterrupted();
 					break;
 				case ZProfileDataRitual.State.ReadyToContinue:
@@ -537,7 +537,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 					break;
 				// Completed only rebinds the totems. The merge animation comes from
 				// CoRitualCompleted.
-				case ZProfileDataRitual.State.completed:
+				case ZProfileDataRitual.State.Completed:
 					BindTotemSlots(true);
 					ZSfxManager.instance.Stop("ritual_process_screen");
 					break;
@@ -624,7 +624,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 
 		private void PlayMeltingEffectAction() {
 			// The state is checked again so a stale call falls back to stopping the effects.
-			if (ZRitualManager.instance.state == ZProfileDataRitual.State.executing) {
+			if (ZRitualManager.instance.state == ZProfileDataRitual.State.Executing) {
 				_particleSystemFire.Play();
 				foreach (var totemSlot in _totemSlots) {
 					totemSlot.ShowEyeEffect();
