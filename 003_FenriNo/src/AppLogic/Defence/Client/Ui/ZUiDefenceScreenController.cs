@@ -11,6 +11,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 	using FenriNo.Common.Messaging;
 	using FenriNo.Common.Utils;
 	using FenriNo.Gameplay.Job;
+	using FenriNo.Gameplay.Logic.Manager;
 	using FenriNo.Menu.Effects;
 	using FenriNo.Menu.Utils;
 	using FenriNo.Menu.Widgets;
