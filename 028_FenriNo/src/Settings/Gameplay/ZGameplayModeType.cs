@@ -23,6 +23,12 @@ namespace FenriNo.Settings.Gameplay
         DungeonDefault,
         Defence,
         Tutorial,
-        Stars
+        Stars,
+        // The modes the mission mechanics name.
+        DUNGEON_SIM,
+        HERO_SIM,
+        PVP_BASE_ATTACK,
+        DEFENCE,
+        PVP
     }
 }
