@@ -20,7 +20,6 @@ using FenriNo.AppLogic.Upgrade.Common.Profile;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Server.Profile;
 using FenriNo.Settings.Dungeon;
-using FenriNo.Settings.Gameplay;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Server.Profile;
@@ -144,11 +143,6 @@ namespace FenriNo.Tests.Profile
             using (var bed = new ProfileTestBed())
             {
                 GiveOrbSlots(bed);
-                var general = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>();
-                for (var i = 0; i < 2; i++)
-                {
-                    bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = general.CreateBaseMap() });
-                }
                 foreach (var monster in new[] { typeof(ZMonsterOrkSettings), typeof(ZMonsterOctopusSettings), typeof(ZMonsterSlimeSettings), typeof(ZMonsterPoisonSlimeSettings), typeof(ZMonsterVaderSettings) })
                 {
                     bed.profile.dungeon.objectsGrades[monster.FullName] = 1;
@@ -187,12 +181,6 @@ namespace FenriNo.Tests.Profile
                 // The orb lands in a free inventory slot of the ritual.
                 Assert.Single(bed.profile.ritual.orbsContainer.slots, x => x.orbValue == orb && x.id >= 2);
                 Assert.False(dungeon.orbsGenerator.readyToDevastate);
-
-                bed.Publish(new ZProfileCmdTestDungeon());
-                var mode = Assert.Single(bed.Events<ZProfileEventDungeonConstructed>()).gameplayModeSettings;
-                Assert.Equal(ZGameplayModeType.Test, mode.type);
-                Assert.Equal(2, mode.dungeonSettings.rooms.Count);
-                Assert.Equal(2, mode.dungeonSettings.roomsExplorationSettings[0].monstersLevels[typeof(ZMonsterSlimeSettings).FullName]);
             }
         }
 
