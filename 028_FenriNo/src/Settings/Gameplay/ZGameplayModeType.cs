@@ -21,15 +21,14 @@ namespace FenriNo.Settings.Gameplay
         Tournament,
         DefenceMap,
         DungeonDefault,
+        Defence,
+        Tutorial,
+        Stars,
         // The modes the mission mechanics name.
         DUNGEON_SIM,
         HERO_SIM,
         PVP_BASE_ATTACK,
         DEFENCE,
-        PVP,
-        // The modes ZDungeonSettingsFactory builds rooms for.
-        Defence,
-        Tutorial,
-        Stars
+        PVP
     }
 }
