@@ -17,7 +17,9 @@ namespace FenriNo.AppLogic.Offer.Common.Settings
 		/// Offer that can be used once, with no time period.
 		/// </summary>
 		OneTime,
-		SingleTimeLimited	// Specific time period used only once 
+		SingleTimeLimited,	// Specific time period used only once 
+		Lightning,
+		Story
 
 	} // end of enum ZOfferType
 } // end of namespace

@@ -4,6 +4,7 @@ using FenriNo.AppLogic.Chest.Common.Settings;
 using FenriNo.AppLogic.Consumables.Client;
 using FenriNo.Jobs;
 using FenriNo.Settings.Store;
+using ZSettingsManager = FenriNo.AppLogic.Settings.Common.ZSettingsManager;
 using JalriNor;
 using JalriNor.Global;
 
@@ -34,7 +35,7 @@ namespace FenriNo.Jobs.Shop
             yield return ScheduleAndWaitJob(jobCheckEnoughGems);
             if (jobCheckEnoughGems.ans.isSuccessful)
             {
-                var parameters = new Dictionary<string, object>
+                var parameters = new Dictionary<string, string>
                 {
                     {"chest", _chestType}
                 };

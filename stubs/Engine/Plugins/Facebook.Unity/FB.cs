@@ -1,6 +1,7 @@
 // Stand-in for the social sign-in plug-in's entry class (Facebook.Unity.FB). Nothing leaves the machine:
 // Init marks the plug-in ready, sign-in answers cancelled unless a test has set an account in FBStandIn,
 // and app events and purchases are kept in FBStandIn's lists for a test to read.
+using System;
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -62,6 +63,24 @@ namespace Facebook.Unity
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
 		{
 			FBStandIn.appEvents.Add(new FBStandIn.AppEvent(logEvent, valueToSum, parameters));
+		}
+
+		/// <summary>
+		/// Kept in FBStandIn.shares; answers with a post id while signed in, else with an error.
+		/// </summary>
+		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
+		{
+			ShareResult result;
+			if (!IsLoggedIn)
+			{
+				result = new ShareResult(null, false, "not logged in");
+			}
+			else
+			{
+				FBStandIn.shares.Add(new FBStandIn.Share(toId, link, linkName));
+				result = new ShareResult("stand-in-post-" + FBStandIn.shares.Count, false, null);
+			}
+			callback?.Invoke(result);
 		}
 
 		public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)

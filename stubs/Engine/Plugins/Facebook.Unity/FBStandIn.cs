@@ -1,6 +1,6 @@
 // Part of the stand-in for the social sign-in plug-in (Facebook.Unity): the switches and records a test uses.
 // Set `account` to make the next sign-in succeed with that token; read `appEvents`, `purchases` and
-// `activations` to see what the game reported. Clear() puts everything back (not initialised, not signed in,
+// `activations` (and `shares`) to see what the game reported. Clear() puts everything back (not initialised, not signed in,
 // nothing recorded).
 using System.Collections.Generic;
 
@@ -36,6 +36,20 @@ namespace Facebook.Unity
 			}
 		}
 
+		public class Share
+		{
+			public readonly string toId;
+			public readonly System.Uri link;
+			public readonly string linkName;
+
+			public Share(string toId, System.Uri link, string linkName)
+			{
+				this.toId = toId;
+				this.link = link;
+				this.linkName = linkName;
+			}
+		}
+
 		/// <summary>
 		/// The account a sign-in grants; null (the default) makes every sign-in answer cancelled.
 		/// </summary>
@@ -44,6 +58,11 @@ namespace Facebook.Unity
 		public static readonly List<AppEvent> appEvents = new List<AppEvent>();
 
 		public static readonly List<Purchase> purchases = new List<Purchase>();
+
+		/// <summary>
+		/// Every feed share made while signed in, in order.
+		/// </summary>
+		public static readonly List<Share> shares = new List<Share>();
 
 		public static int activations;
 
@@ -55,6 +74,7 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 			appEvents.Clear();
 			purchases.Clear();
+			shares.Clear();
 			activations = 0;
 		}
 	}

@@ -151,10 +151,10 @@ namespace FenriNo.AppLogic.Offer.Client
 
             _offerPayMethods = new Dictionary<ZOfferPriceType, System.Func<IEnumerator>>()
             {
-                {ZOfferPriceType.Facebook, CoOpenFacebook },
-                {ZOfferPriceType.Youtube, CoOpenYoutube },
-                {ZOfferPriceType.ADs, CoWatchAdVideo },
-                {ZOfferPriceType.RealMoney, CoPayMoney }
+                {ZOfferPriceType.ShareFb, CoOpenFacebook },
+                {ZOfferPriceType.WatchYoutube, CoOpenYoutube },
+                {ZOfferPriceType.WatchAd, CoWatchAdVideo },
+                {ZOfferPriceType.InApp, CoPayMoney }
             };
         }
 

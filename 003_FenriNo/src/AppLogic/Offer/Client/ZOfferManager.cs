@@ -121,7 +121,7 @@ namespace FenriNo.AppLogic.Offer.Client {
 		/// </summary>
 		public ZOfferType GetOfferType(string id) {
 			if (_currentActiveOffers == null)
-				return ZOfferType.unknown;
+				return ZOfferType.Undefined;
 			return _currentActiveOffers.FirstOrDefault(x => x.Value != null && x.Value.id == id).Key;
 		}
 
@@ -130,9 +130,9 @@ namespace FenriNo.AppLogic.Offer.Client {
 		/// wins, and null means neither holds it.
 		/// </summary>
 		public ZOfferSettings GetOfferSettings(string id) {
-			ZOfferSettings result = GetOfferSettingsHolder(ZOfferType.single).items.Find(x => x.id == id);
+			ZOfferSettings result = GetOfferSettingsHolder(ZOfferType.OneTime).items.Find(x => x.id == id);
 			if (result == null) {
-				result = GetOfferSettingsHolder(ZOfferType.periodic).items.Find(x => x.id == id);
+				result = GetOfferSettingsHolder(ZOfferType.TimeLimited).items.Find(x => x.id == id);
 			}
 			
 			return result;
@@ -155,8 +155,8 @@ namespace FenriNo.AppLogic.Offer.Client {
 		}
 
 		private void ProcessSingleTimeLimitedOffer() {
-			if (_currentActiveOffers.ContainsKey(ZOfferType.permanent)) {
-				ZJobOfferShow jobInit = new ZJobOfferShow(_currentActiveOffers[ZOfferType.permanent].id);
+			if (_currentActiveOffers.ContainsKey(ZOfferType.SingleTimeLimited)) {
+				ZJobOfferShow jobInit = new ZJobOfferShow(_currentActiveOffers[ZOfferType.SingleTimeLimited].id);
 				this.ScheduleAndWaitJob(jobInit, null);
 			}
 		}
@@ -166,13 +166,13 @@ namespace FenriNo.AppLogic.Offer.Client {
 		/// Activation happens only when the tutorial is not running.
 		/// </summary>
 		private void OnProfileSet(ZEventContext context) {
-			_activeTriggersId = ZProfileManager.instance.profile.offers.activeTriggersId;
-			_offerStartedTime = ZProfileManager.instance.profile.offers.offerStartedTime;
+			_activeTriggersId = ZProfileManager.instance.profile.offer.activeTriggersId;
+			_offerStartedTime = ZProfileManager.instance.profile.offer.offerStartedTime;
 
 			var command = new ZProfileCmdUpdateOffersInfo();
 			ZCommandBus.GetBus("appLogic").Publish(command);
 
-			if (ZProfileManager.instance.profile.tutorial.status != ZProfileDataTutorial.Status.active)
+			if (ZProfileManager.instance.profile.tutorial.status != ZProfileDataTutorial.Status.InProgress)
 				Activate();
 		}
 
@@ -272,7 +272,7 @@ namespace FenriNo.AppLogic.Offer.Client {
 		/// </summary>
 		private void RegisterTriggers() {
 			_activeTriggers.Clear();
-			foreach (var pair in ZProfileManager.instance.profile.offers.activeTriggersId) {
+			foreach (var pair in ZProfileManager.instance.profile.offer.activeTriggersId) {
 				_activeTriggers.AddRange(pair.Value);
 			}
 

@@ -11,7 +11,9 @@ namespace FenriNo.Menu.Widgets.Shop
 	using JalriNor.Skeleton;
 	using JalriNor.Purchase;
 	using Settings.Store;
+	using ZSettingsManager = FenriNo.AppLogic.Settings.Common.ZSettingsManager;
 	using Settings.Shop;
+	using FenriNo.Jobs.Shop;
 	using Utils;
 	
 	/// <summary>

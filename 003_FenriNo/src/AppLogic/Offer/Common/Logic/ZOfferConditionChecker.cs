@@ -336,12 +336,12 @@ namespace FenriNo.AppLogic.Offer.Common.Logic
 
         private bool CheckMonsterUpgradesAvailable(ZConditionContext context)
         {
-            return CheckUpgrades(context, ZUpgradeGroup.monster);
+            return CheckUpgrades(context, ZUpgradeGroup.Objects);
         }
 
         private bool CheckHeroUpgradesAvailable(ZConditionContext context)
         {
-            return CheckUpgrades(context, ZUpgradeGroup.hero);
+            return CheckUpgrades(context, ZUpgradeGroup.Dungeon);
         }
 
         private bool CheckShieldDuration(ZConditionContext args)
@@ -388,7 +388,7 @@ namespace FenriNo.AppLogic.Offer.Common.Logic
         {
             bool result = false;
 
-            if (_profile.ritual.state == ZProfileDataRitual.State.melting)
+            if (_profile.ritual.state == ZProfileDataRitual.State.Executing)
             {
                 result = true;
             }
@@ -416,7 +416,7 @@ namespace FenriNo.AppLogic.Offer.Common.Logic
             bool result = false;
             foreach (ZProfileDataChestSlot slot in _profile.chest.slots)
             {
-                if (slot.state == ZProfileDataChestSlot.State.unlocking)
+                if (slot.state == ZProfileDataChestSlot.State.Unlocking)
                 {
                     result = true;
                     break;
@@ -484,7 +484,7 @@ namespace FenriNo.AppLogic.Offer.Common.Logic
             foreach (string objectkey in ZUpgradeGroupUtility.GetKeysByGroup(group))
             {
                 int currentGrade = GetCurrentGrade(objectkey);
-                ZUpgradeSettings[] upgrades = ZSettingsManager.instance.GetSettings<ZUpgradeTableSettings>().items;
+                ZUpgradeSettings[] upgrades = ZSettingsManager.instance.GetSettings<ZUpgradeTableSettings>().items.ToArray();
 
                 // An object counts only if the table has a grade current + 1 for it in this group
                 // and its chips reach the requirement.

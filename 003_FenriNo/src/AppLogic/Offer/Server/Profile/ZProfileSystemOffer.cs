@@ -56,7 +56,7 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
         //start/stop
         protected override void DoBegin()
         {
-            if (_dataProvider.data.tutorial.status != ZProfileDataTutorial.Status.NotStarted)
+            if (_dataProvider.data.tutorial.status != ZProfileDataTutorial.Status.InProgress)
             {
                 Activate();
             }
@@ -152,7 +152,7 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
                 return false;
             }
 
-            if (offerType == ZOfferType.singleTimeLimited)
+            if (offerType == ZOfferType.SingleTimeLimited)
             {
                 return offerId == _offerSingleTimeLimitedId || offerId == currentOffer;
             }
@@ -163,12 +163,12 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
         Dictionary<ZOfferType, ZOfferSettings> GetCurrentOffersDict()
         {
             var dict = new Dictionary<ZOfferType, ZOfferSettings>();
-            dict.Add(ZOfferType.generic, GetCurrentOfferSettings(ZOfferType.generic));
-            dict.Add(ZOfferType.postTutorial, GetCurrentOfferSettings(ZOfferType.postTutorial));
+            dict.Add(ZOfferType.TimeLimited, GetCurrentOfferSettings(ZOfferType.TimeLimited));
+            dict.Add(ZOfferType.OneTime, GetCurrentOfferSettings(ZOfferType.OneTime));
 
-            if (profileOffer.currentActiveOffers[ZOfferType.singleTimeLimited] != null)
+            if (profileOffer.currentActiveOffers[ZOfferType.SingleTimeLimited] != null)
             {
-                dict.Add(ZOfferType.singleTimeLimited, GetOfferSettings(ZOfferType.generic, _offerSingleTimeLimitedId));
+                dict.Add(ZOfferType.SingleTimeLimited, GetOfferSettings(ZOfferType.TimeLimited, _offerSingleTimeLimitedId));
             }
 
             return dict;
@@ -232,18 +232,18 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
             {
                 profileOffer.currentActiveOffers = new Dictionary<ZOfferType, string>
                 {
-                    {ZOfferType.postTutorial, null},
-                    {ZOfferType.generic, null},
-                    {ZOfferType.singleTimeLimited, null}
+                    {ZOfferType.OneTime, null},
+                    {ZOfferType.TimeLimited, null},
+                    {ZOfferType.SingleTimeLimited, null}
                 };
             }
 
-            CancelMissedCurrentOffer(ZOfferType.postTutorial);
+            CancelMissedCurrentOffer(ZOfferType.OneTime);
 
             var typesOrder = new List<ZOfferType>
             {
-                ZOfferType.postTutorial,
-                ZOfferType.generic
+                ZOfferType.OneTime,
+                ZOfferType.TimeLimited
             };
 
             foreach (var offerType in typesOrder)
@@ -255,7 +255,7 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
                 TryLogCurrentOffer(offerType);
             }
 
-            if (_dataProvider.data.tutorial.status != ZProfileDataTutorial.Status.NotStarted)
+            if (_dataProvider.data.tutorial.status != ZProfileDataTutorial.Status.InProgress)
             {
                 profileOffer.loginsCount++;
             }
@@ -507,7 +507,7 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
 
         void GoNextNode(ZOfferType offerType, bool forseChangeSequance = false)
         {
-            if (offerType != ZOfferType.singleTimeLimited)
+            if (offerType != ZOfferType.SingleTimeLimited)
             {
                 var mapInfo = profileOffer.nodeMapsInfo[offerType];
 
@@ -641,9 +641,9 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
 
         ZOfferSettings GetOfferSettings(ZOfferType offerType, string offerId)
         {
-            if (offerType == ZOfferType.singleTimeLimited)
+            if (offerType == ZOfferType.SingleTimeLimited)
             {
-                offerType = ZOfferType.generic;
+                offerType = ZOfferType.TimeLimited;
             }
 
             var offerSettings = ZSettingsManager.instance.GetSettings<ZOfferSettingsHolder>(offerType);
@@ -679,14 +679,14 @@ namespace FenriNo.AppLogic.Offer.Server.Profile
         //debug logging section
         void LogDebugInfo()
         {
-            LogNodesMap(GetNodesMapSettings(ZOfferType.postTutorial));
-            LogNodesMap(GetNodesMapSettings(ZOfferType.generic));
+            LogNodesMap(GetNodesMapSettings(ZOfferType.OneTime));
+            LogNodesMap(GetNodesMapSettings(ZOfferType.TimeLimited));
 
-            LogNodesDescription(GetNodesSettings(ZOfferType.postTutorial));
-            LogNodesDescription(GetNodesSettings(ZOfferType.generic));
+            LogNodesDescription(GetNodesSettings(ZOfferType.OneTime));
+            LogNodesDescription(GetNodesSettings(ZOfferType.TimeLimited));
 
-            LogOffers(GetOffersSettings(ZOfferType.postTutorial));
-            LogOffers(GetOffersSettings(ZOfferType.generic));
+            LogOffers(GetOffersSettings(ZOfferType.OneTime));
+            LogOffers(GetOffersSettings(ZOfferType.TimeLimited));
         }
 
         void LogNodesDescription(Dictionary<string, ZNodeSettings> nodeDict)

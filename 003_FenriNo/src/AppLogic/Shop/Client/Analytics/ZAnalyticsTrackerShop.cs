@@ -45,7 +45,7 @@ namespace FenriNo.AppLogic.Shop.Client.Analytics
 			// Events without shop item settings are not tracked.
 			if (settings != null)
 			{
-				string reward = settings.reward.GetString();
+				string reward = ZRewardSettingsFactory.GetString(settings.reward);
 				TrackEvent("store_purchase", "reward", reward);
 			}
 		}

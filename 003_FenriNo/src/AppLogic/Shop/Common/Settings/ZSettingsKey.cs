@@ -10,5 +10,11 @@ namespace FenriNo.AppLogic.Shop.Common.Settings
 		{
 			return "shop_items";
 		}
+
+		[ZAttSettingsKeyMethod(typeof(ZShopSalesTableSettings))]
+		public static string GetKeyForShopSales(object[] args = null)
+		{
+			return "shop_sales";
+		}
 	}
 }

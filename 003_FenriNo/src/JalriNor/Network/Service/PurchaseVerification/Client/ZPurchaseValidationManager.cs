@@ -11,6 +11,7 @@ namespace JalriNor.Network.Service.PurchaseVerification.Client {
   using Purchase;
   using Skeleton;
   using UnityEngine;
+  using FenriNo.Profile;
 
   /// <summary>
   /// Service for verifying purchases receipts.
@@ -83,7 +84,7 @@ namespace JalriNor.Network.Service.PurchaseVerification.Client {
 
     protected virtual int verificationTimeout { get { return _verificationTimeout; } }
 
-    protected ZProfile profile { get {
+    protected FenriNo.AppLogic.Profile.Common.ZProfileData profile { get {
       return ZProfileManager.instance.currentProfile; } }
 
     /// <summary>
@@ -243,7 +244,7 @@ namespace JalriNor.Network.Service.PurchaseVerification.Client {
 
       ZClientPurchaseVerificationRequest request = new ZClientPurchaseVerificationRequest {
         purchase = new ZPurchaseVerificationInfo {
-          mode = ZPurchaseManager.instance.isSandBox ? ZPurchaseVerificationMode.Sand : ZPurchaseVerificationMode.Prod,
+          mode = ZPurchaseManager.instance.isSandBox ? ZPurchaseVerificationMode.Sandbox : ZPurchaseVerificationMode.Production,
           transactionId = transactionId,
           storeId = ZPurchaseManager.instance.currentStore.storeId,
           receipt = receipt,
@@ -298,7 +299,7 @@ namespace JalriNor.Network.Service.PurchaseVerification.Client {
 
         ZClientPurchaseVerificationRequest verificationRequest = new ZClientPurchaseVerificationRequest {
           purchase = new ZPurchaseVerificationInfo {
-            mode = ZPurchaseManager.instance.isSandBox ? ZPurchaseVerificationMode.Sand : ZPurchaseVerificationMode.Prod,
+            mode = ZPurchaseManager.instance.isSandBox ? ZPurchaseVerificationMode.Sandbox : ZPurchaseVerificationMode.Production,
             transactionId = iapResult.ans.transactionId,
             storeId = ZPurchaseManager.instance.currentStore.storeId,
             receipt = receipt,
