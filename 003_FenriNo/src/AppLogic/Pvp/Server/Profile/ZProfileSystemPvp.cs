@@ -25,6 +25,7 @@ using FenriNo.Events;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Profile.Events;
+using FenriNo.Gameplay.Logic.Manager;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Commands;
 using FenriNo.Skeleton.Events;
