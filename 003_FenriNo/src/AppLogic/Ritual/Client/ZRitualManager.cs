@@ -425,7 +425,7 @@ namespace FenriNo.AppLogic.Ritual.Client
         /// </summary>
         public void Handle(ZProfileEventRitualMeltingTimeReduced message)
         {
-            if (message.reason == ZTimeReduceReasonType.buy)
+            if (message.reason == ZTimeReduceReasonType.Gems)
             {
                 this.SendEvent("ritual_speed_up", "gems_price", message.gemsValue);
             }
