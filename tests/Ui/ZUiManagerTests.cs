@@ -159,6 +159,10 @@ namespace FenriNo.Tests.Ui
         {
             // The settings that popups read (the level-up popup reads the level table).
             using var settings = new FenriNo.Tests.Profile.ProfileTestBed();
+            // The chest action popup shows a chest slot of the player's profile.
+            var profile = new FenriNo.AppLogic.Profile.Common.ZProfileData();
+            profile.chest.slots.Add(new FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot { chestType = "wooden", state = FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot.State.LockedAndLoaded });
+            ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(profile);
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
             var failures = new List<string>();
 
@@ -176,6 +180,9 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.tutorialTooltipPopup, "tooltip_1" },
                 { ZUiPopupKey.levelUpPopup, 2 },
                 { "location_unlocked_popup", "castle" },
+                { ZUiPopupKey.chestActionPopup, 0 },
+                { "not_enough_gold_popup", new Dictionary<string, int> { { "gold", 100 }, { "price", 5 } } },
+                { "not_enough_power_ups_popup", new Dictionary<string, int> { { "powerUp", 0 }, { "count", 1 }, { "price", 20 } } },
             };
 
             foreach (string key in ui.allPopupsNames)

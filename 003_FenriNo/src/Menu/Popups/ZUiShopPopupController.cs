@@ -31,6 +31,8 @@ namespace FenriNo.Menu.Popups
 
 		[SerializeField] private ZButton _closeButton;
 
+		[SerializeField] private GameObject _content;
+
 		private int _activeTabIndex = -1;
 		#endregion
 
@@ -42,6 +44,14 @@ namespace FenriNo.Menu.Popups
 		public int activeTabIndex
 		{
 			get { return _activeTabIndex; }
+		}
+
+		/// <summary>
+		/// The popup's content object, where bought consumables fly to when no item widget matches.
+		/// </summary>
+		public GameObject content
+		{
+			get { return _content; }
 		}
 		#endregion
 

@@ -189,7 +189,7 @@ namespace FenriNo.AppLogic.Chest.Client
 			{
 				var slotData = _profileData.slots[message.slotIndex];
 				slotData.chestType = message.chestType;
-				slotData.state = ZProfileDataChestSlot.State.UnlockingWaitingForStart;
+				slotData.state = ZProfileDataChestSlot.State.LockedAndLoaded;
 			}
 		}
 
@@ -265,7 +265,7 @@ namespace FenriNo.AppLogic.Chest.Client
 				// MinValue marks the slot as having no running timer. Reductions are dropped
 				// because they only apply to the timer that just ended.
 				slotData.startTime = System.DateTime.MinValue;
-				slotData.state = ZProfileDataChestSlot.State.UnlockingWaitingForComplete;
+				slotData.state = ZProfileDataChestSlot.State.Unlocked;
 				slotData.reduceList.Clear();
 				
 				if (_unlockingJobs.ContainsKey(message.slotIndex))

@@ -92,7 +92,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			_chestType = slot.chestType;
 			// The ad counter is rebuilt from the AD reductions already recorded on the slot, so
 			// the ad limit still holds after the popup is closed and reopened.
-			_watchedAd = slot.reduceList.Count(x=>x.reason == ZTimeReduceReasonType.AD);
+			_watchedAd = slot.reduceList.Count(x=>x.reason == ZTimeReduceReasonType.Ads);
 
 			SetChestType(_chestType);
 			UpdateSettings();
@@ -107,7 +107,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 
 			// If the chest is not unlocking yet, the timer is started later by the
 			// unlocking-started event.
-			if (slot.state == ZProfileDataChestSlot.State.UNLOCKING)
+			if (slot.state == ZProfileDataChestSlot.State.Unlocking)
 			{
 				_timerWidget.Begin();
 				_timerWidget.AddUpdateCallback(UpdateTimer);
@@ -192,7 +192,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 		{
 			// Only ad reductions count toward the ad limit; gem reductions leave the counter
 			// unchanged.
-			if (message.slotIndex == _slotIndex && message.reason == ZTimeReduceReasonType.AD)
+			if (message.slotIndex == _slotIndex && message.reason == ZTimeReduceReasonType.Ads)
 			{
 				_watchedAd++;
 				UpdateSettings();
@@ -212,11 +212,11 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 
 		private void UpdateSettings()
 		{
-			if (slot.state == ZProfileDataChestSlot.State.NONE)
+			if (slot.state == ZProfileDataChestSlot.State.LockedAndLoaded)
 			{
 				SetLayoutStartUnlock();
 			}
-			else if (slot.state == ZProfileDataChestSlot.State.UNLOCKING)
+			else if (slot.state == ZProfileDataChestSlot.State.Unlocking)
 			{
 				SetLayoutFinishUnlock();
 			}
@@ -302,7 +302,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					command:  	new ZProfileCmdChestUnlockingTimeReduce
 					{
 						value     = unlockingSettings.adsReduceTime,
-						reason    = ZTimeReduceReasonType.AD,
+						reason    = ZTimeReduceReasonType.Ads,
 						slotIndex = _slotIndex
 					}));
 			}
@@ -341,7 +341,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					command:  	new ZProfileCmdChestUnlockingTimeReduce
 					{
 						value     = unlockingSettings.duration,
-						reason    = ZTimeReduceReasonType.GEMS,
+						reason    = ZTimeReduceReasonType.Gems,
 						slotIndex = _slotIndex
 					}));
 			}

@@ -32,6 +32,11 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
         /// </summary>
         public event Action chestReciveAnimationFinishHandler;
 
+        /// <summary>
+        /// The machine's content object, where the consumables a chest gives fly from.
+        /// </summary>
+        public GameObject content { get { return _content; } }
+
         //-------------------------------------------------------------------------
         protected override void DoWillShow(object _Context)
         {
@@ -149,7 +154,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
             ZSfxManager.instance.Play("chest_machine_activated");
 
             ZUiChestSlotWidget slotWidget = GetSlotWidget(message.slotIndex);
-            slotWidget.Setup(ZProfileDataChestSlot.State.Cooking, message.chestType);
+            slotWidget.Setup(ZProfileDataChestSlot.State.LockedAndLoaded, message.chestType);
             // Locked while the chest moves in. It is restored below from the widget's current
             // state, which may have changed in the meantime.
             slotWidget.isInteractable = false;
@@ -203,6 +208,8 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 
         [SerializeField]
         private ZUiChestSlotWidget[] _slotWidgets;
+        [SerializeField]
+        private GameObject _content;
 
         [Header("Actions")]
         [SerializeField]

@@ -6,7 +6,7 @@ using FenriNo.Menu.Widgets;
 namespace FenriNo.AppLogic.Chest.Client.Ui
 {
     /// <summary>
-    /// Shows a chest's price text. The gem icon appears only for the Rushed slot state.
+    /// Shows a chest's price text. The gem icon appears only for the Unlocking slot state.
     /// </summary>
     public class ZUiChestPriceWidget : ZUiInteractableWidget
     {
@@ -25,7 +25,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
         //-------------------------------------------------------------------------
         public void ApplyState(ZProfileDataChestSlot.State state)
         {
-            _gemIcon.SetActive(state == ZProfileDataChestSlot.State.Rushed);
+            _gemIcon.SetActive(state == ZProfileDataChestSlot.State.Unlocking);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestRewardsConsumed>(this);
 			// Resumes the timer for a slot that was already unlocking before it was shown.
-			if (slotState == ZProfileDataChestSlot.State.InProgress)
+			if (slotState == ZProfileDataChestSlot.State.Unlocking)
 			{
 				_timerWidget.Begin();
 				_timerWidget.AddUpdateCallback(OnTimerUpdate);
@@ -93,7 +93,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 		    // Every slot receives every event, so each handler filters by index.
 		    if (message.slotIndex == slotIndex)
 			{
-				slotState = ZProfileDataChestSlot.State.InProgress;
+				slotState = ZProfileDataChestSlot.State.Unlocking;
 				_timerWidget.Begin();
 				_timerWidget.AddUpdateCallback(OnTimerUpdate);
 				
@@ -142,8 +142,8 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			{
 				case ZProfileDataChestSlot.State.Empty:
 					break;
-				case ZProfileDataChestSlot.State.Locked:
-				case ZProfileDataChestSlot.State.InProgress:
+				case ZProfileDataChestSlot.State.LockedAndLoaded:
+				case ZProfileDataChestSlot.State.Unlocking:
 					var unlockingSlot = ZChestManager.instance.GetUnlockingSlot();
 					// -1 means no slot is unlocking. Otherwise the popup is shown for the slot
 					// that is unlocking, even when a different locked slot was tapped.
@@ -175,7 +175,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			{
 				_chestImage.sprite = _spriteChestWooden;
 				_goParticleGoldUnlocking.SetActive(false);
-				_goParticleWoodenUnlocking.SetActive(slotState == ZProfileDataChestSlot.State.InProgress);
+				_goParticleWoodenUnlocking.SetActive(slotState == ZProfileDataChestSlot.State.Unlocking);
 			}
 				
 			if (chestType == "gold" || 
@@ -183,14 +183,14 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			    chestType == "tutorial4")
 			{
 				_chestImage.sprite = _spriteChestGolden;
-				_goParticleGoldUnlocking.SetActive(slotState == ZProfileDataChestSlot.State.InProgress);
+				_goParticleGoldUnlocking.SetActive(slotState == ZProfileDataChestSlot.State.Unlocking);
 				_goParticleWoodenUnlocking.SetActive(false);
 			}
 
 			
 			switch (slotState)
 			{
-				case ZProfileDataChestSlot.State.Locked:
+				case ZProfileDataChestSlot.State.LockedAndLoaded:
 					_chestImage.gameObject.SetActive(true);
 					_button.interactable = true;
 					_timerWidget.isVisible = false;
@@ -205,7 +205,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					_priceWidget.isVisible = true;
 					_priceWidget.priceText = ZLocalization.String("chest_ready_text");
 					break;
-				case ZProfileDataChestSlot.State.InProgress:
+				case ZProfileDataChestSlot.State.Unlocking:
 					_button.interactable = true;
 					_chestImage.gameObject.SetActive(true);
 					_timerWidget.isVisible = true;

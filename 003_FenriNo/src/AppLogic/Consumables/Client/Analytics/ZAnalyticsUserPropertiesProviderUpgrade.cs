@@ -41,7 +41,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Analytics
                 // Grade 1 counts as no upgrades, so grade 4 adds 3 to its group total. The
                 // per-object property gets the grade itself.
                 var updatesCount = currentGrade - 1;
-                var upgradeGroup = objectKey.GetGroupByKey();
+                var upgradeGroup = ZUpgradeGroupUtility.GetGroupByKey(objectKey);
                 // A key in neither the Dungeon nor the Guardian group still gets its own property
                 // but adds to no total.
                 if (upgradeGroup == ZUpgradeGroup.Dungeon)
@@ -49,7 +49,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Analytics
                     // Values are stored as object, so the total is unboxed to int before adding.
                     _values["dungeon_upgrades_finished"] = (int)_values["dungeon_upgrades_finished"] + updatesCount;
                 }
-                else if (upgradeGroup == ZUpgradeGroup.Guardian)
+                else if (upgradeGroup == ZUpgradeGroup.Objects)
                 {
                     _values["guardians_upgrades_finished"] = (int)_values["guardians_upgrades_finished"] + updatesCount;
                 }

@@ -75,8 +75,8 @@ namespace FenriNo.AppLogic.Consumables.Client.Dhud
                 menuBuilder.AddButton($"Profile/Consumables/Add 5 {key} chips", key, context =>
                 {
                     var key1 = context as string;
-                    // Chips are always granted at Unique rarity, 5 at a time.
-                    var job = new ZJobRewardEnroll(new[] { new ZRewardChipSettings { upgradeChip = new ZUpgradeChipSettings { upgradableObjectKey = key1, rarity = ZChipRarity.Unique }, count = 5 }},
+                    // Chips are always granted at Epic rarity, 5 at a time.
+                    var job = new ZJobRewardEnroll(new[] { new ZRewardChipSettings { upgradeChip = new ZUpgradeChipSettings { upgradableObjectKey = key1, rarity = ZChipRarity.Epic }, count = 5 }},
                         "dhud");
                     job.Schedule();
                 });

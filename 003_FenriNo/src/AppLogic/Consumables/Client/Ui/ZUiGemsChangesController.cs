@@ -266,7 +266,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Ui
 					string key = context["upgrade"];
 					ZUpgradesManager manager = ZUpgradesManager.instance;
 					ZUpgradeSettings upgradeSettings = manager.upgradesTable.GetUpgrade(key);
-					return (upgradeSettings.group == ZUpgradeGroup.dungeon ?
+					return (upgradeSettings.group == ZUpgradeGroup.Dungeon ?
 					ZUiWidgetsUtility.GetScreenController<ZUiUpgradesScreenController>("upgrade_dungeon_screen") :
 					ZUiWidgetsUtility.GetScreenController<ZUiUpgradesScreenController>("upgrade_room_objects_screen"))
 					.GetWidget(upgradeSettings.targetObjectKey).completeUpgradeButton.gameObject;

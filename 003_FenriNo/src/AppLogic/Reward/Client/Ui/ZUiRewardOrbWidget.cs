@@ -72,14 +72,14 @@ namespace FenriNo.AppLogic.Reward.Client.Ui
 
             // Runs only after the show action has finished and only for a positive booster; from
             // and to are value and value plus booster, e.g. 10 and 15 for a booster of 5.
-            if (settings.booster > 0 && _showBoosterAction != null)
+            if (_reward.booster > 0 && _showBoosterAction != null)
             {
                 ZAction playingAction = aspectAction.PlayAction
                     ( _showBoosterAction,new List<KeyValuePair<string, object>>()
                     {
                         new KeyValuePair<string, object>(ZActionKey.target, _content),
-                        new KeyValuePair<string, object>(ZActionKey.from, (float)settings.value),
-                        new KeyValuePair<string, object>(ZActionKey.to, (float)(settings.value + settings.booster))
+                        new KeyValuePair<string, object>(ZActionKey.from, (float)_reward.value),
+                        new KeyValuePair<string, object>(ZActionKey.to, (float)(_reward.value + _reward.booster))
                     });
 
                 yield return aspectAction.WaitAction(playingAction);
@@ -90,14 +90,14 @@ namespace FenriNo.AppLogic.Reward.Client.Ui
         {
             // Hide runs in the reverse order of show: the booster action first, then the common
             // hide action.
-            if (settings.booster > 0 && _hideBoosterAction != null)
+            if (_reward.booster > 0 && _hideBoosterAction != null)
             {
                 ZAction playingAction = aspectAction.PlayAction
                     (_hideBoosterAction, new List<KeyValuePair<string, object>>()
                     {
                         new KeyValuePair<string, object>(ZActionKey.target, _content),
-                        new KeyValuePair<string, object>(ZActionKey.from, (float)settings.value),
-                        new KeyValuePair<string, object>(ZActionKey.to, (float)(settings.value + settings.booster))
+                        new KeyValuePair<string, object>(ZActionKey.from, (float)_reward.value),
+                        new KeyValuePair<string, object>(ZActionKey.to, (float)(_reward.value + _reward.booster))
                     });
 
                 yield return aspectAction.WaitAction(playingAction);

@@ -21,6 +21,8 @@ namespace FenriNo.AppLogic.Reward.Client.Ui
         [SerializeField]
         protected ZUiObjectSize _size;
         [SerializeField]
+        protected GameObject _content;
+        [SerializeField]
         protected ZAction _showAction;
         [SerializeField]
         protected ZAction _hideAction;

@@ -19,6 +19,8 @@ namespace FenriNo.AppLogic.Shop.Client.Ui
     {
         #region Fields
 
+        [SerializeField] private GameObject _content;
+
         [SerializeField] private GameObject _iconParent;
 
         [SerializeField] private GameObject _labelContent;
@@ -46,6 +48,14 @@ namespace FenriNo.AppLogic.Shop.Client.Ui
         public ZShopItemSettings settings
         {
             get { return _settings; }
+        }
+
+        /// <summary>
+        /// The tile's content object, where the consumables fly from or to.
+        /// </summary>
+        public GameObject content
+        {
+            get { return _content; }
         }
 
         public bool isDiscontActive
