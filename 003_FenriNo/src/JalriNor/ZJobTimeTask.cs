@@ -69,6 +69,14 @@ namespace JalriNor
 		}
 
 		/// <summary>
+		/// Takes time off the timer (a speed-up): it ends that much earlier.
+		/// </summary>
+		public void ReduceDuration(TimeSpan value)
+		{
+			_reducedTime += value;
+		}
+
+		/// <summary>
 		/// Ends an executing timer successfully now, as when it was finished early.
 		/// </summary>
 		public void Complete()

@@ -1,0 +1,94 @@
+using FenriNo.AppLogic.Chest.Client;
+using FenriNo.AppLogic.Chest.Common.Logic;
+using FenriNo.AppLogic.Chest.Common.Profile;
+using FenriNo.AppLogic.Chest.Common.Settings;
+using FenriNo.AppLogic.Chest.Server.Profile;
+using FenriNo.AppLogic.Consumables.Client;
+using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Profile.Common;
+using FenriNo.AppLogic.Reward.Client.Ui;
+using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Settings.Common;
+using FenriNo.Profile;
+using FenriNo.Tests.Profile;
+using JalriNor.Global;
+using JalriNor.Skeleton;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace FenriNo.Tests.Chest
+{
+    /// <summary>
+    /// The chest jobs of the client and its chest popups over the profile systems, on the engine loop.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ChestClientTests
+    {
+        /// <summary>
+        /// The profile systems joined on the profile, and the client's copy of it set as a login does.
+        /// </summary>
+        internal static ProfileTestBed Login(int gems, System.Action<ZProfileData> prepare = null)
+        {
+            var bed = new ProfileTestBed();
+            EngineLoop.paced = false;
+            bed.profile.consumables.gems = gems;
+            prepare?.Invoke(bed.profile);
+            bed.profile.chest.nextChestType = "wooden";
+            var chest = new ZProfileSystemChest();
+            bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), chest);
+            chest.nextChestGenerator = new ZNextChestTypeGeneratorBase(
+                ZSettingsManager.instance.GetSettings<ZChestGeneralSettings>(), () => bed.profile);
+            ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+            Assert.True(ZNewGlob<ZChestManager>.instance.isSetuped);
+            Assert.NotNull(ZNewGlob<ZConsumablesManager>.instance);
+            return bed;
+        }
+
+        private static void Press(ZUiBaseWidget view, string path)
+        {
+            view.transform.Find(path).GetComponent<Button>().OnPointerClick(null);
+        }
+
+        [Fact]
+        public void StarsFillAChestThatUnlocksForGemsAndOpensIntoTheRewardPopup()
+        {
+            using (var bed = Login(gems: 50))
+            {
+                var stars = new ZJobChestStarsAdd(10);
+                stars.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => stars.isFetched, 20));
+                var slot = ZNewGlob<ZChestManager>.instance.GetSlotData(0);
+                Assert.Equal("wooden", slot.chestType);
+                Assert.Equal(ZProfileDataChestSlot.State.LockedAndLoaded, slot.state);
+
+                ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+                ZUiBaseWidget action = ui.ShowPopup(ZUiPopupKey.chestActionPopup, 0);
+                Press(action, "_startUnlockButton");
+                Assert.True(EngineLoop.RunUntil(() => slot.state == ZProfileDataChestSlot.State.Unlocking, 20));
+                // A wooden chest unlocks in 15 minutes, or at once for its 10 gems.
+                Assert.Equal(10, ZNewGlob<ZChestManager>.instance.GetUnlockingPriceToComplete(0));
+
+                Press(action, "_completeUnlockButton");
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.chestRewardPopup), 50));
+                Assert.Equal(40, bed.profile.consumables.gems);
+                Assert.False(ui.IsPopupShown(ZUiPopupKey.chestActionPopup));
+                Assert.Equal(ZProfileDataChestSlot.State.Empty, bed.profile.chest.slots[0].state);
+
+                // Each reward is shown one by one, then all of them in the grid until claimed.
+                ZUiBaseWidget rewards = ui.GetPopup(ZUiPopupKey.chestRewardPopup);
+                for (int i = 0; i < 5 && !rewards.transform.Find("_claimButton").gameObject.activeSelf; i++)
+                {
+                    Press(rewards, "click_button");
+                    EngineLoop.Run(5);
+                }
+                EngineLoop.Run(2);
+                var gold = Assert.Single(rewards.GetComponentsInChildren<ZUiRewardGoldWidget>(), x => x.isVisible && x.settings != null);
+                Assert.Equal(bed.profile.consumables.gold, ((FenriNo.AppLogic.Consumables.Common.Reward.ZRewardGoldSettings)gold.settings).value);
+                Press(rewards, "_claimButton");
+                Assert.False(ui.IsPopupShown(ZUiPopupKey.chestRewardPopup));
+                Assert.InRange(bed.profile.consumables.gold, 50, 100);
+            }
+        }
+    }
+}
