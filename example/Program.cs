@@ -9,8 +9,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using FenriNo.AppLogic.Loading;
+using FenriNo.AppLogic.LocalNotifications.Client;
+using FenriNo.Gameplay.Controller;
+using FenriNo.Gameplay.Logic;
 using JalriNor.Global;
+using JalriNor.Network.Client;
+using JalriNor.Network.Service.SessionRecovery.Client;
+using JalriNor.Skeleton;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace FenriNo.Example
@@ -22,14 +30,8 @@ namespace FenriNo.Example
 
 		public static int Main(string[] args)
 		{
-			// The loading scene's entry, by name while it is not yet in the build.
-			System.Type loadingManager = System.Type.GetType("FenriNo.AppLogic.Loading.ZLoadingManager, FenriNo");
-			if (loadingManager == null)
-			{
-				Console.WriteLine("ZLoadingManager is not built yet");
-				return 1;
-			}
-			new GameObject("loading_scene").AddComponent(loadingManager);
+			SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "scene/scene_main") CreateMainScene(); };
+			new GameObject("loading_scene").AddComponent<ZLoadingManager>();
 			string shown = RunUntilSettled(null);
 			Console.WriteLine(shown);
 
@@ -45,6 +47,7 @@ namespace FenriNo.Example
 				switch (words[0])
 				{
 					case "quit":
+						EngineLoop.Reset();
 						return 0;
 					case "wait":
 						int frames;
@@ -69,7 +72,37 @@ namespace FenriNo.Example
 				Console.WriteLine(now);
 				shown = now;
 			}
+			EngineLoop.Reset();
 			return 0;
+		}
+
+		// The objects of the main scene (scenes are not written): the network object with its socket
+		// transport, session recovery, the analytics object, the gameplay's command handlers and the
+		// notification scheduler with a child for each notification source.
+		static void CreateMainScene()
+		{
+			GameObject network = new GameObject("network");
+			network.SetActive(false);
+			ZNetworkManager manager = network.AddComponent<ZNetworkManager>();
+			GameObject transport = new GameObject("socket_transport");
+			transport.transform.SetParent(network.transform);
+			manager.currentTransport = transport.AddComponent<ZNetworkSocketTransport>();
+			network.SetActive(true);
+			new GameObject("session_recovery").AddComponent<ZNetworkReconnectService>();
+			ZNewGlob<ZAnalyticsManager>.instance.ToString();
+			ZNewGlob<FennoDorSessionManager>.instance.ToString();
+			ZNewGlob<ZSpinHandler>.instance.ToString();
+			GameObject notifications = new GameObject("notifications");
+			notifications.SetActive(false);
+			notifications.AddComponent<ZLocalNotificationSchedulerCustom>();
+			foreach (System.Type source in typeof(ZLocalNotificationSchedulerComponent).Assembly.GetTypes()
+				.Where(t => t.IsSubclassOf(typeof(ZLocalNotificationSchedulerComponent)) && !t.IsAbstract))
+			{
+				GameObject child = new GameObject(source.Name);
+				child.transform.SetParent(notifications.transform);
+				child.AddComponent(source);
+			}
+			notifications.SetActive(true);
 		}
 
 		// Runs frames until what is shown has stayed the same for a while.

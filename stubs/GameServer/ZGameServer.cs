@@ -5,9 +5,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using FenriNo.AppLogic.Defence.Common.Profile;
+using FenriNo.AppLogic.Defence.Common.Settings;
+using FenriNo.AppLogic.Defence.Common.Settings.Ext;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
+using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
+using FenriNo.AppLogic.Ritual.Common.Settings;
 using FenriNo.AppLogic.Settings.Common.Protocol.V1;
 using FenriNo.AppLogic.Time.Common.Protocol.V1;
 using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
@@ -240,9 +245,7 @@ namespace GameServer
                 }
                 else
                 {
-                    profile = new ZProfileData();
-                    profile.id = Guid.NewGuid().ToString("N");
-                    profile.user.name = request.userName.Trim();
+                    profile = NewProfile(request.userName.Trim());
                     _profiles[profile.id] = profile;
                 }
             }
@@ -259,6 +262,29 @@ namespace GameServer
             profile.lastActiveTime = DateTime.UtcNow;
             SessionOf(connection).profileId = profile.id;
             return new ZServerLoginResponse { ansCode = ZServerLoginResponse.AnsCode.ok, profileData = profile };
+        }
+
+        /// <summary>
+        /// A new player's profile: two totem slots and six inventory slots for orbs (those with an
+        /// unlock condition in the shipped settings locked), and the defence inventory with the two
+        /// base maps and a free slot.
+        /// </summary>
+        private ZProfileData NewProfile(string userName)
+        {
+            var profile = new ZProfileData();
+            profile.id = Guid.NewGuid().ToString("N");
+            profile.user.name = userName;
+            var slotsUnlock = _data.Settings<ZOrbSlotsUnlockSettings>();
+            profile.ritual.orbsContainer.AddSlots(8);
+            profile.ritual.orbsContainer.slots.ForEach(slot => slot.locked = slotsUnlock != null && slotsUnlock.slotsConditions.ContainsKey(slot.id));
+            profile.ritual.slotIds.AddRange(new[] { 0, 1 });
+            profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+            var defence = _data.Settings<ZDefenceGeneralSettings>();
+            for (var i = 0; i < 3; i++)
+            {
+                profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = i < 2 && defence != null ? defence.CreateBaseMap() : null });
+            }
+            return profile;
         }
 
         /// <summary>

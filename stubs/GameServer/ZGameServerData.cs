@@ -52,6 +52,15 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The settings of that type as they ship with the game (null when they don't).
+        /// </summary>
+        public T Settings<T>() where T : class
+        {
+            var envelope = repository.Get(FenriNo.AppLogic.Settings.Common.ZSettingsKey.For<T>());
+            return envelope != null ? envelope.value as T : null;
+        }
+
+        /// <summary>
         /// Per settings key that ships, the url of its file in the resources folder.
         /// </summary>
         public Dictionary<string, string> SettingsFileUrls()
