@@ -63,12 +63,12 @@ namespace UnityEngine
 			get { return _playing && gameObject.activeInHierarchy; }
 		}
 
-		public void Play()
+		public void Play(bool withChildren = true)
 		{
 			_playing = true;
 		}
 
-		public void Stop()
+		public void Stop(bool withChildren = true)
 		{
 			_playing = false;
 		}

@@ -16,6 +16,11 @@ namespace UnityEngine
 			_height = height;
 		}
 
+		public Rect(Vector2 position, Vector2 size)
+			: this(position.x, position.y, size.x, size.y)
+		{
+		}
+
 		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
 		{
 			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);

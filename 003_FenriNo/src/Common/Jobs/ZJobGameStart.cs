@@ -110,7 +110,7 @@ namespace FenriNo.Common.Jobs
 
             ZNewGlob<ZSfxManager>.instance.Stop("lobby_background");
             ZNewGlob<ZSfxManager>.instance.Stop("lobby_fireplace");
-            ZNewGlob<ZSfxManager>.instance.Play("gameplay_background", true, 1);
+            ZNewGlob<ZSfxManager>.instance.Play("gameplay_background", true, 1, 0);
             
             
             var startTime = ZNewGlob<ZTimeManager>.instance.nowUtc;
@@ -119,7 +119,7 @@ namespace FenriNo.Common.Jobs
             // Hero grades come from the profile, so the profile must be loaded before this job
             // runs.
             _heroSettings = new ZHeroSettings();
-            _heroSettings.ApplyGrades(ZSettingsManager.instance.GetSettings<ZGradeRoomObjectTableSettings>(), ZNewGlob<ZProfileManager>.instance.profile.heroGrade);
+            _heroSettings.ApplyGrades(ZSettingsManager.instance.GetSettings<ZGradeRoomObjectTableSettings>(), ZNewGlob<ZProfileManager>.instance.profile.hero.grade);
             
             var cmdGame = new ZGpCmdGameStart
             {

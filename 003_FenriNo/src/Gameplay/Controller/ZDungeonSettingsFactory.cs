@@ -21,6 +21,7 @@ using FenriNo.Common.Utils;
 using FenriNo.AppLogic.Pvp.Common.Settings;
 using FenriNo.AppLogic.Pvp.Settings.Ext;
 using FenriNo.AppLogic.Defence.Common.Settings;
+using ZSettingsKey = FenriNo.AppLogic.Settings.Common.ZSettingsKey;
 
 namespace FenriNo.Gameplay.Controller
 {

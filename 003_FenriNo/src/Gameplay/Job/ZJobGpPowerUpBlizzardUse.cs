@@ -3,6 +3,7 @@ using UnityEngine;
 using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Commands;
+using ZJobGpPowerUpUse = FenriNo.Common.Jobs.PowerUp.ZJobGpPowerUpUse;
 
 namespace FenriNo.Gameplay.Job
 {

@@ -8,6 +8,7 @@ using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.View.Dungeon;
 using FenriNo.Settings.Core;
 using JalriNor;
+using ZJobGpPowerUpUse = FenriNo.Common.Jobs.PowerUp.ZJobGpPowerUpUse;
 
 namespace FenriNo.Gameplay.Job
 {

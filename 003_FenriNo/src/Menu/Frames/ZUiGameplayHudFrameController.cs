@@ -28,6 +28,8 @@ using FenriNo.Settings.Dungeon;
 using JalriNor;
 using FenriNo.Menu;
 using FenriNo.Menu.Common;
+using ZJobGpPowerUpUse = FenriNo.Common.Jobs.PowerUp.ZJobGpPowerUpUse;
+using ZSettingsKey = FenriNo.AppLogic.Settings.Common.ZSettingsKey;
 
 namespace FenriNo.Menu.Frames
 {

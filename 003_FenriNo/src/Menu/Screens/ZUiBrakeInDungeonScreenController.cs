@@ -14,6 +14,7 @@ using FenriNo.Menu.Widgets;
 using FenriNo.Settings.Gameplay;
 using JalriNor.Model;
 using Debug = JalriNor.Global.ZDebug;
+using FenriNo.Common.Jobs;
 
 namespace FenriNo.Menu.Screens
 {

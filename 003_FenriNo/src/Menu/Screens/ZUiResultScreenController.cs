@@ -5,6 +5,7 @@ using FenriNo.Menu.Utils;
 using FenriNo.Menu.Widgets.Result;
 using JalriNor.Global;
 using JalriNor.Skeleton;
+using FenriNo.Common.Jobs;
 
 namespace FenriNo.Menu.Screens {
     /// <summary>

@@ -20,6 +20,20 @@ namespace FenriNo.Settings.Gameplay
         Pvp,
         Tournament,
         DefenceMap,
-        DungeonDefault
+        DungeonDefault,
+        // The modes the dungeon factory, the run's HUD and the result screen name.
+        Defence,
+        Tutorial,
+        Stars,
+        TrainingTarget,
+        TutorialColorSelected,
+        TutorialColorSelectedMeteo,
+        DungeonSimple,
+        DungeonHell,
+        DUEL_REGULAR,
+        LEAGUE,
+        PVE_LEVEL,
+        DEFENCE_DEFAULT,
+        DEFENCE_HERO
     }
 }

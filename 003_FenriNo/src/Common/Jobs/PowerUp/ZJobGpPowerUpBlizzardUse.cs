@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using FenriNo.Common.Settings.Gameplay.PowerUp;
+using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.Common.Jobs.PowerUp;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Skeleton.Commands;

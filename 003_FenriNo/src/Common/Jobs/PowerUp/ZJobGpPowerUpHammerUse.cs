@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using FenriNo.Common.Settings.Gameplay.PowerUp;
+using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Settings.Core;
 using FenriNo.Skeleton.Commands;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using FenriNo.AppLogic.Consumables.Client;
 using FenriNo.AppLogic.Consumables.Common.Profile;
-using FenriNo.Common.Settings.Gameplay.PowerUp;
+using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.View.Dungeon;
 using FenriNo.Settings.Core;
@@ -78,7 +78,7 @@ namespace FenriNo.Common.Jobs.PowerUp
 
             if (jobCheckEnoughPowerUp.ans.isSuccessful)
             {
-                var jobTrySpentPowerUp = new ZJobTrySpentPowerUp(powerUpType, 1);
+                var jobTrySpentPowerUp = new ZJobTrySpentPowerUp(powerUpType, 1, "gameplay");
                 yield return ScheduleAndWaitJob(jobTrySpentPowerUp);
 
                 if (jobTrySpentPowerUp.ans.isSuccessful)

@@ -19,6 +19,7 @@ using FenriNo.AppLogic.Pve.Common.Settings;
 using FenriNo.AppLogic.Pvp.Client;
 using FenriNo.Profile;
 using FenriNo.Menu.Utils;
+using FenriNo.Common.Jobs;
 
 namespace FenriNo.Menu.Screens.Result.Job {
     /// <summary>
@@ -176,8 +177,7 @@ namespace FenriNo.Menu.Screens.Result.Job {
 
                 _screenController.jobSpin = new ZJobSpin(
                     _gameFinishedEvent.gameplayModeSettings.type,
-                    _gameFinishedEvent.orbProbability, _gameFinishedEvent.rewards,
-                    ZNewGlob<ZPvpManager>.instance.profileData.spinIndex + 1);
+                    _gameFinishedEvent.orbProbability, orbValue);
             }
 
             if (orbValue > 0) {
@@ -238,8 +238,8 @@ namespace FenriNo.Menu.Screens.Result.Job {
 
                             _screenController.jobRespin = new ZJobRespin(
                                 _gameFinishedEvent.gameplayModeSettings.type,
-                                _gameFinishedEvent.orbProbability, _gameFinishedEvent.rewards,
-                                gemsToRespin, ZNewGlob<ZPvpManager>.instance.profileData.spinIndex + 1);
+                                _gameFinishedEvent.orbProbability, orbValue,
+                                gemsToRespin);
                         }
 
                         yield return ScheduleAndWaitJob(_screenController.jobRespin);
@@ -317,7 +317,7 @@ namespace FenriNo.Menu.Screens.Result.Job {
 
                 var settings = ZSettingsManager.instance.GetSettings<ZPveLevelSettingsHolder>().pveLevelSettingsList.Find(x => x.levelNo == pveLevel);
 
-                if (settings.type == ZPveLevelSettings.Type.BOSS) {
+                if (settings.type == ZPveLevelSettings.Type.Boss) {
                     var bossId = settings.context;
                     var bossSettings = ZSettingsManager.instance.GetSettings<ZPveBossTableSettings>().items.Find(x=> x.id == bossId);
 
