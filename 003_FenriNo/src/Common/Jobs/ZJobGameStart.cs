@@ -29,6 +29,7 @@ using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using ZEventBus = FenriNo.Common.Messaging.ZEventBus;
 using ZCommandBus = FenriNo.Common.Messaging.ZCommandBus;
+using ZSettingsManager = FenriNo.AppLogic.Settings.Common.ZSettingsManager;
 
 namespace FenriNo.Common.Jobs
 {

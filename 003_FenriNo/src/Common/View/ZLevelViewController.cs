@@ -41,6 +41,15 @@ namespace FenriNo.Common.View
 			get { return _current; }
 		}
 
+		/// <summary>
+		/// Adds a level view, shown once the value reaches minValue.
+		/// </summary>
+		public void AddLevel(float minValue, GameObject view)
+		{
+			_levels.Add(new Level { minValue = minValue, view = view });
+			UpdateView();
+		}
+
 		private void UpdateView()
 		{
 			_current = null;

@@ -77,7 +77,7 @@ namespace FenriNo.Menu.Frames
             _modeModifiers = new Dictionary<ZGameplayModeType, Action>()
             {
                 {
-                    ZGameplayModeType.TrainingTarget, () =>
+                    ZGameplayModeType.Test, () =>
                     {
                         _healthWidget.isVisible = true;
                         _healthWidget.shieldWidget.isVisible = false;
@@ -99,7 +99,7 @@ namespace FenriNo.Menu.Frames
                 },
 
                 {
-                    ZGameplayModeType.DungeonDefault, () =>
+                    ZGameplayModeType.Raide, () =>
                     {
                         _healthWidget.isVisible = true;
                         _healthWidget.shieldWidget.isVisible = true;
@@ -114,7 +114,7 @@ namespace FenriNo.Menu.Frames
                     {
                         // Reuses the DungeonDefault layout, looked up at call time, so edits there
                         // apply to Hell too.
-                        _modeModifiers[ZGameplayModeType.DungeonDefault].Invoke();
+                        _modeModifiers[ZGameplayModeType.Raide].Invoke();
                     }
                 },
 
@@ -303,7 +303,7 @@ namespace FenriNo.Menu.Frames
             }
 
             var leaveMessage = "";
-            if (this._type == ZGameplayModeType.TrainingTarget)
+            if (this._type == ZGameplayModeType.Test)
             {
                 leaveMessage = "leave_dungeon_test_mode_text";
             }

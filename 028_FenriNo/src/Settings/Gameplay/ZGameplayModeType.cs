@@ -25,7 +25,6 @@ namespace FenriNo.Settings.Gameplay
         Defence,
         Tutorial,
         Stars,
-        TrainingTarget,
         TutorialColorSelected,
         TutorialColorSelectedMeteo,
         DungeonSimple,

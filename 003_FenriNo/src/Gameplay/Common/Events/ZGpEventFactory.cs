@@ -84,6 +84,8 @@ namespace FenriNo.Gameplay.Common.Events
             result.damage = damage;
             var attacker = sender as ZRoomObject;
             result.attackerId = attacker != null ? attacker.id : null;
+            result.attackerPosition = attacker != null ? attacker.transform.positionInRoom.Clone() : null;
+            result.targetPosition = roomObject.transform.positionInRoom.Clone();
             return new List<ZIEvent> { result };
         }
 

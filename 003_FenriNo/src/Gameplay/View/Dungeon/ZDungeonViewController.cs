@@ -40,14 +40,15 @@ namespace FenriNo.Gameplay.View.Dungeon
             float roomY = 0f;
             for (int roomIt = 0; roomIt < dungeonSettings.rooms.Count; roomIt++)
             {
-                var roomSettings = ((ZRoomSettings)ZSettingsManager.instance.GetRepository().Get(dungeonSettings.rooms[roomIt].roomId.value).value)
-                    .ApplyMode(dungeonSettings, dungeonSettings.exploreModeSettings);
+                // A room's clone with the mode applied has no size: the size is the stored room's.
+                var storedSettings = (ZRoomSettings)ZSettingsManager.instance.GetRepository().Get(dungeonSettings.rooms[roomIt].roomId.value).value;
+                var roomSettings = storedSettings.ApplyMode(dungeonSettings, dungeonSettings.exploreModeSettings);
                 var explorationSettings = dungeonSettings.roomsExplorationSettings[roomIt];
 
                 var roomObject = new GameObject(string.Format("room_{0}", roomIt));
                 roomObject.transform.SetParent(transform, false);
                 roomObject.transform.localPosition = new Vector3(0f, roomY, 0f);
-                roomY += (roomSettings.size.y + ZRoomViewController.yMarginCells) * ZDungeonViewConsts.cellSize.y;
+                roomY += (storedSettings.size.y + ZRoomViewController.yMarginCells) * ZDungeonViewConsts.cellSize.y;
 
                 var room = roomObject.AddComponent<ZRoomViewController>();
                 room.indexInDungeon = roomIt;

@@ -36,7 +36,9 @@ namespace FenriNo.Gameplay.View.Dungeon
                     prefab = (ZRoomItemViewController)prefabObject.AddComponent(viewType);
                     foreach (var levelViewController in prefabObject.GetComponentsInChildren<ZLevelViewController>(true))
                     {
-                        var look = levelViewController.current;
+                        var look = new GameObject("look");
+                        look.transform.SetParent(levelViewController.transform, false);
+                        levelViewController.AddLevel(0f, look);
                         look.AddComponent<SpriteRenderer>();
                         look.AddComponent<Animator>();
                         look.AddComponent<ZSpriteAnimationController>();
