@@ -75,35 +75,6 @@ namespace FenriNo.Tests.Gameplay
             Start(mode, dungeonSettings, heroSettings);
         }
 
-        /// <summary>
-        /// The dungeon "dungeon_1" of the settings that ship with the game, played by a hero of
-        /// grade 1.
-        /// </summary>
-        public ZGpTestDungeon(ZGameplayModeType mode)
-        {
-            _events = new ZTestBus<ZIEventHandler<ZIEvent>, ZIEvent>(events);
-            var folder = AppContext.BaseDirectory;
-            while (!System.IO.Directory.Exists(System.IO.Path.Combine(folder, "Assets", "Settings")))
-            {
-                folder = System.IO.Path.GetDirectoryName(folder);
-            }
-            var repository = new ZTestRepository();
-            var serializer = new FenriNo.AppLogic.Settings.Common.Serialization.ZJsonSerializer();
-            foreach (var file in System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "Assets", "Settings"), "*.json"))
-            {
-                var envelope = serializer.Deserialize<ZSettingsEnvelope>(System.IO.File.ReadAllBytes(file));
-                if (envelope.key != null)
-                {
-                    repository.Add(envelope.key, envelope.value);
-                }
-            }
-            ZSettingsManager.instance.Reset();
-            ZSettingsManager.instance.SetRepository(repository);
-
-            var heroSettings = new ZHeroSettings().ApplyGrades(ZSettingsManager.instance.GetSettings<ZGradeRoomObjectTableSettings>(), 1);
-            Start(mode, (ZDungeonSettings)repository.Get("dungeon_1").value, heroSettings);
-        }
-
         private void Start(ZGameplayModeType mode, ZDungeonSettings dungeonSettings, ZHeroSettings heroSettings)
         {
             var modeSettings = new ZGameplayModeSettings { type = mode, dungeonSettings = dungeonSettings };
