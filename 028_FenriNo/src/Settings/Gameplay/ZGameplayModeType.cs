@@ -21,10 +21,17 @@ namespace FenriNo.Settings.Gameplay
         Tournament,
         DefenceMap,
         DungeonDefault,
-        // The modes the dungeon factory, the run's HUD and the result screen name.
+        // The modes the mission mechanics name.
+        DUNGEON_SIM,
+        HERO_SIM,
+        PVP_BASE_ATTACK,
+        DEFENCE,
+        PVP,
+        // The modes ZDungeonSettingsFactory builds rooms for.
         Defence,
         Tutorial,
         Stars,
+        // The modes the run's HUD and the result screen name.
         TutorialColorSelected,
         TutorialColorSelectedMeteo,
         DungeonSimple,
