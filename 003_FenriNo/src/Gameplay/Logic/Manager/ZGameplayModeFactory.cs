@@ -11,9 +11,10 @@ using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Gameplay.Controller;
+using FenriNo.Settings.Gameplay;
 using JalriNor.User;
 
-namespace FenriNo.Settings.Gameplay
+namespace FenriNo.Gameplay.Logic.Manager
 {
     /// <summary>
     /// Builds the gameplay mode of a run: its type, its opponent, its dungeon (through
