@@ -29,6 +29,16 @@ namespace FenriNo.Settings.Gameplay
         HERO_SIM,
         PVP_BASE_ATTACK,
         DEFENCE,
-        PVP
+        PVP,
+        // The modes the run's HUD and the result screen name.
+        TutorialColorSelected,
+        TutorialColorSelectedMeteo,
+        DungeonSimple,
+        DungeonHell,
+        DUEL_REGULAR,
+        LEAGUE,
+        PVE_LEVEL,
+        DEFENCE_DEFAULT,
+        DEFENCE_HERO
     }
 }
