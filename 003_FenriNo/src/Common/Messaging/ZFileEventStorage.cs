@@ -71,7 +71,7 @@ namespace FenriNo.Common.Messaging
       ZFileEventStorage<TEvent>._manualResetEvent.Dispose();
       if (ZFileEventStorage<TEvent>._saveToDiskThread == null || !ZFileEventStorage<TEvent>._saveToDiskThread.IsAlive)
         return;
-      ZFileEventStorage<TEvent>._saveToDiskThread.Abort();
+      ZFileEventStorage<TEvent>._saveToDiskThread.Interrupt();
       ZFileEventStorage<TEvent>._saveToDiskThread = (Thread) null;
     }
 
