@@ -79,7 +79,7 @@ namespace FenriNo.Example
 		// The objects of the main scene (scenes are not written): the network object with its socket
 		// transport, session recovery, the analytics object, the gameplay's command handlers and the
 		// notification scheduler with a child for each notification source.
-		static void CreateMainScene()
+		public static void CreateMainScene()
 		{
 			GameObject network = new GameObject("network");
 			network.SetActive(false);

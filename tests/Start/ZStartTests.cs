@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using FenriNo.AppLogic.Loading;
+using FenriNo.Common.Managers;
+using GameServer;
+using JalriNor.Global;
+using JalriNor.Skeleton;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace FenriNo.Tests.Start
+{
+    /// <summary>
+    /// The program's start as the example runs it: the loading scene's ZLoadingManager, the main
+    /// scene's objects, the server stand-in on this machine, up to the lobby.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ZStartTests : IDisposable
+    {
+        private const int _maxFrames = 60 * 60;
+        private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "fenrino-start-" + Guid.NewGuid().ToString("N"));
+        private readonly string _oldDataFolder = Environment.GetEnvironmentVariable("FENRINO_DATA");
+        private ZGameServer _server;
+
+        public ZStartTests()
+        {
+            Environment.SetEnvironmentVariable("FENRINO_DATA", _dataFolder);
+            _server = StartServer();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            _server.Dispose();
+            Environment.SetEnvironmentVariable("FENRINO_DATA", _oldDataFolder);
+        }
+
+        [Fact]
+        public void AFirstStartAsksForANameAndReachesTheLobbyAndASecondStartLogsInWithTheStoredId()
+        {
+            ZUiManager ui = Start();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
+            Transform popup = Array.Find(ui.shownPopups, x => x.uiName == ZUiPopupKey.enterNamePopup).transform;
+            popup.Find("_nameInputField").GetComponent<InputField>().text = "Anna";
+            popup.Find("_okButton").GetComponent<Button>().onClick.Invoke();
+
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
+            Assert.True(ZNewGlob<ZEventChainDispatcher>.instance.IsEventHandled("application_inited"));
+            string profileId = ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.id;
+            Assert.Equal("Anna", ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.user.name);
+
+            ui = Start();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") || ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
+            Assert.True(ui.IsScreenShown("lobby_screen"));
+            Assert.Equal(profileId, ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.id);
+        }
+
+        [Fact]
+        public void ALoginTheServerRefusesShowsTheMessageBox()
+        {
+            Directory.CreateDirectory(_dataFolder);
+            File.WriteAllText(Path.Combine(_dataFolder, "playerprefs.json"), "{\"v2.profile_id\": \"unknown\"}");
+            ZUiManager ui = Start();
+
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.messageBoxPopup), _maxFrames));
+            Assert.False(ui.IsScreenShown("lobby_screen"));
+        }
+
+        /// <summary>
+        /// A fresh engine, the network config pointed at the server stand-in, and the loading
+        /// scene, whose manager loads the main scene.
+        /// </summary>
+        private ZUiManager Start()
+        {
+            EngineLoop.Reset();
+            EngineLoop.paced = true;
+            ZNewGlob<ZConfigManager>.instance.GetConfig("network").SetupValue(string.Format("ws://127.0.0.1:{0}/", _server.port), "server_url");
+            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "scene/scene_main") FenriNo.Example.Program.CreateMainScene(); };
+            new GameObject("loading_scene").AddComponent<ZLoadingManager>();
+            return ZNewGlob<ZUiManager>.instance;
+        }
+
+        private static ZGameServer StartServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new ZGameServer(port);
+            server.Start();
+            return server;
+        }
+    }
+}
