@@ -128,8 +128,8 @@ namespace FenriNo.Managers
 
         private void OnProfileSet(ZEventContext eventContext)
         {
-            _currentLevel = ZProfileManager.instance.profile.level;
-            _currentXp = ZProfileManager.instance.profile.xp;
+            _currentLevel = ZProfileManager.instance.profile.progress.level;
+            _currentXp = ZProfileManager.instance.profile.progress.xp;
             // Handlers are registered on each profile set and removed on logout, so events are
             // only queued while a profile is active.
             ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventLevelChanged>(this);

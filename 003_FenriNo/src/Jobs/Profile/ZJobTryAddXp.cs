@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Profile.Commands;
@@ -41,7 +42,7 @@ namespace FenriNo.Jobs.Profile
             // early.
             _message = null;
             
-            ZProfileCmdXpAdd command = new ZProfileCmdXpAdd {value = _value, source = _source, context = _context};
+            ZProfileCmdXpAdd command = new ZProfileCmdXpAdd {value = _value, source = _source, context = _context?.ToDictionary(x => x.Key, x => System.Convert.ToString(x.Value))};
             ZNewGlob<ZCommandBus>.instance.Publish(command);
             
             // Any XP changed event ends the wait, not just one caused by this command; there is no

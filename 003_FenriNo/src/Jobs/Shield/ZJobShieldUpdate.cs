@@ -4,6 +4,7 @@ using UnityEngine;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Profile.Commands;
 using FenriNo.Profile.Events;
+using FenriNo.AppLogic.Shield.Common.Profile;
 using FenriNo.Skeleton.Commands;
 using FenriNo.Skeleton.Events;
 using JalriNor.Skeleton;
