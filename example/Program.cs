@@ -203,9 +203,24 @@ namespace FenriNo.Example
 			return null;
 		}
 
+		// A finger put down and lifted 100 points away in that direction, as on the device's screen.
 		static string Swipe(string direction)
 		{
-			return "swipes are not joined yet";
+			Vector2 step;
+			switch (direction)
+			{
+				case "up": step = Vector2.up; break;
+				case "down": step = -Vector2.up; break;
+				case "left": step = -Vector2.right; break;
+				case "right": step = Vector2.right; break;
+				default: return "swipe <up|down|left|right>";
+			}
+			Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 100), phase = TouchPhase.Began });
+			EngineLoop.Step();
+			Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 100) + step * 100, phase = TouchPhase.Ended });
+			EngineLoop.Step();
+			Input.SetTouches();
+			return null;
 		}
 	}
 }
