@@ -5,6 +5,7 @@ using FenriNo.Common.Settings.Gameplay;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Settings.Hero;
+using ZSettingsKey = FenriNo.Settings.Gameplay.ZSettingsKey;
 using Newtonsoft.Json.Linq;
 
 namespace FenriNo.Gameplay.Common.Settings.Ext
