@@ -129,7 +129,7 @@ namespace FenriNo {
                             // States other than these three are buffered and removed but send
                             // nothing.
                             switch (stateChangedMessage.newState) {
-                                case ZProfileDataRitual.State.Waiting:
+                                case ZProfileDataRitual.State.Cancelled:
                                     // Cancel time runs up to the moment of reporting, which for a
                                     // buffered event is later than the cancel itself.
                                     timeFromBegin = ZNewGlob<ZTimeManager>.instance.nowUtc.Subtract(ZNewGlob<ZRitualManager>.instance.startTime).TotalSeconds;
@@ -143,7 +143,7 @@ namespace FenriNo {
                                     dict.Add("time_from_begin", timeFromBegin);
                                     TrackEvent("merge_interrupted", dict);
                                     break;
-                                case ZProfileDataRitual.State.Continued:
+                                case ZProfileDataRitual.State.ReadyToContinue:
                                     dict.Add("total_power", ZNewGlob<ZRitualManager>.instance.firstOrbSlot.orbValue + 
                                         ZNewGlob<ZRitualManager>.instance.secondOrbSlot.orbValue);
                                     TrackEvent("merge_continued", dict);

@@ -73,7 +73,7 @@ namespace FenriNo {
                         public void Handle(ZProfileEventRitualStateChanged message) {
                             // Waiting and Interrupted mean the ritual stopped, so the pending
                             // notification is dropped. Other states leave it in place.
-                            if (message.newState == ZProfileDataRitual.State.Waiting ||
+                            if (message.newState == ZProfileDataRitual.State.Cancelled ||
                                     message.newState == ZProfileDataRitual.State.Interrupted) {
                                 if (HasRitualCompleteNotification()) {
                                     CancelRitualCompleteNotification();

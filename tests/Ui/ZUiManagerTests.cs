@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using FenriNo.AppLogic.League.Client;
+using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Popups;
 using FenriNo.Menu.Utils;
@@ -159,6 +161,10 @@ namespace FenriNo.Tests.Ui
         {
             // The settings that popups read (the level-up popup reads the level table).
             using var settings = new FenriNo.Tests.Profile.ProfileTestBed();
+            // The league data the league manager asks for at the start (the league screen and popups read it).
+            settings.profile.progress.level = 3;
+            settings.Join(new FenriNo.AppLogic.League.Server.Profile.ZProfileSystemLeague());
+            ZLeagueManager.instance.leagueData = settings.Events<ZProfileEventLeagueUpdated>().Last();
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
             var failures = new List<string>();
 
@@ -176,6 +182,7 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.tutorialTooltipPopup, "tooltip_1" },
                 { ZUiPopupKey.levelUpPopup, 2 },
                 { "location_unlocked_popup", "castle" },
+                { ZUiPopupKey.leagueNewRankPopup, new List<int> { 5, 2 } },
             };
 
             foreach (string key in ui.allPopupsNames)

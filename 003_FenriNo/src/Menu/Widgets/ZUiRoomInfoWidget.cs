@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.Menu.Utils;
@@ -36,12 +37,44 @@ namespace FenriNo.Menu.Widgets
 		[SerializeField]
 		private Image _mapDurabilityBar;
 
+		[SerializeField]
+		private ZUiRoomMonstersGroupWidget _monstersGroupPrefab;
+
+		[SerializeField]
+		private Transform _monstersGroupsContent;
+
+		private readonly List<ZUiRoomMonstersGroupWidget> _monstersGroups = new List<ZUiRoomMonstersGroupWidget>();
+
+		/// <summary>
+		/// One group per monster type of the room last set, in the order of the room settings.
+		/// </summary>
+		public List<ZUiRoomMonstersGroupWidget> monstersGroups
+		{
+			get { return _monstersGroups; }
+		}
+
 		public void SetSettings(ZRoomSettingsDescription room, ZRoomExplorationSettings exploration, ZDefenceMapUnsealedSettings map)
 		{
 			_goldText.text = exploration.gold.GetString();
 			_orbsText.text = exploration.orbs.GetString();
 			_monstersText.text = room.monsters.Values.Sum().GetString();
 			_obstaclesText.text = room.obstacles.Values.Sum().GetString();
+
+			foreach (ZUiRoomMonstersGroupWidget group in _monstersGroups)
+			{
+				Destroy(group.gameObject);
+			}
+
+			_monstersGroups.Clear();
+			foreach (KeyValuePair<string, int> monsters in room.monsters)
+			{
+				int level;
+				exploration.monstersLevels.TryGetValue(monsters.Key, out level);
+				ZUiRoomMonstersGroupWidget group = Instantiate(_monstersGroupPrefab, _monstersGroupsContent);
+				group.gameObject.SetActive(true);
+				group.SetGroup(monsters.Key, monsters.Value, level);
+				_monstersGroups.Add(group);
+			}
 
 			_mapContent.SetActive(map != null);
 			if (map != null)

@@ -121,7 +121,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
             _unsealedMap = data.unsealedMap;
             // Only ad reductions count toward watchAdLimit. Gem reductions in reduceList are
             // ignored here.
-            _watchedAd = data.reduceList.Count(x => x.reason == ZTimeReduceReasonType.Ad);
+            _watchedAd = data.reduceList.Count(x => x.reason == ZTimeReduceReasonType.Ads);
             _isLocked = isLocked;
             
             ApplySettings();
@@ -203,7 +203,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
         public void Handle(ZProfileEventDefenceUnsealingTimeReduced message)
         {
             // Every reduction refreshes the view, but only ads move the slot toward the ad limit.
-            if (message.reason == ZTimeReduceReasonType.Ad)
+            if (message.reason == ZTimeReduceReasonType.Ads)
             {
                 _watchedAd++;
             }
@@ -480,7 +480,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
                 // The reduction is applied only if the ad sequence completes.
                 var jobSequence = new ZJobSequenceBreakable(new ZJobAdShow("speed_up_defence_map_unsealing"));
                 var job = new ZJobTimeTaskReduceDuration(ZNewGlob<ZDefenceManager>.instance.unsealingJob,
-                    jobSequence, new ZProfileCmdDefenceUnsealingTimeReduce {value = raritySettings.unsealingDurationReduceValueByAds, reason = ZTimeReduceReasonType.Ad});
+                    jobSequence, new ZProfileCmdDefenceUnsealingTimeReduce {value = raritySettings.unsealingDurationReduceValueByAds, reason = ZTimeReduceReasonType.Ads});
                 
                 yield return this.ScheduleAndWaitJob(job);
             }

@@ -7,6 +7,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 	using UnityEngine;
 	using FenriNo.AppLogic.Defence.Common.Profile;
 	using FenriNo.AppLogic.Defence.Common.Settings;
+	using FenriNo.Common.Jobs;
 	using FenriNo.Common.Managers;
 	using FenriNo.Common.Messaging;
 	using FenriNo.Common.Utils;
@@ -227,7 +228,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 			// Lobby ambience is swapped for the workshop loop; the back button swaps it back.
 			ZNewGlob<ZSfxManager>.instance.Stop("lobby_fireplace");
 			ZNewGlob<ZSfxManager>.instance.Stop("lobby_background");
-			ZNewGlob<ZSfxManager>.instance.Play("workshop_background", true, 1f);
+			ZNewGlob<ZSfxManager>.instance.Play("workshop_background", true, 1f, 0f);
 		}
 
 		protected override void DoDidShow(object context)
@@ -336,8 +337,8 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 		private static void OnBackButtonClicked()
 		{
 			ZNewGlob<ZSfxManager>.instance.Stop("workshop_background");
-			ZNewGlob<ZSfxManager>.instance.Play("lobby_background", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale);
-			ZNewGlob<ZSfxManager>.instance.Play("lobby_fireplace", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale);
+			ZNewGlob<ZSfxManager>.instance.Play("lobby_background", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale, 0f);
+			ZNewGlob<ZSfxManager>.instance.Play("lobby_fireplace", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale, 0f);
 
 			// Cleared so the next show starts with no map selected and no preview.
 			ZNewGlob<ZRoomPreviewManager>.instance.currentMap = null;

@@ -544,8 +544,8 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 			}
 		}
 		private void SetViewExecuting() {
-			ZSfxManager.instance.Play("ritual_process_screen", true);
-			ZSfxManager.instance.Play("ritual_process_fire", true);
+			ZSfxManager.instance.Play("ritual_process_screen", true, 1f, 0f);
+			ZSfxManager.instance.Play("ritual_process_fire", true, 1f, 0f);
 
 			_completeUpgradeWidget.SetActive(true);
 			_startUpgradeWidget.SetActive(false);
@@ -661,7 +661,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 
 			// The reduction requested is the whole ritual duration, not just the time left. The
 			// gem cost is captured once, before the jobs run.
-			var job = new FenriNo.AppLogic.Time.Client.ZJobTimeTaskReduceDuration(ZRitualManager.instance.meltingJob, jobSpendGems, new ZProfileCmdRitualMeltingTimeReduce { value = ZRitualManager.instance.duration, reason = ZTimeReduceReasonType.gems, gemsValue = gemsCosnt });
+			var job = new FenriNo.AppLogic.Time.Client.ZJobTimeTaskReduceDuration(ZRitualManager.instance.meltingJob, jobSpendGems, new ZProfileCmdRitualMeltingTimeReduce { value = ZRitualManager.instance.duration, reason = ZTimeReduceReasonType.Gems, gemsValue = gemsCosnt });
 			yield return this.ScheduleAndWaitJob(job);
 			_backButton.interactable = true;
 			_completeButton.interactable = true;

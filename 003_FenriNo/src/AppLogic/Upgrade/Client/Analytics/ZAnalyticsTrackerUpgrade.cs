@@ -45,10 +45,10 @@ namespace FenriNo.AppLogic.Upgrade.Client.Analytics
             // Only the dungeon and guardians groups are tracked. Any other group sends nothing.
             switch (message.group)
             {
-                case ZUpgradeGroup.dungeon:
+                case ZUpgradeGroup.Dungeon:
                     TrackEvent("dungeon_upgrade_started", args);
                     break;
-                case ZUpgradeGroup.guardians:
+                case ZUpgradeGroup.Objects:
                     TrackEvent("guardians_upgrade_started", args);
                     break;
             }
@@ -65,10 +65,10 @@ namespace FenriNo.AppLogic.Upgrade.Client.Analytics
 
             switch (message.group)
             {
-                case ZUpgradeGroup.dungeon:
+                case ZUpgradeGroup.Dungeon:
                     TrackEvent("dungeon_upgrade_finished", args);
                     break;
-                case ZUpgradeGroup.guardians:
+                case ZUpgradeGroup.Objects:
                     TrackEvent("guardians_upgrade_finished", args);
                     break;
             }

@@ -45,8 +45,8 @@ public class ZUiHeroUpgradeLobbyWidget : ZUiInteractableWidget, ZIUpdatable {
     public void UpdateState(){
         //HERO UPGRADE
 
-        if(ZUpgradesManager.instance.IsExecuting(ZUpgradeGroup.HERO)){
-            ZUpgradesManager.ZUpgradeProgress upgradeProgress = ZUpgradesManager.instance.GetUpgradeProgress(ZUpgradeGroup.HERO);
+        if(ZUpgradesManager.instance.IsExecuting(ZUpgradeGroup.Dungeon)){
+            ZUpgradesManager.ZUpgradeProgress upgradeProgress = ZUpgradesManager.instance.GetUpgradeProgress(ZUpgradeGroup.Dungeon);
             // Once progress reaches 1 while still executing, the group, bar and timer are left as
             // they were.
             if(upgradeProgress.value < 1f){
@@ -67,7 +67,7 @@ public class ZUiHeroUpgradeLobbyWidget : ZUiInteractableWidget, ZIUpdatable {
         }
 
         // The notification depends only on availability, not on whether an upgrade is running.
-        bool isAvailable = ZUpgradesManager.instance.IsUpgradeAvailable(ZUpgradeGroup.HERO);
+        bool isAvailable = ZUpgradesManager.instance.IsUpgradeAvailable(ZUpgradeGroup.Dungeon);
         _notification.SetActive(isAvailable);
     }
 

@@ -41,15 +41,15 @@ namespace FenriNo.AppLogic.Upgrade.Client.Ui {
 
             // Each rarity background is optional. A missing one is skipped.
             if (_backgroundRarityCommon != null) {
-                _backgroundRarityCommon.SetActive(_chip.rarity == ZChipRarity.COMMON);
+                _backgroundRarityCommon.SetActive(_chip.rarity == ZChipRarity.Common);
             }
 
             if (_backgroundRarityRare != null) {
-                _backgroundRarityRare.SetActive(_chip.rarity == ZChipRarity.RARE);
+                _backgroundRarityRare.SetActive(_chip.rarity == ZChipRarity.Rare);
             }
 
             if (_backgroundRarityEpic != null) {
-                _backgroundRarityEpic.SetActive(_chip.rarity == ZChipRarity.EPIC);
+                _backgroundRarityEpic.SetActive(_chip.rarity == ZChipRarity.Epic);
             }
 
             _upgradableObjectIcon = ZNewGlob<ZUiUpgradableObjectIconFactory>.instance.Spawn(_chip.upgradableObjectKey, ZUiObjectSize.Big, Vector3.zero, Quaternion.identity, _upgradableObjectParent.transform);

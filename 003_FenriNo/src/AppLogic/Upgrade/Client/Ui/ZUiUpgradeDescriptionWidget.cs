@@ -20,7 +20,7 @@ namespace FenriNo.AppLogic.Upgrade.Client.Ui {
                 Cleanup();
             }
             // A key from another group leaves the widget cleared, with isSetuped false.
-            if (upgradableObjectKey.GetGroupByKey() == targetGroup) {
+            if (ZUpgradeGroupUtility.GetGroupByKey(upgradableObjectKey) == targetGroup) {
                 _upgradableObjectKey = upgradableObjectKey;
                 DoSetup();
                 isSetuped = true;

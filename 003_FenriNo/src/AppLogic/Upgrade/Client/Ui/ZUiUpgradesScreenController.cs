@@ -9,6 +9,7 @@ using JalriNor.Skeleton;
 using FenriNo.AppLogic.Dungeon.Client;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Managers;
+using FenriNo.Common.Jobs;
 using FenriNo.Common.View;
 using FenriNo.Gameplay.Job;
 using FenriNo.Menu.Effects;
@@ -83,8 +84,8 @@ namespace FenriNo.AppLogic.Upgrade.Client.Ui
             // handler twice.
             ZNewGlob<ZUpgradesManager>.instance.upgradeCompleted += OnUpgradeCompleted;
             
-            ZNewGlob<ZSfxManager>.instance.Play("lobby_background", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale);
-            ZNewGlob<ZSfxManager>.instance.Play("lobby_fireplace", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale);
+            ZNewGlob<ZSfxManager>.instance.Play("lobby_background", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale, 0f);
+            ZNewGlob<ZSfxManager>.instance.Play("lobby_fireplace", true, ZNewGlob<ZSfxManager>.instance.backgroundMusicScale, 0f);
             
             if (_workshopNotification != null)
             {
@@ -201,7 +202,7 @@ namespace FenriNo.AppLogic.Upgrade.Client.Ui
             // settings from its answer. On failure nothing else happens.
             if (jobTestDungeon.ans.isSuccessful)
             {
-                var jobGameStart = new ZJobGameStart(jobTestDungeon.ans.gameplayModeSettings);
+                var jobGameStart = new ZJobGameStart(jobTestDungeon.ans.gameplayModeSettings, 0);
                 jobGameStart.Schedule();
             }
         }
