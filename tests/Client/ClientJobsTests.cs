@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Defence.Client;
+using FenriNo.AppLogic.Defence.Common.Profile;
+using FenriNo.AppLogic.Defence.Common.Settings;
+using FenriNo.AppLogic.Defence.Common.Settings.Ext;
+using FenriNo.AppLogic.Defence.Server.Profile;
+using FenriNo.AppLogic.League.Client;
+using FenriNo.AppLogic.League.Server.Profile;
+using FenriNo.AppLogic.Settings.Common;
+using FenriNo.Profile.Client;
+using FenriNo.Tests.Profile;
+using JalriNor;
+using JalriNor.Global;
+using UnityEngine;
+using Xunit;
+
+namespace FenriNo.Tests.Client
+{
+    /// <summary>
+    /// The client jobs of the lobby's features on the engine loop, each publishing its command to
+    /// the real profile systems and answering from their events.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ClientJobsTests
+    {
+        private const int _maxFrames = 600;
+
+        private static TJob Run<TJob>(TJob job) where TJob : ZIJob
+        {
+            job.Schedule();
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+            return job;
+        }
+
+        private static TEvent Answer<TEvent>(ZJob<ZAnsProfileEvent> job)
+        {
+            Assert.True(job.ans.isSuccessful, job.ans.error);
+            return Assert.IsType<TEvent>(job.ans.message);
+        }
+
+        [Fact]
+        public void DefenceJobsAddAMapUnsealItOverTimeAndSetItIntoASlot()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                var general = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>();
+                for (var i = 0; i < 3; i++)
+                {
+                    bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = i < 2 ? general.CreateBaseMap() : null });
+                }
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemDefence());
+                var map = new ZDefenceMapSealedSettings { id = "m1", rarity = 1 };
+
+                Answer<ZProfileEventDefenceMapAdded>(Run(new ZJobDefenceMapAdd(new List<ZDefenceMapBaseSettings> { map }, "chest")));
+                Run(new ZJobDefenceDataUpdate<ZProfileEventDefenceMapUnsealingSlotUpdated>(new ZProfileCmdDefenceMapSealedSetToUnseal { map = map }));
+                Answer<ZProfileEventDefenceUnsealingStarted>(Run(new ZJobDefenceUnsealingStart()));
+                Assert.True(Answer<ZProfileEventDefenceUnsealingUpdated>(Run(new ZJobDefenceUnsealingUpdate())).unsealingInProgress);
+
+                // The update after the unsealing time completes it; the job answers with the update that follows.
+                bed.profile.defence.unsealing.startTime -= TimeSpan.FromMinutes(31);
+                Assert.False(Answer<ZProfileEventDefenceUnsealingUpdated>(Run(new ZJobDefenceUnsealingUpdate())).unsealingInProgress);
+                var unsealed = Assert.Single(bed.Events<ZProfileEventDefenceUnsealingCompleted>()).mapUnsealed;
+
+                Run(new ZJobDefenceDataUpdate<ZProfileEventDefenceMapUnsealedSet>(new ZProfileCmdDefenceMapUnsealedSet { slotIndex = 0, unsealedMap = unsealed }));
+                Assert.Equal(unsealed.id, bed.profile.defence.inventory[0].map.id);
+            }
+        }
+
+        [Fact]
+        public void LeagueJobsAnswerTheLeagueDataAndShowTheNewRankUntilThePopupHides()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.user.name = "Player";
+                bed.profile.progress.level = 3;
+                bed.Join(new ZProfileSystemLeague());
+
+                var update = Run(new ZJobLeagueUpdate());
+                Assert.True(update.ans.isSuccessful);
+                Assert.Equal(10, update.ans.leagueData.leagueUserSettings.Count);
+                Assert.Equal(0, update.ans.leagueData.currentLeagueSettings.id);
+
+                ZLeagueManager.instance.leagueData = update.ans.leagueData;
+                var newRank = new ZJobLeagueShowNewRank(5, 2);
+                newRank.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => ZUiManager.instance.IsPopupShown("league_new_rank_popup"), _maxFrames));
+                // The popup hides itself after its lifetime, and only then the job answers.
+                Assert.False(newRank.isFetched);
+                Assert.True(EngineLoop.RunUntil(() => newRank.isFetched, _maxFrames));
+                Assert.False(ZUiManager.instance.IsPopupShown("league_new_rank_popup"));
+            }
+        }
+    }
+}
