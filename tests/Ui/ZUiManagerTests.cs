@@ -165,6 +165,8 @@ namespace FenriNo.Tests.Ui
             settings.profile.progress.level = 3;
             settings.Join(new FenriNo.AppLogic.League.Server.Profile.ZProfileSystemLeague());
             ZLeagueManager.instance.leagueData = settings.Events<ZProfileEventLeagueUpdated>().Last();
+            // The player's profile, which the lobby's managers read once it is set.
+            ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(settings.profile);
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
             var failures = new List<string>();
 
@@ -184,6 +186,8 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.levelUpPopup, 2 },
                 { "location_unlocked_popup", "castle" },
                 { ZUiPopupKey.leagueNewRankPopup, new List<int> { 5, 2 } },
+                { ZUiPopupKey.upgradePopup, "slime_2" },
+                { "ritual_popup", 12 },
             };
 
             foreach (string key in ui.allPopupsNames)
