@@ -3,6 +3,7 @@
 //   press <path>          press the button at <path> (as printed)
 //   type <path> <text>    type into the input field at <path>
 //   swipe <up|down|left|right>
+//   dhud [<path>[=<value>]]  list the debug menu's items, press one, or set its value
 //   wait <frames>         run that many frames
 //   quit
 using System;
@@ -14,6 +15,7 @@ using FenriNo.AppLogic.LocalNotifications.Client;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Gameplay.Logic;
 using JalriNor.Global;
+using JalriNor.Global.Dhud;
 using JalriNor.Network.Client;
 using JalriNor.Network.Service.SessionRecovery.Client;
 using JalriNor.Skeleton;
@@ -62,8 +64,11 @@ namespace FenriNo.Example
 					case "swipe":
 						error = words.Length > 1 ? Swipe(words[1]) : "swipe <up|down|left|right>";
 						break;
+					case "dhud":
+						error = Dhud(line.Substring(4).Trim());
+						break;
 					default:
-						error = "commands: press <path>, type <path> <text>, swipe <direction>, wait <frames>, quit";
+						error = "commands: press <path>, type <path> <text>, swipe <direction>, dhud [<path>[=<value>]], wait <frames>, quit";
 						break;
 				}
 				if (error != null)
@@ -200,6 +205,28 @@ namespace FenriNo.Example
 				return "no input field at " + path;
 			input.text = value;
 			input.onEndEdit.Invoke(value);
+			return null;
+		}
+
+		// The debug menu: with no path its items and their values, else the item at the path pressed
+		// or, after "=", given that value.
+		static string Dhud(string command)
+		{
+			ZDhud dhud = ZNewGlob<ZDhud>.instance;
+			if (command.Length == 0)
+			{
+				foreach (ZDhudMenuItem item in dhud.menuBuilder.items)
+					Console.WriteLine("  " + item.path + (item.value != null ? " = " + item.value : ""));
+				return null;
+			}
+			string[] parts = command.Split('=', 2);
+			ZDhudMenuItem found = dhud.menuBuilder.items.FirstOrDefault(x => x.path.Trim() == parts[0].Trim());
+			if (found == null)
+				return "no debug item " + parts[0].Trim();
+			if (parts.Length > 1)
+				found.SetValue(parts[1].Trim());
+			else
+				found.Press();
 			return null;
 		}
 
