@@ -71,6 +71,38 @@ namespace FenriNo.Tests.Start
         }
 
         /// <summary>
+        /// The example on typed lines: the name popup once the start has synced, a new name, then the
+        /// lobby, as printed after each line.
+        /// </summary>
+        [Fact]
+        public void TheExampleOnTypedLinesBringsANewPlayerToTheLobby()
+        {
+            EngineLoop.Reset();
+            EngineLoop.paced = true;
+            ZNewGlob<ZConfigManager>.instance.GetConfig("network").SetupValue(string.Format("ws://127.0.0.1:{0}/", _server.port), "server_url");
+            TextReader input = Console.In;
+            TextWriter output = Console.Out;
+            var printed = new StringWriter();
+            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\nquit\n"));
+            Console.SetOut(printed);
+            try
+            {
+                Assert.Equal(0, FenriNo.Example.Program.Main(new string[0]));
+            }
+            finally
+            {
+                Console.SetIn(input);
+                Console.SetOut(output);
+            }
+
+            string[] steps = printed.ToString().Split("> ");
+            Assert.Contains("popup enter_name_popup", steps[1]);
+            Assert.Contains("[input] enter_name_popup/_nameInputField = \"Anna\"", steps[2]);
+            Assert.Contains("screen lobby_screen", steps[3]);
+            Assert.DoesNotContain("popup splash_popup", steps[3]);
+        }
+
+        /// <summary>
         /// A fresh engine, the network config pointed at the server stand-in, and the loading
         /// scene, whose manager loads the main scene.
         /// </summary>
