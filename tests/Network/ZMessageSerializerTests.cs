@@ -25,6 +25,29 @@ namespace FenriNo.Tests.Network
             Assert.NotSame(message, back);
         }
 
+        /// <summary>
+        /// A save carries events whose fields hold rewards of a derived type; a type that fits no
+        /// field of a message is refused.
+        /// </summary>
+        [Fact]
+        public void JsonSerializerReadsTheDerivedTypesOfAMessagesFieldsAndRefusesOthers()
+        {
+            ZIMessageSerializer serializer = new ZJsonMessageSerializer(false);
+            var snapshot = new FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest.SaveSnapshot();
+            snapshot.events.Add(new FenriNo.AppLogic.League.Common.Profile.ZProfileEventLeagueRewardsConsumed
+            {
+                rewards = new FenriNo.AppLogic.Reward.Common.Settings.ZRewardBaseSettings[] { new FenriNo.AppLogic.Consumables.Common.Reward.ZRewardGemSettings { value = 5 } }
+            });
+            var request = new FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest();
+            request.snapshots.Add(snapshot);
+
+            var back = (FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest)serializer.Deserialize(serializer.Serialize(request));
+
+            var consumed = (FenriNo.AppLogic.League.Common.Profile.ZProfileEventLeagueRewardsConsumed)back.snapshots[0].events[0];
+            Assert.Equal(5, ((FenriNo.AppLogic.Consumables.Common.Reward.ZRewardGemSettings)consumed.rewards[0]).value);
+            Assert.ThrowsAny<System.Exception>(() => serializer.Deserialize(serializer.Serialize(new System.Random())));
+        }
+
         [Fact]
         public void BinarySerializerTurnsAMessageIntoBytesAndBack()
         {

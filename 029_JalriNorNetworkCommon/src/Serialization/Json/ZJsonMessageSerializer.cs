@@ -108,10 +108,11 @@ namespace JalriNor.Network.Common.Serialization.Json
                         {
                             var typeName = reader.Value as string;
                             var type = typeName != null ? ResolveTypeName(typeName) : null;
-                            if (type == null || !_knownTypes.Contains(type))
+                            if (type == null || !_knownTypes.Any(known => known != typeof(object) && known.IsAssignableFrom(type)))
                             {
                                 throw new JsonSerializationException(string.Format("Type {0} is not a known message type", typeName));
                             }
+                            AddKnownType(type);
                         }
                     }
                 }
