@@ -17,8 +17,6 @@ using FenriNo.AppLogic.Defence.Client;
 using FenriNo.AppLogic.Dungeon.Client;
 using FenriNo.AppLogic.Tutorial.Common.Profile;
 using FenriNo.Profile;
-using static JalriNor.ZUtilTime;
-using static JalriNor.ZUtilValue;
 
 namespace FenriNo.AppLogic.Tutorial.Client
 {

@@ -19,6 +19,7 @@ using FenriNo.Menu.Screens;
 
 
 
+using JalriNor;
 using JalriNor.Global;
 using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Widgets.Lobby;

@@ -21,6 +21,7 @@ using FenriNo.Menu.Frames;
 using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Widgets.Lobby;
+using JalriNor;
 
 
 namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
