@@ -13,6 +13,10 @@ namespace FenriNo.AppLogic.Tutorial.Common.Profile {
 			new_player = InProgress,
 			canceled = Cancelled,
 			completed = Completed,
+			// Names the tutorial manager, its condition and its tracker use.
+			notStarted = InProgress,
+			NOT_STARTED = InProgress,
+			complete = Completed,
 		};
 			
 		/// <summary>

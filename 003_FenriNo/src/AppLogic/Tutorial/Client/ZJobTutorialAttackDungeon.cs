@@ -83,7 +83,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
 			
 			if (_expectedResult == null || _expectedResult.Value)
 			{
-				if (ZRitualManager.instance.state == ZProfileDataRitual.State.active)
+				if (ZRitualManager.instance.state == ZProfileDataRitual.State.Executing)
 				{
 					// With an active ritual, one totem slot is picked at random and its whole orb
 					// value is marked as stolen.

@@ -65,7 +65,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
 
         IEnumerator CoStartGame()
         {
-            var jobSearchDungeon = new ZJobConstructDungeon(ZGameplayModeType.pveBasicTraining, _tutorialRooms);
+            var jobSearchDungeon = new ZJobConstructDungeon(ZGameplayModeType.Tutorial, _tutorialRooms);
             _executingJobs.Add(jobSearchDungeon);
             yield return ScheduleAndWaitJob(jobSearchDungeon);
             _executingJobs.Remove(jobSearchDungeon);
@@ -75,11 +75,11 @@ namespace FenriNo.AppLogic.Tutorial.Client
             gameplayHudFrameController.HideBottomPanel();
             gameplayHudFrameController.HideTopPanel();
             gameplayHudFrameController.ShowHealthWidget();
-            gameplayHudFrameController.SetGameplayMode(ZGameplayModeType.ritual);
+            gameplayHudFrameController.SetGameplayMode(ZGameplayModeType.TutorialColorSelected);
             gameplayHudFrameController.SetStarVisible(false);
             lobbyScreenController.GetWidget<ZUiHeroUpgradeLobbyWidget>().SetHeroVisibilty(false);
 
-            ZJobGameStart jobGameStart = new ZJobGameStart(jobSearchDungeon.ans.gameplayModeSettings);
+            ZJobGameStart jobGameStart = new ZJobGameStart(jobSearchDungeon.ans.gameplayModeSettings, 0);
             _executingJobs.Add(jobGameStart);
             yield return ScheduleAndWaitJob(jobGameStart);
             _executingJobs.Remove(jobGameStart);

@@ -125,7 +125,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             
             OnLobbyScreenWillShow(lobbyScreenController , null);
 
-            if (ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.Locked && x.chestType == "tutorial2") < 0)
+            if (ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.Empty && x.chestType == "tutorial2") < 0)
             {
                 lobbyScreenController.eventWillShow += OnLobbyScreenWillShow;
                 ZObjectExtEvent.SubscribeEvent(this, "interactable_object_click_event", OnAnyLobbyButtonClicked);

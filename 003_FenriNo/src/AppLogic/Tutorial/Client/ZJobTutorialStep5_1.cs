@@ -25,6 +25,7 @@ using FenriNo.Menu.Screens;
 using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Widgets.Lobby;
 using FenriNo.Settings.Gameplay;
+using FenriNo.Gameplay.Common.Settings.Ext;
 using JalriNor;
 using JalriNor.Global;
 
@@ -258,10 +259,10 @@ namespace FenriNo.AppLogic.Tutorial.Client
             // A wait job still running here means its event never came. Force-fetch it so it does
             // not outlive the game.
             if (jobWaitHeroDamageEvent.isExecuting) {
-                jobWaitHeroDamageEvent.ForceFetch();
+                jobWaitHeroDamageEvent.ForceFetch(false);
             }
             if (jobWaitMonsterDestroyed.isExecuting) {
-                jobWaitMonsterDestroyed.ForceFetch();
+                jobWaitMonsterDestroyed.ForceFetch(false);
             }
             ZUiManager.instance.TryHidePopup( ZUiPopupKey.tutorialTooltipPopup );
             _eventGameFinished = jobWaitEventGameFinished.ans.message;
@@ -269,9 +270,9 @@ namespace FenriNo.AppLogic.Tutorial.Client
             // result screen are cleared again once it closes.
             resultScreenController.okButton.interactable = false;
             resultScreenController.jobSpin = new ZJobSpin( _eventGameFinished.gameplayModeSettings.type,
-                _eventGameFinished.orbProbability, _eventGameFinished.rewards, 0, true);
+                _eventGameFinished.orbProbability, _eventGameFinished.GetOrbValue(), true);
             resultScreenController.jobRespin = new ZJobRespin(_eventGameFinished.gameplayModeSettings.type,
-                _eventGameFinished.orbProbability, _eventGameFinished.rewards, 0, 0, true);
+                _eventGameFinished.orbProbability, _eventGameFinished.GetOrbValue(), 0, true);
             
             
             // The result screen is shown only by the success branch of CoShowResult(message,

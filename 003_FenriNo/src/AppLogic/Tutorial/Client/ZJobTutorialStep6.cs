@@ -43,7 +43,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             lobbyScreenController.leaguesButton.interactable = false;
 
             lobbyScreenController.GetWidget<AppLogic.Offer.Client.Ui.ZUiOfferLobbyWidget>().isVisible = false;
-            lobbyScreenController.GetWidget<Mission.Client.Ui.ZUiMissionLobbyWidget>().isVisible = false;
+            lobbyScreenController.GetWidget<ZUiMissionLobbyWidget>().isVisible = false;
             lobbyScreenController.GetWidget<Menu.Widgets.Lobby.ZUiDefenceLobbyWidget>().isVisible = false;
             lobbyScreenController.chestMashineLobbyWidget.isInteractable = false;
             lobbyHudFrameController.gemsWidget.isInteractable = false;

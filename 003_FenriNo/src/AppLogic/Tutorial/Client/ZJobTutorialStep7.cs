@@ -28,6 +28,7 @@ using FenriNo.Menu.Screens;
 using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Widgets.Lobby;
 using FenriNo.Settings.Gameplay;
+using FenriNo.Gameplay.Common.Settings.Ext;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;
@@ -103,7 +104,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             lobbyScreenController.leaguesButton.interactable = false;
 
             lobbyScreenController.GetWidget<AppLogic.Offer.Client.Ui.ZUiOfferLobbyWidget>().isVisible = false;
-            lobbyScreenController.GetWidget<Mission.Client.Ui.ZUiMissionLobbyWidget>().isVisible = false;
+            lobbyScreenController.GetWidget<ZUiMissionLobbyWidget>().isVisible = false;
             lobbyScreenController.GetWidget<Menu.Widgets.Lobby.ZUiDefenceLobbyWidget>().isVisible = false;
             lobbyScreenController.chestMashineLobbyWidget.isInteractable = false;
             lobbyHudFrameController.gemsWidget.isInteractable = false;
@@ -235,12 +236,12 @@ namespace FenriNo.AppLogic.Tutorial.Client
             // force-fetched so neither stays running after the step moves on.
             if (jobWaitHeroDamageEvent.isExecuting)
             {
-                jobWaitHeroDamageEvent.ForceFetch();
+                jobWaitHeroDamageEvent.ForceFetch(false);
             }
 
             if (jobWaitMonsterDestroyed.isExecuting)
             {
-                jobWaitMonsterDestroyed.ForceFetch();
+                jobWaitMonsterDestroyed.ForceFetch(false);
             }
 
             _eventGameFinished = jobWaitEventGameFinished.ans.message;
@@ -250,7 +251,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             yield return new WaitWhile(() => !ZNewGlob<ZUiManager>.instance.IsScreenShown("result_screen"));
 
             resultScreenController.jobSpin = new ZJobSpin(_eventGameFinished.gameplayModeSettings.type,
-                _eventGameFinished.orbProbability, _eventGameFinished.rewards, 0, true);
+                _eventGameFinished.orbProbability, _eventGameFinished.GetOrbValue(), true);
         }
 
         private IEnumerator CoShowUnsuccessfulResult(ZGpEventGameFinished message)

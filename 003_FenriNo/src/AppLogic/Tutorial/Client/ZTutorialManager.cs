@@ -102,7 +102,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
 		{
 			// After a cancel, UpdateTutorial would schedule nothing, and the handlers are removed
 			// so no further step events arrive.
-			_status = Status.inProgress;
+			_status = Status.Cancelled;
 			_currentStepIndex = -1;
 			UnSubscribe();
 		}

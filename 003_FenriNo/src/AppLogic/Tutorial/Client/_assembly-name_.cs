@@ -124,7 +124,7 @@ namespace FenriNo.AppLogic.Tutorial.Client {
 				                                       return x != null
 					                                              && x.state !=
 					                                              ZProfileDataChestSlot.
-					                                                  State.Locked
+					                                                  State.Empty
 					                                              && x.chestType ==
 					                                              "tutorial3";
 			                                       }) < 0) {
@@ -239,7 +239,7 @@ namespace FenriNo.AppLogic.Tutorial.Client {
 					                              return x != null
 						                                     && x.state !=
 						                                     ZProfileDataChestSlot.
-						                                         State.Locked
+						                                         State.Empty
 						                                     && x.chestType == "tutorial3";
 				                              }) < 0) {
 					ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.tutorialTooltipPopup,

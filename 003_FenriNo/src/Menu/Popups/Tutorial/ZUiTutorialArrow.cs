@@ -46,7 +46,7 @@ namespace FenriNo.Menu.Popups.Tutorial
 			}
 		}
 
-		public void Show(RectTransform target, float rotation)
+		public void Show(RectTransform target, float rotation = 0f)
 		{
 			_isShown = true;
 

@@ -23,8 +23,11 @@ namespace FenriNo.AppLogic.Mission.Client.Ui
 		private ZUiProgressBarWidget _progressBar;
 		[SerializeField]
 		private ZButton _claimButton;
+		[SerializeField]
+		private ZButton _helpButton;
 
 		private string _missionId;
+		private ZMissionSettings _settings;
 		private bool _isCompleted;
 
 		public ZButton claimButton
@@ -37,14 +40,29 @@ namespace FenriNo.AppLogic.Mission.Client.Ui
 			get { return _missionId; }
 		}
 
+		/// <summary>
+		/// Starts the mission's help, which points the arrow at what to press for it.
+		/// </summary>
+		public ZButton helpButton
+		{
+			get { return _helpButton; }
+		}
+
+		public ZMissionSettings settings
+		{
+			get { return _settings; }
+		}
+
 		protected override void DoInit()
 		{
 			_claimButton.onClickEnd.AddListener(OnClaimButtonClicked);
+			_helpButton.onClickEnd.AddListener(OnHelpButtonClicked);
 		}
 
 		public void Setup(string missionId, ZMissionSettings settings, ZMissionProgress progress)
 		{
 			_missionId = missionId;
+			_settings = settings;
 			_isCompleted = progress != null && progress.current >= progress.target;
 
 			_descriptionText.text = settings != null ? ZLocalization.String(settings.description) : missionId;
@@ -66,6 +84,11 @@ namespace FenriNo.AppLogic.Mission.Client.Ui
 			}
 
 			ZCommandBus.GetBus(ZBusTag.appLogic).Publish(new ZProfileCmdMissionRewardClaim { missionId = _missionId });
+		}
+
+		private void OnHelpButtonClicked()
+		{
+			new ZJobMissionHelp(_missionId).Schedule(null);
 		}
 	}
 }

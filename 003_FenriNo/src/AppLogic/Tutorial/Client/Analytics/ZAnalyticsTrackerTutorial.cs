@@ -123,7 +123,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Analytics
 			// Hits count only while the tutorial has not started and the mode is TUTORIAL. Any
 			// other hit removes this handler for good.
 			if (ZNewGlob<ZProfileManager>.instance.profile.tutorial.status == ZProfileDataTutorial.Status.NOT_STARTED &&
-			    _gameType == ZGameplayModeType.TUTORIAL)
+			    _gameType == ZGameplayModeType.Tutorial)
 			{
 				TrackEvent("tutorial_hit_received");	
 			}
@@ -136,7 +136,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Analytics
 		public void Handle(ZGpCmdSwipe message)
 		{
 			if (ZNewGlob<ZProfileManager>.instance.profile.tutorial.status == ZProfileDataTutorial.Status.NOT_STARTED &&
-			    _gameType == ZGameplayModeType.TUTORIAL)
+			    _gameType == ZGameplayModeType.Tutorial)
 			{
 				var customParams = new Dictionary<string, object>();
 				customParams.Add("direction", message.direction.ToString());
@@ -184,7 +184,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Analytics
 		/// Defaults to TUTORIAL, so hits and swipes before the first game_started event are treated
 		/// as tutorial input.
 		/// </summary>
-		private ZGameplayModeType _gameType = ZGameplayModeType.TUTORIAL;
+		private ZGameplayModeType _gameType = ZGameplayModeType.Tutorial;
 
 	}
 }

@@ -131,7 +131,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2 {
         }
 
         private IEnumerator CoStartGame() {
-            var jobSearchDungeon = new ZJobConstructDungeon(ZGameplayModeType.vsAi, _tutorialRooms);
+            var jobSearchDungeon = new ZJobConstructDungeon(ZGameplayModeType.Tutorial, _tutorialRooms);
             _executingJobs.Add(jobSearchDungeon);
             yield return ScheduleAndWaitJob(jobSearchDungeon);
             _executingJobs.Remove(jobSearchDungeon);
@@ -139,7 +139,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2 {
             gameplayHudFrameController.HideBottomPanel();
             gameplayHudFrameController.HideTopPanel();
             gameplayHudFrameController.ShowHealthWidget();
-            gameplayHudFrameController.SetGameplayMode(ZGameplayModeType.demo);
+            gameplayHudFrameController.SetGameplayMode(ZGameplayModeType.TutorialColorSelected);
             gameplayHudFrameController.SetStarVisible(false);
             lobbyScreenController.GetWidget<ZUiHeroUpgradeLobbyWidget>().SetHeroVisibilty(false);
 

@@ -152,7 +152,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2 {
 				yield return ScheduleAndWaitJob(wait);
 				_executingJobs.Remove(wait);
 
-				if (wait.ans.message.gameplayModeType != ZGameplayModeType.bossPve || !wait.ans.message.isSuccessful)
+				if (wait.ans.message.gameplayModeType != ZGameplayModeType.Pve || !wait.ans.message.isSuccessful)
 				{
 					continue;
 				}

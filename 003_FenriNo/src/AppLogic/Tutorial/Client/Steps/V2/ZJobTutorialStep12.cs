@@ -24,6 +24,7 @@ using FenriNo.Menu.Screens;
 using FenriNo.Menu.Widgets;
 using FenriNo.Menu.Widgets.Lobby;
 using FenriNo.Settings.Gameplay;
+using FenriNo.Gameplay.Common.Settings.Ext;
 using JalriNor;
 using JalriNor.Global;
 using JalriNor.Skeleton;
@@ -261,8 +262,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             resultScreenController.jobSpin = new ZJobSpin(
                 _eventGameFinished.gameplayModeSettings.type,
                 _eventGameFinished.orbProbability,
-                _eventGameFinished.rewards,
-                0,
+                _eventGameFinished.GetOrbValue(),
                 true);
         }
 

@@ -134,7 +134,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             var putChestEvents = ZChestManager.instance.eventHolder.Get<ZProfileEventChestPutToSlot>();
             // Index of the first non-empty slot holding a "tutorial3" chest, or -1 when no slot
             // holds one.
-            var chestLockedCount = ZChestManager.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.empty && x.chestType == "tutorial3");
+            var chestLockedCount = ZChestManager.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.Empty && x.chestType == "tutorial3");
             // Wait for the chest receive animation when the chest is not in a slot yet, or when a
             // put-to-slot event is still pending. Otherwise the chest is already shown and the
             // wait is skipped.

@@ -117,7 +117,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             pveMapScreenController.backButton.interactable = true;
             // Levels with 0, 1 or 2 stars stay clickable. Levels with 3 or more stars, or a
             // negative count, are locked.
-            pveMapScreenController.GetLevelWidgets().ToArray().ForEach(x =>
+            pveMapScreenController.GetLevelWidgets().ToList().ForEach(x =>
             {
             if(x.starsCount >= 0 && x.starsCount < 3)
                 {
@@ -132,7 +132,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             // tutorial chest.
             var sw = lobbyScreenController.chestMashineLobbyWidget;
             sw.isInteractable = false;
-            sw.GetSlotWidgets().ToArray().ForEach(slot =>
+            sw.GetSlotWidgets().ToList().ForEach(slot =>
             {
                 slot.isInteractable = false;
             });
@@ -153,7 +153,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             // The wait is skipped only when a non-empty slot already holds "tutorial4" and no
             // put-to-slot events are held. Otherwise the step waits for the receive animation to
             // finish.
-            if (ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.empty && x.chestType == "tutorial4") < 0 || eventsPutToSlot.Count > 0)
+            if (ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.Empty && x.chestType == "tutorial4") < 0 || eventsPutToSlot.Count > 0)
             {
                 lobbyScreenController.chestMashineLobbyWidget.chestReciveAnimationFinishHandler += OnChestGenerated;
                 _chestGenerated = false;

@@ -113,7 +113,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             lobbyHudFrameController.gemsWidget.isInteractable = false;
             var sw = lobbyScreenController.chestMashineLobbyWidget;
             sw.isInteractable = false;
-            sw.GetSlotWidgets().ToArray().ForEach(slot =>
+            sw.GetSlotWidgets().ToList().ForEach(slot =>
             {
                 slot.isInteractable = false;
             });
@@ -137,11 +137,11 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             lobbyHudFrameController.gemsWidget.isInteractable = true;
 
             missionsPopupController.isInteractable = true;
-            missionsPopupController.GetWidgets().ToArray().ForEach(x => x.isInteractable = true);
+            missionsPopupController.GetWidgets().ToList().ForEach(x => x.isInteractable = true);
 
             pveMapScreenController.raidButton.isInteractable = true;
             pveMapScreenController.backButton.interactable = true;
-            pveMapScreenController.GetLevelWidgets().ToArray().ForEach(x =>
+            pveMapScreenController.GetLevelWidgets().ToList().ForEach(x =>
             {
                 if (x.starsCount >= 0 && x.starsCount < 3)
                 {
@@ -155,7 +155,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
 
             var sw = lobbyScreenController.chestMashineLobbyWidget;
             sw.isInteractable = true;
-            sw.GetSlotWidgets().ToArray().ForEach(slot =>
+            sw.GetSlotWidgets().ToList().ForEach(slot =>
             {
                 slot.isInteractable = true;
             });
@@ -196,7 +196,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
         {
             // Every upgrade widget and the back button are locked first. After 0.5 s, only
             // "orb_generator" is unlocked.
-            upgradeScreenController.upgradeWidgets.ToArray().ForEach(x => x.isInteractable = false);
+            upgradeScreenController.upgradeWidgets.ToList().ForEach(x => x.isInteractable = false);
             upgradeScreenController.backButton.interactable = false;
 
             yield return new WaitForSeconds(0.5f);
@@ -265,7 +265,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             // upgrade screen. The step then waits for the lobby to show before EnableWidgets runs.
             yield return new WaitWhile(() => ZNewGlob<ZUiManager>.instance.IsScreenShown("upgrade_dungeon_screen") == true);
             ZNewGlob<ZUiTutorialArrow>.instance.TryHide();
-            upgradeScreenController.upgradeWidgets.ToArray().ForEach(x => x.isInteractable = true);
+            upgradeScreenController.upgradeWidgets.ToList().ForEach(x => x.isInteractable = true);
             upgradeScreenController.backButton.interactable = true;
 
             yield return new WaitWhile(() => ZNewGlob<ZUiManager>.instance.IsScreenShown("lobby_screen") == false);

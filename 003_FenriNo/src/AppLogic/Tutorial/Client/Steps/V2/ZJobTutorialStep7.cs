@@ -138,7 +138,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             // The wait is skipped only when a slot already holds a "tutorial1" chest in a known
             // state and no put-to-slot events are pending. Null and Unknown slots do not count.
             // Otherwise the step waits for the receive animation to finish.
-            if (ZChestManager.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.Unknown && x.chestType == "tutorial1") < 0 ||
+            if (ZChestManager.instance.profileData.slots.ToList().FindIndex(x => x != null && x.state != ZProfileDataChestSlot.State.Undefined && x.chestType == "tutorial1") < 0 ||
                 putToSlotEventList.Count > 0)
             {
                 // The handler is attached before the flag is cleared, and detached right after the
