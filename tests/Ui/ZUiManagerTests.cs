@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using FenriNo.AppLogic.League.Client;
+using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.Menu.Common;
 using FenriNo.Menu.Popups;
 using FenriNo.Menu.Utils;
@@ -159,10 +161,13 @@ namespace FenriNo.Tests.Ui
         {
             // The settings that popups read (the level-up popup reads the level table).
             using var settings = new FenriNo.Tests.Profile.ProfileTestBed();
-            // The chest action popup shows a chest slot of the player's profile.
-            var profile = new FenriNo.AppLogic.Profile.Common.ZProfileData();
-            profile.chest.slots.Add(new FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot { chestType = "wooden", state = FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot.State.LockedAndLoaded });
-            ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(profile);
+            // The league data the league manager asks for at the start (the league screen and popups read it).
+            settings.profile.progress.level = 3;
+            settings.Join(new FenriNo.AppLogic.League.Server.Profile.ZProfileSystemLeague());
+            ZLeagueManager.instance.leagueData = settings.Events<ZProfileEventLeagueUpdated>().Last();
+            // The player's profile, which the lobby's managers read once it is set; the chest action popup shows its chest slot.
+            settings.profile.chest.slots.Add(new FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot { chestType = "wooden", state = FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot.State.LockedAndLoaded });
+            ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(settings.profile);
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
             var failures = new List<string>();
 
@@ -184,6 +189,9 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.chestActionPopup, 0 },
                 { "not_enough_gold_popup", new Dictionary<string, int> { { "gold", 100 }, { "price", 5 } } },
                 { "not_enough_power_ups_popup", new Dictionary<string, int> { { "powerUp", 0 }, { "count", 1 }, { "price", 20 } } },
+                { ZUiPopupKey.leagueNewRankPopup, new List<int> { 5, 2 } },
+                { ZUiPopupKey.upgradePopup, "slime_2" },
+                { "ritual_popup", 12 },
             };
 
             foreach (string key in ui.allPopupsNames)
