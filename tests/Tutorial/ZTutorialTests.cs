@@ -1,0 +1,52 @@
+using System.Linq;
+using FenriNo.AppLogic.Chest.Server.Profile;
+using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Tutorial.Client;
+using FenriNo.AppLogic.Tutorial.Common.Profile;
+using FenriNo.AppLogic.Tutorial.Server.Profile;
+using FenriNo.Tests.Profile;
+using JalriNor;
+using UnityEngine;
+using Xunit;
+
+namespace FenriNo.Tests.Tutorial
+{
+    /// <summary>
+    /// The tutorial's jobs on the engine loop, publishing to the real profile systems.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ZTutorialTests
+    {
+        private const int _maxFrames = 600;
+
+        private static void Run(ZIJob job)
+        {
+            job.Schedule();
+            Assert.True(EngineLoop.RunUntil(() => job.isFetched, _maxFrames));
+        }
+
+        [Fact]
+        public void AResetOfACompletedTutorialLeadsThePlayerBackToTheStepAndIsSavedAsIsTheCompletion()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.tutorial.status = ZProfileDataTutorial.Status.Completed;
+                bed.profile.tutorial.currentStep = "18";
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemChest(), new ZProfileSystemTutorial());
+
+                // The debug menu's reset: the player is a new player again, at the step asked for.
+                Run(new ZJobTutorialReset(4));
+                Assert.Equal(ZProfileDataTutorial.Status.InProgress, bed.profile.tutorial.status);
+                Assert.Equal("4", bed.profile.tutorial.currentStep);
+                var reset = bed.saved.Last();
+                Assert.IsType<ZProfileEventTutorialReset>(reset[0]);
+                Assert.Equal(4, Assert.IsType<ZProfileEventTutorialStepStarted>(reset[1]).step);
+
+                Run(new ZJobTutorialComplete());
+                Assert.Equal(ZProfileDataTutorial.Status.Completed, bed.profile.tutorial.status);
+                Assert.IsType<ZProfileEventTutorialCompleted>(Assert.Single(bed.saved.Last()));
+            }
+        }
+    }
+}
