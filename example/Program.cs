@@ -1,6 +1,6 @@
 // The start of the game where Unity would load it: creates the loading scene's ZLoadingManager, runs the engine
 // stand-in's frame loop, prints what is shown after each step and reads typed lines:
-//   press <path>          press the button at <path> (as printed)
+//   press <path>          press the button (or touch the [touch] area) at <path> (as printed)
 //   type <path> <text>    type into the input field at <path>
 //   swipe <up|down|left|right>
 //   dhud [<path>[=<value>]]  list the debug menu's items, press one, or set its value
@@ -162,6 +162,8 @@ namespace FenriNo.Example
 				text.AppendLine("  [input] " + path + " = \"" + node.GetComponent<InputField>().text + "\"");
 			if (node.GetComponent<Button>() != null)
 				text.AppendLine("  [button] " + path + (node.GetComponent<Button>().interactable ? "" : " (disabled)"));
+			if (node.GetComponent<UnityEngine.EventSystems.EventTrigger>() != null && node.GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled)
+				text.AppendLine("  [touch] " + path);
 			for (int i = 0; i < node.childCount; i++)
 			{
 				Transform child = node.GetChild(i);
@@ -190,6 +192,13 @@ namespace FenriNo.Example
 		static string Press(string path)
 		{
 			Button button = Find(path) != null ? Find(path).GetComponent<Button>() : null;
+			// A touch area (an event trigger, as on the pages of a cut scene) takes the press as a click.
+			UnityEngine.EventSystems.EventTrigger touch = Find(path) != null ? Find(path).GetComponent<UnityEngine.EventSystems.EventTrigger>() : null;
+			if (button == null && touch != null && touch.enabled)
+			{
+				touch.OnPointerClick(null);
+				return null;
+			}
 			if (button == null)
 				return "no button at " + path;
 			if (!button.interactable)
