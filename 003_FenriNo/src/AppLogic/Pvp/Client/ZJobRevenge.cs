@@ -2,6 +2,7 @@ using System.Collections;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.Common.Commands;
 using FenriNo.Common.Messaging;
+using FenriNo.Common.Jobs;
 using FenriNo.Gameplay.Job;
 using JalriNor;
 using JalriNor.Global;
