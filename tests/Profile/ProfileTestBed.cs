@@ -76,6 +76,8 @@ namespace FenriNo.Tests.Profile
                 holder.End();
                 holder.Cleanup();
             }
+            // As at the game's logout, the managers that mirror the profile let go of the buses.
+            JalriNor.Global.ZObjectExtEvent.SendEvent(this, "logout");
             ZSettingsManager.instance.Reset();
             EngineLoop.Reset();
             Environment.SetEnvironmentVariable("FENRINO_DATA", null);

@@ -28,6 +28,8 @@ namespace FenriNo.Tests.Ui
 
         public void Dispose()
         {
+            // As at the game's logout, the jobs the shown views started end while the views exist.
+            ZObjectExtEvent.SendEvent(this, "logout");
             EngineLoop.Reset();
             if (_resources != null)
             {
@@ -192,6 +194,7 @@ namespace FenriNo.Tests.Ui
                 { ZUiPopupKey.leagueNewRankPopup, new List<int> { 5, 2 } },
                 { ZUiPopupKey.upgradePopup, "slime_2" },
                 { "ritual_popup", 12 },
+                { "not_enough_chips_popup", new Dictionary<string, object> { { "chips_type", "slime" }, { "chips_number", 3 } } },
             };
 
             foreach (string key in ui.allPopupsNames)
