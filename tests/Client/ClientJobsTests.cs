@@ -10,6 +10,13 @@ using FenriNo.AppLogic.Defence.Server.Profile;
 using FenriNo.AppLogic.League.Client;
 using FenriNo.AppLogic.League.Server.Profile;
 using FenriNo.AppLogic.Settings.Common;
+using FenriNo.AppLogic.Upgrade.Client;
+using FenriNo.AppLogic.Profile.Common;
+using FenriNo.AppLogic.Upgrade.Common.Profile;
+using FenriNo.AppLogic.Upgrade.Common.Settings;
+using FenriNo.AppLogic.Upgrade.Server.Profile;
+using FenriNo.Profile;
+using JalriNor.Skeleton;
 using FenriNo.Profile.Client;
 using FenriNo.Tests.Profile;
 using JalriNor;
@@ -93,6 +100,34 @@ namespace FenriNo.Tests.Client
                 Assert.False(newRank.isFetched);
                 Assert.True(EngineLoop.RunUntil(() => newRank.isFetched, _maxFrames));
                 Assert.False(ZUiManager.instance.IsPopupShown("league_new_rank_popup"));
+            }
+        }
+
+        [Fact]
+        public void UpgradeJobsCostTheGoldRunTheTimeAndCompleteForGemsIntoTheNextGrade()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.consumables.gold = 500;
+                bed.profile.consumables.gems = 100;
+                bed.profile.consumables.chips["slime"] = 3;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemUpgrades());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+
+                var start = Run(new ZJobUpgradeStart("slime_2", ZUpgradeGroup.Objects));
+                Assert.True(start.ans.isSuccessful, start.ans.error);
+                Assert.Equal(TimeSpan.FromMinutes(10), start.ans.duration);
+                Assert.Equal(400, bed.profile.consumables.gold);
+
+                Answer<ZProfileEventUpgradeUpdated>(Run(new ZJobUpgradeUpdate("slime_2")));
+                Assert.True(ZNewGlob<ZUpgradesManager>.instance.IsExecuting(ZUpgradeGroup.Objects));
+
+                var gems = ZNewGlob<ZUpgradesManager>.instance.GetUpgradeProgress("slime_2").gemsToComplete;
+                Assert.True(Run(new ZJobUpgradeComplete("slime_2")).ans.isSuccessful);
+                Assert.Equal(100 - gems, bed.profile.consumables.gems);
+                Assert.Equal(2, bed.profile.upgrades.grades["slime"]);
+                Assert.False(ZNewGlob<ZUpgradesManager>.instance.IsExecuting(ZUpgradeGroup.Objects));
             }
         }
     }
