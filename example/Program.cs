@@ -97,6 +97,7 @@ namespace FenriNo.Example
 			ZNewGlob<ZAnalyticsManager>.instance.ToString();
 			ZNewGlob<FennoDorSessionManager>.instance.ToString();
 			ZNewGlob<ZSpinHandler>.instance.ToString();
+			ZNewGlob<FenriNo.AppLogic.Tutorial.Client.ZTutorialManager>.instance.ToString();
 			GameObject notifications = new GameObject("notifications");
 			notifications.SetActive(false);
 			notifications.AddComponent<ZLocalNotificationSchedulerCustom>();

@@ -265,7 +265,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new player's profile: two totem slots and six inventory slots for orbs (those with an
+        /// A new player's profile: the hero at its first grade, two totem slots and six inventory slots for orbs (those with an
         /// unlock condition in the shipped settings locked), and the defence inventory with the two
         /// base maps and a free slot.
         /// </summary>
@@ -274,6 +274,7 @@ namespace GameServer
             var profile = new ZProfileData();
             profile.id = Guid.NewGuid().ToString("N");
             profile.user.name = userName;
+            profile.hero.grade = 1;
             var slotsUnlock = _data.Settings<ZOrbSlotsUnlockSettings>();
             profile.ritual.orbsContainer.AddSlots(8);
             profile.ritual.orbsContainer.slots.ForEach(slot => slot.locked = slotsUnlock != null && slotsUnlock.slotsConditions.ContainsKey(slot.id));

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using FenriNo.AppLogic.Loading;
+using FenriNo.AppLogic.Tutorial.Client;
 using FenriNo.Common.Managers;
 using GameServer;
 using JalriNor.Global;
@@ -16,7 +17,7 @@ namespace FenriNo.Tests.Start
 {
     /// <summary>
     /// The program's start as the example runs it: the loading scene's ZLoadingManager, the main
-    /// scene's objects, the server stand-in on this machine, up to the lobby.
+    /// scene's objects, the server stand-in on this machine, up to the tutorial or the lobby.
     /// </summary>
     [Collection("EngineLoop")]
     public class ZStartTests : IDisposable
@@ -40,7 +41,7 @@ namespace FenriNo.Tests.Start
         }
 
         [Fact]
-        public void AFirstStartAsksForANameAndReachesTheLobbyAndASecondStartLogsInWithTheStoredId()
+        public void AFirstStartAsksForANameAndStartsTheTutorialAndASecondStartLogsInWithTheStoredIdToIt()
         {
             ZUiManager ui = Start();
             Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
@@ -48,14 +49,18 @@ namespace FenriNo.Tests.Start
             popup.Find("_nameInputField").GetComponent<InputField>().text = "Anna";
             popup.Find("_okButton").GetComponent<Button>().onClick.Invoke();
 
-            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
+            // A new player: the tutorial's first step instead of the lobby, its cut scene over the splash.
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("cut_scene_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
             Assert.True(ZNewGlob<ZEventChainDispatcher>.instance.IsEventHandled("application_inited"));
+            Assert.False(ui.IsScreenShown("lobby_screen"));
+            Assert.Equal(1, ZNewGlob<ZTutorialManager>.instance.currentStepIndex);
             string profileId = ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.id;
             Assert.Equal("Anna", ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.user.name);
 
+            // Not completed yet, the tutorial starts again at its step.
             ui = Start();
-            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") || ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
-            Assert.True(ui.IsScreenShown("lobby_screen"));
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("cut_scene_screen") || ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
+            Assert.True(ui.IsScreenShown("cut_scene_screen"));
             Assert.Equal(profileId, ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.id);
         }
 
@@ -72,10 +77,10 @@ namespace FenriNo.Tests.Start
 
         /// <summary>
         /// The example on typed lines: the name popup once the start has synced, a new name, then the
-        /// lobby, as printed after each line.
+        /// tutorial's cut scene, whose page a touch turns, as printed after each line.
         /// </summary>
         [Fact]
-        public void TheExampleOnTypedLinesBringsANewPlayerToTheLobby()
+        public void TheExampleOnTypedLinesBringsANewPlayerToTheTutorialsCutScene()
         {
             EngineLoop.Reset();
             EngineLoop.paced = true;
@@ -83,7 +88,7 @@ namespace FenriNo.Tests.Start
             TextReader input = Console.In;
             TextWriter output = Console.Out;
             var printed = new StringWriter();
-            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\nquit\n"));
+            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\nquit\n"));
             Console.SetOut(printed);
             try
             {
@@ -98,8 +103,10 @@ namespace FenriNo.Tests.Start
             string[] steps = printed.ToString().Split("> ");
             Assert.Contains("popup enter_name_popup", steps[1]);
             Assert.Contains("[input] enter_name_popup/_nameInputField = \"Anna\"", steps[2]);
-            Assert.Contains("screen lobby_screen", steps[3]);
+            Assert.Contains("screen cut_scene_screen", steps[3]);
+            Assert.Contains("[touch] cut_scene_screen/ZUiCutScenePageController/_eventTrigger", steps[3]);
             Assert.DoesNotContain("popup splash_popup", steps[3]);
+            Assert.DoesNotContain("! ", steps[4]);
         }
 
         /// <summary>
