@@ -39,6 +39,10 @@ namespace FenriNo.Settings.Gameplay
         LEAGUE,
         PVE_LEVEL,
         DEFENCE_DEFAULT,
-        DEFENCE_HERO
+        DEFENCE_HERO,
+        // The modes the UI tracker names.
+        None,
+        PvpDefence,
+        PveDefence
     }
 }

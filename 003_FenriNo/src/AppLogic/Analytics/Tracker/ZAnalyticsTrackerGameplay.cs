@@ -12,6 +12,7 @@ using FenriNo.Skeleton.Events;
 using FenriNo.Skeleton.Messages;
 using JalriNor.Global;
 using JalriNor.Skeleton;
+using ZSettingsKey = FenriNo.AppLogic.Settings.Common.ZSettingsKey;
 
 namespace FenriNo.AppLogic.Analytics.Tracker
 {

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
+using FenriNo.AppLogic.Chest.Common.Reward;
 using FenriNo.AppLogic.Analytics.Ext;
 using FenriNo.Gameplay.Common.Events;
+using FenriNo.Gameplay.Common.Settings.Ext;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Events;
@@ -57,7 +60,7 @@ namespace FenriNo.AppLogic.Analytics.Tracker
             {
                 var eventParameters = new Dictionary<string, object>
                 {
-                    { "stars_amount", message.stars }
+                    { "stars_amount", message.rewards.OfType<ZRewardStarSettings>().Sum(x => x.count) }
                 };
 
                 // Stars, gold and stone power go out as three separate events with one parameter
@@ -66,14 +69,14 @@ namespace FenriNo.AppLogic.Analytics.Tracker
 
                 eventParameters = new Dictionary<string, object>
                 {
-                    { "gold_amount", message.gold }
+                    { "gold_amount", message.GetGold() }
                 };
 
                 TrackEvent(ZAnalyticsEventGameplayResults.eventPvpGoldWon, eventParameters);
 
                 eventParameters = new Dictionary<string, object>
                 {
-                    { "stone_power", message.orbValue }
+                    { "stone_power", message.GetOrbValue() }
                 };
 
                 TrackEvent(ZAnalyticsEventGameplayResults.eventPvpStoneWon, eventParameters);

@@ -283,8 +283,8 @@ public class ZAnalyticsTrackerUi : ZAnalyticsTrackerT<ZAnalyticsEventUi> {
 			    group == ZUpgradeGroup.Dungeon) {
 				TrackEvent ("dungeon_upgrade_finished_popup_shown");
 			
-			} else if (ZNewGlob<ZUpgradesManager>.instance.GetExecutingUpgradeId (ZUpgradeGroup.Hero) != context.ToString () &&
-			           group == ZUpgradeGroup.Hero) {
+			} else if (ZNewGlob<ZUpgradesManager>.instance.GetExecutingUpgradeId (ZUpgradeGroup.Dungeon) != context.ToString () &&
+			           group == ZUpgradeGroup.Dungeon) {
 				TrackEvent ("king_upgrade_finished_popup_shown");
 			}
 		} else {

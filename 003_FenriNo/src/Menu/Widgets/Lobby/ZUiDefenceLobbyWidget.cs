@@ -21,6 +21,13 @@ namespace FenriNo.Menu.Widgets.Lobby
         private GameObject _notification;
         [SerializeField]
         private Text _unrepliedAttacksCounter;
+        [SerializeField]
+        private GameObject _content;
+
+        /// <summary>
+        /// The badge's content object, where the gold of a defence result flies to.
+        /// </summary>
+        public GameObject content { get { return _content; } }
 
         /// <summary>
         /// The badge stays hidden after show until UpdateState runs.

@@ -10,6 +10,13 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 	/// </summary>
 	public abstract class ZUiDefenceMapSlotBaseWidget : ZUiInteractableWidget
 	{
+		[UnityEngine.SerializeField] private UnityEngine.GameObject _content;
+
+		/// <summary>
+		/// The slot's content object, where the consumables a slot costs or gives fly from or to.
+		/// </summary>
+		public UnityEngine.GameObject content { get { return _content; } }
+
 		public abstract bool CanSet(ZUiDefenceMapBaseWidget widget);
 
 		public abstract ZIJob GetSetJob(ZUiDefenceMapBaseWidget widget);

@@ -36,6 +36,12 @@ namespace FenriNo.AppLogic.Dungeon.Client.Ui
         [SerializeField] private Button _button;
         [SerializeField] private ZLevelViewController _levelViewController;
         [SerializeField] private GameObject _goParticle;
+        [SerializeField] private GameObject _content;
+
+        /// <summary>
+        /// The generator's content object, where the gold it gives flies from.
+        /// </summary>
+        public GameObject content { get { return _content; } }
 
         #endregion
         

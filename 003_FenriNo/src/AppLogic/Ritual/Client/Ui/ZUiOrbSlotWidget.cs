@@ -37,6 +37,13 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui
         private Text _valueText;
         [SerializeField]
         private GameObject _orbValueGameObject;
+        [SerializeField]
+        private GameObject _content;
+
+        /// <summary>
+        /// The slot's content object, where the gems an unlock costs fly to.
+        /// </summary>
+        public GameObject content { get { return _content; } }
 
         [SerializeField]
         private List<ZUiUnlockConditionBaseWidget> _lockWidgets;
