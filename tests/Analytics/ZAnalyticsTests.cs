@@ -4,6 +4,10 @@ using System.Linq;
 using System.Threading;
 using Facebook.Unity;
 using FenriNo.AppLogic.Chest.Common.Profile;
+using FenriNo.AppLogic.Chest.Common.Reward;
+using FenriNo.AppLogic.Consumables.Common.Reward;
+using FenriNo.Gameplay.Common.Events;
+using FenriNo.Settings.Gameplay;
 using FenriNo.Common.Messaging;
 using JalriNor.Global;
 using JalriNor.Skeleton;
@@ -37,7 +41,8 @@ namespace FenriNo.Tests.Analytics
         /// A chest put into a slot, as the chest profile system announces it on the appLogic bus,
         /// is turned by the chest tracker into "chest_received" with its chest type, and reaches
         /// both services of the analytics list: the social plug-in's app events and the debug
-        /// service's log file.
+        /// service's log file. A raid's finish on the gameplay bus is reported by the results
+        /// tracker with the stars and the gold of its rewards (seen in the app events).
         /// </summary>
         [Fact]
         public void ChestPutToSlotReachesTheServicesAsChestReceivedWithItsType()
@@ -46,8 +51,16 @@ namespace FenriNo.Tests.Analytics
             EngineLoop.Step();
 
             ZEventBus.GetBus("appLogic").Publish(new ZProfileEventChestPutToSlot { slotIndex = 1, chestType = "gold" });
+            ZEventBus.GetBus("gameplay").Publish(new ZGpEventGameFinished
+            {
+                gameplayModeSettings = new ZGameplayModeSettings { type = ZGameplayModeType.Raide },
+                isSuccessful = true,
+                rewards = { new ZRewardGoldSettings { value = 120 }, new ZRewardStarSettings { count = 1 } }
+            });
             EngineLoop.Run(2);
 
+            Assert.Equal(1, Assert.Single(FBStandIn.appEvents, x => x.name == "game_finished").parameters["stars_amount"]);
+            Assert.Equal(120, Assert.Single(FBStandIn.appEvents, x => x.name == "pvp_gold_won").parameters["gold_amount"]);
             FBStandIn.AppEvent sent = Assert.Single(FBStandIn.appEvents, x => x.name == "chest_received");
             Assert.Equal("gold", sent.parameters["chest_type"]);
 
