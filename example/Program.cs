@@ -203,7 +203,15 @@ namespace FenriNo.Example
 				return "no button at " + path;
 			if (!button.interactable)
 				return "the button is disabled";
-			button.onClick.Invoke();
+			// As the engine's event system does, an exception of a click is logged, not fatal.
+			try
+			{
+				button.onClick.Invoke();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 			return null;
 		}
 
