@@ -108,6 +108,11 @@ namespace FenriNo.Tests.Gameplay
                 Assert.Equal(0, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
 
                 Run(() => ZUiManager.instance.IsScreenShown(ZJobGameFinish.resultScreen), () => Swipe(Vector2.up));
+                // The result screen shows what was won.
+                EngineLoop.Run(300);
+                var shown = ZUiManager.instance.shownScreen.GetComponentsInChildren<UnityEngine.UI.Text>(true);
+                Assert.Equal("100", shown.First(x => x.gameObject.name == "_goldText").text);
+                Assert.Equal("15", shown.First(x => x.gameObject.name == "_xpText").text);
                 entered.Dispose();
                 finished.Dispose();
                 targets.Dispose();
