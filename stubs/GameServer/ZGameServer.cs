@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
@@ -265,7 +266,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new player's profile: two totem slots and six inventory slots for orbs (those with an
+        /// A new player's profile: the starting consumables of the shipped settings, two totem slots and six inventory slots for orbs (those with an
         /// unlock condition in the shipped settings locked), and the defence inventory with the two
         /// base maps and a free slot.
         /// </summary>
@@ -279,6 +280,16 @@ namespace GameServer
             profile.ritual.orbsContainer.slots.ForEach(slot => slot.locked = slotsUnlock != null && slotsUnlock.slotsConditions.ContainsKey(slot.id));
             profile.ritual.slotIds.AddRange(new[] { 0, 1 });
             profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+            var consumables = _data.Settings<ZConsumablesGeneralSettings>();
+            if (consumables != null)
+            {
+                profile.consumables.gold = consumables.initialGoldValue;
+                profile.consumables.gems = consumables.initialGemsValue;
+                profile.consumables.keys.value = consumables.initialKeys;
+                profile.consumables.keys.maxValue = consumables.maxKeys;
+                profile.consumables.powerUps = new Dictionary<ZGpPowerUpType, int>(consumables.initialPowerUps);
+                profile.consumables.chips = new Dictionary<string, int>(consumables.initialChips);
+            }
             var defence = _data.Settings<ZDefenceGeneralSettings>();
             for (var i = 0; i < 3; i++)
             {
