@@ -35,6 +35,7 @@ namespace FenriNo.Tests.Start
 
         public void Dispose()
         {
+            EndTutorialSteps();
             EngineLoop.Reset();
             _server.Dispose();
             Environment.SetEnvironmentVariable("FENRINO_DATA", _oldDataFolder);
@@ -115,12 +116,27 @@ namespace FenriNo.Tests.Start
         /// </summary>
         private ZUiManager Start()
         {
+            EndTutorialSteps();
             EngineLoop.Reset();
             EngineLoop.paced = true;
             ZNewGlob<ZConfigManager>.instance.GetConfig("network").SetupValue(string.Format("ws://127.0.0.1:{0}/", _server.port), "server_url");
             SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "scene/scene_main") FenriNo.Example.Program.CreateMainScene(); };
             new GameObject("loading_scene").AddComponent<ZLoadingManager>();
             return ZNewGlob<ZUiManager>.instance;
+        }
+
+        /// <summary>
+        /// A tutorial step left running by a start waits on the engine's events (a logout), which
+        /// outlive the engine: a fresh engine drops them.
+        /// </summary>
+        private static void EndTutorialSteps()
+        {
+            var entries = (System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<ZEventEntry>>)typeof(ZObjectExtEvent)
+                .GetField("_entries", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            foreach (var list in entries.Values)
+            {
+                list.RemoveAll(x => x.subscriber is ZJobBaseTutorialStep);
+            }
         }
 
         private static ZGameServer StartServer()
