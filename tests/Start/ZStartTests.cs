@@ -42,7 +42,7 @@ namespace FenriNo.Tests.Start
         }
 
         [Fact]
-        public void AFirstStartAsksForANameAndStartsTheTutorialAndASecondStartLogsInWithTheStoredIdToIt()
+        public void AFirstStartAsksForANameAndStartsTheTutorialAndALaterStartLogsInWithTheStoredIdToItOrToTheLobby()
         {
             ZUiManager ui = Start();
             Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
@@ -63,6 +63,13 @@ namespace FenriNo.Tests.Start
             Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("cut_scene_screen") || ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
             Assert.True(ui.IsScreenShown("cut_scene_screen"));
             Assert.Equal(profileId, ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.id);
+
+            // The tutorial completed (the command its last step sends) and saved (saves go out at most
+            // every two seconds): the next start shows the lobby, the splash hidden.
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(new FenriNo.AppLogic.Tutorial.Common.Profile.ZProfileCmdTutorialComplete());
+            EngineLoop.Run(600);
+            ui = Start();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
         }
 
         [Fact]
