@@ -260,12 +260,17 @@ namespace FenriNo.Example
 				case "right": step = Vector2.right; break;
 				default: return "swipe <up|down|left|right>";
 			}
+			Swipe(step);
+			return null;
+		}
+
+		public static void Swipe(Vector2 step)
+		{
 			Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 100), phase = TouchPhase.Began });
 			EngineLoop.Step();
 			Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 100) + step * 100, phase = TouchPhase.Ended });
 			EngineLoop.Step();
 			Input.SetTouches();
-			return null;
 		}
 	}
 }

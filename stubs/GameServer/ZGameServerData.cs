@@ -45,8 +45,7 @@ namespace GameServer
         {
             get
             {
-                var envelope = repository.Get(ZSettingsKey.GetKeyForVersionControl());
-                var settings = envelope != null ? envelope.value as ZVersionControlSettings : null;
+                var settings = Settings<ZVersionControlSettings>();
                 return settings != null ? settings.playableVersions : new List<string>();
             }
         }

@@ -95,8 +95,8 @@ namespace FenriNo.Tests.Gameplay
                 Assert.True(start.ans.isSuccessful);
                 Assert.True(ZUiManager.instance.IsScreenShown("game_screen"));
 
-                Swipe(Vector2.up);
-                Run(() => entered.events.Any(x => x.roomIndex == 1), () => Swipe(Vector2.up));
+                FenriNo.Example.Program.Swipe(Vector2.up);
+                Run(() => entered.events.Any(x => x.roomIndex == 1), () => FenriNo.Example.Program.Swipe(Vector2.up));
                 var hammer = new ZJobGpPowerUpHammerUse();
                 hammer.Schedule();
                 // The monsters it may hit are aimed at once the targets come.
@@ -107,7 +107,7 @@ namespace FenriNo.Tests.Gameplay
                 Assert.True(hammer.ans.isSuccessful);
                 Assert.Equal(0, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
 
-                Run(() => ZUiManager.instance.IsScreenShown(ZJobGameFinish.resultScreen), () => Swipe(Vector2.up));
+                Run(() => ZUiManager.instance.IsScreenShown(ZJobGameFinish.resultScreen), () => FenriNo.Example.Program.Swipe(Vector2.up));
                 // The result screen shows what was won.
                 EngineLoop.Run(300);
                 var shown = ZUiManager.instance.shownScreen.GetComponentsInChildren<UnityEngine.UI.Text>(true);
@@ -132,15 +132,6 @@ namespace FenriNo.Tests.Gameplay
         {
             var listener = view.GetComponentInChildren<ZRoomItemEventListener>();
             typeof(ZRoomItemEventListener).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(listener, null);
-        }
-
-        private static void Swipe(Vector2 direction)
-        {
-            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 100), phase = TouchPhase.Began });
-            EngineLoop.Step();
-            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 100) + direction * 100, phase = TouchPhase.Ended });
-            EngineLoop.Step();
-            Input.SetTouches();
         }
 
         /// <summary>

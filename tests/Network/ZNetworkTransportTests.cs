@@ -200,7 +200,10 @@ namespace FenriNo.Tests.Network
             EngineLoop.paced = true;
         }
 
-        private static ZGameServer StartServer()
+        /// <summary>
+        /// The server stand-in on a free port of this machine.
+        /// </summary>
+        internal static ZGameServer StartServer()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using FenriNo.AppLogic.Loading;
 using FenriNo.AppLogic.Tutorial.Client;
 using FenriNo.Common.Managers;
@@ -30,7 +28,7 @@ namespace FenriNo.Tests.Start
         public ZStartTests()
         {
             Environment.SetEnvironmentVariable("FENRINO_DATA", _dataFolder);
-            _server = StartServer();
+            _server = FenriNo.Tests.Network.ZNetworkTransportTests.StartServer();
         }
 
         public void Dispose()
@@ -144,17 +142,6 @@ namespace FenriNo.Tests.Start
             {
                 list.RemoveAll(x => x.subscriber is ZJobBaseTutorialStep);
             }
-        }
-
-        private static ZGameServer StartServer()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var server = new ZGameServer(port);
-            server.Start();
-            return server;
         }
     }
 }
