@@ -82,8 +82,8 @@ namespace FenriNo.Example
 		}
 
 		// The objects of the main scene (scenes are not written): the network object with its socket
-		// transport, session recovery, the analytics object, the gameplay's command handlers and the
-		// notification scheduler with a child for each notification source.
+		// transport, session recovery, the analytics object, the gameplay's command handlers, the
+		// tutorial manager and its swipe hint, and the notification scheduler with a child for each notification source.
 		public static void CreateMainScene()
 		{
 			GameObject network = new GameObject("network");
@@ -98,6 +98,7 @@ namespace FenriNo.Example
 			ZNewGlob<FennoDorSessionManager>.instance.ToString();
 			ZNewGlob<ZSpinHandler>.instance.ToString();
 			ZNewGlob<FenriNo.AppLogic.Tutorial.Client.ZTutorialManager>.instance.ToString();
+			new GameObject("swipe_tooltip").AddComponent<FenriNo.Menu.Popups.Tutorial.ZUiSwipeTooltip>();
 			GameObject notifications = new GameObject("notifications");
 			notifications.SetActive(false);
 			notifications.AddComponent<ZLocalNotificationSchedulerCustom>();

@@ -140,6 +140,12 @@ namespace FenriNo.Menu.Frames
                     }
                 },
 
+                // The modes the runs are started in: the tutorial's run in the tutorial's layout
+                // (its step sets that layout before the run starts), the other fights in the raid's.
+                { ZGameplayModeType.Tutorial, () => _modeModifiers[ZGameplayModeType.TutorialColorSelected].Invoke() },
+                { ZGameplayModeType.Revenge, () => _modeModifiers[ZGameplayModeType.Raide].Invoke() },
+                { ZGameplayModeType.Retrive, () => _modeModifiers[ZGameplayModeType.Raide].Invoke() },
+                { ZGameplayModeType.Pve, () => _modeModifiers[ZGameplayModeType.Raide].Invoke() },
             };
         }
 

@@ -508,6 +508,8 @@ namespace FenriNo.Gameplay.Logic.Dungeon
                         case ZGameplayModeType.Revenge:
                         case ZGameplayModeType.Retrive:
                         case ZGameplayModeType.Test:
+                        case ZGameplayModeType.Pve:
+                        case ZGameplayModeType.Tutorial:
                             newSettings = new ZObstacleChestSettings()
                             {
                                 positionInRoom = cell.roomPosition
