@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FenriNo.AppLogic.Loading;
+using FenriNo.AppLogic.Consumables.Client.Ui;
 using FenriNo.AppLogic.LocalNotifications.Client;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Gameplay.Logic;
@@ -83,7 +84,8 @@ namespace FenriNo.Example
 
 		// The objects of the main scene (scenes are not written): the network object with its socket
 		// transport, session recovery, the analytics object, the gameplay's command handlers, the
-		// tutorial manager and its swipe hint, and the notification scheduler with a child for each notification source.
+		// tutorial manager and its swipe hint, the consumables change controllers that pass the
+		// profile's changes to the HUD, and the notification scheduler with a child for each notification source.
 		public static void CreateMainScene()
 		{
 			GameObject network = new GameObject("network");
@@ -99,6 +101,11 @@ namespace FenriNo.Example
 			ZNewGlob<ZSpinHandler>.instance.ToString();
 			ZNewGlob<FenriNo.AppLogic.Tutorial.Client.ZTutorialManager>.instance.ToString();
 			new GameObject("swipe_tooltip").AddComponent<FenriNo.Menu.Popups.Tutorial.ZUiSwipeTooltip>();
+			GameObject changes = new GameObject("consumables_changes");
+			changes.AddComponent<ZUiGoldChangesController>();
+			changes.AddComponent<ZUiGemsChangesController>();
+			changes.AddComponent<ZUiKeysChangesController>();
+			changes.AddComponent<ZUiXpChangesController>();
 			GameObject notifications = new GameObject("notifications");
 			notifications.SetActive(false);
 			notifications.AddComponent<ZLocalNotificationSchedulerCustom>();

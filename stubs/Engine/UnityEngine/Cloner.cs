@@ -119,7 +119,14 @@ namespace UnityEngine
 				case string _:
 					return value;
 				case UnityEventBase ev:
-					return Activator.CreateInstance(ev.GetType());
+				{
+					// As the prefab's persistent calls: a listener on a component of the cloned tree calls that
+					// component's clone; the others are not copied.
+					var copy = (UnityEventBase)Activator.CreateInstance(ev.GetType());
+					foreach (Delegate d in ev._listeners.Where(d => d.Target is Object && map.ContainsKey((Object)d.Target)))
+						copy._listeners.Add(Delegate.CreateDelegate(d.GetType(), map[(Object)d.Target], d.Method));
+					return copy;
+				}
 				case Array array:
 				{
 					var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
