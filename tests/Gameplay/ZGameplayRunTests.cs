@@ -4,6 +4,11 @@ using System;
 using FenriNo.AppLogic.Chest.Common.Reward;
 using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.AppLogic.Consumables.Server.Profile;
+using FenriNo.AppLogic.Progress.Server.Profile;
+using FenriNo.AppLogic.Pvp.Server.Profile;
+using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
+using FenriNo.AppLogic.Ritual.Server.Profile;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Jobs;
 using FenriNo.Common.Messaging;
@@ -26,6 +31,7 @@ using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Events;
 using FenriNo.Tests.Profile;
 using JalriNor.Global;
+using JalriNor.Network.Client;
 using JalriNor.Skeleton;
 using UnityEngine;
 using Xunit;
@@ -64,9 +70,11 @@ namespace FenriNo.Tests.Gameplay
         }
 
         /// <summary>
-        /// The shipped dungeon from ZJobGameStart to the result screen: swipes on the screen move
-        /// the hero through ZJobHeroMove and ZJobHeroRotate, the hammer job spends a power-up on
-        /// the pressed slime, and ZJobHeroFinishGame ends the run.
+        /// A raid on the shipped dungeon from ZJobGameStart to the result screen: swipes on the
+        /// screen move the hero through ZJobHeroMove and ZJobHeroRotate, the hammer job spends a
+        /// power-up on the pressed slime, and ZJobHeroFinishGame ends the run. The result screen
+        /// spins for the rewards (a certain chance here), which reach the profile; OK goes to the
+        /// ritual screen with the orb won, and its back button to the lobby.
         /// </summary>
         [Fact]
         public void ARunFromTheGameStartToTheResultScreen()
@@ -75,11 +83,25 @@ namespace FenriNo.Tests.Gameplay
             {
                 EngineLoop.paced = false;
                 bed.profile.hero.grade = 1;
+                bed.profile.progress.level = 1;
                 bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer] = 1;
-                bed.Join(new ZProfileSystemConsumables());
+                bed.profile.dungeon.baseOrbProbability.probability = 1f;
+                // The orb slots of a new player.
+                bed.profile.ritual.orbsContainer.AddSlots(8);
+                bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
+                bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemPvp(), new ZProfileSystemProgress(), new ZProfileSystemRitual());
                 ZProfileManager.instance.Set(bed.profile);
-                // The objects of the game scene.
+                // The objects of the game scene: the gameplay's command handlers and the network
+                // object, through which the lobby's leaderboard put goes out.
                 Assert.NotNull(ZNewGlob<FennoDorSessionManager>.instance);
+                Assert.NotNull(ZNewGlob<ZSpinHandler>.instance);
+                var network = new GameObject("network");
+                network.SetActive(false);
+                var transport = new GameObject("socket_transport");
+                transport.transform.SetParent(network.transform);
+                network.AddComponent<ZNetworkManager>().currentTransport = transport.AddComponent<ZNetworkSocketTransport>();
+                network.SetActive(true);
                 var entered = new Recorder<ZGpEventHeroRoomEntered>();
                 var finished = new Recorder<ZGpEventGameFinished>();
                 var targets = new Recorder<ZGpEventGpPowerUpAvailableTargetsCalculated>();
@@ -87,8 +109,10 @@ namespace FenriNo.Tests.Gameplay
                 var modeSettings = new ZGameplayModeSettings
                 {
                     type = ZGameplayModeType.Raide,
+                    opponent = new ZOpponentSettings { id = string.Empty, name = "WildSmith31", level = 1, power = 100 },
                     dungeonSettings = ZSettingsManager.instance.GetSettings<ZDungeonSettings>("dungeon_1")
                 };
+                modeSettings.dungeonSettings.starsSettings.orbProbability[3] = 1f;
                 var start = new ZJobGameStart(modeSettings, 0);
                 start.Schedule();
                 Run(() => start.isFetched);
@@ -122,7 +146,32 @@ namespace FenriNo.Tests.Gameplay
                 Assert.Equal(100, result.GetGold());
                 Assert.Equal(15, result.GetXp());
                 Assert.Contains(result.rewards, x => x is ZRewardStarSettings);
+
+                // The spin is won: OK leads to the ritual screen, its back button to the lobby.
+                Run(() => Press("result_screen/_okButton"));
+                Assert.Equal(100, bed.profile.consumables.gold);
+                Assert.Equal(15, bed.profile.progress.xp);
+                Assert.Equal(1, bed.profile.pvp.stolenOrbsCount);
+                Assert.Equal(1, Assert.Single(bed.profile.ritual.orbsContainer.slots, x => x.orbValue > 0).orbValue);
+                Run(() => ZUiManager.instance.IsScreenShown("ritual_screen"));
+                Run(() => Press("ritual_screen/_backButton"));
+                Run(() => ZUiManager.instance.IsScreenShown("lobby_screen"));
             }
+        }
+
+        /// <summary>
+        /// Presses the button at a path of the shown screen if it can be pressed.
+        /// </summary>
+        private static bool Press(string path)
+        {
+            var found = ZUiManager.instance.shownScreen.transform.Find(path.Substring(path.IndexOf('/') + 1));
+            var button = found != null ? found.GetComponent<UnityEngine.UI.Button>() : null;
+            if (button == null || !button.isActiveAndEnabled || !button.interactable)
+            {
+                return false;
+            }
+            button.OnPointerClick(null);
+            return true;
         }
 
         /// <summary>
@@ -160,6 +209,7 @@ namespace FenriNo.Tests.Gameplay
                 }
             }
             Application.logMessageReceived -= log;
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
         private class Recorder<T> : ZIEventHandler<T>, IDisposable where T : ZIEvent

@@ -140,6 +140,10 @@ namespace UnityEngine
 			{
 				object copy = Activator.CreateInstance(type, true);
 				CopyFields(value, copy, map, level + 1);
+				// A serializable dictionary (the king's animations) keeps its entries.
+				if (value is IDictionary dictionary)
+					foreach (DictionaryEntry entry in dictionary)
+						((IDictionary)copy)[entry.Key] = CopyValue(entry.Value, map, level + 1);
 				return copy;
 			}
 			return value;

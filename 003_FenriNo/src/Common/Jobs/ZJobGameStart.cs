@@ -127,6 +127,7 @@ namespace FenriNo.Common.Jobs
                 profileId = ZNewGlob<ZProfileManager>.instance.profile.id,
                 gameplayModeSettings = _gameplayModeSettings,
                 orbBooster = _spentKeys,
+                orbProbability = _gameplayModeSettings.dungeonSettings.starsSettings.orbProbability[3] * ZNewGlob<ZProfileManager>.instance.profile.dungeon.baseOrbProbability.probability,
                 heroSettings = _heroSettings
             };
             

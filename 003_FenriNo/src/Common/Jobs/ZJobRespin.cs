@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using FenriNo.AppLogic.Consumables.Client;
+using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.Settings.Gameplay;
 using JalriNor.Global;
 
@@ -13,6 +14,8 @@ namespace FenriNo.Common.Jobs
         private int _orbValue;
         private bool? _expeсtedResult;
         private ZGameplayModeType _gameplayModeType;
+        private List<ZRewardBaseSettings> _rewards;
+        private int _index;
 
         public int gems
         {
@@ -26,6 +29,13 @@ namespace FenriNo.Common.Jobs
             _orbValue = orbValue;
             _probability = probability;
             _expeсtedResult = expeсtedResult;
+        }
+
+        public ZJobRespin(ZGameplayModeType gameplayModeType, float probability, List<ZRewardBaseSettings> rewards, int gems, int index)
+            : this(gameplayModeType, probability, 0, gems)
+        {
+            _rewards = rewards;
+            _index = index;
         }
 
         protected override void DoExecute()
@@ -52,7 +62,7 @@ namespace FenriNo.Common.Jobs
                     };
                     // Reported only after the gems were actually spent.
                     ZObjectExtEvent.SendEvent(this, "respin_started", eventParams);
-                    var jobSpin = new ZJobSpin(_gameplayModeType, _probability, _orbValue, _expeсtedResult);
+                    var jobSpin = _rewards == null ? new ZJobSpin(_gameplayModeType, _probability, _orbValue, _expeсtedResult) : new ZJobSpin(_gameplayModeType, _probability, _rewards, _index);
                     yield return ScheduleAndWaitJob(jobSpin);
                     Fetch(jobSpin.ans);
                 }

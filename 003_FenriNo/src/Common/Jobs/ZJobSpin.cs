@@ -4,6 +4,7 @@ using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.Common.Commands;
 using FenriNo.Common.Events;
 using FenriNo.AppLogic.Ritual.Common.Reward;
+using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.Common.Events;
 using FenriNo.Gameplay.Controller;
@@ -26,6 +27,8 @@ namespace FenriNo.Common.Jobs
         private ZGpEventSpinDone _resultMessage;
         private bool? _expeсtedResult;
         private ZGameplayModeType _gameplayModeType;
+        private List<ZRewardBaseSettings> _rewards;
+        private int _index;
       
         public ZJobSpin(ZGameplayModeType gameplayModeType, float probability, int orbValue, bool? expeсtedResult = null)
         {
@@ -33,6 +36,17 @@ namespace FenriNo.Common.Jobs
             _probability = probability;
             _orbValue = orbValue;
             _expeсtedResult = expeсtedResult;
+        }
+
+        /// <summary>
+        /// The result screen's spin: the game's rewards go with the spin, and index is the spin's
+        /// number, which raises its chance.
+        /// </summary>
+        public ZJobSpin(ZGameplayModeType gameplayModeType, float probability, List<ZRewardBaseSettings> rewards, int index)
+            : this(gameplayModeType, probability, 0)
+        {
+            _rewards = rewards;
+            _index = index;
         }
 
         //  Base
@@ -64,9 +78,10 @@ namespace FenriNo.Common.Jobs
             var cmdSpin = new ZGpCmdSpin
             {
                 gameplayModeType = _gameplayModeType,
-                rewards = { new ZRewardOrbSettings { value = _orbValue } },
+                rewards = _rewards ?? new List<ZRewardBaseSettings> { new ZRewardOrbSettings { value = _orbValue } },
                 probability = _probability,
-                expectedResult = _expeсtedResult
+                expectedResult = _expeсtedResult,
+                index = _index
             };
             FenriNo.Common.Messaging.ZCommandBus.GetBus("gameplay").Publish(cmdSpin);
             // Waits one frame at a time with no timeout; the job stays pending until a spin result
@@ -76,8 +91,8 @@ namespace FenriNo.Common.Jobs
                 yield return null;
             }
             // The orb is only credited on a winning spin, using the value the job was created
-            // with.
-            if (_resultMessage.isSuccessful)
+            // with; a spin that carries the game's rewards has its orb among them.
+            if (_resultMessage.isSuccessful && _rewards == null)
             {
                 var cmdEarnOrb = new ZProfileCmdTryEarnOrb
                 {

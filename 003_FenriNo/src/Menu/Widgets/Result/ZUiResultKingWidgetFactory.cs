@@ -7,7 +7,8 @@ namespace FenriNo.Menu.Widgets.Result
 {
 	/// <summary>
 	/// Makes the opponent's king of the result screen from the pool tagged with the opponent's id;
-	/// an opponent with no king of his own (a player) gets the default king.
+	/// an opponent with no king of his own (a player, a bot) gets the default king: the pool with
+	/// no id, else the default pool.
 	/// </summary>
 	public class ZUiResultKingWidgetFactory : ZNewGlob<ZUiResultKingWidgetFactory>
 	{
@@ -16,8 +17,8 @@ namespace FenriNo.Menu.Widgets.Result
 
 		public ZUiResultKingWidget Spawn(string opponentId, Vector3 position, Quaternion rotation, Transform parent = null)
 		{
-			LeanGameObjectPool pool = GetComponentsInChildren<ZUiResultKingWidgetPool>(true)
-				.FirstOrDefault(x => x.tag == opponentId);
+			ZUiResultKingWidgetPool[] pools = GetComponentsInChildren<ZUiResultKingWidgetPool>(true);
+			LeanGameObjectPool pool = pools.FirstOrDefault(x => x.tag == opponentId) ?? pools.FirstOrDefault(x => string.IsNullOrEmpty(x.tag));
 
 			GameObject go = (pool ?? _defaultPool).Spawn(position, rotation, parent);
 			return go.GetComponent<ZUiResultKingWidget>();

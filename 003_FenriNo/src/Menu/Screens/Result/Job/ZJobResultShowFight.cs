@@ -177,7 +177,8 @@ namespace FenriNo.Menu.Screens.Result.Job {
 
                 _screenController.jobSpin = new ZJobSpin(
                     _gameFinishedEvent.gameplayModeSettings.type,
-                    _gameFinishedEvent.orbProbability, orbValue);
+                    _gameFinishedEvent.orbProbability, _gameFinishedEvent.rewards,
+                    ZNewGlob<ZPvpManager>.instance.profileData.spinIndex + 1);
             }
 
             if (orbValue > 0) {
@@ -238,8 +239,8 @@ namespace FenriNo.Menu.Screens.Result.Job {
 
                             _screenController.jobRespin = new ZJobRespin(
                                 _gameFinishedEvent.gameplayModeSettings.type,
-                                _gameFinishedEvent.orbProbability, orbValue,
-                                gemsToRespin);
+                                _gameFinishedEvent.orbProbability, _gameFinishedEvent.rewards,
+                                gemsToRespin, ZNewGlob<ZPvpManager>.instance.profileData.spinIndex + 1);
                         }
 
                         yield return ScheduleAndWaitJob(_screenController.jobRespin);
