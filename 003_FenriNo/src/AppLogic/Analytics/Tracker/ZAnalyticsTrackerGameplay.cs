@@ -13,6 +13,7 @@ using FenriNo.Skeleton.Messages;
 using JalriNor.Global;
 using JalriNor.Skeleton;
 using ZSettingsKey = FenriNo.AppLogic.Settings.Common.ZSettingsKey;
+using ZSettingsManager = FenriNo.AppLogic.Settings.Common.ZSettingsManager;
 
 namespace FenriNo.AppLogic.Analytics.Tracker
 {

@@ -8,6 +8,7 @@ using FenriNo.Menu.Widgets;
 using FenriNo.Settings.Store;
 using JalriNor;
 using JalriNor.Localization;
+using ZSettingsManager = FenriNo.AppLogic.Settings.Common.ZSettingsManager;
 
 namespace FenriNo.AppLogic.Chest.Client.Ui
 {
