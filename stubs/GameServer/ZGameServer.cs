@@ -9,6 +9,7 @@ using FenriNo.AppLogic.Consumables.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
+using FenriNo.AppLogic.Dungeon.Common.Settings;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
@@ -266,7 +267,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new player's profile: the starting consumables of the shipped settings, the hero at its first grade, two totem slots and six inventory slots for orbs (those with an
+        /// A new player's profile: the starting consumables of the shipped settings, the hero and the orb-stealing chance at their first grade, two totem slots and six inventory slots for orbs (those with an
         /// unlock condition in the shipped settings locked), and the defence inventory with the two
         /// base maps and a free slot.
         /// </summary>
@@ -276,6 +277,9 @@ namespace GameServer
             profile.id = Guid.NewGuid().ToString("N");
             profile.user.name = userName;
             profile.hero.grade = 1;
+            var baseOrbProbability = _data.Settings<ZBaseOrbProbabilitySettings>();
+            profile.dungeon.baseOrbProbability.grade = 1;
+            profile.dungeon.baseOrbProbability.probability = baseOrbProbability != null ? baseOrbProbability.grades[1] : 0f;
             var slotsUnlock = _data.Settings<ZOrbSlotsUnlockSettings>();
             profile.ritual.orbsContainer.AddSlots(8);
             profile.ritual.orbsContainer.slots.ForEach(slot => slot.locked = slotsUnlock != null && slotsUnlock.slotsConditions.ContainsKey(slot.id));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using FenriNo.AppLogic.Loading;
 using FenriNo.AppLogic.Tutorial.Client;
@@ -83,10 +84,12 @@ namespace FenriNo.Tests.Start
 
         /// <summary>
         /// The example on typed lines: the name popup once the start has synced, a new name, then the
-        /// tutorial's cut scene, whose page a touch turns, as printed after each line.
+        /// tutorial's cut scene, whose page a touch turns to the PvE map built from the settings, the
+        /// home there to the tutorial's fight, swipes through its two rooms to its chest, and the
+        /// lobby with the next dialog, as printed after each line.
         /// </summary>
         [Fact]
-        public void TheExampleOnTypedLinesBringsANewPlayerToTheTutorialsCutScene()
+        public void TheExampleOnTypedLinesBringsANewPlayerThroughTheTutorialsFirstFightToTheLobby()
         {
             EngineLoop.Reset();
             EngineLoop.paced = true;
@@ -94,7 +97,9 @@ namespace FenriNo.Tests.Start
             TextReader input = Console.In;
             TextWriter output = Console.Out;
             var printed = new StringWriter();
-            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\nquit\n"));
+            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\n"
+                + "wait 200\npress dialog_popup/click_button\nwait 100\npress pve_screen/_homeWidget/_button\nwait 300\npress dialog_popup/click_button\nwait 50\n"
+                + string.Concat(Enumerable.Repeat("swipe up\nwait 30\n", 10)) + "wait 300\nquit\n"));
             Console.SetOut(printed);
             try
             {
@@ -112,7 +117,14 @@ namespace FenriNo.Tests.Start
             Assert.Contains("screen cut_scene_screen", steps[3]);
             Assert.Contains("[touch] cut_scene_screen/ZUiCutScenePageController/_eventTrigger", steps[3]);
             Assert.DoesNotContain("popup splash_popup", steps[3]);
-            Assert.DoesNotContain("! ", steps[4]);
+            Func<string, string> after = command => steps.First(x => x.StartsWith(command));
+            Assert.Contains("pve_screen/_canvasLevelWidgets/ZUiPveLevelWidget(Clone)_1_1/_textLevelName", after("wait 200"));
+            Assert.Contains("\"tutorial_v2_dialog_1_text\"", after("wait 200"));
+            Assert.Contains("[button] pve_screen/_homeWidget/_button\n", after("wait 100"));
+            Assert.Contains("screen game_screen", after("wait 300\n"));
+            Assert.Contains("\"tutorial_v2_dialog_2_text\"", after("wait 300\n"));
+            Assert.Contains("screen lobby_screen", steps[steps.Length - 2]);
+            Assert.Contains("\"tutorial_v2_dialog_3_text\"", steps[steps.Length - 2]);
         }
 
         /// <summary>
