@@ -10,6 +10,8 @@ using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
 using FenriNo.AppLogic.Dungeon.Common.Settings;
+using FenriNo.AppLogic.Upgrade.Common.Settings;
+using FenriNo.Common.Settings.Gameplay;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
@@ -267,7 +269,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new player's profile: the starting consumables of the shipped settings, the hero and the orb-stealing chance at their first grade, two totem slots and six inventory slots for orbs (those with an
+        /// A new player's profile: the starting consumables of the shipped settings, the hero, the orb-stealing chance, the room objects and the upgradable objects at their first grade, two totem slots and six inventory slots for orbs (those with an
         /// unlock condition in the shipped settings locked), and the defence inventory with the two
         /// base maps and a free slot.
         /// </summary>
@@ -280,6 +282,11 @@ namespace GameServer
             var baseOrbProbability = _data.Settings<ZBaseOrbProbabilitySettings>();
             profile.dungeon.baseOrbProbability.grade = 1;
             profile.dungeon.baseOrbProbability.probability = baseOrbProbability != null ? baseOrbProbability.grades[1] : 0f;
+            // The room objects of the grade table and the objects the upgrades table names start at their first grade.
+            var objectGrades = _data.Settings<ZGradeRoomObjectTableSettings>();
+            objectGrades?.items.Where(x => x.grade == 1).ToList().ForEach(x => profile.dungeon.objectsGrades[x.type] = 1);
+            var upgrades = _data.Settings<ZUpgradeTableSettings>();
+            upgrades?.items.ForEach(x => profile.upgrades.grades[x.targetObjectKey] = 1);
             var slotsUnlock = _data.Settings<ZOrbSlotsUnlockSettings>();
             profile.ritual.orbsContainer.AddSlots(8);
             profile.ritual.orbsContainer.slots.ForEach(slot => slot.locked = slotsUnlock != null && slotsUnlock.slotsConditions.ContainsKey(slot.id));

@@ -22,6 +22,7 @@ using FenriNo.Tests.Profile;
 using JalriNor;
 using JalriNor.Global;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace FenriNo.Tests.Client
@@ -112,13 +113,21 @@ namespace FenriNo.Tests.Client
                 bed.profile.consumables.gold = 500;
                 bed.profile.consumables.gems = 100;
                 bed.profile.consumables.chips["slime"] = 3;
+                bed.profile.upgrades.grades["slime"] = 1;
                 bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemUpgrades());
                 ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
 
-                var start = Run(new ZJobUpgradeStart("slime_2", ZUpgradeGroup.Objects));
-                Assert.True(start.ans.isSuccessful, start.ans.error);
-                Assert.Equal(TimeSpan.FromMinutes(10), start.ans.duration);
-                Assert.Equal(400, bed.profile.consumables.gold);
+                // The room objects' upgrades screen shows the slime's next grade with its price;
+                // its button opens the info popup, whose start button starts the upgrade.
+                var ui = ZUiManager.instance;
+                ui.ShowScreen("upgrade_room_objects_screen");
+                Transform slime = ui.GetScreen("upgrade_room_objects_screen").transform.Find("slime");
+                Assert.Equal("100", slime.Find("_priceText").GetComponent<Text>().text);
+                slime.Find("_startUpgradeButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(ui.IsPopupShown("upgrade_info_popup"));
+                ui.GetPopup("upgrade_info_popup").transform.Find("start_button").GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => bed.profile.consumables.gold == 400, _maxFrames));
+                Assert.False(ui.IsPopupShown("upgrade_info_popup"));
 
                 Answer<ZProfileEventUpgradeUpdated>(Run(new ZJobUpgradeUpdate("slime_2")));
                 Assert.True(ZNewGlob<ZUpgradesManager>.instance.IsExecuting(ZUpgradeGroup.Objects));
