@@ -86,5 +86,22 @@ namespace FenriNo.Tests.Analytics
             Assert.Equal("USD", reported.currency);
             Assert.Equal(ZPurchaseAnsCode.Failed, next.ans.code);
         }
+
+        /// <summary>
+        /// Binding the profile to Facebook goes to the sign-in stand-in, which reports no one
+        /// logged in: the bind fails and the message box says so.
+        /// </summary>
+        [Fact]
+        public void AFacebookBindTheSignInRefusesShowsTheMessageBoxAndFails()
+        {
+            var bind = new FenriNo.AppLogic.Profile.Client.ZJobFacebookBind();
+            bind.Schedule();
+            var ui = ZNewGlob<ZUiManager>.instance;
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.messageBoxPopup), 100));
+            Assert.Equal("fb_connect_failed_text", ui.GetPopup(ZUiPopupKey.messageBoxPopup).transform.Find("_messageText").GetComponent<UnityEngine.UI.Text>().text);
+            ui.GetPopup(ZUiPopupKey.messageBoxPopup).transform.Find("_okButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => bind.isFetched, 100));
+            Assert.False(bind.ans.isSuccessful);
+        }
     }
 }
