@@ -63,7 +63,14 @@ namespace FenriNo.Tests.Chest
                 Assert.Equal(ZProfileDataChestSlot.State.LockedAndLoaded, slot.state);
 
                 ZUiManager ui = ZNewGlob<ZUiManager>.instance;
-                ZUiBaseWidget action = ui.ShowPopup(ZUiPopupKey.chestActionPopup, 0);
+                // The lobby's chest slot, once the chest has come into it, opens its action popup.
+                ui.ShowScreen("lobby_screen");
+                Assert.True(EngineLoop.RunUntil(() =>
+                {
+                    Press(ui.GetScreen("lobby_screen"), "_chestMashineLobbyWidget/slot_0/_button");
+                    return ui.IsPopupShown(ZUiPopupKey.chestActionPopup);
+                }, 300));
+                ZUiBaseWidget action = ui.GetPopup(ZUiPopupKey.chestActionPopup);
                 Press(action, "_startUnlockButton");
                 Assert.True(EngineLoop.RunUntil(() => slot.state == ZProfileDataChestSlot.State.Unlocking, 20));
                 // A wooden chest unlocks in 15 minutes, or at once for its 10 gems.
