@@ -90,7 +90,7 @@ namespace FenriNo.Tests.Gameplay
                 bed.profile.ritual.orbsContainer.AddSlots(8);
                 bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
                 bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
-                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemPvp(), new ZProfileSystemProgress(), new ZProfileSystemRitual());
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemPvp(), new ZProfileSystemProgress(), new ZProfileSystemRitual(), new FenriNo.AppLogic.Chest.Server.Profile.ZProfileSystemChest());
                 ZProfileManager.instance.Set(bed.profile);
                 // The objects of the game scene: the gameplay's command handlers and the network
                 // object, through which the lobby's leaderboard put goes out.
