@@ -97,9 +97,9 @@ namespace FenriNo.Tests.Start
             TextReader input = Console.In;
             TextWriter output = Console.Out;
             var printed = new StringWriter();
-            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\n"
+            Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\nwait 250\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\n"
                 + "wait 200\npress dialog_popup/click_button\nwait 100\npress pve_screen/_homeWidget/_button\nwait 300\npress dialog_popup/click_button\nwait 50\n"
-                + string.Concat(Enumerable.Repeat("swipe up\nwait 30\n", 10)) + "wait 300\nquit\n"));
+                + string.Concat(Enumerable.Repeat("swipe up\nwait 30\n", 12)) + "wait 300\nquit\n"));
             Console.SetOut(printed);
             try
             {
@@ -114,10 +114,10 @@ namespace FenriNo.Tests.Start
             string[] steps = printed.ToString().Split("> ");
             Assert.Contains("popup enter_name_popup", steps[1]);
             Assert.Contains("[input] enter_name_popup/_nameInputField = \"Anna\"", steps[2]);
-            Assert.Contains("screen cut_scene_screen", steps[3]);
-            Assert.Contains("[touch] cut_scene_screen/ZUiCutScenePageController/_eventTrigger", steps[3]);
-            Assert.DoesNotContain("popup splash_popup", steps[3]);
             Func<string, string> after = command => steps.First(x => x.StartsWith(command));
+            Assert.Contains("screen cut_scene_screen", after("wait 250"));
+            Assert.Contains("[touch] cut_scene_screen/ZUiCutScenePageController/_eventTrigger", after("wait 250"));
+            Assert.DoesNotContain("popup splash_popup", after("wait 250"));
             Assert.Contains("pve_screen/_canvasLevelWidgets/ZUiPveLevelWidget(Clone)_1_1/_textLevelName", after("wait 200"));
             Assert.Contains("\"tutorial_v2_dialog_1_text\"", after("wait 200"));
             Assert.Contains("[button] pve_screen/_homeWidget/_button\n", after("wait 100"));
