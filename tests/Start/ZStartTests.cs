@@ -85,11 +85,11 @@ namespace FenriNo.Tests.Start
         /// <summary>
         /// The example on typed lines: the name popup once the start has synced, a new name, then the
         /// tutorial's cut scene, whose page a touch turns to the PvE map built from the settings, the
-        /// home there to the tutorial's fight, swipes through its two rooms to its chest, and the
-        /// lobby with the next dialog, as printed after each line.
+        /// home there to the tutorial's fight, swipes through its two rooms to its chest, the lobby
+        /// with the next dialog, and a chest popup opened from the lobby, as printed after each line.
         /// </summary>
         [Fact]
-        public void TheExampleOnTypedLinesBringsANewPlayerThroughTheTutorialsFirstFightToTheLobby()
+        public void TheExampleOnTypedLinesBringsANewPlayerThroughTheTutorialsFirstFightToTheLobbyAndAChestPopup()
         {
             EngineLoop.Reset();
             EngineLoop.paced = true;
@@ -99,7 +99,8 @@ namespace FenriNo.Tests.Start
             var printed = new StringWriter();
             Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\nwait 250\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\n"
                 + "wait 200\npress dialog_popup/click_button\nwait 100\npress pve_screen/_homeWidget/_button\nwait 300\npress dialog_popup/click_button\nwait 50\n"
-                + string.Concat(Enumerable.Repeat("swipe up\nwait 30\n", 12)) + "wait 300\nquit\n"));
+                + string.Concat(Enumerable.Repeat("swipe up\nwait 30\n", 12)) + "wait 400\npress dialog_popup/click_button\ndhud Tutorial/Reset/Step 18\nwait 350\n"
+                + "press dialog_popup/click_button\nwait 60\ndhud Chest/Add/wooden\nwait 120\npress lobby_screen/_chestMashineLobbyWidget/slot_0/_button\nquit\n"));
             Console.SetOut(printed);
             try
             {
@@ -123,8 +124,14 @@ namespace FenriNo.Tests.Start
             Assert.Contains("[button] pve_screen/_homeWidget/_button\n", after("wait 100"));
             Assert.Contains("screen game_screen", after("wait 300\n"));
             Assert.Contains("\"tutorial_v2_dialog_2_text\"", after("wait 300\n"));
-            Assert.Contains("screen lobby_screen", steps[steps.Length - 2]);
-            Assert.Contains("\"tutorial_v2_dialog_3_text\"", steps[steps.Length - 2]);
+            Assert.Contains("screen lobby_screen", after("wait 400"));
+            Assert.Contains("\"tutorial_v2_dialog_3_text\"", after("wait 400"));
+
+            // The debug menu's reset to the last step (a logout and a login): its dialog, then the
+            // lobby free, a chest in its first slot, whose button opens the chest's popup.
+            Assert.Contains("\"tutorial_v2_dialog_32_text\"", after("wait 350"));
+            Assert.Contains("[button] lobby_screen/_chestMashineLobbyWidget/slot_0/_button\n", after("wait 120"));
+            Assert.Contains("popup chest_action_popup", after("press lobby_screen/_chestMashineLobbyWidget"));
         }
 
         /// <summary>

@@ -95,9 +95,10 @@ namespace UnityEngine
 		// Destroys every object and clears the stand-in's static state (clock, prefs cache, resources cache, input, URLs).
 		public static void Reset()
 		{
-			foreach (GameObject go in _gameObjects.Where(g => g.transform.parent == null).ToArray())
+			// An object made while others are torn down (a singleton asked for in an OnDestroy) goes too.
+			for (int pass = 0; pass < 100 && _gameObjects.Any(g => !g._destroyed); pass++)
 			{
-				if (!go._destroyed)
+				foreach (GameObject go in _gameObjects.Where(g => g.transform.parent == null && !g._destroyed).ToArray())
 					Lifecycle.Destroy(go);
 			}
 			_gameObjects.Clear();
