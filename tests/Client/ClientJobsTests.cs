@@ -125,7 +125,7 @@ namespace FenriNo.Tests.Client
                 Assert.Equal("100", slime.Find("_priceText").GetComponent<Text>().text);
                 slime.Find("_startUpgradeButton").GetComponent<Button>().onClick.Invoke();
                 Assert.True(ui.IsPopupShown("upgrade_info_popup"));
-                ui.GetPopup("upgrade_info_popup").transform.Find("start_button").GetComponent<Button>().onClick.Invoke();
+                ui.GetPopup("upgrade_info_popup").transform.Find("_startButton").GetComponent<Button>().onClick.Invoke();
                 Assert.True(EngineLoop.RunUntil(() => bed.profile.consumables.gold == 400, _maxFrames));
                 Assert.False(ui.IsPopupShown("upgrade_info_popup"));
 
