@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Defence.Client;
+using FenriNo.AppLogic.Defence.Client.Ui;
 using FenriNo.AppLogic.Defence.Common.Profile;
 using FenriNo.AppLogic.Defence.Common.Settings;
 using FenriNo.AppLogic.Defence.Common.Settings.Ext;
@@ -75,6 +76,35 @@ namespace FenriNo.Tests.Client
 
                 Run(new ZJobDefenceDataUpdate<ZProfileEventDefenceMapUnsealedSet>(new ZProfileCmdDefenceMapUnsealedSet { slotIndex = 0, unsealedMap = unsealed }));
                 Assert.Equal(unsealed.id, bed.profile.defence.inventory[0].map.id);
+            }
+        }
+
+        [Fact]
+        public void TheDefenceScreensSealedMapIsDraggedToUnsealingAndStartedForGold()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.consumables.gold = 500;
+                bed.profile.defence.sealedMaps.Add(new ZDefenceMapSealedSettings { id = "m1", rarity = 1 });
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemDefence());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+
+                // The pile of common maps shows the map, which a finger drags onto the unsealing slot.
+                var ui = ZUiManager.instance;
+                Transform screen = ui.ShowScreen("defence_screen").transform;
+                Assert.Equal("1", screen.Find("sealed_common/_countText").GetComponent<Text>().text);
+                var map = screen.Find("sealed_common/_mapParent").GetComponentInChildren<ZUiDefenceMapSealedWidget>();
+                var drop = new UnityEngine.EventSystems.PointerEventData(null);
+                drop.hovered.Add(screen.Find("_slotUnsealingWidget").gameObject);
+                map.OnBeginDrag(drop);
+                map.OnEndDrag(drop);
+                Assert.True(EngineLoop.RunUntil(() => bed.profile.defence.unsealing.unsealingMap != null, _maxFrames));
+                Assert.Empty(bed.profile.defence.sealedMaps);
+
+                screen.Find("_slotUnsealingWidget/_startUnsealingButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => bed.profile.defence.unsealing.isExecuting, _maxFrames));
+                Assert.Equal(450, bed.profile.consumables.gold);
             }
         }
 

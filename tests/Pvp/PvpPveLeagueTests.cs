@@ -4,23 +4,40 @@ using System.Linq;
 using FenriNo.AppLogic.Consumables.Common.Reward;
 using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Defence.Common.Profile;
+using FenriNo.AppLogic.Defence.Common.Settings;
+using FenriNo.AppLogic.Defence.Common.Settings.Ext;
+using FenriNo.AppLogic.Defence.Server.Profile;
 using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.AppLogic.League.Server.Profile;
 using FenriNo.AppLogic.Pve.Common.Profile;
 using FenriNo.AppLogic.Pve.Server.Profile;
 using FenriNo.AppLogic.Pvp.Common.Settings;
 using FenriNo.AppLogic.Pvp.Server.Profile;
+using FenriNo.AppLogic.Profile.Common;
+using FenriNo.AppLogic.Reward.Common.Profile;
 using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.AppLogic.Reward.Server.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Settings.Common;
+using FenriNo.AppLogic.Shield.Server.Profile;
+using FenriNo.AppLogic.Shop.Common.Settings;
 using FenriNo.Common.Commands;
+using FenriNo.Common.Settings.Gameplay;
 using FenriNo.Common.Events;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events;
+using FenriNo.Menu.Screens;
+using FenriNo.Profile;
 using FenriNo.Settings.Gameplay;
 using FenriNo.Skeleton.Events;
 using FenriNo.Tests.Profile;
+using JalriNor.Global;
+using JalriNor.Network.Client;
+using JalriNor.Network.Common.Protocol.Connection;
+using JalriNor.Skeleton;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace FenriNo.Tests.Pvp
@@ -99,6 +116,75 @@ namespace FenriNo.Tests.Pvp
                 ZEventBus.GetBus("gameplay").Publish(new ZGpEventSpinDone { gameplayModeType = ZGameplayModeType.Retrive, isSuccessful = false });
                 Assert.Equal(1, bed.profile.pvp.spinIndex);
                 Assert.Equal(1, bed.profile.pvp.stolenOrbsCount);
+            }
+        }
+
+        [Fact]
+        public void TheDefencePopupsRevengeButtonFindsTheRaiderAgainOnTheSearchScreen()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.progress.level = 2;
+                bed.profile.defence.results.Add(new ZProfileDataDefenceDungeonResult { userName = "Raider", userLevel = 3, userPower = 320, isSuccessful = true });
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemDefence(), new ZProfileSystemPvp());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                // The search runs as a network job: a local transport that accepts the connection.
+                var network = new GameObject("network");
+                network.SetActive(false);
+                var transport = new GameObject("local_transport");
+                transport.transform.SetParent(network.transform);
+                var accept = new GameObject("predefined_input_container");
+                accept.transform.SetParent(transport.transform);
+                var connected = new GameObject("server_connect_response");
+                connected.transform.SetParent(accept.transform);
+                connected.AddComponent<ZNetworkMessageScriptObject>().messageObject = new ZServerConnectResponse { ansCode = ZServerConnectResponse.AnsCode.ok };
+                network.AddComponent<ZNetworkManager>().currentTransport = transport.AddComponent<ZNetworkLocalTransport>();
+                network.SetActive(true);
+
+                var ui = ZUiManager.instance;
+                ui.ShowPopup("defence_results_popup");
+                ui.GetPopup("defence_results_popup").transform.Find("_resultsParent/_resultWidgetPrefab(Clone)/_revengeButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("search_opponent_screen"), 600));
+
+                var revenge = ui.GetScreen("search_opponent_screen").GetComponent<ZUiSearchOpponentScreenController>().gameplayModeSettings;
+                Assert.Equal(ZGameplayModeType.Revenge, revenge.type);
+                Assert.Equal("Raider", revenge.opponent.name);
+                Assert.True(bed.profile.defence.results[0].isRevenged);
+                Assert.False(ui.IsPopupShown("defence_results_popup"));
+            }
+        }
+
+        [Fact]
+        public void TheShopsShieldKeepsADueBotRaidOffTheDungeonUntilItEnds()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gold = 3000;
+                ZSettingsManager.instance.GetSettings<ZGradeRoomObjectTableSettings>().items.Where(x => x.grade == 1).ToList().ForEach(x => bed.profile.dungeon.objectsGrades[x.type] = 1);
+                for (var i = 0; i < 2; i++)
+                {
+                    bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>().CreateBaseMap() });
+                }
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemShield(), new ZProfileSystemDefence(), new ZProfileSystemPvp());
+                var shield = ZSettingsManager.instance.GetSettings<ZShopItemTableSettings>().items.Find(x => x.id == "shield_day");
+                bed.Publish(new ZProfileCmdRewardEnroll { rewards = new[] { shield.reward }, source = "shop" });
+                Assert.InRange(bed.profile.shield.endTime, DateTime.UtcNow.AddHours(23.9), DateTime.UtcNow.AddHours(24));
+
+                // A raid due an hour ago, as the next start finds it: the shield keeps it off.
+                var due = JsonConvert.SerializeObject(new List<DateTime> { DateTime.UtcNow.AddHours(-1) });
+                ZPlayerPrefs.SetString("attack_times", due);
+                bed.holder.End();
+                bed.holder.Begin();
+                Assert.Empty(bed.Events<ZProfileEventDefenceDungeonWasAttacked>());
+
+                // Once the shield ended before that time, the raid comes through.
+                bed.profile.shield.endTime = DateTime.UtcNow.AddHours(-2);
+                ZPlayerPrefs.SetString("attack_times", due);
+                bed.holder.End();
+                bed.holder.Begin();
+                Assert.Single(bed.Events<ZProfileEventDefenceDungeonWasAttacked>());
+                Assert.Single(bed.profile.defence.results);
             }
         }
 
