@@ -3,6 +3,7 @@
 //   press <path>          press the button (or touch the [touch] area) at <path> (as printed)
 //   type <path> <text>    type into the input field at <path>
 //   swipe <up|down|left|right>
+//   drag <path> <path>    drag what can be dragged at the first path (an orb) and drop it over the second
 //   dhud [<path>[=<value>]]  list the debug menu's items, press one, or set its value
 //   wait <frames>         run that many frames
 //   quit
@@ -65,11 +66,14 @@ namespace FenriNo.Example
 					case "swipe":
 						error = words.Length > 1 ? Swipe(words[1]) : "swipe <up|down|left|right>";
 						break;
+					case "drag":
+						error = words.Length > 2 ? Drag(words[1], words[2]) : "drag <path> <path>";
+						break;
 					case "dhud":
 						error = Dhud(line.Substring(4).Trim());
 						break;
 					default:
-						error = "commands: press <path>, type <path> <text>, swipe <direction>, dhud [<path>[=<value>]], wait <frames>, quit";
+						error = "commands: press <path>, type <path> <text>, swipe <direction>, drag <path> <path>, dhud [<path>[=<value>]], wait <frames>, quit";
 						break;
 				}
 				if (error != null)
@@ -231,6 +235,32 @@ namespace FenriNo.Example
 				return "no input field at " + path;
 			input.text = value;
 			input.onEndEdit.Invoke(value);
+			return null;
+		}
+
+		// A finger that takes what can be dragged at one path and lets it go over the other, as the engine's event
+		// system calls it: begin, drag and end, with the objects under the finger (the one dropped on and its parents).
+		static string Drag(string from, string to)
+		{
+			Transform source = Find(from), target = Find(to);
+			if (source == null || target == null)
+				return "no node at " + (source == null ? from : to);
+			MonoBehaviour handler = source.GetComponentsInChildren<MonoBehaviour>().FirstOrDefault(x => x is UnityEngine.EventSystems.IBeginDragHandler);
+			if (handler == null)
+				return "nothing to drag at " + from;
+			var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { dragging = true };
+			for (Transform node = target; node != null; node = node.parent)
+				data.hovered.Add(node.gameObject);
+			try
+			{
+				((UnityEngine.EventSystems.IBeginDragHandler)handler).OnBeginDrag(data);
+				(handler as UnityEngine.EventSystems.IDragHandler)?.OnDrag(data);
+				(handler as UnityEngine.EventSystems.IEndDragHandler)?.OnEndDrag(data);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 			return null;
 		}
 

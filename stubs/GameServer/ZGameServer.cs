@@ -12,6 +12,7 @@ using FenriNo.AppLogic.Defence.Common.Settings.Ext;
 using FenriNo.AppLogic.Dungeon.Common.Settings;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
 using FenriNo.Common.Settings.Gameplay;
+using FenriNo.Common.Settings.Profile;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
@@ -269,7 +270,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new player's profile: the starting consumables of the shipped settings, the hero, the orb-stealing chance, the room objects and the upgradable objects at their first grade, two totem slots and six inventory slots for orbs (those with an
+        /// A new player's profile: the first level of the progress settings, the starting consumables of the shipped settings, the hero, the orb-stealing chance, the room objects, the upgradable objects and the gold and orbs generators at their first grade, two totem slots and six inventory slots for orbs (those with an
         /// unlock condition in the shipped settings locked), and the defence inventory with the two
         /// base maps and a free slot.
         /// </summary>
@@ -279,6 +280,8 @@ namespace GameServer
             profile.id = Guid.NewGuid().ToString("N");
             profile.user.name = userName;
             profile.hero.grade = 1;
+            var progress = _data.Settings<ZProgressSettings>();
+            profile.progress.level = progress != null && progress.levels.Count > 0 ? progress.levels.Min(x => x.value) : 1;
             var baseOrbProbability = _data.Settings<ZBaseOrbProbabilitySettings>();
             profile.dungeon.baseOrbProbability.grade = 1;
             profile.dungeon.baseOrbProbability.probability = baseOrbProbability != null ? baseOrbProbability.grades[1] : 0f;
@@ -287,6 +290,20 @@ namespace GameServer
             objectGrades?.items.Where(x => x.grade == 1).ToList().ForEach(x => profile.dungeon.objectsGrades[x.type] = 1);
             var upgrades = _data.Settings<ZUpgradeTableSettings>();
             upgrades?.items.ForEach(x => profile.upgrades.grades[x.targetObjectKey] = 1);
+            var goldGenerator = _data.Settings<ZGoldGeneratorTableSettings>();
+            if (goldGenerator != null && goldGenerator.grades.ContainsKey(1))
+            {
+                profile.dungeon.goldGenerator.grade = 1;
+                profile.dungeon.goldGenerator.value = goldGenerator.grades[1].value;
+                profile.dungeon.goldGenerator.duration = goldGenerator.grades[1].duration;
+            }
+            var orbsGenerator = _data.Settings<ZOrbsGeneratorTableSettings>();
+            if (orbsGenerator != null && orbsGenerator.grades.ContainsKey(1))
+            {
+                profile.dungeon.orbsGenerator.grade = 1;
+                profile.dungeon.orbsGenerator.duration = orbsGenerator.grades[1].duration;
+                profile.dungeon.orbsGenerator.valuesRange = orbsGenerator.grades[1].valuesRange.Clone();
+            }
             var slotsUnlock = _data.Settings<ZOrbSlotsUnlockSettings>();
             profile.ritual.orbsContainer.AddSlots(8);
             profile.ritual.orbsContainer.slots.ForEach(slot => slot.locked = slotsUnlock != null && slotsUnlock.slotsConditions.ContainsKey(slot.id));
