@@ -13,12 +13,9 @@ namespace FenriNo.AppLogic.Mission.Client.Ui
 {
 	/// <summary>
 	/// The player's active missions, one widget each in the profile's order. While shown it follows
-	/// the profile: progress, completed missions and new ones redraw the list.
+	/// the profile through the mission manager: progress, completed missions and new ones redraw the list.
 	/// </summary>
-	public class ZUiMissionsPopupController : ZUiInteractableWidget,
-		ZIEventHandler<ZProfileEventMissionProgressChanged>,
-		ZIEventHandler<ZProfileEventMissionCompleted>,
-		ZIEventHandler<ZProfileEventMissionActiveMissionsChanged>
+	public class ZUiMissionsPopupController : ZUiInteractableWidget
 	{
 		public const string missionsPopup = "missions_popup";
 
@@ -41,16 +38,12 @@ namespace FenriNo.AppLogic.Mission.Client.Ui
 
 		protected override void DoDidShow(object context)
 		{
-			ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventMissionProgressChanged>(this);
-			ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventMissionCompleted>(this);
-			ZEventBus.GetBus(ZBusTag.appLogic).RegisterHandler<ZProfileEventMissionActiveMissionsChanged>(this);
+			ZNewGlob<ZMissionManager>.instance.updated += UpdateWidgets;
 		}
 
 		protected override void DoWillHide()
 		{
-			ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventMissionProgressChanged>(this);
-			ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventMissionCompleted>(this);
-			ZEventBus.GetBus(ZBusTag.appLogic).UnRegisterHandler<ZProfileEventMissionActiveMissionsChanged>(this);
+			ZNewGlob<ZMissionManager>.instance.updated -= UpdateWidgets;
 		}
 
 		protected override void DoSetInteraction(bool value)
@@ -75,21 +68,6 @@ namespace FenriNo.AppLogic.Mission.Client.Ui
 		public void OnCloseButtonClicked()
 		{
 			ZNewGlob<ZUiManager>.instance.TryHidePopup(missionsPopup);
-		}
-
-		public void Handle(ZProfileEventMissionProgressChanged message)
-		{
-			UpdateWidgets();
-		}
-
-		public void Handle(ZProfileEventMissionCompleted message)
-		{
-			UpdateWidgets();
-		}
-
-		public void Handle(ZProfileEventMissionActiveMissionsChanged message)
-		{
-			UpdateWidgets();
 		}
 
 		/// <summary>
