@@ -5,7 +5,6 @@ using FenriNo.AppLogic.Leaderboard.Client;
 using FenriNo.AppLogic.Leaderboard.Common.Protocol.V1;
 using FenriNo.AppLogic.League.Client.Ui;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
-using FenriNo.AppLogic.Progress.Client;
 using FenriNo.Common.Jobs;
 using FenriNo.Common.Managers;
 using FenriNo.Menu.Popups.Tutorial;
@@ -63,17 +62,8 @@ namespace FenriNo.Tests.Ui
             popup.Find("_okButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => init.isFetched, _maxFrames));
 
-            // A new player (level 0) is below the wooden league's level: its locked dialog, then back to the lobby.
+            // A new player starts at level 1, the wooden league's level for enter: its ranks with the player's row.
             Transform lobby = ui.ShowScreen("lobby_screen").transform;
-            lobby.Find("_leaguesButton").GetComponent<Button>().onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.dialogPopup), _maxFrames));
-            Assert.Equal("dialog_league_locked_wooden", ui.GetPopup(ZUiPopupKey.dialogPopup).GetComponent<ZUiDialogPopupController>().dialogId);
-            ui.GetPopup(ZUiPopupKey.dialogPopup).transform.Find("click_button").GetComponent<Button>().onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen"), _maxFrames));
-
-            // The first xp brings level 1, which opens the wooden league: its ranks with the player's row.
-            new ZJobTryAddXp(10, "test").Schedule();
-            EngineLoop.Run(120);
             lobby.Find("_leaguesButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("league_screen"), _maxFrames));
             EngineLoop.Run(120);
