@@ -87,6 +87,12 @@ namespace FenriNo.Tests.Client
                 EngineLoop.paced = false;
                 bed.profile.consumables.gold = 500;
                 bed.profile.defence.sealedMaps.Add(new ZDefenceMapSealedSettings { id = "m1", rarity = 1 });
+                var general = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>();
+                var unsealed = new ZDefenceMapUnsealedSettings { id = "u1", rarity = 1, roomId = new FenriNo.Settings.Core.ZGameplayId { value = "room_2" }, currentDurability = 4, initialDurability = 4 };
+                for (var i = 0; i < 3; i++)
+                {
+                    bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = i < 2 ? general.CreateBaseMap() : unsealed });
+                }
                 bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemDefence());
                 ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
 
@@ -105,6 +111,15 @@ namespace FenriNo.Tests.Client
                 screen.Find("_slotUnsealingWidget/_startUnsealingButton").GetComponent<Button>().onClick.Invoke();
                 Assert.True(EngineLoop.RunUntil(() => bed.profile.defence.unsealing.isExecuting, _maxFrames));
                 Assert.Equal(450, bed.profile.consumables.gold);
+
+                // The spare slot's map dropped on a defence slot replaces its base map, which does not move.
+                var spare = screen.Find("inventory_2/_mapParent").GetComponentInChildren<ZUiDefenceMapUnsealedWidget>();
+                drop.hovered[0] = screen.Find("defence_0").gameObject;
+                spare.OnBeginDrag(drop);
+                spare.OnEndDrag(drop);
+                Assert.True(EngineLoop.RunUntil(() => bed.profile.defence.inventory[0].map.id == "u1", _maxFrames));
+                EngineLoop.Run(10);
+                Assert.Null(bed.profile.defence.inventory[2].map);
             }
         }
 

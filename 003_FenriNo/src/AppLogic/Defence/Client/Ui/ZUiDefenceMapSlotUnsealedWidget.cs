@@ -102,7 +102,8 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 			{
 				jobs.Add(new ZJobDefenceDataUpdate<ZProfileEventDefenceMapUnsealedUnset>(
 					new ZProfileCmdDefenceMapUnsealedUnset { slotIndex = source.index, unsealedMap = map }));
-				if (_slotData.map != null)
+				// A base map is not moved: the slot it leaves gets a new one, and the dropped map replaces it.
+				if (_slotData.map != null && _slotData.map.roomId?.value != ZNewGlob<ZDefenceManager>.instance.generalSettings.baseRoomId)
 				{
 					jobs.Add(new ZJobDefenceDataUpdate<ZProfileEventDefenceMapUnsealedSet>(
 						new ZProfileCmdDefenceMapUnsealedSet { slotIndex = source.index, unsealedMap = _slotData.map }));
