@@ -48,6 +48,8 @@ namespace FenriNo.Example
 				Console.WriteLine("> " + line);
 				string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 				string error = null;
+				// A typed line other than a wait is the player's hand on the device: the game sees input (its activity).
+				Input.anyKey = words[0] != "wait";
 				switch (words[0])
 				{
 					case "quit":
@@ -79,6 +81,7 @@ namespace FenriNo.Example
 				if (error != null)
 					Console.WriteLine("! " + error);
 				string now = RunUntilSettled(shown);
+				Input.anyKey = false;
 				Console.WriteLine(now);
 				shown = now;
 			}
