@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using FenriNo.AppLogic.Loading;
 using FenriNo.AppLogic.Consumables.Client.Ui;
@@ -113,6 +114,10 @@ namespace FenriNo.Example
 			changes.AddComponent<ZUiGemsChangesController>();
 			changes.AddComponent<ZUiKeysChangesController>();
 			changes.AddComponent<ZUiXpChangesController>();
+			// The scene's change actions: the lobby HUD's gold, gems and keys count to their new value.
+			CountOnHud(changes.GetComponent<ZUiGoldChangesController>(), "_goldWidget/_valueText");
+			CountOnHud(changes.GetComponent<ZUiGemsChangesController>(), "_gemsWidget/_valueText");
+			CountOnHud(changes.GetComponent<ZUiKeysChangesController>(), "_keysWidget/_valueText");
 			GameObject notifications = new GameObject("notifications");
 			notifications.SetActive(false);
 			notifications.AddComponent<ZLocalNotificationSchedulerCustom>();
@@ -124,6 +129,17 @@ namespace FenriNo.Example
 				child.AddComponent(source);
 			}
 			notifications.SetActive(true);
+		}
+
+		// A consumable's change action as the scene gives it: a counter on the lobby HUD's text, played with the old
+		// and the new value.
+		static void CountOnHud(Component changes, string textPath)
+		{
+			GameObject text = ZNewGlob<ZUiManager>.instance.GetFrame("lobby_hud_frame").transform.Find(textPath).gameObject;
+			var action = text.AddComponent<JalriNor.Logic.Actions.ZActionUiTextIntNumberTo>();
+			typeof(JalriNor.Logic.Actions.ZActionBaseNumberTo).GetField("_target", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(action, new JalriNor.Logic.Actions.ZActionParamGameObject(text));
+			changes.GetType().BaseType.GetField("_changeAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(changes, action);
 		}
 
 		// Runs frames until what is shown has stayed the same for a while.
