@@ -1,4 +1,8 @@
 using System;
+using FenriNo.Tests.Chest;
+using JalriNor.Global;
+using JalriNor.Skeleton;
+using UnityEngine.UI;
 using Ads;
 using JalriNor.AdSystem;
 using UnityEngine;
@@ -42,6 +46,25 @@ namespace FenriNo.Tests.Analytics
             Assert.Equal(ZAdSystemAnsCode.ErrorNoCache, job.ans.code);
             Assert.True(Time.realtimeSinceStartup >= ZAdSystemJobShowRewardedVideo.waitForVideoSeconds);
             Assert.Equal(0, RewardedVideoStandIn.shown);
+        }
+
+        /// <summary>
+        /// The not-enough-keys popup's free button: a watched video of the ad stand-in gives the
+        /// free keys of the settings to the profile (the sound is muted and back on around it).
+        /// </summary>
+        [Fact]
+        public void AWatchedVideoFromTheNotEnoughKeysPopupGivesItsFreeKey()
+        {
+            using (var bed = ChestClientTests.Login(gems: 0, profile => profile.consumables.keys.value = 0))
+            {
+                RewardedVideoStandIn.available = true;
+                ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+                ui.ShowPopup("not_enough_keys_popup");
+                ui.GetPopup("not_enough_keys_popup").transform.Find("_watchAdButton").GetComponent<Button>().onClick.Invoke();
+
+                Assert.True(EngineLoop.RunUntil(() => bed.profile.consumables.keys.value == 1, 60 * 5));
+                Assert.Equal(1, RewardedVideoStandIn.shown);
+            }
         }
 
         /// <summary>
