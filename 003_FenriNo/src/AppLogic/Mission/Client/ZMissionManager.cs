@@ -48,10 +48,7 @@ namespace FenriNo.AppLogic.Mission.Client
 				profileData.activeMissions[message.missionId] = message.progress;
 			}
 
-			if (updated != null)
-			{
-				updated();
-			}
+			updated?.Invoke();
 		}
 
 		public void Handle(ZProfileEventMissionProgressChanged message)
@@ -61,10 +58,7 @@ namespace FenriNo.AppLogic.Mission.Client
 				profileData.activeMissions[message.missionId] = message.progress;
 			}
 
-			if (updated != null)
-			{
-				updated();
-			}
+			updated?.Invoke();
 		}
 
 		/// <summary>
@@ -77,10 +71,7 @@ namespace FenriNo.AppLogic.Mission.Client
 				profileData.completedMissions.Add(message.missionId);
 			}
 
-			if (updated != null)
-			{
-				updated();
-			}
+			updated?.Invoke();
 		}
 
 		public void Handle(ZProfileEventMissionGoalChanged message)
@@ -90,10 +81,7 @@ namespace FenriNo.AppLogic.Mission.Client
 				profileData.goalId = message.goalId;
 			}
 
-			if (updated != null)
-			{
-				updated();
-			}
+			updated?.Invoke();
 		}
 
 		/// <summary>
