@@ -1,7 +1,9 @@
 // Stands in for the game's server, which is not rebuilt. Starts the stand-in on 127.0.0.1 at the
 // port of the network config that ships with the game, or at the port given as the first argument,
-// and runs until stopped (Ctrl+C or a terminate signal).
+// and runs until stopped (Ctrl+C or a terminate signal). It keeps its data in the folder that
+// FENRINO_SERVER_DATA names, or in ~/.fenrino-server.
 using System;
+using System.IO;
 using System.Threading;
 
 namespace GameServer
@@ -28,10 +30,16 @@ namespace GameServer
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stopped.Set(); };
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => stopped.Set();
 
-            using (var server = new ZGameServer(port))
+            var dataFolder = Environment.GetEnvironmentVariable("FENRINO_SERVER_DATA");
+            if (string.IsNullOrEmpty(dataFolder))
+            {
+                dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".fenrino-server");
+            }
+
+            using (var server = new ZGameServer(port, dataFolder))
             {
                 server.Start();
-                Console.WriteLine("game server stand-in listening on ws://127.0.0.1:{0}/", port);
+                Console.WriteLine("game server stand-in listening on ws://127.0.0.1:{0}/, its data in {1}", port, dataFolder);
                 stopped.Wait();
             }
             return 0;

@@ -1,8 +1,10 @@
 // Stands in for the game's server, which is not rebuilt. Listens on 127.0.0.1 and answers each
 // request from what earlier requests stored (profiles by id, saved profiles, leaderboard entries,
-// session tokens), from its clock, and from the settings data that ships with the game.
+// session tokens, kept in a file of its data folder across its restarts), from its clock, and from
+// the settings data that ships with the game.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using FenriNo.AppLogic.Consumables.Common.Settings;
@@ -18,6 +20,7 @@ using FenriNo.AppLogic.Profile.Common;
 using FenriNo.AppLogic.Profile.Common.Protocol.V1;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Common.Settings;
+using FenriNo.AppLogic.Settings.Common.Serialization;
 using FenriNo.AppLogic.Settings.Common.Protocol.V1;
 using FenriNo.AppLogic.Time.Common.Protocol.V1;
 using FenriNo.AppLogic.VersionControl.Common.Protocol.V1;
@@ -38,21 +41,42 @@ namespace GameServer
             public string profileId;
         }
 
+        /// <summary>
+        /// What the server keeps across its restarts, in one file of its data folder.
+        /// </summary>
+        public class Stored
+        {
+            public Dictionary<string, ZProfileData> profiles = new Dictionary<string, ZProfileData>();
+            public Dictionary<string, ZLeaderboardUserInfo> leaderboard = new Dictionary<string, ZLeaderboardUserInfo>();
+            public Dictionary<string, Session> sessionsByToken = new Dictionary<string, Session>();
+        }
+
         private const string _servicePath = "/";
+
+        private const string _storedFileName = "server.json";
 
         private readonly object _lock = new object();
 
         private readonly WebSocketServer _webSocketServer;
 
-        private readonly Dictionary<string, ZProfileData> _profiles = new Dictionary<string, ZProfileData>();
+        private readonly ZISerializer _serializer = new ZJsonSerializer();
 
-        private readonly Dictionary<string, ZLeaderboardUserInfo> _leaderboard = new Dictionary<string, ZLeaderboardUserInfo>();
+        private readonly Stored _stored;
 
-        private readonly Dictionary<string, Session> _sessionsByToken = new Dictionary<string, Session>();
+        private readonly Dictionary<string, ZProfileData> _profiles;
+
+        private readonly Dictionary<string, ZLeaderboardUserInfo> _leaderboard;
+
+        private readonly Dictionary<string, Session> _sessionsByToken;
 
         private readonly ZGameServerData _data = new ZGameServerData();
 
         public int port { get; private set; }
+
+        /// <summary>
+        /// The folder the server keeps its data in: what it stored and the settings bunch it serves.
+        /// </summary>
+        public string dataFolder { get; private set; }
 
         /// <summary>
         /// Every type a request or answer may carry: the protocol messages and the profile events
@@ -60,9 +84,18 @@ namespace GameServer
         /// </summary>
         public List<Type> messageTypes { get; private set; }
 
-        public ZGameServer(int port)
+        /// <summary>
+        /// Reads what an earlier run stored in dataFolder, if anything.
+        /// </summary>
+        public ZGameServer(int port, string dataFolder)
         {
             this.port = port;
+            this.dataFolder = dataFolder;
+            var storedFile = Path.Combine(dataFolder, _storedFileName);
+            _stored = File.Exists(storedFile) ? _serializer.Deserialize<Stored>(File.ReadAllBytes(storedFile)) : new Stored();
+            _profiles = _stored.profiles;
+            _leaderboard = _stored.leaderboard;
+            _sessionsByToken = _stored.sessionsByToken;
             messageTypes = ZProtocolsUtility.GetMessageTypes().ToList();
             messageTypes.AddRange(typeof(ZProfileEvent).Assembly.GetTypes()
                 .Where(type => typeof(ZProfileEvent).IsAssignableFrom(type) && !type.IsAbstract));
@@ -229,7 +262,7 @@ namespace GameServer
             else
             {
                 response.ansCode = ZServerSyncSettingsResponse.Ans.needUpdate;
-                response.filesToUpdate = _data.SettingsFileUrls();
+                response.filesToUpdate = _data.SettingsFileUrls(dataFolder);
             }
             return response;
         }
@@ -266,13 +299,14 @@ namespace GameServer
 
             profile.lastActiveTime = DateTime.UtcNow;
             SessionOf(connection).profileId = profile.id;
+            Store();
             return new ZServerLoginResponse { ansCode = ZServerLoginResponse.AnsCode.ok, profileData = profile };
         }
 
         /// <summary>
         /// A new player's profile: the first level of the progress settings, the starting consumables of the shipped settings, the hero, the orb-stealing chance, the room objects, the upgradable objects and the gold and orbs generators at their first grade, two totem slots and six inventory slots for orbs (those with an
         /// unlock condition in the shipped settings locked), and the defence inventory with the two
-        /// base maps and a free slot.
+        /// base maps and a free slot, each locked as the shipped settings' lockedSlots say.
         /// </summary>
         private ZProfileData NewProfile(string userName)
         {
@@ -322,7 +356,12 @@ namespace GameServer
             var defence = _data.Settings<ZDefenceGeneralSettings>();
             for (var i = 0; i < 3; i++)
             {
-                profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = i, map = i < 2 && defence != null ? defence.CreateBaseMap() : null });
+                profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot
+                {
+                    index = i,
+                    locked = defence != null && defence.lockedSlots.ContainsKey(i) && defence.lockedSlots[i],
+                    map = i < 2 && defence != null ? defence.CreateBaseMap() : null
+                });
             }
             return profile;
         }
@@ -358,6 +397,7 @@ namespace GameServer
                 Console.WriteLine("profile {0} saved after {1}", request.userId,
                     string.Join(", ", snapshot.events.Select(profileEvent => profileEvent.GetType().Name)));
             }
+            Store();
             return new ZServerSaveProfileResponse { ansCode = ZServerSaveProfileResponse.AnsCode.ok };
         }
 
@@ -368,6 +408,7 @@ namespace GameServer
                 return new ZServerPutResponse { ansCode = ZServerPutResponse.AnsCode.forbiddenRequest, errorMessage = "unknown player" };
             }
             _leaderboard[request.userInfo.userId] = request.userInfo;
+            Store();
             return new ZServerPutResponse { ansCode = ZServerPutResponse.AnsCode.ok };
         }
 
@@ -442,7 +483,20 @@ namespace GameServer
             }
             session.token = Guid.NewGuid().ToString("N");
             _sessionsByToken[session.token] = session;
+            Store();
             return session.token;
+        }
+
+        /// <summary>
+        /// Writes what the server stored into its data folder (through a temporary file, so that a
+        /// stop halfway leaves the earlier file whole).
+        /// </summary>
+        private void Store()
+        {
+            Directory.CreateDirectory(dataFolder);
+            var storedFile = Path.Combine(dataFolder, _storedFileName);
+            File.WriteAllBytes(storedFile + ".tmp", _serializer.Serialize(_stored));
+            File.Move(storedFile + ".tmp", storedFile, true);
         }
     }
 }

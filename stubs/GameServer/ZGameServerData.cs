@@ -1,35 +1,54 @@
 // Stands in for the game's server, which is not rebuilt. What the server answers from the data that
 // ships with the game (the resources folder): the server url of the network config, the settings
-// version and bundles, and the versions that may play.
+// version and bunch, and the versions that may play.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using FenriNo.AppLogic.Settings.Client;
+using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Settings.Common.Serialization;
+using FenriNo.AppLogic.Settings.Common.Versioning;
 using FenriNo.AppLogic.VersionControl.Common.Settings;
 using JalriNor.Global;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
     public class ZGameServerData
     {
-        private ZSettingsZipResourcesRepository _repository;
+        private readonly ZISerializer _serializer = new ZZipJsonSerializer(new ZJsonSerializer());
+
+        private ZSettingsBunch _settings;
+
+        private string _settingsFileUrl;
 
         public static string ReadServerUrl()
         {
             return ZSection.LoadFromResources("config/network").GetValue<string>("server_url");
         }
 
-        private ZSettingsZipResourcesRepository repository
+        /// <summary>
+        /// The settings that ship with the game as one bunch: the version and every envelope that
+        /// settings_version names, read from the resources folder only (not from a player's
+        /// downloaded copies, which the game's repository would prefer).
+        /// </summary>
+        private ZSettingsBunch settings
         {
             get
             {
-                if (_repository == null)
+                if (_settings == null)
                 {
-                    _repository = new ZSettingsZipResourcesRepository(new ZZipJsonSerializer(new ZJsonSerializer()));
+                    _settings = new ZSettingsBunch { version = -1 };
+                    var versionFile = Path.Combine(ResourcesFolder(), "settings_version.bytes");
+                    if (File.Exists(versionFile))
+                    {
+                        var container = _serializer.Deserialize<JObject>(File.ReadAllBytes(versionFile));
+                        _settings.version = (long)container["version"];
+                        _settings.envelopes = container["keys"].Values<string>().Select(key => _serializer.Deserialize<ZSettingsEnvelope>(
+                            File.ReadAllBytes(Path.Combine(ResourcesFolder(), key + ".bytes")))).ToList();
+                    }
                 }
-                return _repository;
+                return _settings;
             }
         }
 
@@ -38,7 +57,7 @@ namespace GameServer
         /// </summary>
         public long settingsVersion
         {
-            get { return repository.GetVersion(); }
+            get { return settings.version; }
         }
 
         public List<string> playableVersions
@@ -55,17 +74,26 @@ namespace GameServer
         /// </summary>
         public T Settings<T>() where T : class
         {
-            var envelope = repository.Get(FenriNo.AppLogic.Settings.Common.ZSettingsKey.For<T>());
+            var key = FenriNo.AppLogic.Settings.Common.ZSettingsKey.For<T>();
+            var envelope = settings.envelopes.FirstOrDefault(x => x.key == key);
             return envelope != null ? envelope.value as T : null;
         }
 
         /// <summary>
-        /// Per settings key that ships, the url of its file in the resources folder.
+        /// The url of one bunch file of the shipped settings (their version and every envelope, as
+        /// ZSettingsBunchInputFile reads it), written with the game's serializer into the server's
+        /// data folder on first need.
         /// </summary>
-        public Dictionary<string, string> SettingsFileUrls()
+        public Dictionary<string, string> SettingsFileUrls(string dataFolder)
         {
-            return repository.GetKeys().ToDictionary(key => key,
-                key => new Uri(Path.Combine(ResourcesFolder(), key + ".bytes")).AbsoluteUri);
+            if (_settingsFileUrl == null)
+            {
+                var path = Path.Combine(dataFolder, string.Format("settings_{0}.bunch", settingsVersion));
+                Directory.CreateDirectory(dataFolder);
+                File.WriteAllBytes(path, _serializer.Serialize(settings));
+                _settingsFileUrl = new Uri(path).AbsoluteUri;
+            }
+            return new Dictionary<string, string> { { "settings", _settingsFileUrl } };
         }
 
         /// <summary>

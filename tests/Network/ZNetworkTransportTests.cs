@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -201,27 +202,32 @@ namespace FenriNo.Tests.Network
         }
 
         /// <summary>
-        /// The server stand-in on a free port of this machine.
+        /// The server stand-in on a free port of this machine, keeping its data in dataFolder (by
+        /// default a new folder of its own).
         /// </summary>
-        internal static ZGameServer StartServer()
+        internal static ZGameServer StartServer(string dataFolder = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
-            var server = new ZGameServer(port);
+            var server = new ZGameServer(port, dataFolder ?? Path.Combine(Path.GetTempPath(), "fenrino-server-" + System.Guid.NewGuid().ToString("N")));
             server.Start();
             return server;
         }
 
         /// <summary>
-        /// Destroying the transport ends its connection thread before the server goes.
+        /// Destroying the transport ends its connection thread before the server goes, with its data.
         /// </summary>
-        private static void Stop(ZGameServer server)
+        internal static void Stop(ZGameServer server)
         {
             EngineLoop.Reset();
             server.Dispose();
+            if (Directory.Exists(server.dataFolder))
+            {
+                Directory.Delete(server.dataFolder, true);
+            }
         }
 
         private static ZNetworkSocketTransport ConnectSocketTransport(int port)

@@ -15,6 +15,7 @@ using FenriNo.AppLogic.Defence.Common.Settings.Ext;
 using FenriNo.AppLogic.Defence.Server.Profile;
 using FenriNo.AppLogic.Dungeon.Common.Profile;
 using FenriNo.AppLogic.Dungeon.Server.Profile;
+using FenriNo.AppLogic.Profile.Common.Protocol.V1;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Common.Profile;
 using FenriNo.AppLogic.Upgrade.Common.Settings;
@@ -23,6 +24,7 @@ using FenriNo.Settings.Dungeon;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Server.Profile;
+using GameServer;
 using Xunit;
 
 namespace FenriNo.Tests.Profile
@@ -78,6 +80,32 @@ namespace FenriNo.Tests.Profile
                 Assert.False(bed.profile.ritual.orbsContainer.GetSlot(0).locked);
                 Assert.Equal(1, bed.profile.ritual.ritualIndex);
                 Assert.Equal(ZProfileDataRitual.State.WaitingOrb, bed.profile.ritual.state);
+            }
+        }
+
+        [Fact]
+        public void ANewPlayersLockedDefenceSlotUnlocksWhenTheSystemBeginsAtTheLevelOfItsCondition()
+        {
+            var server = FenriNo.Tests.Network.ZNetworkTransportTests.StartServer();
+            try
+            {
+                using (var bed = new ProfileTestBed())
+                {
+                    var login = (ZServerLoginResponse)server.Answer(new ZClientLoginRequest { userName = "Ayla" }, new ZGameServerConnection(server));
+                    bed.profile.defence.inventory.AddRange(login.profileData.defence.inventory);
+                    bed.Join(new ZProfileSystemDefence());
+                    Assert.Equal(new[] { false, false, true }, bed.profile.defence.inventory.Select(x => x.locked));
+
+                    // A later start at level 3: the system's begin meets slot 2's condition.
+                    bed.holder.End();
+                    bed.profile.progress.level = 3;
+                    bed.holder.Begin();
+                    Assert.False(bed.profile.defence.inventory[2].locked);
+                }
+            }
+            finally
+            {
+                FenriNo.Tests.Network.ZNetworkTransportTests.Stop(server);
             }
         }
 

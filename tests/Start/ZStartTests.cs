@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.IO;
 using FenriNo.AppLogic.Loading;
+using FenriNo.AppLogic.Settings.Client;
+using FenriNo.AppLogic.Settings.Common.Serialization;
 using FenriNo.AppLogic.Tutorial.Client;
 using FenriNo.Common.Managers;
 using GameServer;
@@ -36,7 +38,7 @@ namespace FenriNo.Tests.Start
         {
             EndTutorialSteps();
             EngineLoop.Reset();
-            _server.Dispose();
+            FenriNo.Tests.Network.ZNetworkTransportTests.Stop(_server);
             Environment.SetEnvironmentVariable("FENRINO_DATA", _oldDataFolder);
         }
 
@@ -67,8 +69,27 @@ namespace FenriNo.Tests.Start
             // every two seconds): the next start shows the lobby, the splash hidden.
             FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(new FenriNo.AppLogic.Tutorial.Common.Profile.ZProfileCmdTutorialComplete());
             EngineLoop.Run(600);
+            // The server restarted on its data folder keeps the profile as saved.
+            _server.Dispose();
+            _server = FenriNo.Tests.Network.ZNetworkTransportTests.StartServer(_server.dataFolder);
             ui = Start();
             Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
+        }
+
+        [Fact]
+        public void AStartBehindTheServersSettingsVersionDownloadsAndAppliesTheServersSettings()
+        {
+            // The player's settings as an older version with one key left them.
+            var serializer = new ZZipJsonSerializer(new ZJsonSerializer());
+            var repository = new ZSettingsZipResourcesRepository(serializer);
+            repository.Set(0, new[] { repository.Get("consumables") }, null);
+            ZUiManager ui = Start();
+
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.enterNamePopup) || ui.IsPopupShown(ZUiPopupKey.messageBoxPopup), _maxFrames));
+            Assert.True(ui.IsPopupShown(ZUiPopupKey.enterNamePopup));
+            repository = new ZSettingsZipResourcesRepository(serializer);
+            Assert.Equal(1, repository.GetVersion());
+            Assert.Contains("defence_general", repository.GetKeys());
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace FenriNo.Tests.Ui
         {
             ZObjectExtEvent.SendEvent(this, "logout");
             EngineLoop.Reset();
-            _server.Dispose();
+            FenriNo.Tests.Network.ZNetworkTransportTests.Stop(_server);
             Environment.SetEnvironmentVariable("FENRINO_DATA", null);
         }
 
