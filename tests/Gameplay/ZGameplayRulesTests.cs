@@ -7,6 +7,7 @@ using FenriNo.Gameplay.Common.Events.Room.Monster;
 using FenriNo.Gameplay.Common.Events.Dungeon.Room;
 using FenriNo.Gameplay.Common.Events.Hero;
 using FenriNo.Gameplay.Common.Events.Room.Object;
+using FenriNo.Gameplay.Common.Settings.Ext;
 using FenriNo.Settings.Core;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Settings.Gameplay;
@@ -72,12 +73,14 @@ namespace FenriNo.Tests.Gameplay
         [Fact]
         public void AFightRunEndsWhenTheHeroBreaksTheChestLeftByTheLastMonster()
         {
-            using var dungeon = ClearBothRooms(ZGameplayModeType.Raide);
+            using var dungeon = ClearBothRooms(ZGameplayModeType.Pve);
 
             var events = dungeon.Swipe(ZDirection.Up);
 
             Assert.DoesNotContain(events, x => x is ZGpEventHeroMoved);
             Assert.True(events.OfType<ZGpEventGameFinished>().Single().isSuccessful);
+            // A won PvE level pays the stars settings' xp for a win (where the factory puts the level's xp).
+            Assert.Equal(15, events.OfType<ZGpEventGameFinished>().Single().GetXp());
         }
 
         [Fact]

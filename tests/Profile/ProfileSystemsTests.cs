@@ -133,6 +133,15 @@ namespace FenriNo.Tests.Profile
                 var levelChanged = Assert.Single(bed.Events<ZProfileEventLevelChanged>());
                 Assert.Equal(1, levelChanged.oldValue);
                 Assert.Equal(2, levelChanged.newValue);
+
+                // Reaching the top level (5, at 900 xp) pins the xp there: the changes the client's
+                // progress manager adds up go from 430 to 900.
+                bed.profile.progress.level = 4;
+                bed.profile.progress.xp = 430;
+                var from = bed.Events<ZProfileEventXpChanged>().Count;
+                bed.Publish(new ZProfileCmdXpAdd { value = 540, source = "game_result" });
+                Assert.Equal(900, bed.profile.progress.xp);
+                Assert.Equal(900, 430 + bed.Events<ZProfileEventXpChanged>().Skip(from).Sum(x => x.delta));
             }
         }
 

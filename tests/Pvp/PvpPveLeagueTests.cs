@@ -11,6 +11,7 @@ using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.AppLogic.League.Server.Profile;
 using FenriNo.AppLogic.Pve.Common.Profile;
 using FenriNo.AppLogic.Pve.Server.Profile;
+using FenriNo.AppLogic.Pvp.Client;
 using FenriNo.AppLogic.Pvp.Common.Settings;
 using FenriNo.AppLogic.Pvp.Server.Profile;
 using FenriNo.AppLogic.Profile.Common;
@@ -222,6 +223,11 @@ namespace FenriNo.Tests.Pvp
                 var boss = ConstructPveLevel(bed, 3);
                 Assert.Equal("rat", boss.opponent.id);
                 ZEventBus.GetBus("gameplay").Publish(new ZGpEventGameFinished { gameplayModeSettings = boss, isSuccessful = true });
+                // A lost spin raises the index of the next spin's chance in the client's copy.
+                ZProfileManager.instance.Set(bed.profile.Clone() as ZProfileData);
+                Assert.Equal(0, ZNewGlob<ZPvpManager>.instance.profileData.spinIndex);
+                ZEventBus.GetBus("gameplay").Publish(new ZGpEventSpinDone { gameplayModeType = ZGameplayModeType.Pve, isSuccessful = false });
+                Assert.Equal(1, ZNewGlob<ZPvpManager>.instance.profileData.spinIndex);
                 ZEventBus.GetBus("gameplay").Publish(new ZGpEventSpinDone { gameplayModeType = ZGameplayModeType.Pve, isSuccessful = true });
 
                 var unlocked = Assert.Single(bed.Events<ZProfileEventPveLocationUnlocked>());

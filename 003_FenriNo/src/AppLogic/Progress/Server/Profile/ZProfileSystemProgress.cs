@@ -154,7 +154,7 @@ namespace FenriNo.AppLogic.Progress.Server.Profile
                 var maxLevel = _progressSettings.levels.Find(x => x.value == _dataProvider.data.progress.level);
                 _dataProvider.data.progress.xp = maxLevel.xp;
 
-                var delta = oldXp - _dataProvider.data.progress.xp;
+                var delta = _dataProvider.data.progress.xp - oldXp;
                 var xpEvent = new ZProfileEventXpChanged
                 {
                     delta = delta,

@@ -7,6 +7,7 @@ using FenriNo.AppLogic.Pve.Common.Settings;
 using FenriNo.AppLogic.Pve.Common.Settings.Ext;
 using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
+using FenriNo.AppLogic.Pvp.Common.Profile;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.Common.Messaging;
 using FenriNo.Common.Utils;
@@ -226,6 +227,12 @@ namespace FenriNo.AppLogic.Pve.Server.Profile
                 {
                     _dataProvider.data.pvp.spinIndex++;
                 }
+
+                PublishEvents(new ZProfileEventPvpDataChanged()
+                {
+                    data = _dataProvider.data.pvp,
+                    initiator = "pve"
+                });
             }
         }
 

@@ -200,7 +200,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         }
 
         /// <summary>
-        /// Modes outside the four listed earn 0 experience.
+        /// Modes outside the five listed earn 0 experience.
         /// </summary>
         private int GetXp(int stars)
         {
@@ -208,7 +208,8 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
             if (_gameplayModeSettings.type == ZGameplayModeType.Explore ||
                 _gameplayModeSettings.type == ZGameplayModeType.Raide ||
                 _gameplayModeSettings.type == ZGameplayModeType.Retrive ||
-                _gameplayModeSettings.type == ZGameplayModeType.Revenge)
+                _gameplayModeSettings.type == ZGameplayModeType.Revenge ||
+                _gameplayModeSettings.type == ZGameplayModeType.Pve)
                 xp = this._starsSettings.xp[stars];
             return xp;
         }
