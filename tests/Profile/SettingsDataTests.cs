@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZChestsTableSettings = FenriNo.AppLogic.Chest.Common.Settings.ZChestsTableSettings;
+using FenriNo.AppLogic.Chest.Common.Settings.Ext;
 using FenriNo.AppLogic.Settings.Common;
+using FenriNo.Gameplay.Common.Settings.Ext;
+using FenriNo.Settings.Core;
+using FenriNo.Settings.Dungeon;
 using Xunit;
 
 namespace FenriNo.Tests.Profile
@@ -46,6 +51,35 @@ namespace FenriNo.Tests.Profile
                         Assert.NotNull(envelope.value);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A caller's way from the settings sheets: a chest section and a room section through
+        /// their convertors give envelopes that, stored as the settings sync stores them, the
+        /// game reads; a section that no convertor takes answers false.
+        /// </summary>
+        [Fact]
+        public void SheetSectionsThroughTheirConvertorsGiveTheEnvelopesTheGameReads()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                ZSettingsEnvelope chests, room, none;
+                Assert.True(new ZChestSettingsConvertor().TryConvert(
+                    "{\"name\": \"chests\", \"items\": [{\"chest\": \"wooden\", \"slots\": [\"gold_small\", \"keys\"]}]}", out chests));
+                Assert.True(new ZGameplayRoomSettingsConvertor().TryConvert(
+                    "{\"id\": \"room_7\", \"cells\": [{\"type\": 4, \"positionInRoom\": {\"x\": 2, \"y\": 1}}], \"objects\": [{\"type\": 12, \"positionInRoom\": {\"x\": 2, \"y\": 2}}]}", out room));
+                Assert.False(new ZChestSettingsConvertor().TryConvert("{\"name\": \"weather\", \"items\": []}", out none));
+                Assert.False(new ZGameplayRoomSettingsConvertor().TryConvert("{\"name\": \"weather\", \"items\": []}", out none));
+
+                bed.repository.Set(2, new[] { chests, room }, null);
+
+                var table = ZSettingsManager.instance.GetSettings<ZChestsTableSettings>();
+                Assert.Equal(new[] { "wooden" }, table.chests.Keys);
+                Assert.Equal(new[] { "gold_small", "keys" }, table.chests["wooden"].slots);
+                var read = ZSettingsManager.instance.GetSettings<ZRoomSettings>(ZSettingsKey.For<ZRoomSettings>(7));
+                Assert.Equal(new ZVector3(2, 1, 0), read.startPositions.Single());
+                Assert.IsType<ZMonsterSlimeSettings>(read.objects.Single());
             }
         }
     }
