@@ -1,4 +1,6 @@
 using FenriNo.AppLogic.Chest.Client;
+using FenriNo.AppLogic.Chest.Client.Ui;
+using FenriNo.AppLogic.Chest.Common.Reward;
 using FenriNo.AppLogic.Chest.Common.Logic;
 using FenriNo.AppLogic.Chest.Common.Profile;
 using FenriNo.AppLogic.Chest.Common.Settings;
@@ -33,8 +35,8 @@ namespace FenriNo.Tests.Chest
             var bed = new ProfileTestBed();
             EngineLoop.paced = false;
             bed.profile.consumables.gems = gems;
-            prepare?.Invoke(bed.profile);
             bed.profile.chest.nextChestType = "wooden";
+            prepare?.Invoke(bed.profile);
             var chest = new ZProfileSystemChest();
             bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), chest);
             chest.nextChestGenerator = new ZNextChestTypeGeneratorBase(
@@ -50,16 +52,20 @@ namespace FenriNo.Tests.Chest
             view.transform.Find(path).GetComponent<Button>().OnPointerClick(null);
         }
 
+        /// <summary>
+        /// The first stars chest after the tutorial is its "tutorial1" (the next chest type it
+        /// left); the second one, opened in the same session, is revealed before its rewards.
+        /// </summary>
         [Fact]
         public void StarsFillAChestThatUnlocksForGemsAndOpensIntoTheRewardPopup()
         {
-            using (var bed = Login(gems: 50))
+            using (var bed = Login(gems: 50, x => x.chest.nextChestType = "tutorial1"))
             {
                 var stars = new ZJobChestStarsAdd(10);
                 stars.Schedule();
                 Assert.True(EngineLoop.RunUntil(() => stars.isFetched, 20));
                 var slot = ZNewGlob<ZChestManager>.instance.GetSlotData(0);
-                Assert.Equal("wooden", slot.chestType);
+                Assert.Equal("tutorial1", slot.chestType);
                 Assert.Equal(ZProfileDataChestSlot.State.LockedAndLoaded, slot.state);
 
                 ZUiManager ui = ZNewGlob<ZUiManager>.instance;
@@ -71,14 +77,16 @@ namespace FenriNo.Tests.Chest
                     return ui.IsPopupShown(ZUiPopupKey.chestActionPopup);
                 }, 300));
                 ZUiBaseWidget action = ui.GetPopup(ZUiPopupKey.chestActionPopup);
+                Assert.Equal("x2", action.transform.Find("_textRewardsCounter").GetComponent<Text>().text);
+                Assert.True(action.transform.Find("tutorial1").gameObject.activeSelf);
                 Press(action, "_startUnlockButton");
                 Assert.True(EngineLoop.RunUntil(() => slot.state == ZProfileDataChestSlot.State.Unlocking, 20));
-                // A wooden chest unlocks in 15 minutes, or at once for its 10 gems.
-                Assert.Equal(10, ZNewGlob<ZChestManager>.instance.GetUnlockingPriceToComplete(0));
+                // The tutorial's chest unlocks in 15 minutes, or at once for free.
+                Assert.Equal(0, ZNewGlob<ZChestManager>.instance.GetUnlockingPriceToComplete(0));
 
                 Press(action, "_completeUnlockButton");
                 Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.chestRewardPopup), 50));
-                Assert.Equal(40, bed.profile.consumables.gems);
+                Assert.Equal(50, bed.profile.consumables.gems);
                 Assert.False(ui.IsPopupShown(ZUiPopupKey.chestActionPopup));
                 Assert.Equal(ZProfileDataChestSlot.State.Empty, bed.profile.chest.slots[0].state);
 
@@ -95,6 +103,27 @@ namespace FenriNo.Tests.Chest
                 Press(rewards, "_claimButton");
                 Assert.False(ui.IsPopupShown(ZUiPopupKey.chestRewardPopup));
                 Assert.InRange(bed.profile.consumables.gold, 50, 100);
+
+                // The next chest, for its gems, is revealed when it opens.
+                stars = new ZJobChestStarsAdd(10);
+                stars.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => stars.isFetched && slot.state == ZProfileDataChestSlot.State.LockedAndLoaded, 300));
+                Assert.True(EngineLoop.RunUntil(() =>
+                {
+                    Press(ui.GetScreen("lobby_screen"), "_chestMashineLobbyWidget/slot_0/_button");
+                    return ui.IsPopupShown(ZUiPopupKey.chestActionPopup);
+                }, 300));
+                Press(action, "_startUnlockButton");
+                Assert.True(EngineLoop.RunUntil(() => slot.state == ZProfileDataChestSlot.State.Unlocking, 20));
+                var thrown = new System.Collections.Generic.List<string>();
+                Application.LogCallback log = (message, trace, type) => { if (type == LogType.Exception) thrown.Add(message); };
+                Application.logMessageReceived += log;
+                Press(action, "_completeUnlockButton");
+                Assert.True(EngineLoop.RunUntil(() => rewards.GetComponentInChildren<ZUiRewardChestWidget>() != null, 50));
+                EngineLoop.Run(5);
+                Application.logMessageReceived -= log;
+                Assert.Empty(thrown);
+                Assert.IsType<ZRewardChestSettings>(rewards.GetComponentInChildren<ZUiRewardChestWidget>().settings);
             }
         }
     }
