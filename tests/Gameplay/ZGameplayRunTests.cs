@@ -71,8 +71,9 @@ namespace FenriNo.Tests.Gameplay
 
         /// <summary>
         /// A raid on the shipped dungeon from ZJobGameStart to the result screen: swipes on the
-        /// screen move the hero through ZJobHeroMove and ZJobHeroRotate, the hammer job spends a
-        /// power-up on the pressed slime, and ZJobHeroFinishGame ends the run. The result screen
+        /// screen move the hero through ZJobHeroMove and ZJobHeroRotate, the HUD's blizzard button
+        /// with none held opens the not-enough popup, its hammer button spends a power-up on the
+        /// pressed slime, and ZJobHeroFinishGame ends the run. The result screen
         /// spins for the rewards (a certain chance here), which reach the profile; OK goes to the
         /// ritual screen with the orb won, and its back button to the lobby.
         /// </summary>
@@ -121,14 +122,26 @@ namespace FenriNo.Tests.Gameplay
 
                 FenriNo.Example.Program.Swipe(Vector2.up);
                 Run(() => entered.events.Any(x => x.roomIndex == 1), () => FenriNo.Example.Program.Swipe(Vector2.up));
-                var hammer = new ZJobGpPowerUpHammerUse();
-                hammer.Schedule();
+                // The HUD's power-up buttons, pressed and let go.
+                var hud = ZUiManager.instance.GetFrame("game_hud_frame").GetComponent<FenriNo.Menu.Frames.ZUiGameplayHudFrameController>();
+                Action<ZGpPowerUpType> press = type =>
+                {
+                    var widget = hud.powerUpWidgets.Single(x => x.powerUpType == type);
+                    widget.OnPointerDown(null);
+                    widget.OnPointerUp(null);
+                };
+                press(ZGpPowerUpType.Blizzard);
+                Run(() => ZUiManager.instance.IsPopupShown("not_enough_power_ups_popup"));
+                ZUiManager.instance.GetPopup("not_enough_power_ups_popup").transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+                Run(() => hud.powerUpWidgets.All(x => x.isInteractable));
+                var used = new Recorder<ZGpEventGpPowerUpUsed>();
+                press(ZGpPowerUpType.Hammer);
                 // The monsters it may hit are aimed at once the targets come.
                 Run(() => targets.events.Any());
                 EngineLoop.Run(2);
                 Press(ZDungeonViewFactory.instance.current.activeRoom.GetObjects<ZMonsterBaseViewController>().First(x => x.settings is ZMonsterSlimeSettings));
-                Run(() => hammer.isFetched);
-                Assert.True(hammer.ans.isSuccessful);
+                Run(() => used.events.Any());
+                used.Dispose();
                 Assert.Equal(0, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
 
                 Run(() => ZUiManager.instance.IsScreenShown(ZJobGameFinish.resultScreen), () => FenriNo.Example.Program.Swipe(Vector2.up));

@@ -59,7 +59,7 @@ namespace FenriNo.Tests.Ui
         }
 
         [Fact]
-        public void PowerUpPressStartsAndEndsOnlyWhileThePlayerHoldsOne()
+        public void PowerUpPressStartsAndEndsOnlyWhileInteractable()
         {
             var widget = new GameObject("power_up").AddComponent<ZUiPowerUpWidget>();
             var pressed = new System.Collections.Generic.List<string>();
@@ -67,12 +67,12 @@ namespace FenriNo.Tests.Ui
             widget.clickEnded += x => pressed.Add("ended");
             var pointer = new PointerEventData(null);
 
-            widget.value = 0;
+            widget.isInteractable = false;
             widget.OnPointerDown(pointer);
             widget.OnPointerUp(pointer);
             Assert.Empty(pressed);
 
-            widget.value = 2;
+            widget.isInteractable = true;
             widget.OnPointerDown(pointer);
             widget.OnPointerUp(pointer);
             Assert.Equal(new[] { "started", "ended" }, pressed);

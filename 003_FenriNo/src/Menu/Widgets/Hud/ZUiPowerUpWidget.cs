@@ -10,8 +10,8 @@ namespace FenriNo.Menu.Widgets.Hud
 	/// <summary>
 	/// A power-up button of the game HUD with the count the player holds. Pressing it starts the
 	/// power-up (clickStarted), letting go ends the aim (clickEnded), and its cancel button takes
-	/// the power-up back (canceled). It reacts only while interactable and while the player holds
-	/// at least one.
+	/// the power-up back (canceled). It reacts only while interactable; with none held, the use
+	/// job's check opens the not-enough popup.
 	/// </summary>
 	public class ZUiPowerUpWidget : ZUiInteractableWidget, IPointerDownHandler, IPointerUpHandler
 	{
@@ -58,7 +58,7 @@ namespace FenriNo.Menu.Widgets.Hud
 
 		public void OnPointerDown(PointerEventData eventData)
 		{
-			if (!isInteractable || _value <= 0)
+			if (!isInteractable)
 			{
 				return;
 			}
