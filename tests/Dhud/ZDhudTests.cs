@@ -31,6 +31,14 @@ namespace FenriNo.Tests.Dhud
 
                 Assert.True(EngineLoop.RunUntil(() => bed.profile.consumables.gold == 250, 600));
                 Assert.Equal("250", dhud.GetItem("Profile/Consumables/Gold value : ").value);
+
+                // The environments of the shipped config, the current one set from the list.
+                var environments = dhud.GetItem("Config/Environments");
+                Assert.Equal(new[] { "local", "development", "production" }, environments.options);
+                Assert.Equal("local", environments.value);
+                environments.SetValue("development");
+                Assert.Equal("development", FenriNo.AppLogic.Config.ZEnvironmentsConfig.instance.currentEnvironment);
+                environments.SetValue("local");
             }
         }
     }
