@@ -1,6 +1,7 @@
 // The start of the game where Unity would load it: creates the loading scene's ZLoadingManager, runs the engine
 // stand-in's frame loop, prints what is shown after each step and reads typed lines:
-//   press <path>          press the button (or touch the [touch] area) at <path> (as printed)
+//   press <path>          press the button (or touch the [touch] area) at <path> (as printed; the second of
+//                         siblings of one name is printed name#2, and so on)
 //   type <path> <text>    type into the input field at <path>
 //   swipe <up|down|left|right>
 //   drag <path> <path>    drag what can be dragged at the first path (an orb) and drop it over the second
@@ -54,8 +55,7 @@ namespace FenriNo.Example
 				switch (words[0])
 				{
 					case "quit":
-						EngineLoop.Reset();
-						return 0;
+						return Quit();
 					case "wait":
 						int frames;
 						EngineLoop.Run(words.Length > 1 && int.TryParse(words[1], out frames) ? frames : SettledFrames);
@@ -86,7 +86,16 @@ namespace FenriNo.Example
 				Console.WriteLine(now);
 				shown = now;
 			}
+			return Quit();
+		}
+
+		// As the engine's quit, the program ends with the threads the game started (a run's session), unless a
+		// host (a test) called it.
+		static int Quit()
+		{
 			EngineLoop.Reset();
+			if (Assembly.GetEntryAssembly() == typeof(Program).Assembly)
+				Environment.Exit(0);
 			return 0;
 		}
 
@@ -194,14 +203,36 @@ namespace FenriNo.Example
 				text.AppendLine("  [input] " + path + " = \"" + node.GetComponent<InputField>().text + "\"");
 			if (node.GetComponent<Button>() != null)
 				text.AppendLine("  [button] " + path + (node.GetComponent<Button>().interactable ? "" : " (disabled)"));
-			if (node.GetComponent<UnityEngine.EventSystems.EventTrigger>() != null && node.GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled)
+			if (node.GetComponents<MonoBehaviour>().Any(x => x.enabled && x is UnityEngine.EventSystems.IPointerDownHandler))
 				text.AppendLine("  [touch] " + path);
 			for (int i = 0; i < node.childCount; i++)
 			{
 				Transform child = node.GetChild(i);
 				if (child.gameObject.activeSelf)
-					Describe(text, child, path + "/" + child.name);
+					Describe(text, child, path + "/" + Segment(child));
 			}
+		}
+
+		// A node's part of its printed path: its name, and for the later siblings of one name (the items of a shelf)
+		// their place among those shown, name#2, name#3 ….
+		static string Segment(Transform node)
+		{
+			int before = Enumerable.Range(0, node.GetSiblingIndex())
+				.Count(i => node.parent.GetChild(i).gameObject.activeSelf && node.parent.GetChild(i).name == node.name);
+			return before == 0 ? node.name : node.name + "#" + (before + 1);
+		}
+
+		// The shown child of that printed part, or null.
+		static Transform Child(Transform node, string segment)
+		{
+			int hash = segment.LastIndexOf('#'), place;
+			if (hash < 0 || !int.TryParse(segment.Substring(hash + 1), out place))
+			{
+				hash = segment.Length;
+				place = 1;
+			}
+			return Enumerable.Range(0, node.childCount).Select(node.GetChild)
+				.Where(x => x.gameObject.activeSelf && x.name == segment.Substring(0, hash)).Skip(place - 1).FirstOrDefault();
 		}
 
 		// A shown view's node by its printed path: the view's name, then the names of the children.
@@ -213,7 +244,9 @@ namespace FenriNo.Example
 					return view.transform;
 				if (path.StartsWith(view.uiName + "/"))
 				{
-					Transform found = view.transform.Find(path.Substring(view.uiName.Length + 1));
+					Transform found = view.transform;
+					foreach (string segment in path.Substring(view.uiName.Length + 1).Split('/'))
+						found = found == null ? null : Child(found, segment);
 					if (found != null && found.gameObject.activeInHierarchy)
 						return found;
 				}
@@ -231,20 +264,36 @@ namespace FenriNo.Example
 				touch.OnPointerClick(null);
 				return null;
 			}
+			// A node that takes a finger put down and lifted (a power-up of the game HUD) gets both, a frame apart.
+			MonoBehaviour[] pointer = button == null && Find(path) != null
+				? Find(path).GetComponents<MonoBehaviour>().Where(x => x.enabled && x is UnityEngine.EventSystems.IPointerDownHandler).ToArray() : new MonoBehaviour[0];
+			if (pointer.Length > 0)
+			{
+				var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+				Guarded(() => Array.ForEach(pointer, x => ((UnityEngine.EventSystems.IPointerDownHandler)x).OnPointerDown(data)));
+				EngineLoop.Step();
+				Guarded(() => Array.ForEach(pointer, x => (x as UnityEngine.EventSystems.IPointerUpHandler)?.OnPointerUp(data)));
+				return null;
+			}
 			if (button == null)
 				return "no button at " + path;
 			if (!button.interactable)
 				return "the button is disabled";
-			// As the engine's event system does, an exception of a click is logged, not fatal.
+			Guarded(button.onClick.Invoke);
+			return null;
+		}
+
+		// As the engine's event system does, an exception of a click is logged, not fatal.
+		static void Guarded(Action action)
+		{
 			try
 			{
-				button.onClick.Invoke();
+				action();
 			}
 			catch (Exception e)
 			{
 				Debug.LogException(e);
 			}
-			return null;
 		}
 
 		static string Type(string path, string value)
@@ -298,10 +347,11 @@ namespace FenriNo.Example
 			ZDhudMenuItem found = dhud.menuBuilder.items.FirstOrDefault(x => x.path.Trim() == parts[0].Trim());
 			if (found == null)
 				return "no debug item " + parts[0].Trim();
+			// What a debug item throws (a value that does not parse) is logged, as a click's is.
 			if (parts.Length > 1)
-				found.SetValue(parts[1].Trim());
+				Guarded(() => found.SetValue(parts[1].Trim()));
 			else
-				found.Press();
+				Guarded(found.Press);
 			return null;
 		}
 

@@ -70,6 +70,7 @@ namespace FenriNo.Tests.Ui
                 ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
 
                 ZUiBaseWidget popup = ZNewGlob<ZUiManager>.instance.ShowPopup("missions_popup");
+                EngineLoop.Step();
                 Assert.Equal("0/2", TextAt(popup, "_content/mission_0/_progressText"));
 
                 ZEventBus.GetBus(ZBusTag.gameplay).Publish(new ZGpEventMonsterDestroyed { objectType = typeof(ZMonsterOrkSettings).FullName });

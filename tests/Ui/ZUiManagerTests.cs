@@ -90,6 +90,9 @@ namespace FenriNo.Tests.Ui
 
             ui.ShowScreen("a");
             ui.ShowScreen("b");
+            // A view's did-hide comes at the end of its hide, a frame later.
+            Assert.Empty(hidden);
+            EngineLoop.Step();
 
             Assert.Equal(new[] { "a" }, hidden);
             Assert.False(ui.GetScreen("a").gameObject.activeSelf);

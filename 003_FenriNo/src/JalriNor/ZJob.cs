@@ -11,7 +11,7 @@ namespace JalriNor
 	/// coroutine); the job then executes until Fetch gives it its answer, or until ForceFetch ends it
 	/// with the answer CreateForceFetchAns makes. A job runs once; scheduling it again, or fetching
 	/// it twice, is ignored. Its coroutines run on the job manager, so they do not stop when the
-	/// object that scheduled the job goes away.
+	/// object that scheduled the job goes away; they end when it is fetched.
 	/// </summary>
 	public abstract class ZJob<TAns> : ZIJob where TAns : ZAns
 	{
@@ -153,6 +153,8 @@ namespace JalriNor
 			}
 
 			Finish(fetchedAns);
+			// A fetched job's coroutines end with it (one still waiting would go on over what DoFetch cleared).
+			StopAllCoroutines();
 			DoFetch(fetchedAns);
 			RaiseFetch();
 		}

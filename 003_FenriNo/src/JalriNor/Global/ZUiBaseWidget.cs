@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using UnityEngine;
+using JalriNor.Skeleton;
 
 namespace JalriNor.Global
 {
@@ -7,7 +9,9 @@ namespace JalriNor.Global
 	/// Base of every view part: screens, popups, frames, their controllers and the widgets inside
 	/// them. A widget is inited once, then shown and hidden any number of times; each show and
 	/// hide goes through the Do* hooks of the subclass and raises the matching events, whose
-	/// context is the one given to Show or Hide.
+	/// context is the one given to Show or Hide. The did-show and did-hide come at the end of the
+	/// transition, a frame later (on the job manager's frame loop), so the caller's next lines run
+	/// before them; a show or hide that begins before then ends the pending one first.
 	/// </summary>
 	public class ZUiBaseWidget : MonoBehaviour
 	{
@@ -23,6 +27,7 @@ namespace JalriNor.Global
 
 		private bool _isInited;
 		private bool _isShown;
+		private Action _pendingDid;
 
 		#region Properties
 
@@ -88,14 +93,18 @@ namespace JalriNor.Global
 			}
 
 			Init();
+			EndTransition();
 			_isShown = true;
 			isVisible = true;
 
 			DoWillShow(context);
 			Raise(eventWillShow, context);
 
-			DoDidShow(context);
-			Raise(eventDidShow, context);
+			StartTransition(() =>
+			{
+				DoDidShow(context);
+				Raise(eventDidShow, context);
+			});
 		}
 
 		public void Hide(object context = null)
@@ -105,6 +114,7 @@ namespace JalriNor.Global
 				return;
 			}
 
+			EndTransition();
 			_isShown = false;
 
 			DoWillHide();
@@ -112,8 +122,11 @@ namespace JalriNor.Global
 
 			isVisible = false;
 
-			DoDidHide();
-			Raise(eventDidHide, context);
+			StartTransition(() =>
+			{
+				DoDidHide();
+				Raise(eventDidHide, context);
+			});
 		}
 
 		#endregion
@@ -145,6 +158,35 @@ namespace JalriNor.Global
 		}
 
 		#endregion
+
+		private void StartTransition(Action did)
+		{
+			_pendingDid = did;
+			ZNewGlob<ZJobManager>.instance.StartCoroutine(CoTransition(did));
+		}
+
+		private IEnumerator CoTransition(Action did)
+		{
+			yield return null;
+			// A widget destroyed meanwhile ends with its object, as its own coroutine would.
+			if (this != null && _pendingDid == did)
+			{
+				EndTransition();
+			}
+		}
+
+		/// <summary>
+		/// Runs the pending did-show or did-hide, if any.
+		/// </summary>
+		private void EndTransition()
+		{
+			Action did = _pendingDid;
+			_pendingDid = null;
+			if (did != null)
+			{
+				did();
+			}
+		}
 
 		private void Raise(widgetEventHandler handler, object context)
 		{

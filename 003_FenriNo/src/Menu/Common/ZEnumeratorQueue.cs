@@ -13,6 +13,7 @@ namespace FenriNo.Menu.Common
 	{
 		private Queue<IEnumerator> _queue = new Queue<IEnumerator>();
 		private Coroutine _processCoroutine;
+		private bool _isProcessing;
 		private bool _isEnabled;
 
 		public void Add(IEnumerator enumerator)
@@ -30,6 +31,7 @@ namespace FenriNo.Menu.Common
 		public void Disable()
 		{
 			_isEnabled = false;
+			_isProcessing = false;
 			if (_processCoroutine != null)
 			{
 				StopCoroutine(_processCoroutine);
@@ -39,9 +41,13 @@ namespace FenriNo.Menu.Common
 
 		private void TryProcess()
 		{
-			if (_isEnabled && _processCoroutine == null && _queue.Count > 0)
+			if (_isEnabled && !_isProcessing && _queue.Count > 0)
 			{
+				_isProcessing = true;
 				_processCoroutine = StartCoroutine(CoProcess());
+				// A process whose enumerators all end at once has ended inside StartCoroutine (and
+				// one on an inactive object never started).
+				_isProcessing = _isProcessing && _processCoroutine != null;
 			}
 		}
 
@@ -53,6 +59,7 @@ namespace FenriNo.Menu.Common
 				yield return current;
 			}
 
+			_isProcessing = false;
 			_processCoroutine = null;
 		}
 	}
