@@ -118,6 +118,8 @@ namespace FenriNo.Tests.Gameplay
                 Run(() => start.isFetched);
                 Assert.True(start.ans.isSuccessful);
                 Assert.True(ZUiManager.instance.IsScreenShown("game_screen"));
+                // The HUD shows the dungeon's gold, given with the game screen.
+                Assert.Equal("100", ZUiManager.instance.GetFrame(ZUiFrameKey.gameHudFrame).transform.Find("_goldWidget/_valueText").GetComponent<UnityEngine.UI.Text>().text);
 
                 FenriNo.Example.Program.Swipe(Vector2.up);
                 Run(() => entered.events.Any(x => x.roomIndex == 1), () => FenriNo.Example.Program.Swipe(Vector2.up));

@@ -86,7 +86,8 @@ namespace FenriNo.Tests.Start
         /// The example on typed lines: the name popup once the start has synced, a new name, then the
         /// tutorial's cut scene, whose page a touch turns to the PvE map built from the settings, the
         /// home there to the tutorial's fight, swipes through its two rooms to its chest, the lobby
-        /// with the next dialog, and a chest popup opened from the lobby, as printed after each line.
+        /// with the next dialog, and a chest popup opened from the lobby, as printed after each line;
+        /// a debug value that does not parse leaves the start going.
         /// </summary>
         [Fact]
         public void TheExampleOnTypedLinesBringsANewPlayerThroughTheTutorialsFirstFightToTheLobbyAndAChestPopup()
@@ -100,7 +101,7 @@ namespace FenriNo.Tests.Start
             Console.SetIn(new StringReader("wait 600\ntype enter_name_popup/_nameInputField Anna\npress enter_name_popup/_okButton\nwait 250\npress cut_scene_screen/ZUiCutScenePageController/_eventTrigger\n"
                 + "wait 200\npress dialog_popup/click_button\nwait 100\npress pve_screen/_homeWidget/_button\nwait 300\npress dialog_popup/click_button\nwait 50\n"
                 + string.Concat(Enumerable.Repeat("swipe up\nwait 30\n", 12)) + "wait 400\npress dialog_popup/click_button\ndhud Tutorial/Reset/Step 18\nwait 350\n"
-                + "press dialog_popup/click_button\nwait 60\ndhud Chest/Add/wooden\nwait 120\npress lobby_screen/_chestMashineLobbyWidget/slot_0/_button\nquit\n"));
+                + "press dialog_popup/click_button\nwait 60\ndhud Chest/Add/wooden\nwait 120\npress lobby_screen/_chestMashineLobbyWidget/slot_0/_button\ndhud Profile/Consumables/Gems value :  = abc\nquit\n"));
             Console.SetOut(printed);
             try
             {
@@ -132,6 +133,8 @@ namespace FenriNo.Tests.Start
             Assert.Contains("\"tutorial_v2_dialog_32_text\"", after("wait 350"));
             Assert.Contains("[button] lobby_screen/_chestMashineLobbyWidget/slot_0/_button\n", after("wait 120"));
             Assert.Contains("popup chest_action_popup", after("press lobby_screen/_chestMashineLobbyWidget"));
+            // A debug value that does not parse is logged, and the start goes on.
+            Assert.Contains("popup chest_action_popup", after("dhud Profile/Consumables/Gems value"));
         }
 
         /// <summary>

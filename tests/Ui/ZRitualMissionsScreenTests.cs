@@ -58,6 +58,15 @@ namespace FenriNo.Tests.Ui
                 Assert.Equal(0, bed.profile.ritual.orbsContainer.GetSlot(2).orbValue);
                 Assert.Equal("3", TextAt(screen, "totem_0/_valueText"));
                 Assert.Equal("0", TextAt(screen, "slot_2/_valueText"));
+
+                // A second move, totem to totem, shows at once too.
+                orb = screen.transform.Find("totem_0/_orbWidget").GetComponent<ZUiOrbWidget>();
+                drop.hovered[0] = screen.transform.Find("totem_1").gameObject;
+                orb.OnBeginDrag(drop);
+                orb.OnEndDrag(drop);
+                EngineLoop.Run(10);
+                Assert.Equal("0", TextAt(screen, "totem_0/_valueText"));
+                Assert.Equal("3", TextAt(screen, "totem_1/_valueText"));
             }
         }
 
@@ -77,6 +86,60 @@ namespace FenriNo.Tests.Ui
 
                 Assert.Equal("1/2", TextAt(popup, "_content/mission_0/_progressText"));
                 Assert.Equal(1, ZNewGlob<ZProfileManager>.instance.profileData.missions.activeMissions["kill_orks_1"].current);
+            }
+        }
+
+        /// <summary>
+        /// The lobby's events, left with a level-up popup open: leaving the lobby ends the job,
+        /// and the popup closed later goes on with nothing of the ended job.
+        /// </summary>
+        [Fact]
+        public void LobbyEventsEndWithTheLobbyLeftAndAPopupClosedLaterRunsNothingOfThem()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+                ui.ShowScreen("lobby_screen");
+                ZNewGlob<FenriNo.AppLogic.Progress.Client.ZProgressManager>.instance.eventHolder.Add(new FenriNo.Profile.Events.ZProfileEventLevelChanged { newValue = 2 });
+                var job = new FenriNo.Menu.Jobs.ZJobShowLobbyEvents();
+                job.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.levelUpPopup), 100));
+                var errors = new System.Collections.Generic.List<string>();
+                Application.LogCallback log = (message, stackTrace, type) => { if (type == LogType.Exception) errors.Add(message); };
+                Application.logMessageReceived += log;
+
+                ui.ShowScreen("result_screen");
+                EngineLoop.Run(5);
+                ui.HidePopup(ZUiPopupKey.levelUpPopup);
+                EngineLoop.Run(5);
+
+                Application.logMessageReceived -= log;
+                Assert.True(job.isFetched);
+                Assert.Empty(errors);
+            }
+        }
+
+        /// <summary>
+        /// A mission's help closes the missions popup and then points the arrow at the mission's
+        /// target (the PvE button for a kill mission).
+        /// </summary>
+        [Fact]
+        public void MissionHelpClosesThePopupAndPointsAtItsTarget()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemMission());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                new GameObject("lobby_pvp_button");
+
+                ZUiBaseWidget popup = ZNewGlob<ZUiManager>.instance.ShowPopup("missions_popup");
+                EngineLoop.Step();
+                popup.transform.Find("_content/mission_0/_helpButton").GetComponent<Button>().OnPointerClick(null);
+                EngineLoop.Run(5);
+
+                Assert.False(ZNewGlob<ZUiManager>.instance.IsPopupShown("missions_popup"));
+                Assert.True(ZNewGlob<FenriNo.Menu.Popups.Tutorial.ZUiTutorialArrow>.instance.IsShown());
             }
         }
     }
