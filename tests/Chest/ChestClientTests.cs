@@ -53,7 +53,8 @@ namespace FenriNo.Tests.Chest
         [Fact]
         public void StarsFillAChestThatUnlocksForGemsAndOpensIntoTheRewardPopup()
         {
-            using (var bed = Login(gems: 50))
+            // The upgradable objects at their first grade, as a new player has them (a chip reward shows its next grade).
+            using (var bed = Login(gems: 50, p => ZSettingsManager.instance.GetSettings<FenriNo.AppLogic.Upgrade.Common.Settings.ZUpgradeTableSettings>().items.ForEach(x => p.upgrades.grades[x.targetObjectKey] = 1)))
             {
                 var stars = new ZJobChestStarsAdd(10);
                 stars.Schedule();
@@ -82,8 +83,10 @@ namespace FenriNo.Tests.Chest
                 Assert.False(ui.IsPopupShown(ZUiPopupKey.chestActionPopup));
                 Assert.Equal(ZProfileDataChestSlot.State.Empty, bed.profile.chest.slots[0].state);
 
-                // Each reward is shown one by one, then all of them in the grid until claimed.
+                // Each reward is shown one by one (from the popup's did-show, a frame after the
+                // show), then all of them in the grid until claimed.
                 ZUiBaseWidget rewards = ui.GetPopup(ZUiPopupKey.chestRewardPopup);
+                EngineLoop.Step();
                 for (int i = 0; i < 5 && !rewards.transform.Find("_claimButton").gameObject.activeSelf; i++)
                 {
                     Press(rewards, "click_button");
