@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FenriNo.AppLogic.Consumables.Client;
+using FenriNo.AppLogic.Consumables.Client.Ui;
 using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Defence.Client;
 using FenriNo.AppLogic.Defence.Client.Ui;
@@ -10,6 +12,7 @@ using FenriNo.AppLogic.Defence.Common.Settings.Ext;
 using FenriNo.AppLogic.Defence.Server.Profile;
 using FenriNo.AppLogic.League.Client;
 using FenriNo.AppLogic.League.Server.Profile;
+using FenriNo.AppLogic.Reward.Server.Profile;
 using FenriNo.AppLogic.Settings.Common;
 using FenriNo.AppLogic.Upgrade.Client;
 using FenriNo.AppLogic.Profile.Common;
@@ -19,6 +22,7 @@ using FenriNo.AppLogic.Upgrade.Server.Profile;
 using FenriNo.Profile;
 using JalriNor.Skeleton;
 using FenriNo.Profile.Client;
+using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.Tests.Profile;
 using JalriNor;
 using JalriNor.Global;
@@ -146,6 +150,35 @@ namespace FenriNo.Tests.Client
                 Assert.False(newRank.isFetched);
                 Assert.True(EngineLoop.RunUntil(() => newRank.isFetched, _maxFrames));
                 Assert.False(ZUiManager.instance.IsPopupShown("league_new_rank_popup"));
+            }
+        }
+
+        [Fact]
+        public void AForcedLeagueFinishShowsItsResultsInTheLobbyWhoseClaimGivesTheGoldAtOnceThenTheLeaguesDialog()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.user.name = "Player";
+                bed.profile.progress.level = 1;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemLeague());
+                var ui = ZUiManager.instance;
+                new GameObject("consumables_changes").AddComponent<ZUiGoldChangesController>();
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                ui.ShowScreen("lobby_screen");
+                Assert.True(EngineLoop.RunUntil(() => ZLeagueManager.instance.leagueData != null, _maxFrames));
+
+                // The debug menu's force finish: with no orbs, among the last of the wooden league, its low reward.
+                Run(new ZJobLeagueUpdate(true));
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.leagueFinishPopup), _maxFrames));
+                Transform finish = ui.GetPopup(ZUiPopupKey.leagueFinishPopup).transform;
+                var gold = ZConsumablesManager.instance.goldValue;
+                finish.Find("_claimButton").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(gold + 50, ZConsumablesManager.instance.goldValue);
+
+                // Not promoted: the wooden league's dialog.
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.dialogPopup), _maxFrames));
+                Assert.Equal("dialog_league_lost_wooden", ui.GetPopup(ZUiPopupKey.dialogPopup).GetComponent<ZUiDialogPopupController>().dialogId);
             }
         }
 

@@ -6,6 +6,7 @@ using UnityEngine;
 
 using FenriNo.AppLogic.League.Client;
 using FenriNo.AppLogic.League.Client.Ui;
+using FenriNo.AppLogic.League.Common.Profile;
 using FenriNo.AppLogic.Pve.Common.Profile;
 using FenriNo.AppLogic.Ritual.Client;
 using FenriNo.AppLogic.Ritual.Common.Profile;
@@ -17,6 +18,7 @@ using FenriNo.AppLogic.Upgrade.Common.Profile;
 using FenriNo.AppLogic.Shop.Client;
 using FenriNo.AppLogic.Defence.Client;
 using FenriNo.AppLogic.Defence.Common.Profile;
+using FenriNo.Common.Jobs.League;
 using FenriNo.Common.Managers;
 using FenriNo.Menu.Screens;
 using FenriNo.Menu.Utils;
@@ -189,6 +191,27 @@ namespace FenriNo.Menu.Jobs
             }
         }
 
+        protected virtual IEnumerator CoShowLeagueEvents()
+        {
+            // A finished league: its notification, then its results (whose claim gives the league's
+            // rewards to the HUD), promotion or dialog and chests; each removed once shown.
+            var eventHolder = ZNewGlob<ZLeagueManager>.instance.eventHolder;
+            foreach (var finished in eventHolder.Get<ZProfileEventLeagueRewardsConsumed>())
+            {
+                yield return ScheduleAndWaitJob(new ZJobLeagueShowNotification());
+                yield return ScheduleAndWaitJob(new ZJobLeagueFinish(finished.leagueType, finished.rewards, finished.rank, finished.orbNumber));
+                eventHolder.Remove(finished);
+            }
+
+            // The position changes since the last lobby visit, shown once from the first to the last.
+            var positionChanges = eventHolder.Get<ZProfileEventLeaguePositionChanged>();
+            if (positionChanges.Count > 0)
+            {
+                positionChanges.ForEach(x => eventHolder.Remove(x));
+                yield return ScheduleAndWaitJob(new ZJobLeagueShowNewRank(positionChanges[0].previousPosition, positionChanges[positionChanges.Count - 1].newPosition));
+            }
+        }
+
         protected virtual IEnumerator CoShowRateUs()
         {
             if (ZNewGlob<ZRateUsTracker>.instance.isReadyToRate)
@@ -345,6 +368,7 @@ namespace FenriNo.Menu.Jobs
                 CoShowDefenceEvents,
                 CoShowRitualEvents,
                 CoShowPveEvents,
+                CoShowLeagueEvents,
                 CoShowRateUs,
                 CoTryShowShop,
             };
@@ -365,6 +389,7 @@ namespace FenriNo.Menu.Jobs
                 CoShowDefenceEvents,
                 CoShowRitualEvents,
                 CoShowPveEvents,
+                CoShowLeagueEvents,
                 CoShowRateUs,
             };
         }

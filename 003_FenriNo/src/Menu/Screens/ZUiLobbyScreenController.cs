@@ -40,18 +40,20 @@ using FenriNo.AppLogic.Defence.Client;
 using Debug = JalriNor.Global.ZDebug;
 using FenriNo.AppLogic.Analytics.Client;
 using FenriNo.AppLogic.League.Client;
+using FenriNo.AppLogic.League.Common.Profile;
 
 namespace FenriNo.Menu.Screens
 {
 	/// <summary>
-	/// Main lobby. While shown it handles four profile events, and each of them rechecks for
+	/// Main lobby. While shown it handles five profile events, and each of them rechecks for
 	/// pending lobby events.
 	/// </summary>
 	public class ZUiLobbyScreenController : ZUiBaseWidget,
 	ZIEventHandler<ZProfileEventRitualCompleted>,
 	ZIEventHandler<ZProfileEventUpgradeCompleted>,
 	ZIEventHandler<ZProfileEventLevelChanged>,
-	ZIEventHandler<ZProfileEventDefenceUnsealingCompleted>
+	ZIEventHandler<ZProfileEventDefenceUnsealingCompleted>,
+	ZIEventHandler<ZProfileEventLeagueRewardsConsumed>
 	{
 		public event Action eventRitualClicked;
 		public event Action eventUpgradeObjectsClicked;
@@ -239,6 +241,7 @@ namespace FenriNo.Menu.Screens
 		    ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventUpgradeCompleted>(this);
 		    ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLevelChanged>(this);
 		    ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventDefenceUnsealingCompleted>(this);
+		    ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
 
             // Before the reveal animation has run, Reveal sends this event itself. This keeps one
             // lobby_screen_opened event for each showing.
@@ -258,6 +261,7 @@ namespace FenriNo.Menu.Screens
 		    ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventUpgradeCompleted>(this);
 		    ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLevelChanged>(this);
 		    ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventDefenceUnsealingCompleted>(this);
+		    ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventLeagueRewardsConsumed>(this);
 		}
 
 	    //
@@ -281,6 +285,13 @@ namespace FenriNo.Menu.Screens
 
 	    public void Handle(ZProfileEventDefenceUnsealingCompleted message)
 	    {
+	        CheckLobbyEvents();
+	    }
+
+	    public void Handle(ZProfileEventLeagueRewardsConsumed message)
+	    {
+	        // The bus calls the league manager, which stores the event, after this handler; the
+	        // events job reaches its league step frames later.
 	        CheckLobbyEvents();
 	    }
 
