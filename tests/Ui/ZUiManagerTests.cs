@@ -159,6 +159,24 @@ namespace FenriNo.Tests.Ui
         }
 
         [Fact]
+        public void TheLobbysHelpButtonOpensAPopupWhoseHelpButtonShowsItsTextAndBothClose()
+        {
+            ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+            ui.GetScreen("lobby_screen").transform.Find("_helpButton").GetComponent<Button>().onClick.Invoke();
+            Transform settings = ui.GetPopup("settings_popup").transform;
+            Assert.True(ui.IsPopupShown("settings_popup"));
+
+            settings.Find("help_raid_button").GetComponent<Button>().onClick.Invoke();
+            Transform help = ui.GetPopup(ZUiPopupKey.helpPopup).transform;
+            Assert.Equal(new[] { "settings_popup", ZUiPopupKey.helpPopup }, ui.shownPopups.Select(x => x.uiName));
+            Assert.Equal("help_raid_text", help.Find("_localizeMessage").GetComponent<Text>().text);
+
+            help.Find("close_button").GetComponent<Button>().onClick.Invoke();
+            settings.Find("close_button").GetComponent<Button>().onClick.Invoke();
+            Assert.False(ui.isPopupShown);
+        }
+
+        [Fact]
         public void EveryKeyOfTheViewListOpensAndHidesWithoutError()
         {
             // The settings that popups read (the level-up popup reads the level table).
