@@ -37,7 +37,7 @@ namespace FenriNo.Tests.Ui
         }
 
         [Fact]
-        public void TheLobbysLeagueButtonShowsThePlayersLeagueRanksAndTheLeaderboardButtonListsTheServersPlayers()
+        public void TheLobbysLeagueButtonShowsThePlayersLeagueRanksAndTheLeaderboardButtonListsTheServersPlayersWithTheirDetails()
         {
             // Another player on the server's leaderboard, stronger than a new one.
             var rival = (ZServerLoginResponse)_server.Answer(new ZClientLoginRequest { userName = "Rival" }, new ZGameServerConnection(_server));
@@ -85,6 +85,11 @@ namespace FenriNo.Tests.Ui
             Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZJobLeaderboardShow.leaderboardPopup), _maxFrames));
             var board = ui.GetPopup(ZJobLeaderboardShow.leaderboardPopup).GetComponent<ZUiLeaderboardPopupController>();
             Assert.Equal(new[] { "Rival", "Anna" }, board.rows.Select(x => x.transform.Find("_nameText").GetComponent<Text>().text));
+
+            // A row's details: the sword info of that row's player.
+            board.rows[0].transform.Find("_detailsButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(ui.IsPopupShown("sword_info_popup"));
+            Assert.Equal("Rival", ui.GetPopup("sword_info_popup").transform.Find("_nameParams").GetComponent<Text>().text);
         }
     }
 }
