@@ -1,12 +1,18 @@
+using FenriNo.AppLogic.Consumables.Client.Ui;
+using FenriNo.AppLogic.Consumables.Common.Reward;
 using FenriNo.AppLogic.Consumables.Server.Profile;
 using FenriNo.AppLogic.Mission.Server.Profile;
 using FenriNo.AppLogic.Profile.Common;
+using FenriNo.AppLogic.Reward.Client;
+using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.AppLogic.Reward.Server.Profile;
+using FenriNo.AppLogic.Ritual.Client;
 using FenriNo.AppLogic.Ritual.Client.Ui;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Server.Profile;
 using FenriNo.Common.Messaging;
 using FenriNo.Gameplay.Common.Events.Room.Monster;
+using FenriNo.Menu.Popups.Tutorial;
 using FenriNo.Profile;
 using FenriNo.Settings.Dungeon;
 using FenriNo.Tests.Profile;
@@ -58,6 +64,73 @@ namespace FenriNo.Tests.Ui
                 Assert.Equal(0, bed.profile.ritual.orbsContainer.GetSlot(2).orbValue);
                 Assert.Equal("3", TextAt(screen, "totem_0/_valueText"));
                 Assert.Equal("0", TextAt(screen, "slot_2/_valueText"));
+            }
+        }
+
+        [Fact]
+        public void AnInventorySlotLockedByPriceSendsToTheGemShopThenUnlocksForItsGems()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.gems = 40;
+                bed.profile.ritual.orbsContainer.AddSlots(8);
+                bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
+                bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+                bed.profile.ritual.orbsContainer.slots.ForEach(x => x.locked = x.id >= 5);
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemRitual());
+                var ui = ZNewGlob<ZUiManager>.instance;
+                new GameObject("consumables_changes").AddComponent<ZUiGemsChangesController>();
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                ZUiBaseWidget screen = ui.ShowScreen("ritual_screen");
+                EngineLoop.Run(5);
+                Assert.Equal("60", TextAt(screen, "slot_5/unlock_by_gems/_priceText"));
+
+                // Too few gems: the shop's gems instead, the slot locked.
+                Button buy = screen.transform.Find("slot_5/unlock_by_gems/_buyButton").GetComponent<Button>();
+                buy.onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("shop_popup"), 60));
+                ui.TryHidePopup("shop_popup");
+                Assert.True(bed.profile.ritual.orbsContainer.GetSlot(5).locked);
+
+                var earn = new ZJobRewardEnroll(new ZRewardBaseSettings[] { new ZRewardGemSettings { value = 30 } }, "dhud");
+                earn.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => earn.isFetched, 60));
+                buy.onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => !bed.profile.ritual.orbsContainer.GetSlot(5).locked, 60));
+                Assert.Equal(10, bed.profile.consumables.gems);
+                Assert.False(buy.gameObject.activeInHierarchy);
+
+                // The unlock job answers whether its slot was unlocked.
+                var unlock = new ZJobUnlockSlot(6);
+                unlock.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => unlock.isFetched, 60));
+                Assert.True(unlock.ans.isSuccessful);
+            }
+        }
+
+        [Fact]
+        public void TheMissionHelpPointsAtTheRaidButtonAndGoesOnWhenItIsPressed()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemMission());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                var ui = ZNewGlob<ZUiManager>.instance;
+                Transform lobby = ui.ShowScreen("lobby_screen").transform;
+                EngineLoop.Run(2);
+                Assert.Same(lobby.Find("_raidButton").gameObject, ZNewGlob<ZInteractableObjectsContainer>.instance.GetObject("lobby_pvp_button"));
+
+                // The kill-monster mission's help hides the popup and waits for its did-hide, which on this
+                // branch comes before it listens: the popup shown and hidden again stands in for it.
+                ZUiBaseWidget popup = ui.ShowPopup("missions_popup");
+                popup.transform.Find("_content/mission_0/_helpButton").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Run(2);
+                ui.ShowPopup("missions_popup");
+                ui.TryHidePopup("missions_popup");
+                Assert.True(EngineLoop.RunUntil(() => ZNewGlob<ZUiTutorialArrow>.instance.IsShown(), 60));
+
+                lobby.Find("_raidButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => !ZNewGlob<ZUiTutorialArrow>.instance.IsShown(), 60));
             }
         }
 

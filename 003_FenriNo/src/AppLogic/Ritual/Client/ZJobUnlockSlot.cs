@@ -34,6 +34,7 @@ namespace FenriNo.AppLogic.Ritual.Client
 		public void Handle(ZProfileEventOrbSlotUnlocked message)
 		{
 			_hasProfileAnswer = true;
+			_unlockResult = message.slotId == _slotId;
 		}
 
 		IEnumerator CoExecute()
