@@ -72,8 +72,8 @@ namespace FenriNo.Tests.Gameplay
         /// <summary>
         /// A raid on the shipped dungeon from ZJobGameStart to the result screen: swipes on the
         /// screen move the hero through ZJobHeroMove and ZJobHeroRotate, the HUD's blizzard button
-        /// with none held opens the not-enough popup, its hammer button spends a power-up on the
-        /// pressed slime, and ZJobHeroFinishGame ends the run. The result screen
+        /// with none held opens the not-enough popup, its hammer button pressed and cancelled gives
+        /// the power-up back, pressed again it spends one on the pressed slime, and ZJobHeroFinishGame ends the run. The result screen
         /// spins for the rewards (a certain chance here), which reach the profile; OK goes to the
         /// ritual screen with the orb won, and its back button to the lobby.
         /// </summary>
@@ -136,10 +136,17 @@ namespace FenriNo.Tests.Gameplay
                 Run(() => ZUiManager.instance.IsPopupShown("not_enough_power_ups_popup"));
                 ZUiManager.instance.GetPopup("not_enough_power_ups_popup").transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
                 Run(() => hud.powerUpWidgets.All(x => x.isInteractable));
+                // A hammer pressed and cancelled comes back to the profile.
+                press(ZGpPowerUpType.Hammer);
+                Run(() => targets.events.Any());
+                Assert.Equal(0, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
+                hud.powerUpWidgets.Single(x => x.powerUpType == ZGpPowerUpType.Hammer).transform.Find("_cancelButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+                Run(() => hud.powerUpWidgets.All(x => x.isInteractable));
+                Assert.Equal(1, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
                 var used = new Recorder<ZGpEventGpPowerUpUsed>();
                 press(ZGpPowerUpType.Hammer);
                 // The monsters it may hit are aimed at once the targets come.
-                Run(() => targets.events.Any());
+                Run(() => targets.events.Count == 2);
                 EngineLoop.Run(2);
                 Press(ZDungeonViewFactory.instance.current.activeRoom.GetObjects<ZMonsterBaseViewController>().First(x => x.settings is ZMonsterSlimeSettings));
                 Run(() => used.events.Any());

@@ -111,7 +111,7 @@ namespace FenriNo.Gameplay.Job
                 source = "gameplay"
             };
 
-            ZCommandBus.GetBus("gameplay").Publish(command);
+            ZCommandBus.GetBus("appLogic").Publish(command);
         }
     }
 }
