@@ -36,7 +36,7 @@ namespace FenriNo.Tests.Profile
 
         public ZSettingsZipResourcesRepository repository { get; private set; }
 
-        public ZProfileData profile { get; private set; }
+        public ZProfileData profile { get; set; }
 
         public ZProfileSystemHolder<ZProfileData> holder { get; private set; }
 
@@ -46,6 +46,11 @@ namespace FenriNo.Tests.Profile
         /// Batches of events the provider was asked to save.
         /// </summary>
         public List<ZProfileEvent[]> saved { get; } = new List<ZProfileEvent[]>();
+
+        /// <summary>
+        /// The profile as each save sent it (a clone, as the network provider sends it).
+        /// </summary>
+        public List<ZProfileData> savedProfiles { get; } = new List<ZProfileData>();
 
         public void Join(params ZProfileSystemT<ZProfileData>[] systems)
         {
@@ -96,6 +101,7 @@ namespace FenriNo.Tests.Profile
             protected override void DoSave(params ZProfileEvent[] events)
             {
                 _bed.saved.Add(events);
+                _bed.savedProfiles.Add((ZProfileData)data.Clone());
             }
         }
     }

@@ -290,5 +290,30 @@ namespace FenriNo.Tests.Pvp
                 Assert.Equal(300, bed.profile.consumables.gold);
             }
         }
+
+        /// <summary>
+        /// A later start begins the league on the profile that the last save (a league update)
+        /// sent: it holds the roster, so the same bots and the player's standing come back.
+        /// </summary>
+        [Fact]
+        public void ALaterStartFindsTheLeaguesRosterThatItsLastSaveHeld()
+        {
+            List<string> roster;
+            ZProfileData saved;
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.user.name = "Player";
+                bed.profile.progress.level = 3;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemLeague());
+                roster = bed.Events<ZProfileEventLeagueUpdated>().Last().leagueUserSettings.Select(x => x.name).ToList();
+                saved = bed.savedProfiles.Last();
+            }
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile = saved;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemLeague());
+                Assert.Equal(roster.OrderBy(x => x), bed.Events<ZProfileEventLeagueUpdated>().Last().leagueUserSettings.Select(x => x.name).OrderBy(x => x));
+            }
+        }
     }
 }

@@ -252,17 +252,18 @@ namespace FenriNo.AppLogic.League.Server.Profile
         }
       }
 
+      // Dictionary.Add throws on an existing key, so this relies on GetUserSettingsList having
+      // already popped the current league's saved list on every path above. Any new path must
+      // fetch the list once before reaching here. It is added back before the publish, which
+      // saves the profile.
+      profileLeague.leaguesUserSettings.Add(profileLeague.leagueIdCurrent.ToString(), profileEventLeagueUpdated.leagueUserSettings);
+
       PrepareAndPublishUpdateEvent(profileEventLeagueUpdated);
 
       if(profileEventLeagueUpdated.isResultsAvailable)
       {
         ConsumeRewards(profileEventLeagueUpdated);
       }
-
-      // Dictionary.Add throws on an existing key, so this relies on GetUserSettingsList having
-      // already popped the current league's saved list on every path above. Any new path must
-      // fetch the list once before reaching here.
-      profileLeague.leaguesUserSettings.Add(profileLeague.leagueIdCurrent.ToString(), profileEventLeagueUpdated.leagueUserSettings);
 
       ProcessRankUpdate();
 
