@@ -54,6 +54,27 @@ namespace FenriNo.Tests.Client
             return Assert.IsType<TEvent>(job.ans.message);
         }
 
+        /// <summary>
+        /// At login the shield manager's countdown asks ZJobShieldUpdate, whose answer comes during
+        /// its publish; a shield bought later (none running) starts the countdown at once.
+        /// </summary>
+        [Fact]
+        public void AShieldBoughtWithNoneRunningAtLoginCountsDownAtOnce()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.Join(new FenriNo.AppLogic.Shield.Server.Profile.ZProfileSystemShield());
+                ZProfileManager.instance.Set(bed.profile);
+                var shield = ZNewGlob<FenriNo.AppLogic.Shield.Client.ZShieldManager>.instance;
+                EngineLoop.Run(3);
+                Assert.Equal(TimeSpan.Zero, shield.leftTime);
+
+                bed.Publish(new FenriNo.AppLogic.Shield.Common.Profile.ZProfileCmdShieldIncreaseTime { value = TimeSpan.FromHours(1), source = "shop" });
+                Assert.InRange(shield.leftTime, TimeSpan.FromMinutes(59), TimeSpan.FromHours(1));
+            }
+        }
+
         [Fact]
         public void DefenceJobsAddAMapUnsealItOverTimeAndSetItIntoASlot()
         {

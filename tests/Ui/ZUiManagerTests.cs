@@ -192,6 +192,8 @@ namespace FenriNo.Tests.Ui
             settings.profile.chest.slots.Add(new FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot { chestType = "wooden", state = FenriNo.AppLogic.Chest.Common.Profile.ZProfileDataChestSlot.State.LockedAndLoaded });
             ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(settings.profile);
             ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+            // The frames after the scene's load, in which the views' start (the PvE map's build) runs.
+            EngineLoop.Run(3);
             var failures = new List<string>();
 
             // The run's screen opens in a run only (its HUD shows the hero): the gameplay test shows it.

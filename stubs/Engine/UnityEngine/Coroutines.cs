@@ -80,8 +80,7 @@ namespace UnityEngine
 					object current = top.Current;
 					if (current is CustomYieldInstruction custom)
 					{
-						if (!custom.keepWaiting)
-							continue;
+						// Checked on the frame pass, as the engine does, even when its wait is already over.
 						Wait(co, custom);
 						return;
 					}

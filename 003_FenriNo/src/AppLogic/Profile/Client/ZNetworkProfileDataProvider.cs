@@ -35,8 +35,10 @@ namespace FenriNo.AppLogic.Profile.Client
 
 			_snapshotsToSave.Clear();
 
-			// Ends a running save job so no save stays in progress after cleanup.
+			// Ends a running save job so no save stays in progress after cleanup; its end is no
+			// failed save, so it shows no error.
 			if (_saveJob != null && !_saveJob.isFetched) {
+				_saveJob.eventFetch -= OnJobFetched;
 				_saveJob.ForceFetch(false);
 				_saveJob = null;
 			}
