@@ -1,6 +1,7 @@
 namespace JalriNor.Network.Client {
   using Global;
   using Global.Dhud;
+  using JalriNor.Network.Common.Protocol;
   using Skeleton;
 
   public class ZDhudModuleNetwork: ZDhudModule {
@@ -38,11 +39,17 @@ namespace JalriNor.Network.Client {
       menuBuilder.AddButton("Network/Print protocols (Log)",
                             null,
                             context => {
+        foreach (string protocol in ZProtocolsUtility.protocols) {
+          UnityEngine.Debug.Log(protocol);
+        }
       });
 
       menuBuilder.AddButton("Network/Print messages (Log)",
                             null,
                             context => {
+        foreach (ZProtocolMessageInfo message in ZProtocolsUtility.messages) {
+          UnityEngine.Debug.Log(string.Format("{0} : {1}", message.type.FullName, message.protocol));
+        }
       });
 
       ZSection networkConfig = ZNewGlob<ZConfigManager>.instance.GetConfig("network");
