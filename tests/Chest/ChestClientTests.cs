@@ -133,5 +133,51 @@ namespace FenriNo.Tests.Chest
                 Assert.IsType<ZRewardChestSettings>(rewards.GetComponentInChildren<ZUiRewardChestWidget>().settings);
             }
         }
+
+        /// <summary>
+        /// After the tutorial (its throne step raised the hero's health), a chest of the rare chips
+        /// table reveals its chip, of either object, with the next grade's progress, and ends with
+        /// the claim button.
+        /// </summary>
+        [Fact]
+        public void RareChipChestsAfterTheTutorialRevealEachChipAndEndWithTheClaim()
+        {
+            using (var bed = Login(gems: 0, p =>
+            {
+                ZSettingsManager.instance.GetSettings<FenriNo.AppLogic.Upgrade.Common.Settings.ZUpgradeTableSettings>().items.ForEach(x => p.upgrades.grades[x.targetObjectKey] = 1);
+                p.upgrades.grades["hero_health"] = 2;
+            }))
+            {
+                ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+                var thrown = new System.Collections.Generic.List<string>();
+                Application.LogCallback log = (message, trace, type) => { if (type == LogType.Exception) thrown.Add(message); };
+                Application.logMessageReceived += log;
+                var revealed = new System.Collections.Generic.HashSet<string>();
+                for (int n = 0; n < 30 && revealed.Count < 2; n++)
+                {
+                    var open = new ZJobChestOpen("mystic");
+                    open.Schedule();
+                    Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.chestRewardPopup), 50));
+                    ZUiBaseWidget rewards = ui.GetPopup(ZUiPopupKey.chestRewardPopup);
+                    EngineLoop.Step();
+                    for (int i = 0; i < 8 && !rewards.transform.Find("_claimButton").gameObject.activeSelf; i++)
+                    {
+                        Press(rewards, "click_button");
+                        EngineLoop.Run(5);
+                    }
+                    Assert.True(rewards.transform.Find("_claimButton").gameObject.activeSelf);
+                    foreach (var chip in rewards.GetComponentsInChildren<ZUiRewardChipWidget>())
+                    {
+                        if (chip.isVisible && chip.settings != null)
+                            revealed.Add(((FenriNo.AppLogic.Upgrade.Common.Reward.ZRewardChipSettings)chip.settings).upgradeChip.upgradableObjectKey);
+                    }
+                    Press(rewards, "_claimButton");
+                    Assert.True(EngineLoop.RunUntil(() => open.isFetched, 50));
+                }
+                Application.logMessageReceived -= log;
+                Assert.Empty(thrown);
+                Assert.Equal(new[] { "hero_health", "vader" }, System.Linq.Enumerable.OrderBy(revealed, x => x));
+            }
+        }
     }
 }

@@ -148,6 +148,44 @@ namespace FenriNo.Tests.Client
             }
         }
 
+        /// <summary>
+        /// A common map of room_1 (as the debug menu and the unsealing give) in a defence slot is
+        /// an ordinary map beside the base map: another map dropped on it sends it back to the
+        /// inventory slot the new one came from.
+        /// </summary>
+        [Fact]
+        public void ARoomOneMapInADefenceSlotIsNoBaseMapAndGoesBackToTheInventoryWhenReplaced()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                var general = ZSettingsManager.instance.GetSettings<ZDefenceGeneralSettings>();
+                Func<string, ZDefenceMapUnsealedSettings> common = id => new ZDefenceMapUnsealedSettings { id = id, rarity = 1, roomId = new FenriNo.Settings.Core.ZGameplayId { value = "room_1" }, currentDurability = 4, initialDurability = 4 };
+                bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = 0, map = common("u0") });
+                bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = 1, map = general.CreateBaseMap() });
+                bed.profile.defence.inventory.Add(new ZProfileDataDefenceMapUnsealedSlot { index = 2, map = common("u2") });
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemDefence());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+
+                Transform screen = ZUiManager.instance.ShowScreen("defence_screen").transform;
+                var slot0 = screen.Find("defence_0").GetComponent<ZUiDefenceMapSlotDefenceWidget>();
+                var slot1 = screen.Find("defence_1").GetComponent<ZUiDefenceMapSlotDefenceWidget>();
+                Assert.True(slot0.mapWidget.isVisible && slot0.mapWidget.isDraggingEnabled);
+                Assert.False(slot0.baseMapWidget.isVisible);
+                Assert.True(slot1.baseMapWidget.isVisible);
+
+                var drop = new UnityEngine.EventSystems.PointerEventData(null);
+                drop.hovered.Add(slot0.gameObject);
+                var spare = screen.Find("inventory_2/_mapParent").GetComponentInChildren<ZUiDefenceMapUnsealedWidget>();
+                spare.OnBeginDrag(drop);
+                spare.OnEndDrag(drop);
+                Assert.True(EngineLoop.RunUntil(() => bed.profile.defence.inventory[0].map.id == "u2", _maxFrames));
+                EngineLoop.Run(10);
+                Assert.Equal("u0", bed.profile.defence.inventory[2].map.id);
+                Assert.Empty(bed.Events<ZProfileEventDefenceMapDestroyed>());
+            }
+        }
+
         [Fact]
         public void LeagueJobsAnswerTheLeagueDataAndShowTheNewRankUntilThePopupHides()
         {
