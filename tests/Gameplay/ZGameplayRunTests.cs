@@ -182,6 +182,41 @@ namespace FenriNo.Tests.Gameplay
         }
 
         /// <summary>
+        /// The shipped PvE level 4 as the PvE system constructs it, played from ZJobGameStart with
+        /// swipes to its chest: the game-finished rewards hold its star and the orbs its settings
+        /// give, whichever of its first two rooms the finish reads.
+        /// </summary>
+        [Fact]
+        public void AWonPveLevelPaysItsStarAndItsOrbs()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.hero.grade = 1;
+                // The castle's first level, unlocked.
+                bed.profile.pve.levelsProgress[4] = -1;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new FenriNo.AppLogic.Pve.Server.Profile.ZProfileSystemPve());
+                ZProfileManager.instance.Set(bed.profile);
+                Assert.NotNull(ZNewGlob<FennoDorSessionManager>.instance);
+                var finished = new Recorder<ZGpEventGameFinished>();
+                bed.Publish(new FenriNo.AppLogic.Pve.Common.Profile.ZProfileCmdPveLevelConstruct { pveLevelNo = 4 });
+                var level = bed.Events<FenriNo.AppLogic.Pve.Common.Profile.ZProfileEventPveLevelConstructed>().Last().gameplayModeSettings;
+                Assert.Equal(ZGameplayModeType.Pve, level.type);
+
+                var start = new ZJobGameStart(level, 0);
+                start.Schedule();
+                Run(() => start.isFetched);
+                Run(() => finished.events.Any(), () => FenriNo.Example.Program.Swipe(Vector2.up));
+                finished.Dispose();
+
+                var result = finished.events.Single();
+                Assert.True(result.isSuccessful);
+                Assert.Equal(1, Assert.Single(result.rewards.OfType<ZRewardStarSettings>()).count);
+                Assert.Equal(5, Assert.Single(result.rewards.OfType<FenriNo.AppLogic.Ritual.Common.Reward.ZRewardOrbSettings>()).value);
+            }
+        }
+
+        /// <summary>
         /// Presses the button at a path of the shown screen if it can be pressed.
         /// </summary>
         private static bool Press(string path)

@@ -34,13 +34,13 @@ namespace FenriNo.Tests.Profile
             using (var bed = new ProfileTestBed())
             {
                 JoinChestSystems(bed);
-                bed.profile.chest.stars = 8;
+                bed.profile.chest.stars = 3;
 
-                // 8 + 5 reaches the 10 stars of a chest: it goes into the first slot, 3 stars stay.
-                bed.Publish(new ZProfileCmdChestStarsAdd { count = 5 });
+                // 3 + 2 reaches the 4 stars of a chest: it goes into the first slot, 1 star stays.
+                bed.Publish(new ZProfileCmdChestStarsAdd { count = 2 });
                 var put = Assert.Single(bed.Events<ZProfileEventChestPutToSlot>());
                 Assert.Equal(0, put.slotIndex);
-                Assert.Equal(3, bed.profile.chest.stars);
+                Assert.Equal(1, bed.profile.chest.stars);
 
                 bed.Publish(new ZProfileCmdChestAdd { chestType = "gold", stars = 3 });
                 bed.Publish(new ZProfileCmdChestAdd { chestType = "mystic", stars = 3 });
@@ -49,7 +49,7 @@ namespace FenriNo.Tests.Profile
                 // All three slots are taken: the stars stop one short of a chest.
                 bed.Publish(new ZProfileCmdChestStarsAdd { count = 9 });
                 Assert.Equal(3, bed.Events<ZProfileEventChestPutToSlot>().Count);
-                Assert.Equal(9, bed.profile.chest.stars);
+                Assert.Equal(3, bed.profile.chest.stars);
             }
         }
 

@@ -226,10 +226,10 @@ namespace FenriNo.Gameplay.Controller
                 dungeonSettings.rooms.Add(roomSettings.GetDescription());
                 ZRoomExplorationSettings roomExplorationSettings = CreateRoomExplorationSettings(levelSettings.skin, levelSettings.guardianLevels, gold);
                 roomExplorationSettings.orbs = orbs;
-                // Only the first room receives the summed gold and orbs. They are zeroed so later
-                // rooms get none.
+                // Only the first room receives the summed gold, which is zeroed so later rooms get
+                // none. Every room holds the level's orbs: a won run pays the orbs of one of the
+                // first two rooms, drawn at random.
                 gold = 0;
-                orbs = 0;
                 dungeonSettings.roomsExplorationSettings.Add(roomExplorationSettings);
             }
 

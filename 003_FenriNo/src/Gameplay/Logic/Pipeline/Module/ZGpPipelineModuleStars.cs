@@ -109,7 +109,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
 
         public void FinishGame(bool isSuccessful, Func<ZHandleContext> contextGetter)
         {
-            // Random index into roomsExplorationSettings. It is only read for Explore and Raide
+            // Random index into roomsExplorationSettings. It is only read for Pve and Raide
             // modes.
             int explorationIndex = ZRandomUtility.Range(0, 2);
             int orbCount = 0;
@@ -123,7 +123,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
                 // int.Parse throws if the stored value is not a plain integer.
                 orbCount = int.Parse(_gameplayModeSettings.context["stolen_orb"]);
             }
-            else if(_gameplayModeSettings.type == ZGameplayModeType.Explore 
+            else if(_gameplayModeSettings.type == ZGameplayModeType.Pve 
                     || _gameplayModeSettings.type == ZGameplayModeType.Raide)
             {
                 orbCount = _gameplayModeSettings.dungeonSettings.roomsExplorationSettings[explorationIndex].orbs;
@@ -155,8 +155,8 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
                 });
             if (isSuccessful)
             {
-                // Only Explore, Revenge and Raide runs earn a star, so Retrive gets none.
-                if (_gameplayModeSettings.type == ZGameplayModeType.Explore || 
+                // Only Pve, Revenge and Raide runs earn a star, so Retrive gets none.
+                if (_gameplayModeSettings.type == ZGameplayModeType.Pve || 
                     _gameplayModeSettings.type == ZGameplayModeType.Revenge 
                     || _gameplayModeSettings.type == ZGameplayModeType.Raide)
                 {

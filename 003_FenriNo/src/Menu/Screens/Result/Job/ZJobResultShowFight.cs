@@ -31,8 +31,8 @@ namespace FenriNo.Menu.Screens.Result.Job {
             _orbs = new List<int>();
 
             // Defence modes list one entry per room that holds orbs; for example, rooms with 0, 3
-            // and 2 orbs give [3, 2]. Duel and PvE list the game's single orb value if it is
-            // positive. Other modes leave the list empty.
+            // and 2 orbs give [3, 2]. Duel, PvE and the retrieve of a stolen orb list the game's
+            // single orb value if it is positive. Other modes leave the list empty.
             if (_gameplayModeSettings.type == ZGameplayModeType.DEFENCE_DEFAULT ||
                 _gameplayModeSettings.type == ZGameplayModeType.DEFENCE_HERO) {
 
@@ -43,7 +43,8 @@ namespace FenriNo.Menu.Screens.Result.Job {
                 }
 
             } else if (_gameplayModeSettings.type == ZGameplayModeType.DUEL_REGULAR ||
-                _gameplayModeSettings.type == ZGameplayModeType.PVE_LEVEL) {
+                _gameplayModeSettings.type == ZGameplayModeType.PVE_LEVEL ||
+                _gameplayModeSettings.type == ZGameplayModeType.Retrive) {
 
                 var orbsCount = _gameFinishedEvent.GetOrbValue();
 
