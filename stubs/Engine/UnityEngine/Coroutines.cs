@@ -157,6 +157,12 @@ namespace UnityEngine
 				{
 					co._waitFor = null;
 					Advance(co);
+					// An instruction it yields in the pass is checked in the same pass.
+					while (!endOfFrame && !co._done && co._waitFor is CustomYieldInstruction custom && !custom.keepWaiting)
+					{
+						co._waitFor = null;
+						Advance(co);
+					}
 				}
 			}
 		}
