@@ -75,6 +75,59 @@ namespace FenriNo.Tests.Client
             }
         }
 
+        /// <summary>
+        /// A shield with more than a day left (a second one bought while one runs) shows its
+        /// whole hours on the lobby.
+        /// </summary>
+        [Fact]
+        public void AShieldOfOverADayShowsItsWholeHoursOnTheLobby()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.Join(new FenriNo.AppLogic.Shield.Server.Profile.ZProfileSystemShield());
+                ZProfileManager.instance.Set(bed.profile);
+                Assert.NotNull(ZNewGlob<FenriNo.AppLogic.Shield.Client.ZShieldManager>.instance);
+                Transform lobby = ZUiManager.instance.ShowScreen("lobby_screen").transform;
+                EngineLoop.Run(3);
+                bed.Publish(new FenriNo.AppLogic.Shield.Common.Profile.ZProfileCmdShieldIncreaseTime { value = TimeSpan.FromHours(24.5) + TimeSpan.FromSeconds(30), source = "shop" });
+
+                lobby.GetComponentInChildren<FenriNo.Menu.Widgets.Lobby.ZUiShieldLobbyWidget>().UpdateState();
+                Assert.Equal("24:30", lobby.Find("ZUiShieldLobbyWidget/_textTimer").GetComponent<Text>().text);
+            }
+        }
+
+        /// <summary>
+        /// Attacks on the dungeon while away: the lobby's events show them in the simple popup,
+        /// whose button closes it, and the lobby's shows after it go on.
+        /// </summary>
+        [Fact]
+        public void TheOfflineAttacksPopupShowsTheAttacksAndItsButtonLetsTheLobbyGoOn()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                ZUiManager ui = ZUiManager.instance;
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                ui.ShowScreen("lobby_screen");
+                EngineLoop.Run(10);
+                var attacks = ZNewGlob<ZDefenceManager>.instance.eventHolder;
+                attacks.Add(new ZProfileEventDefenceDungeonWasAttacked { result = new ZProfileDataDefenceDungeonResult { stolenGold = 30, stolenOrb = 10 } });
+                attacks.Add(new ZProfileEventDefenceDungeonWasAttacked { result = new ZProfileDataDefenceDungeonResult { stolenGold = 20 } });
+                ZNewGlob<FenriNo.AppLogic.Ritual.Client.ZRitualManager>.instance.eventHolder.Add(new FenriNo.AppLogic.Ritual.Common.Profile.ZProfileEventRitualCompleted { orbValue = 5 });
+
+                var job = new FenriNo.Menu.Jobs.ZJobShowLobbyEvents();
+                job.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("defence_result_simple_popup"), _maxFrames));
+                Transform popup = ui.GetPopup("defence_result_simple_popup").transform;
+                Assert.Equal(new[] { "2", "50", "10" }, new[] { "_attacksText", "_goldText", "_orbsText" }.Select(x => popup.Find(x).GetComponent<Text>().text));
+
+                popup.Find("_okButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("ritual_popup"), _maxFrames));
+                Assert.Empty(attacks.Get<ZProfileEventDefenceDungeonWasAttacked>());
+            }
+        }
+
         [Fact]
         public void DefenceJobsAddAMapUnsealItOverTimeAndSetItIntoASlot()
         {

@@ -120,6 +120,30 @@ namespace FenriNo.Tests.Pvp
             }
         }
 
+        /// <summary>
+        /// Tutorial step 12's retrieve: a won spin made with the stolen orb's value gives back one
+        /// orb of that value.
+        /// </summary>
+        [Fact]
+        public void AWonRetrieveSpinOfAnOrbValueGivesBackOneOrbOfIt()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.ritual.orbsContainer.AddSlots(8);
+                bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
+                bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new FenriNo.AppLogic.Ritual.Server.Profile.ZProfileSystemRitual(), new ZProfileSystemPvp());
+                Assert.NotNull(ZNewGlob<FenriNo.Gameplay.Logic.ZSpinHandler>.instance);
+
+                var spin = new FenriNo.Common.Jobs.ZJobSpin(ZGameplayModeType.Retrive, 0.5f, 10, true);
+                spin.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => spin.isFetched, 60));
+                Assert.True(spin.ans.isWon);
+                Assert.Equal(new[] { 10 }, bed.profile.ritual.orbsContainer.slots.Where(x => x.orbValue > 0).Select(x => x.orbValue));
+            }
+        }
+
         [Fact]
         public void TheDefencePopupsRevengeButtonFindsTheRaiderAgainOnTheSearchScreen()
         {

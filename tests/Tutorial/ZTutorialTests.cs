@@ -48,5 +48,28 @@ namespace FenriNo.Tests.Tutorial
                 Assert.IsType<ZProfileEventTutorialCompleted>(Assert.Single(bed.saved.Last()));
             }
         }
+
+        /// <summary>
+        /// A later start of a player whose tutorial is completed: after application_inited the
+        /// manager holds the saved status, which analytics report.
+        /// </summary>
+        [Fact]
+        public void ACompletedTutorialIsReportedCompletedAtALaterStart()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.tutorial.status = ZProfileDataTutorial.Status.Completed;
+                bed.profile.tutorial.currentStep = "18";
+                JalriNor.Skeleton.ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(bed.profile.Clone() as FenriNo.AppLogic.Profile.Common.ZProfileData);
+                Assert.False(ZTutorialManager.instance.isCompleted);
+
+                JalriNor.Global.ZObjectExtEvent.SendEvent(bed, "application_inited");
+                EngineLoop.Run(5);
+
+                var provider = new GameObject("analytics").AddComponent<FenriNo.AppLogic.Tutorial.Client.Analytics.ZAnalyticsUserPropertiesProviderTutorial>();
+                provider.UpdateUserProperties();
+                Assert.Equal("completed", provider.GetUserProperties()["tutorial_completeness"]);
+            }
+        }
     }
 }

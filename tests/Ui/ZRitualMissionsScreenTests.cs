@@ -117,6 +117,54 @@ namespace FenriNo.Tests.Ui
             }
         }
 
+        /// <summary>
+        /// A slot bought before (unlocked at login) keeps its lock widget hidden, as the prefab
+        /// holds it: no buy button.
+        /// </summary>
+        [Fact]
+        public void ASlotUnlockedAtLoginShowsNoBuyButton()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.ritual.orbsContainer.AddSlots(8);
+                bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
+                bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+                bed.Join(new ZProfileSystemRitual());
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+
+                ZUiBaseWidget screen = ZNewGlob<ZUiManager>.instance.ShowScreen("ritual_screen");
+                EngineLoop.Run(5);
+                Assert.False(screen.transform.Find("slot_5/unlock_by_gems/_buyButton").gameObject.activeInHierarchy);
+            }
+        }
+
+        /// <summary>
+        /// The lobby's first showing after the login runs its reveal and, with the did-show that
+        /// follows, sends lobby_screen_opened once; its next showing sends it once more.
+        /// </summary>
+        [Fact]
+        public void TheLobbySendsItsOpenedEventOncePerShowing()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                var opened = 0;
+                var counter = new GameObject("counter");
+                counter.SubscribeEvent("lobby_screen_opened", x => opened++);
+                var ui = ZNewGlob<ZUiManager>.instance;
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+
+                ui.ShowScreen("lobby_screen");
+                EngineLoop.Run(30);
+                Assert.Equal(1, opened);
+
+                ui.ShowScreen("ritual_screen");
+                EngineLoop.Run(5);
+                ui.ShowScreen("lobby_screen");
+                EngineLoop.Run(5);
+                Assert.Equal(2, opened);
+            }
+        }
+
         [Fact]
         public void TheMissionHelpPointsAtTheRaidButtonAndGoesOnWhenItIsPressed()
         {

@@ -90,16 +90,7 @@ namespace FenriNo.Common.Jobs
             {
                 yield return null;
             }
-            // The orb is only credited on a winning spin, using the value the job was created
-            // with; a spin that carries the game's rewards has its orb among them.
-            if (_resultMessage.isSuccessful && _rewards == null)
-            {
-                var cmdEarnOrb = new ZProfileCmdTryEarnOrb
-                {
-                    value = _orbValue
-                };
-                FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(cmdEarnOrb);
-            }
+            // A winning spin's orb is among the spin's rewards, which the profile enrolls.
             var analyticsParams = new Dictionary<string, object>()
             { 
                     { "spinner_chance", _probability }, 

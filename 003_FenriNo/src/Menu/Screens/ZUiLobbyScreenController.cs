@@ -431,8 +431,9 @@ namespace FenriNo.Menu.Screens
 		public IEnumerator Reveal()
 		{
 			// Runs the animation nested rather than through StartCoroutine. The revealed flag and
-			// the event follow only after the animation ends.
+			// the event follow only after the animation ends, and after the screen's did-show.
 			yield return CoReveal();
+			yield return new WaitUntil(() => _isShown);
 
             _lobbyRevealed = true;
 

@@ -152,6 +152,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
 			}
 			else
 			{
+				_status = profile.tutorial.status;
 				ZInitializeManager.instance.afterInitAction = null;
 			}
 		}

@@ -42,7 +42,7 @@ namespace FenriNo.Menu.Widgets.Lobby
                 // gives "45s".
                 if (leftTime.TotalHours > 1)
                 {
-                    _textTimer.text = $"{leftTime.Hours:D2}:{leftTime.Minutes:D2}";
+                    _textTimer.text = $"{(int)leftTime.TotalHours:D2}:{leftTime.Minutes:D2}";
                 }
                 else if (leftTime.TotalMinutes > 1)
                 {
