@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.Common.Commands;
 using FenriNo.Common.Events;
 using FenriNo.AppLogic.Ritual.Common.Reward;
