@@ -16,6 +16,7 @@ using System.Text;
 using FenriNo.AppLogic.Loading;
 using FenriNo.AppLogic.Consumables.Client.Ui;
 using FenriNo.AppLogic.LocalNotifications.Client;
+using FenriNo.AppLogic.Reward.Client.Ui;
 using FenriNo.Gameplay.Controller;
 using FenriNo.Gameplay.Logic;
 using JalriNor.Global;
@@ -117,6 +118,10 @@ namespace FenriNo.Example
 			ZNewGlob<FennoDorSessionManager>.instance.ToString();
 			ZNewGlob<ZSpinHandler>.instance.ToString();
 			ZNewGlob<FenriNo.AppLogic.Tutorial.Client.ZTutorialManager>.instance.ToString();
+			// As the tutorial manager, these hear the login's events (what came due while away, application_inited).
+			ZNewGlob<FenriNo.AppLogic.Upgrade.Client.ZUpgradesManager>.instance.ToString();
+			ZNewGlob<FenriNo.AppLogic.Defence.Client.ZDefenceManager>.instance.ToString();
+			ZNewGlob<FenriNo.Common.Managers.ZActivityManager>.instance.ToString();
 			new GameObject("swipe_tooltip").AddComponent<FenriNo.Menu.Popups.Tutorial.ZUiSwipeTooltip>();
 			GameObject changes = new GameObject("consumables_changes");
 			changes.AddComponent<ZUiGoldChangesController>();
@@ -127,6 +132,13 @@ namespace FenriNo.Example
 			CountOnHud(changes.GetComponent<ZUiGoldChangesController>(), "_goldWidget/_valueText");
 			CountOnHud(changes.GetComponent<ZUiGemsChangesController>(), "_gemsWidget/_valueText");
 			CountOnHud(changes.GetComponent<ZUiKeysChangesController>(), "_keysWidget/_valueText");
+			// The orb reward prefabs' booster actions: the orb's text counts from its value to the value with its booster.
+			foreach (ZUiRewardOrbWidget orb in ZNewGlob<ZUiManager>.instance.GetComponentsInChildren<ZUiRewardOrbWidget>(true))
+			{
+				var count = Counter(((Text)typeof(ZUiRewardOrbWidget).GetField("_textValue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orb)).gameObject);
+				typeof(ZUiRewardOrbWidget).GetField("_showBoosterAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(orb, count);
+				typeof(ZUiRewardOrbWidget).GetField("_hideBoosterAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(orb, count);
+			}
 			GameObject notifications = new GameObject("notifications");
 			notifications.SetActive(false);
 			notifications.AddComponent<ZLocalNotificationSchedulerCustom>();
@@ -145,10 +157,16 @@ namespace FenriNo.Example
 		static void CountOnHud(Component changes, string textPath)
 		{
 			GameObject text = ZNewGlob<ZUiManager>.instance.GetFrame("lobby_hud_frame").transform.Find(textPath).gameObject;
+			changes.GetType().BaseType.GetField("_changeAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(changes, Counter(text));
+		}
+
+		// An action on a text that counts it from the "from" to the "to" it is played with.
+		static JalriNor.Logic.Actions.ZAction Counter(GameObject text)
+		{
 			var action = text.AddComponent<JalriNor.Logic.Actions.ZActionUiTextIntNumberTo>();
 			typeof(JalriNor.Logic.Actions.ZActionBaseNumberTo).GetField("_target", BindingFlags.Instance | BindingFlags.NonPublic)
 				.SetValue(action, new JalriNor.Logic.Actions.ZActionParamGameObject(text));
-			changes.GetType().BaseType.GetField("_changeAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(changes, action);
+			return action;
 		}
 
 		// Runs frames until what is shown has stayed the same for a while.

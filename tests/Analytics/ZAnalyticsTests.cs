@@ -74,6 +74,30 @@ namespace FenriNo.Tests.Analytics
             Assert.Contains("\"chest_type\":\"gold\"", log);
         }
 
+        /// <summary>
+        /// The UI manager's did-shows reach the trackers: a popup with the context it was shown with
+        /// (the help popup's key), a screen with the one shown before it (the dungeon upgrade screen
+        /// from the lobby).
+        /// </summary>
+        [Fact]
+        public void ShownPopupsAndScreensReachTheTrackersWithTheirKeyAndContext()
+        {
+            using (var bed = new FenriNo.Tests.Profile.ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                FenriNo.Profile.ZProfileManager.instance.Set(bed.profile);
+                Assert.NotNull(ZNewGlob<ZAnalyticsManager>.instance);
+                ZUiManager ui = ZUiManager.instance;
+                ui.ShowScreen("lobby_screen");
+                ui.ShowPopup(ZUiPopupKey.helpPopup, "help_raid_text");
+                ui.ShowScreen("upgrade_dungeon_screen");
+                EngineLoop.Run(3);
+
+                Assert.Equal("help_raid_text", Assert.Single(FBStandIn.appEvents, x => x.name == "help_opened").parameters["key"]);
+                Assert.Single(FBStandIn.appEvents, x => x.name == "screen_dungeon_upgrade_opened");
+            }
+        }
+
         private static string ReadShared(string file)
         {
             try

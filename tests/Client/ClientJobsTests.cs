@@ -128,6 +128,47 @@ namespace FenriNo.Tests.Client
             }
         }
 
+        /// <summary>
+        /// A door visit's orb booster is the keys spent on its doors, a refill from the screen's
+        /// not-enough-keys popup included; the result screen's orb, with the booster actions the
+        /// main scene gives it, counts to its value with that booster.
+        /// </summary>
+        [Fact]
+        public void ADoorVisitsBoosterIsItsKeysSpentWithARefillAndTheResultOrbCountsToIt()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                EngineLoop.paced = false;
+                bed.profile.consumables.keys = new FenriNo.AppLogic.Consumables.Common.Profile.ZProfileDataKeys { value = 0, maxValue = 5, keyUsedLastTime = DateTime.UtcNow };
+                bed.profile.consumables.gems = 50;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward());
+                ZProfileManager.instance.Set(bed.profile);
+                FenriNo.Example.Program.CreateMainScene();
+                ZUiManager ui = ZUiManager.instance;
+                var screen = ui.ShowScreen("brake_in_dungeon_screen").GetComponent<FenriNo.Menu.Screens.ZUiBrakeInDungeonScreenController>();
+                int booster = -1;
+                screen.entranceFoundHandler = x => booster = x;
+                screen.Setup(new FenriNo.Settings.Gameplay.ZGameplayModeSettings { type = FenriNo.Settings.Gameplay.ZGameplayModeType.Pve });
+                screen.GetDoorWidget(0).OnClick();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("not_enough_keys_popup"), _maxFrames));
+                ui.GetPopup("not_enough_keys_popup").transform.Find("_refillButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => !ui.IsPopupShown("not_enough_keys_popup"), _maxFrames));
+                for (int door = 1; door <= 3 && booster < 0; door++)
+                {
+                    screen.GetDoorWidget(door - 1).OnClick();
+                    Assert.True(EngineLoop.RunUntil(() => screen.GetDoorWidget(door - 1).state != FenriNo.Menu.Widgets.ZUiDoorWidget.State.Closed && screen.GetDoorWidget(door - 1).state != FenriNo.Menu.Widgets.ZUiDoorWidget.State.Opening, _maxFrames));
+                }
+                Assert.InRange(booster, 1, 3);
+                Assert.Equal(5 - booster, bed.profile.consumables.keys.value);
+
+                var rewards = ui.GetScreen("result_screen").GetComponentInChildren<FenriNo.Menu.Widgets.Result.ZUiResultRewardsWidget>(true);
+                rewards.Setup(new List<FenriNo.AppLogic.Reward.Common.Settings.ZRewardBaseSettings> { new FenriNo.AppLogic.Ritual.Common.Reward.ZRewardOrbSettings { value = 5, booster = booster } });
+                ZNewGlob<ZJobManager>.instance.StartCoroutine(rewards.Show());
+                EngineLoop.Run(10);
+                Assert.Equal((5 + booster).ToString(), rewards.transform.GetComponentInChildren<FenriNo.AppLogic.Reward.Client.Ui.ZUiRewardOrbWidget>().transform.Find("_textValue").GetComponent<Text>().text);
+            }
+        }
+
         [Fact]
         public void DefenceJobsAddAMapUnsealItOverTimeAndSetItIntoASlot()
         {

@@ -136,13 +136,17 @@ namespace FenriNo.Tests.Gameplay
                 Run(() => ZUiManager.instance.IsPopupShown("not_enough_power_ups_popup"));
                 ZUiManager.instance.GetPopup("not_enough_power_ups_popup").transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
                 Run(() => hud.powerUpWidgets.All(x => x.isInteractable));
-                // A hammer pressed and cancelled comes back to the profile.
+                // A hammer pressed and cancelled comes back to the profile; its pick and cancel are sent.
+                var hammer = new List<string>();
+                hud.SubscribeEvent("hammer_activated", x => hammer.Add(x.eventName));
+                hud.SubscribeEvent("hammer_deactivated", x => hammer.Add(x.eventName));
                 press(ZGpPowerUpType.Hammer);
                 Run(() => targets.events.Any());
                 Assert.Equal(0, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
                 hud.powerUpWidgets.Single(x => x.powerUpType == ZGpPowerUpType.Hammer).transform.Find("_cancelButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
                 Run(() => hud.powerUpWidgets.All(x => x.isInteractable));
                 Assert.Equal(1, bed.profile.consumables.powerUps[ZGpPowerUpType.Hammer]);
+                Assert.Equal(new[] { "hammer_activated", "hammer_deactivated" }, hammer);
                 var used = new Recorder<ZGpEventGpPowerUpUsed>();
                 press(ZGpPowerUpType.Hammer);
                 // The monsters it may hit are aimed at once the targets come.

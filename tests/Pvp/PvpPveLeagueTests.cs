@@ -121,11 +121,11 @@ namespace FenriNo.Tests.Pvp
         }
 
         /// <summary>
-        /// Tutorial step 12's retrieve: a won spin made with the stolen orb's value gives back one
-        /// orb of that value.
+        /// Tutorial step 12's retrieve: its spin, made with the fight's rewards and a won result,
+        /// pays the gold and xp and gives back one orb of the stolen value.
         /// </summary>
         [Fact]
-        public void AWonRetrieveSpinOfAnOrbValueGivesBackOneOrbOfIt()
+        public void AWonRetrieveSpinPaysTheFightsRewardsAndGivesBackOneOrb()
         {
             using (var bed = new ProfileTestBed())
             {
@@ -133,13 +133,16 @@ namespace FenriNo.Tests.Pvp
                 bed.profile.ritual.orbsContainer.AddSlots(8);
                 bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
                 bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
-                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new FenriNo.AppLogic.Ritual.Server.Profile.ZProfileSystemRitual(), new ZProfileSystemPvp());
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new FenriNo.AppLogic.Ritual.Server.Profile.ZProfileSystemRitual(), new ZProfileSystemPvp(), new FenriNo.AppLogic.Progress.Server.Profile.ZProfileSystemProgress());
                 Assert.NotNull(ZNewGlob<FenriNo.Gameplay.Logic.ZSpinHandler>.instance);
 
-                var spin = new FenriNo.Common.Jobs.ZJobSpin(ZGameplayModeType.Retrive, 0.5f, 10, true);
+                var rewards = new List<ZRewardBaseSettings> { new ZRewardGoldSettings { value = 96 }, new FenriNo.AppLogic.Progress.Common.Reward.ZRewardXpSettings { value = 50 }, new FenriNo.AppLogic.Ritual.Common.Reward.ZRewardOrbSettings { value = 10 } };
+                var spin = new FenriNo.Common.Jobs.ZJobSpin(ZGameplayModeType.Retrive, 0.5f, rewards, 0, true);
                 spin.Schedule();
                 Assert.True(EngineLoop.RunUntil(() => spin.isFetched, 60));
                 Assert.True(spin.ans.isWon);
+                Assert.Equal(96, bed.profile.consumables.gold);
+                Assert.Equal(50, bed.profile.progress.xp);
                 Assert.Equal(new[] { 10 }, bed.profile.ritual.orbsContainer.slots.Where(x => x.orbValue > 0).Select(x => x.orbValue));
             }
         }
@@ -168,6 +171,13 @@ namespace FenriNo.Tests.Pvp
                 network.SetActive(true);
 
                 var ui = ZUiManager.instance;
+                // Its close button hides it and is reported.
+                var closed = new List<string>();
+                ui.SubscribeEvent("defence_close_button_clicked", x => closed.Add(x.eventName));
+                ui.ShowPopup("defence_results_popup");
+                ui.GetPopup("defence_results_popup").transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+                Assert.False(ui.IsPopupShown("defence_results_popup"));
+                Assert.Single(closed);
                 ui.ShowPopup("defence_results_popup");
                 ui.GetPopup("defence_results_popup").transform.Find("_resultsParent/_resultWidgetPrefab(Clone)/_revengeButton").GetComponent<Button>().onClick.Invoke();
                 Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("search_opponent_screen"), 600));

@@ -76,6 +76,56 @@ namespace FenriNo.Tests.Start
             Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
         }
 
+        /// <summary>
+        /// What came due while the player was away reaches the managers the main scene makes before
+        /// the login: an upgrade finished shows its popup, a bot raid due at the login its popup and
+        /// the next raid's reminder; then, untouched for longer than the inactivity limit, the game
+        /// logs out with the disconnection box and comes back to the lobby.
+        /// </summary>
+        [Fact]
+        public void WhatCameDueWhileAwayShowsAtTheNextStartAndAnIdlePlayerIsLoggedOutAndBack()
+        {
+            ZUiManager ui = Start();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.enterNamePopup), _maxFrames));
+            Transform popup = ui.GetPopup(ZUiPopupKey.enterNamePopup).transform;
+            popup.Find("_nameInputField").GetComponent<InputField>().text = "Anna";
+            popup.Find("_okButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("cut_scene_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
+            FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish(new FenriNo.AppLogic.Tutorial.Common.Profile.ZProfileCmdTutorialComplete());
+            EngineLoop.Run(600);
+
+            // While away: the hero's health upgrade started two hours ago, a raid due an hour ago on a bank worth taking.
+            var profiles = (System.Collections.Generic.Dictionary<string, FenriNo.AppLogic.Profile.Common.ZProfileData>)typeof(ZGameServer)
+                .GetField("_profiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_server);
+            var stored = profiles[ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.profileData.id];
+            stored.upgrades.items.Add(new FenriNo.AppLogic.Upgrade.Common.Profile.ZProfileDataUpgradeInfo { id = "hero_health_2", group = FenriNo.AppLogic.Upgrade.Common.Settings.ZUpgradeGroup.Dungeon, startTime = DateTime.UtcNow.AddHours(-2) });
+            stored.consumables.gold = 3000;
+            ZPlayerPrefs.SetString("attack_times", Newtonsoft.Json.JsonConvert.SerializeObject(new[] { DateTime.UtcNow.AddHours(-1) }));
+            ZPlayerPrefs.Save();
+
+            ui = Start();
+            ZNewGlob<ZConfigManager>.instance.GetConfig("general").SetupValue(5f, "inactivity_limit");
+            Input.anyKey = true;
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("upgrade_popup"), _maxFrames));
+            Assert.Equal("upgrade_popup_finished_text", ui.GetPopup("upgrade_popup").transform.Find("_titleLocalize").GetComponent<Text>().text);
+            ui.GetPopup("upgrade_popup").transform.Find("ok_button").GetComponent<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("defence_result_simple_popup"), _maxFrames));
+            Assert.Equal("1", ui.GetPopup("defence_result_simple_popup").transform.Find("_attacksText").GetComponent<Text>().text);
+            // A reminder for each raid scheduled at the login.
+            Assert.Equal(Newtonsoft.Json.JsonConvert.DeserializeObject<DateTime[]>(ZPlayerPrefs.GetString("attack_times")).Length,
+                Newtonsoft.Json.JsonConvert.DeserializeObject<int[]>(ZPlayerPrefs.GetString("defence_try_attack_dungeon_notification_ids")).Length);
+            ui.GetPopup("defence_result_simple_popup").transform.Find("_okButton").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Run(60);
+
+            Input.anyKey = false;
+            Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.messageBoxPopup), _maxFrames));
+            Assert.False(ui.isScreenShown);
+            Transform box = ui.GetPopup(ZUiPopupKey.messageBoxPopup).transform;
+            Assert.Equal("disconnection_text", box.Find("_messageText").GetComponent<Text>().text);
+            box.Find("_okButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => ui.IsScreenShown("lobby_screen") && !ui.IsPopupShown(ZUiPopupKey.splashPopup), _maxFrames));
+        }
+
         [Fact]
         public void AStartBehindTheServersSettingsVersionDownloadsAndAppliesTheServersSettings()
         {

@@ -44,8 +44,8 @@ namespace UnityEngine
 				Stop(co);
 		}
 
-		// Runs the coroutine until it yields something to wait for, or ends. A yielded enumerator runs at once
-		// inside it; a coroutine waiting for another resumes when that one ends.
+		// Runs the coroutine until it yields something to wait for, or ends. A coroutine waiting for another
+		// resumes when that one ends.
 		static void Advance(Coroutine co)
 		{
 			co._running = true;
@@ -86,8 +86,9 @@ namespace UnityEngine
 					}
 					if (current is IEnumerator nested)
 					{
-						co._stack.Push(nested);
-						continue;
+						// As the engine does, it runs at once as a coroutine of its own that this one waits for (a
+						// stop of this one leaves it running).
+						current = Start(co._owner, nested, null);
 					}
 					if (current is Coroutine other)
 					{

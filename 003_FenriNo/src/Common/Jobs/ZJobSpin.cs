@@ -39,10 +39,10 @@ namespace FenriNo.Common.Jobs
 
         /// <summary>
         /// The result screen's spin: the game's rewards go with the spin, and index is the spin's
-        /// number, which raises its chance.
+        /// number, which raises its chance; an expected result fixes whether it is won.
         /// </summary>
-        public ZJobSpin(ZGameplayModeType gameplayModeType, float probability, List<ZRewardBaseSettings> rewards, int index)
-            : this(gameplayModeType, probability, 0)
+        public ZJobSpin(ZGameplayModeType gameplayModeType, float probability, List<ZRewardBaseSettings> rewards, int index, bool? expeсtedResult = null)
+            : this(gameplayModeType, probability, 0, expeсtedResult)
         {
             _rewards = rewards;
             _index = index;

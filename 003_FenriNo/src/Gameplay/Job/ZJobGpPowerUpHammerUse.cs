@@ -8,6 +8,7 @@ using FenriNo.Gameplay.Common.Commands;
 using FenriNo.Gameplay.View.Dungeon;
 using FenriNo.Settings.Core;
 using JalriNor;
+using JalriNor.Global;
 using ZJobGpPowerUpUse = FenriNo.Common.Jobs.PowerUp.ZJobGpPowerUpUse;
 
 namespace FenriNo.Gameplay.Job
@@ -45,6 +46,7 @@ namespace FenriNo.Gameplay.Job
 
         protected override IEnumerator DoUse()
         {
+            this.SendEvent("hammer_activated");
             _aims = new List<ZMonsterBaseViewController>();
             // Only monsters whose settings id is in _targets get an aim.
             foreach (var monster in _roomViewController.GetObjects<ZMonsterBaseViewController>())
@@ -103,6 +105,7 @@ namespace FenriNo.Gameplay.Job
             StopAllCoroutines();
             
             Fetch(new ZAnsSimple(false));
+            this.SendEvent("hammer_deactivated");
 
             var command = new ZProfileCmdTryEarnPowerUp
             {

@@ -6,7 +6,6 @@ using UnityEngine;
 using JalriNor.Global;
 using JalriNor.Logic.Actions;
 using JalriNor.Skeleton;
-using FenriNo.AppLogic.Consumables.Client;
 using FenriNo.Gameplay.Job;
 using FenriNo.Menu.Effects;
 using FenriNo.Menu.Utils;
@@ -65,7 +64,7 @@ namespace FenriNo.Menu.Screens
 
 		private ZGameplayModeSettings _gameplayModeSettings;
 
-		private int _startKeys;
+		private int _spentKeys;
 
 		private bool _needResetDoors = true;
 
@@ -77,9 +76,9 @@ namespace FenriNo.Menu.Screens
 		{
 			ZNewGlob<ZBlurManager>.instance.EnableBlur(ZNewGlob<ZUiManager>.instance.GetFrame(ZUiFrameKey.lobbyBackgroundFrame));
 
-			// Key count at show time. OnDoorOpened subtracts the current count from it to get the
-			// keys spent on this visit.
-			_startKeys = ZNewGlob<ZConsumablesManager>.instance.currentKeys;
+			// The keys spent on this visit's doors, counted as each door starts opening (a refill
+			// meanwhile does not change it).
+			_spentKeys = 0;
 		}
 
 		protected override void DoWillHide()
@@ -149,6 +148,8 @@ namespace FenriNo.Menu.Screens
 				backButton.interactable = false;
 			}
 
+			_spentKeys += keys;
+
 			// The key animation plays for every door opened, whether or not it has the entrance.
 			StartCoroutine(CoPlaySpentKeys(doorWidget));
 		}
@@ -157,9 +158,8 @@ namespace FenriNo.Menu.Screens
 		{
 			if (doorWidget.state == ZUiDoorWidget.State.Opened)
 			{
-				// For example, 5 keys at show and 2 now gives 3 keys spent, reported as
-				// doors_opened.
-				int keys = _startKeys - ZNewGlob<ZConsumablesManager>.instance.currentKeys;
+				// For example, three doors opened gives 3 keys spent, reported as doors_opened.
+				int keys = _spentKeys;
 
 			    // A set handler replaces the default game-start job. Both paths receive the same
 			    // key count.

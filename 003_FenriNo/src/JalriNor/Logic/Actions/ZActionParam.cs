@@ -18,10 +18,14 @@ namespace JalriNor.Logic.Actions
 			FromPath
 		}
 
+		// Serialized, as a prefab holds them, so a copy of the action (a pooled widget's) keeps them.
+		[field: UnityEngine.SerializeField]
 		public Mode paramMode { get; set; }
 
+		[field: UnityEngine.SerializeField]
 		public string contextKey { get; set; }
 
+		[field: UnityEngine.SerializeField]
 		public string path { get; set; }
 
 		public string GetPath()

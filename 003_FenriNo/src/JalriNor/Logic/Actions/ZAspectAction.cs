@@ -31,7 +31,7 @@ namespace JalriNor.Logic.Actions
 			return PlayAction(action, context);
 		}
 
-		public ZAction PlayAction(ZAction action, params KeyValuePair<string, object>[] values)
+		public ZAction PlayAction(ZAction action, params IEnumerable<KeyValuePair<string, object>> values)
 		{
 			var context = new ZActionContext();
 			foreach (KeyValuePair<string, object> pair in values)

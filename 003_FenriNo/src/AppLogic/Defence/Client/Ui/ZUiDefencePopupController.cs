@@ -72,6 +72,7 @@ namespace FenriNo.AppLogic.Defence.Client.Ui
 
 		public void OnCloseButtonClicked()
 		{
+			this.SendEvent("defence_close_button_clicked");
 			ZNewGlob<ZUiManager>.instance.TryHidePopup("defence_results_popup");
 		}
 	}

@@ -262,7 +262,8 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             resultScreenController.jobSpin = new ZJobSpin(
                 _eventGameFinished.gameplayModeSettings.type,
                 _eventGameFinished.orbProbability,
-                _eventGameFinished.GetOrbValue(),
+                _eventGameFinished.rewards,
+                0,
                 true);
         }
 
