@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal MonoBehaviour _owner;
 		internal IEnumerator _root;
 		internal string _methodName;
-		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal bool _done;
 		internal bool _running;
 

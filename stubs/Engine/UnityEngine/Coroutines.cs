@@ -21,7 +21,6 @@ namespace UnityEngine
 				return null;
 			}
 			var co = new Coroutine { _owner = owner, _root = routine, _methodName = methodName };
-			co._stack.Push(routine);
 			owner._coroutines.Add(co);
 			_all.Add(co);
 			Advance(co);
@@ -33,7 +32,6 @@ namespace UnityEngine
 			if (co._done)
 				return;
 			co._done = true;
-			co._stack.Clear();
 			co._owner._coroutines.Remove(co);
 			_all.Remove(co);
 		}
@@ -53,7 +51,7 @@ namespace UnityEngine
 			{
 				while (!co._done)
 				{
-					IEnumerator top = co._stack.Peek();
+					IEnumerator top = co._root;
 					bool moved;
 					try
 					{
@@ -69,13 +67,8 @@ namespace UnityEngine
 						return;
 					if (!moved)
 					{
-						co._stack.Pop();
-						if (co._stack.Count == 0)
-						{
-							Finish(co);
-							return;
-						}
-						continue;
+						Finish(co);
+						return;
 					}
 					object current = top.Current;
 					if (current is CustomYieldInstruction custom)
