@@ -50,6 +50,33 @@ namespace FenriNo.Tests.Tutorial
         }
 
         /// <summary>
+        /// A step cut by a logout (its forced fetch) takes its lobby rule with it: the lobby's
+        /// events are the tutorial's no longer.
+        /// </summary>
+        [Fact]
+        public void AStepCutByALogoutLeavesNoTutorialRuleForTheLobby()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.tutorial.currentStep = "18";
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemChest(), new ZProfileSystemTutorial());
+                JalriNor.Skeleton.ZNewGlob<FenriNo.Profile.ZProfileManager>.instance.Set(bed.profile.Clone() as FenriNo.AppLogic.Profile.Common.ZProfileData);
+                new GameObject("swipe_tooltip").AddComponent<FenriNo.Menu.Popups.Tutorial.ZUiSwipeTooltip>();
+                var resolver = JalriNor.Skeleton.ZNewGlob<FenriNo.Menu.Strategy.ZJobStrategyResolver>.instance;
+                var step = ZTutorialStepFactory.jobs[18]();
+                step.Schedule();
+                EngineLoop.Run(30);
+                Assert.True(step.isExecuting);
+                Assert.IsType<FenriNo.AppLogic.Tutorial.Jobs.ZJobTutorialShowEvents>(resolver.GetJob());
+
+                JalriNor.Global.ZObjectExtEvent.SendEvent(bed, "logout");
+
+                Assert.True(step.isFetched);
+                Assert.Null(resolver.GetJob());
+            }
+        }
+
+        /// <summary>
         /// A later start of a player whose tutorial is completed: after application_inited the
         /// manager holds the saved status, which analytics report.
         /// </summary>

@@ -210,7 +210,8 @@ namespace FenriNo.Tests.Ui
 
         /// <summary>
         /// The lobby's events, left with a level-up popup open: leaving the lobby ends the job,
-        /// and the popup closed later goes on with nothing of the ended job.
+        /// and the popup closed later goes on with nothing of the ended job, not even of the step it
+        /// was in (the level-up stays for the next visit).
         /// </summary>
         [Fact]
         public void LobbyEventsEndWithTheLobbyLeftAndAPopupClosedLaterRunsNothingOfThem()
@@ -236,6 +237,7 @@ namespace FenriNo.Tests.Ui
                 Application.logMessageReceived -= log;
                 Assert.True(job.isFetched);
                 Assert.Empty(errors);
+                Assert.Single(ZNewGlob<FenriNo.AppLogic.Progress.Client.ZProgressManager>.instance.eventHolder.Get<FenriNo.Profile.Events.ZProfileEventLevelChanged>());
             }
         }
     }

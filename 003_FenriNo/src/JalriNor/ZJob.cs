@@ -112,7 +112,7 @@ namespace JalriNor
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine coroutine = jobScript.StartCoroutine(routine);
+			Coroutine coroutine = jobScript.StartCoroutine(CoOwned(routine));
 			_coroutines.RemoveAll(x => x == null);
 			_coroutines.Add(coroutine);
 			return coroutine;
@@ -127,7 +127,7 @@ namespace JalriNor
 		}
 
 		/// <summary>
-		/// Stops the coroutines this job started, and only those.
+		/// Stops the coroutines this job started (with the enumerators they yielded), and only those.
 		/// </summary>
 		public void StopAllCoroutines()
 		{
@@ -141,6 +141,19 @@ namespace JalriNor
 			}
 
 			_coroutines.Clear();
+		}
+
+		/// <summary>
+		/// Runs routine; an enumerator it yields runs as a coroutine of this job too, since the
+		/// engine runs it as a coroutine of its own that a stop of the one yielding it leaves running.
+		/// </summary>
+		private IEnumerator CoOwned(IEnumerator routine)
+		{
+			while (routine.MoveNext())
+			{
+				IEnumerator nested = routine.Current as IEnumerator;
+				yield return nested != null && !(nested is CustomYieldInstruction) ? StartCoroutine(nested) : routine.Current;
+			}
 		}
 
 		#endregion

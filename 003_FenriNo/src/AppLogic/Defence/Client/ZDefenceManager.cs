@@ -339,10 +339,12 @@ namespace FenriNo.AppLogic.Defence.Client
 		}
 
 		/// <summary>
-		/// Kept for the local notifications, which take it from the holder.
+		/// Kept for the local notifications, which take it from the holder. It carries every attack
+		/// time still scheduled, so it replaces the one held before.
 		/// </summary>
 		public void Handle(ZProfileEventDefenceDungeonAttackScheduled message)
 		{
+			eventHolder.RemoveAll<ZProfileEventDefenceDungeonAttackScheduled>();
 			eventHolder.Add(message);
 		}
 

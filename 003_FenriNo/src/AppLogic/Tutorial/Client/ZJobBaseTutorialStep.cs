@@ -22,6 +22,8 @@ namespace FenriNo.AppLogic.Tutorial.Client
         public int index => _index;
         
         protected List<ZIJobSimple> _executingJobs = new List<ZIJobSimple>();
+
+        private ZJobStrategy _strategy;
         
         protected ZJobBaseTutorialStep()
         {
@@ -60,6 +62,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             _executingJobs.Clear();
             
             StopAllCoroutines();
+            ZNewGlob<ZJobStrategyResolver>.instance.Remove(_strategy);
 
             if (ZNewGlob<ZUiTutorialArrow>.instance.IsShown())
             {
@@ -159,9 +162,9 @@ namespace FenriNo.AppLogic.Tutorial.Client
         private IEnumerator CoWait()
         {
             // The strategy stays registered only for the step's lifetime. It is removed after the
-            // step-complete job.
-            var strategy = new ZJobStrategy(new ZTutorialCondition(), () => new ZJobTutorialShowEvents());
-            ZNewGlob<ZJobStrategyResolver>.instance.Add(strategy, 10);
+            // step-complete job, or by a force fetch.
+            _strategy = new ZJobStrategy(new ZTutorialCondition(), () => new ZJobTutorialShowEvents());
+            ZNewGlob<ZJobStrategyResolver>.instance.Add(_strategy, 10);
             
             var jobTutorialStepStart = new ZJobTutorialStepStart(_index);
             // Running jobs are tracked so that a force fetch during the wait can stop them.
@@ -179,7 +182,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             _executingJobs.Remove(jobTutorialStepComplete);
             ZObjectExtEvent.SendEvent(this, "tutorial_sequence_completed", "turorial_sequence_name", _index);
             
-            ZNewGlob<ZJobStrategyResolver>.instance.Remove(strategy);
+            ZNewGlob<ZJobStrategyResolver>.instance.Remove(_strategy);
             
             Fetch(new ZAnsSimple(true));
         }
