@@ -306,8 +306,14 @@ namespace FenriNo.Tests.Client
             }
         }
 
-        [Fact]
-        public void AForcedLeagueFinishShowsItsResultsInTheLobbyWhoseClaimGivesTheGoldAtOnceThenTheLeaguesDialog()
+        /// <summary>
+        /// The claim gives the league's gold at once; after a logout and a login while it waits (the login reads the
+        /// gold with it), the claim counts it no second time.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AForcedLeagueFinishShowsItsResultsInTheLobbyWhoseClaimGivesTheGoldOnceThenTheLeaguesDialog(bool reLoginBeforeTheClaim)
         {
             using (var bed = new ProfileTestBed())
             {
@@ -325,9 +331,14 @@ namespace FenriNo.Tests.Client
                 Run(new ZJobLeagueUpdate(true));
                 Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.leagueFinishPopup), _maxFrames));
                 Transform finish = ui.GetPopup(ZUiPopupKey.leagueFinishPopup).transform;
-                var gold = ZConsumablesManager.instance.goldValue;
+                if (reLoginBeforeTheClaim)
+                {
+                    ZObjectExtEvent.SendEvent(bed, "logout");
+                    ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                }
                 finish.Find("_claimButton").GetComponent<Button>().onClick.Invoke();
-                Assert.Equal(gold + 50, ZConsumablesManager.instance.goldValue);
+                Assert.Equal(50, bed.profile.consumables.gold);
+                Assert.Equal(50, ZConsumablesManager.instance.goldValue);
 
                 // Not promoted: the wooden league's dialog.
                 Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.dialogPopup), _maxFrames));

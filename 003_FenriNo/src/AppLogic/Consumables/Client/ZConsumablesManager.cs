@@ -132,6 +132,8 @@ namespace FenriNo.AppLogic.Consumables.Client
 
 		private void OnProfileLogout(ZEventContext eventContext)
 		{
+			// The next profile_set reads values that already hold the changes kept for a claim.
+			_eventHolder.Clear();
 			CleanupChips();
 			CleanupGems();
 			CleanupGold();
