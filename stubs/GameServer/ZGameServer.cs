@@ -125,9 +125,16 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// Stops, then waits for an answer still being computed, so that its data folder is no longer
+        /// written once this returns.
+        /// </summary>
         public void Dispose()
         {
             Stop();
+            lock (_lock)
+            {
+            }
         }
 
         /// <summary>
