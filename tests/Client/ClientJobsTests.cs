@@ -307,8 +307,8 @@ namespace FenriNo.Tests.Client
         }
 
         /// <summary>
-        /// The claim gives the league's gold at once; after a logout and a login while it waits (the login reads the
-        /// gold with it), the claim counts it no second time.
+        /// The claim gives the league's gold at once; a logout while it waits shows no dialog, and after the login
+        /// (which reads the gold with it) the results show again and the claim counts it no second time.
         /// </summary>
         [Theory]
         [InlineData(false)]
@@ -333,8 +333,15 @@ namespace FenriNo.Tests.Client
                 Transform finish = ui.GetPopup(ZUiPopupKey.leagueFinishPopup).transform;
                 if (reLoginBeforeTheClaim)
                 {
+                    // The logout hides the results unclaimed: no dialog until the login's lobby shows them again.
                     ZObjectExtEvent.SendEvent(bed, "logout");
+                    ui.HidePopup(ZUiPopupKey.leagueFinishPopup);
+                    ui.HideScreen();
+                    Assert.False(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.dialogPopup), 60));
                     ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                    ui.ShowScreen("lobby_screen");
+                    Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown(ZUiPopupKey.leagueFinishPopup), _maxFrames));
+                    finish = ui.GetPopup(ZUiPopupKey.leagueFinishPopup).transform;
                 }
                 finish.Find("_claimButton").GetComponent<Button>().onClick.Invoke();
                 Assert.Equal(50, bed.profile.consumables.gold);

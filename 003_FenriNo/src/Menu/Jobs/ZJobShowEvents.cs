@@ -42,7 +42,7 @@ namespace FenriNo.Menu.Jobs
         /// Child jobs still running. A forced fetch closes them, since stopping this job's
         /// coroutines alone leaves their popups open.
         /// </summary>
-        protected List<ZIJobSimple> _executingJobs = new List<ZIJobSimple>();
+        protected List<ZIJob> _executingJobs = new List<ZIJob>();
 
         public ZJobShowEvents()
         {
@@ -199,7 +199,11 @@ namespace FenriNo.Menu.Jobs
             foreach (var finished in eventHolder.Get<ZProfileEventLeagueRewardsConsumed>())
             {
                 yield return ScheduleAndWaitJob(new ZJobLeagueShowNotification());
-                yield return ScheduleAndWaitJob(new ZJobLeagueFinish(finished.leagueType, finished.rewards, finished.rank, finished.orbNumber));
+                var jobLeagueFinish = new ZJobLeagueFinish(finished.leagueType, finished.rewards, finished.rank, finished.orbNumber);
+                // Tracked so a forced fetch ends it; the results not yet claimed stay for the next run.
+                _executingJobs.Add(jobLeagueFinish);
+                yield return ScheduleAndWaitJob(jobLeagueFinish);
+                _executingJobs.Remove(jobLeagueFinish);
                 eventHolder.Remove(finished);
             }
 

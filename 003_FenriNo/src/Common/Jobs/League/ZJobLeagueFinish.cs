@@ -58,6 +58,14 @@ namespace FenriNo.Common.Jobs.League
             };
         }
 
+        /// <summary>
+        /// Stops the sequence, so a forced fetch (a logout) shows none of its later steps.
+        /// </summary>
+        protected override void DoForceFetch(ZAns ans, ref ZIJob restoringJob)
+        {
+            StopAllCoroutines();
+        }
+
         private IEnumerator CoExecute()
         {
             // The current league id is cast to the enum, so the comparisons below follow the
