@@ -146,13 +146,13 @@ namespace FenriNo.AppLogic.Analytics.Tracker
 
                 // If this player holds the top rating, the "top" bound is taken from the place
                 // just below (rank + 1). Otherwise it is the highest rating in the finished
-                // league. Find returns null when no such position exists, and the rating read that
-                // follows then throws.
+                // league. When no such position exists, the highest rating itself is used.
                 if (rewardMessage.leagueUserSettingsFinished
                     .MaxBy(x => x.rating).position == rewardMessage.rank)
                 {
                     projectingToMaxRating = rewardMessage.leagueUserSettingsFinished
-                        .Find(x => x.position == rewardMessage.rank + 1);
+                        .Find(x => x.position == rewardMessage.rank + 1)
+                        ?? rewardMessage.leagueUserSettingsFinished.MaxBy(x => x.rating);
                 }
                 else
                 {
@@ -170,7 +170,8 @@ namespace FenriNo.AppLogic.Analytics.Tracker
                 if (rewardMessage.rank == rewardMessage.leagueUserSettingsFinished.Count)
                 {
                     projectingToMinRating = rewardMessage.leagueUserSettingsFinished
-                        .Find(x => x.position == rewardMessage.rank - 1);
+                        .Find(x => x.position == rewardMessage.rank - 1)
+                        ?? rewardMessage.leagueUserSettingsFinished.MinBy(x => x.rating);
                 }
                 else
                 {
