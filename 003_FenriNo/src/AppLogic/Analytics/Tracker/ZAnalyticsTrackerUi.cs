@@ -134,9 +134,10 @@ public class ZAnalyticsTrackerUi : ZAnalyticsTrackerT<ZAnalyticsEventUi> {
 			screen.eventDidShow -= OnScreenOpened;
 		});
 		Array.ForEach (_sceneFrames.ToArray (), (frame) => {
-			frame.eventWillShow -= OnFrameOpened;
+			frame.eventDidShow -= OnFrameOpened;
 		});
 		Array.ForEach (_scenePopups.ToArray (), (popup) => {
+			popup.eventWillShow -= OnPopupOpened;
 			popup.eventDidShow -= OnHintPopupOpened;
 		});
 		_sceneFrames.Clear ();
@@ -188,23 +189,29 @@ public class ZAnalyticsTrackerUi : ZAnalyticsTrackerT<ZAnalyticsEventUi> {
 		// custom controllers
 		var pveMapController = ZUiWidgetsUtility.GetScreenController<ZUiPveMapScreenController> ("pve_screen");
 		if (pveMapController != null) {
+			pveMapController.eventRaidButtonClicked -= OnPvpButtonClicked;
 			pveMapController.eventRaidButtonClicked += OnPvpButtonClicked;
 		}
 
 		var searchOpponentController = ZUiWidgetsUtility.GetScreenController<ZUiSearchOpponentScreenController> ("search_opponent_screen");
 		if (searchOpponentController != null) {
+			searchOpponentController.eventBattleButtonClicked -= OnBattleButtonClicked;
 			searchOpponentController.eventBattleButtonClicked += OnBattleButtonClicked;
+			searchOpponentController.eventBackButtonClicked -= OnSearchOpponentBackButtonClicked;
 			searchOpponentController.eventBackButtonClicked += OnSearchOpponentBackButtonClicked;
+			searchOpponentController.eventSkipButtonClicked -= OnSearchOpponentSkipButtonClicked;
 			searchOpponentController.eventSkipButtonClicked += OnSearchOpponentSkipButtonClicked;
 		}
 
 		var brakeInController = ZUiWidgetsUtility.GetScreenController<ZUiBrakeInDungeonScreenController> ("brake_in_dungeon_screen");
 		if (brakeInController != null) {
+			brakeInController.eventBreakInBackButtonClicked -= OnBreakInBackButtonClicked;
 			brakeInController.eventBreakInBackButtonClicked += OnBreakInBackButtonClicked;
 		}
 
 		var upgradeController = ZUiWidgetsUtility.GetScreenController<ZUiUpgradesScreenController> ("upgrade_room_objects_screen");
 		if (upgradeController != null) {
+			upgradeController.eventOnTestDungeonButtonClicked -= OnTestDungeonButtonClicked;
 			upgradeController.eventOnTestDungeonButtonClicked += OnTestDungeonButtonClicked;
 		}
 
@@ -212,11 +219,13 @@ public class ZAnalyticsTrackerUi : ZAnalyticsTrackerT<ZAnalyticsEventUi> {
 		if (resultController != null) {
 			// The result OK button is hooked through its click listener rather than a controller
 			// event.
+			resultController.okButton.onClickEnd.RemoveListener (OnResultOkButtonClicked);
 			resultController.okButton.onClickEnd.AddListener (OnResultOkButtonClicked);
 		}
 
 		var gameplayHudController = ZUiWidgetsUtility.GetFrameController<ZUiGameplayHudFrameController> (ZUiFrameKey.gameHudFrame);
 		if (gameplayHudController != null) {
+			gameplayHudController.eventBackButtonClicked -= OnGameplayBackButtonClicked;
 			gameplayHudController.eventBackButtonClicked += OnGameplayBackButtonClicked;
 		}
 
