@@ -415,7 +415,10 @@ namespace FenriNo.AppLogic.Chest.Client
 			
 			foreach (var pair in _unlockingJobs)
 			{
-				pair.Value.Cancel();
+				if (pair.Value != null)
+				{
+					pair.Value.Cancel();
+				}
 			}
 			
 			_unlockingJobs.Clear();
