@@ -51,6 +51,11 @@ namespace FenriNo.AppLogic.Consumables.Client.Ui
 		{
 			this.TryUnsubscribeEvent("profile_set", OnProfileInited);
 			this.TryUnsubscribeEvent("logout", OnProfileLogout);
+
+			if (ZProfileManager.instance.isInited)
+			{
+				OnProfileLogout(null);
+			}
 		}
 
 		#region Handle
