@@ -53,7 +53,7 @@ namespace FenriNo.AppLogic.Consumables.Client
             var args = new Dictionary<string, object>
             {
                 ["chips_type"] = _targetObjectType,
-                ["chips_number"] = _currentChips - _chipsToUpgrade  
+                ["chips_number"] = _chipsToUpgrade - _currentChips  
             };
             
             var popup = ZNewGlob<ZUiManager>.instance.ShowPopup("not_enough_chips_popup", args, null, false);
