@@ -320,7 +320,7 @@ namespace FenriNo.AppLogic.Consumables.Server.Profile
                 // While keys sit at the limit the stored timestamp is stale. Restamping it before
                 // the subtraction starts the refill clock at the moment the count first drops
                 // below the limit, rather than paying out for time spent full.
-                if (_dataProvider.data.consumables.keys.value == _dataProvider.data.consumables.keys.maxValue)
+                if (_dataProvider.data.consumables.keys.value >= _dataProvider.data.consumables.keys.maxValue)
                     _dataProvider.data.consumables.keys.keyUsedLastTime = ZNewGlob<ZTimeManager>.instance.nowUtc;
 
                 _dataProvider.data.consumables.keys.value -= message.value;
@@ -352,7 +352,7 @@ namespace FenriNo.AppLogic.Consumables.Server.Profile
         {
             // Same restamp as in spending. Raising the limit while full would otherwise let the
             // next refill count all the time spent at the old limit.
-            if (_dataProvider.data.consumables.keys.value == _dataProvider.data.consumables.keys.maxValue)
+            if (_dataProvider.data.consumables.keys.value >= _dataProvider.data.consumables.keys.maxValue)
                 _dataProvider.data.consumables.keys.keyUsedLastTime = ZNewGlob<ZTimeManager>.instance.nowUtc;
 
             _dataProvider.data.consumables.keys.maxValue += message.value;
