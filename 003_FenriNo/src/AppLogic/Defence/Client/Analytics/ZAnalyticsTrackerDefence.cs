@@ -162,7 +162,7 @@ namespace FenriNo.AppLogic.Defence.Client.Analytics
 		public void Handle(ZProfileEventDefenceMapUnsealingSlotUpdated message)
 		{
 			// получена реализация через bool, т.к. событие вызывается для старта разбора и после завершения
-			if (message.unsealingData.unsealingMap != null && _mapSetInUnsealingSlot)
+			if (message.unsealingData.unsealingMap != null && !_mapSetInUnsealingSlot)
 			{
 				TrackEvent("map_placed_in_unsealing_slot", "map_rarity", message.unsealingData.unsealingMap.rarity.GetRarityName());
 			}
