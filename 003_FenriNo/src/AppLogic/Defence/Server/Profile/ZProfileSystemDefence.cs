@@ -501,6 +501,9 @@ namespace FenriNo.AppLogic.Defence.Server.Profile
             var events = new List<ZProfileEvent>();
             _dataProvider.data.defence.unsealing.unsealingMap = null;
             _dataProvider.data.defence.unsealing.unsealedMap = null;
+            _dataProvider.data.defence.unsealing.isExecuting = false;
+            _dataProvider.data.defence.unsealing.startTime = DateTime.MinValue;
+            _dataProvider.data.defence.unsealing.reduceList.Clear();
             events.Add(new ZProfileEventDefenceMapUnsealingSlotUpdated()
             {
                 transactionId = message.transactionId,
