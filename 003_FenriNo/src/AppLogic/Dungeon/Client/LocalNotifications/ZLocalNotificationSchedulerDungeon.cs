@@ -47,6 +47,11 @@ namespace FenriNo.AppLogic.Dungeon.Client.LocalNotifications
         {
             ZDungeonManager.instance.setup -= OnSetup;
             ZDungeonManager.instance.cleanup -= OnCleanup;
+            
+            if (ZDungeonManager.instance.isSetuped)
+            {
+                OnCleanup();
+            }
         }
         
         public void Handle(ZProfileEventGoldGeneratorDevasted message)
