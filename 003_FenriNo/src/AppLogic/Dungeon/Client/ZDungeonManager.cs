@@ -284,8 +284,8 @@ namespace FenriNo.AppLogic.Dungeon.Client
 
         private void StartTrackMining()
         {
-            // _orbValue is read only here, at profile init. The devastate handlers update
-            // valueToDevastate but do not touch _orbValue.
+            // _orbValue is read here at profile init and again whenever the orb timer starts,
+            // so it follows valueToDevastate after each devastation.
             _orbValue = _profileDataDungeon.orbsGenerator.valueToDevastate;
 
             // A generator that is ready to devastate gets no orb timer, so orbMiningProgress reads
@@ -304,6 +304,8 @@ namespace FenriNo.AppLogic.Dungeon.Client
 
         private void StartTrackOrbsMining()
         {
+            _orbValue = _profileDataDungeon.orbsGenerator.valueToDevastate;
+
             // The timer is built from the stored last devastation time and duration rather than
             // from now.
             _miningOrbJob = new ZJobTimeTask(_profileDataDungeon.orbsGenerator.lastTimeGeneratorDevastated,
