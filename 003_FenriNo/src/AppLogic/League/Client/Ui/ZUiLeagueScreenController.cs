@@ -55,6 +55,7 @@ namespace FenriNo.AppLogic.League.Client.Ui
         [SerializeField] private ZAction _scrollAction;
         [SerializeField] private ZAspectAction _aspectAction;
         private bool _isActive;
+        private Coroutine _timerCoroutine;
 
         /// <summary>
         /// The header and both delimiters must be taken from the pool here, before DoDidShow calls
@@ -233,6 +234,11 @@ namespace FenriNo.AppLogic.League.Client.Ui
             if (leagueData != null)
             {
                 UpdateLeagueSelection(leagueData);
+                if (_trScrollContent.childCount > 0)
+                {
+                    ResetScrollComponents();
+                    InitScrollComponents();
+                }
                 FillScrollView(leagueData);
                 
                 // set league name
@@ -245,7 +251,9 @@ namespace FenriNo.AppLogic.League.Client.Ui
                 // it down from here.
                 _textLeagueEndTime.text = string.Format(ZLocalization.String("league_time_text"), ZMenuUtils.GetString(_spanTimeLeft, 0));
                 //запущено простое ожидание времени до след. обновления
-                StartCoroutine(CoUpdateTimer());
+                if (_timerCoroutine != null)
+                    StopCoroutine(_timerCoroutine);
+                _timerCoroutine = StartCoroutine(CoUpdateTimer());
             }
         }
 
