@@ -776,7 +776,7 @@ namespace FenriNo.AppLogic.League.Server.Profile
       }
 
       int actualDemoteValue = leagueSettings.playersAmount - leagueSettings.playersToDemote;
-      bool isDemoting = position >= actualDemoteValue;
+      bool isDemoting = position > actualDemoteValue;
       if(leagueSettings.isDemoteAvailable && isDemoting)
       {
         _dataProvider.data.league.wonLeaguesList.Remove(leagueId);
@@ -798,7 +798,7 @@ namespace FenriNo.AppLogic.League.Server.Profile
         rewards = leagueSettings.rewardsTop;
       }
 
-      int bottomGroupFirst = leagueSettings.playersAmount - leagueSettings.groupTop;
+      int bottomGroupFirst = leagueSettings.playersAmount - leagueSettings.groupTop + 1;
       // The low group check runs after the top one, so it wins when both match. Anyone in neither
       // group gets the mid rewards.
       if(position >= bottomGroupFirst)
