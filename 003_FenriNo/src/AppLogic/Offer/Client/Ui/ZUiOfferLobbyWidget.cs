@@ -31,7 +31,7 @@ namespace FenriNo.AppLogic.Offer.Client.Ui {
                 _offertimeLeft = ZOfferManager.instance.GetCurrentOfferLeftTime(_offerType);
                 if (_offertimeLeft.TotalMinutes > 0) {
                     isVisible = true;
-                    _textTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", _offertimeLeft.Hours, _offertimeLeft.Minutes,
+                    _textTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)_offertimeLeft.TotalHours, _offertimeLeft.Minutes,
                         _offertimeLeft.Seconds);
                 } else {
                     isVisible = false;
