@@ -302,8 +302,8 @@ namespace FenriNo.AppLogic.Offer.Common.Logic
 
         private bool CheckChipsAmmount(ZConditionContext context)
         {
-            // The chip count is read with no fallback for a key absent from the profile.
-            int curValue = _profile.consumables.chips[context.conditionSettings.args];
+            // A chip key absent from the profile counts as zero chips.
+            int curValue = _profile.consumables.chips.ContainsKey(context.conditionSettings.args) ? _profile.consumables.chips[context.conditionSettings.args] : 0;
             double goodValue = ResolveConditionParam(context);
             return ApplyOperation(context.conditionSettings.operation, curValue, goodValue);
         }
