@@ -88,6 +88,7 @@ namespace FenriNo.AppLogic.Profile.Client
 					};
 					ZNetworkJob<ZNetworkJobRequest<ZServerFacebookBindResponse>.Ans> innerJob = new ZNetworkJob<ZNetworkJobRequest<ZServerFacebookBindResponse>.Ans>(new ZNetworkJobRequest<ZServerFacebookBindResponse>(request), "profile_bind");
 					yield return ScheduleAndWaitJob(innerJob);
+					result = false;
 					if (innerJob.ans.innerAns != null && innerJob.ans.innerAns.response != null)
 					{
 						ZServerFacebookBindResponse response = innerJob.ans.innerAns.response;
