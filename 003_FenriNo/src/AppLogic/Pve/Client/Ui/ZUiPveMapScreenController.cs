@@ -319,13 +319,14 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
                 // that level still has a target.
                 _levelsLocationsDict[levelSettings.levelNo] = locationGo.GetComponent<RectTransform>();
 
+                TryShowJail(locationGo);
                 var levelWidget = SetupLevelWidget(locationLevelUi, levelSettings);
+                locationGo.transform.SetAsFirstSibling();
                 if (levelWidget != null)
                 {
                     // Add throws if two locations contain the same level number.
                     _levelWidgetsDict.Add(levelSettings.levelNo, levelWidget);
                     SaveRoadCheckpoint(locationSettings, levelWidget);
-                    locationGo.transform.SetAsFirstSibling();
                     if (levelWidget is ZUiPveLevelBossWidget)
                     {
                         _bossLevelWidgets.Add(levelWidget as ZUiPveLevelBossWidget);
@@ -524,6 +525,7 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
             _buttonRaid.isInteractable = false;
             ZNewGlob<ZBlurManager>.instance.EnableBlur(ZNewGlob<ZUiManager>.instance.GetFrame(ZUiFrameKey.lobbyBackgroundFrame));
             
+            var searchScreenRequested = false;
             if(raidButtonTask != null)
             {
                 // When set, raidButtonTask replaces the default opponent search.
@@ -536,6 +538,7 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
                 // On failure no screen is shown; the buttons are simply re-enabled below.
                 if(job.ans.isSuccessful)
                 {
+                    searchScreenRequested = true;
                     ZNewGlob<ZUiManager>.instance.ShowScreen("search_opponent_screen", job.ans.gameplayModeSettings);
                 }
             }
@@ -545,8 +548,11 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
             _buttonHome.interactable = true;
             _buttonRaid.isInteractable = true;
             _raidCoroutine = null;
-            // The blur stays on until the search-opponent screen is shown.
-            yield return new WaitWhile(() => !ZNewGlob<ZUiManager>.instance.IsScreenShown("search_opponent_screen"));
+            // When the search-opponent screen was requested, the blur stays on until it is shown.
+            if (searchScreenRequested)
+            {
+                yield return new WaitWhile(() => !ZNewGlob<ZUiManager>.instance.IsScreenShown("search_opponent_screen"));
+            }
             ZNewGlob<ZBlurManager>.instance.DisableBlur(ZNewGlob<ZUiManager>.instance.GetFrame(ZUiFrameKey.lobbyBackgroundFrame));
         }
         
