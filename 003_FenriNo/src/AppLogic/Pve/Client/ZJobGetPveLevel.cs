@@ -18,6 +18,10 @@ namespace FenriNo.AppLogic.Pve.Client
         public ZJobGetPveLevel(int pveLevelNo, Dictionary<int, int> levelsProgress)
         {
             _pveLevelNo = pveLevelNo;
+            if (levelsProgress != null)
+            {
+                levelsProgress.TryGetValue(pveLevelNo, out _previousStars);
+            }
         }
 
         protected override void DoExecute()
