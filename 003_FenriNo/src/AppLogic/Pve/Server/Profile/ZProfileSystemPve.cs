@@ -276,7 +276,7 @@ namespace FenriNo.AppLogic.Pve.Server.Profile
 
         private void TrySetLevelStars(int levelNo, int newStarsCount)
         {
-            if (_dataProvider.data.pve.levelsProgress[levelNo] < newStarsCount)
+            if (!_dataProvider.data.pve.levelsProgress.ContainsKey(levelNo) || _dataProvider.data.pve.levelsProgress[levelNo] < newStarsCount)
             {
                 _dataProvider.data.pve.levelsProgress[levelNo] = newStarsCount;
 
