@@ -49,6 +49,10 @@ namespace FenriNo.AppLogic.Pvp.Client
                     screen.GetComponent<Menu.Screens.ZUiSearchOpponentScreenController>().isSkipGroupShown = false;
                 }
             }
+            else
+            {
+                ZNewGlob<ZUiManager>.instance.HidePopup(ZUiPopupKey.loadingPopup, null);
+            }
 
             // The job answers success even when the opponent search failed.
             Fetch(new ZAnsSimple(true));
