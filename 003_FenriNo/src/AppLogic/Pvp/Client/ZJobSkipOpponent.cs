@@ -45,6 +45,10 @@ namespace FenriNo.AppLogic.Pvp.Client
 
 					Fetch(new ZGameplayModeAns(job.ans.gameplayModeSettings));
 				}
+				else
+				{
+					Fetch(new ZGameplayModeAns(null));
+				}
 			}
 			else
 			{
