@@ -203,8 +203,8 @@ namespace FenriNo.AppLogic.Pvp.Server.Profile
 
         public void Handle(ZProfileEventDefenceDungeonWasAttacked message)
         {
-            // A lost orb counts only when the result is both successful and carries an orb.
-            if (message.result.isSuccessful && message.result.stolenOrb > 0)
+            // A lost orb counts only when the raid broke through the defence and carries an orb.
+            if (!message.result.isSuccessful && message.result.stolenOrb > 0)
             {
                 _dataProvider.data.pvp.lostOrbsCount++;
                 
