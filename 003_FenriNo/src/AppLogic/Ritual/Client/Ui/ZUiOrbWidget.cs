@@ -38,6 +38,7 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui
         private List<GameObject> _effectGameObjects;
         [SerializeField]
         private bool _shouldHideEffects = false;
+        private bool _dragInProgress;
         private int _value;
         public int value
         {
@@ -87,13 +88,13 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui
 
         public void OnBeginDrag (PointerEventData eventData)
         {
-            // All three drag handlers use this same guard, so a drag that begins while
-            // interactable but ends after interaction is switched off never restores the hidden
-            // content.
+            // The end-drag handler checks only that this drag began, so content hidden here is
+            // restored even if interaction is switched off before the drag ends.
             if (this._draggableObject != null
                 && this._uiCamera != null
                 && this.isInteractable)
             {
+                this._dragInProgress = true;
                 if (dragStarted != null)
                 {
                     dragStarted(this);
@@ -127,8 +128,9 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui
         {
             if (this._draggableObject != null
                 && this._uiCamera != null
-                && this.isInteractable)
+                && this._dragInProgress)
             {
+                this._dragInProgress = false;
                 if (dragEnded != null)
                 {
                     dragEnded(this);
