@@ -193,6 +193,8 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 			ZBlurManager.instance.EnableBlur(ZUiManager.instance.GetFrame(ZUiFrameKey.lobbyBackgroundFrame));
 			ZRitualManager.instance.eventHandled += OnEventHandled;
 
+			ZUiOrbWidget.dragStarted -= OnDragOrbWidgetStarted;
+			ZUiOrbWidget.dragEnded -= OnDragOrbWidgetEnded;
 			ZUiOrbWidget.dragStarted += OnDragOrbWidgetStarted;
 			ZUiOrbWidget.dragEnded += OnDragOrbWidgetEnded;
 			Bind(true);
@@ -212,6 +214,8 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 			ZBlurManager.instance.DisableBlur(ZUiManager.instance.GetFrame(ZUiFrameKey.lobbyBackgroundFrame));
 
 			ZRitualManager.instance.eventHandled -= OnEventHandled;
+			ZUiOrbWidget.dragStarted -= OnDragOrbWidgetStarted;
+			ZUiOrbWidget.dragEnded -= OnDragOrbWidgetEnded;
 			
 			_enumeratorQueue.Disable();
 
@@ -240,6 +244,8 @@ namespace FenriNo.AppLogic.Ritual.Client.Ui {
 			// block below re-shows non-empty totem orbs and re-enables the slots when the merge
 			// action is still reported as playing.
 			StopAllCoroutines();
+			_backButton.interactable = true;
+			_completeButton.interactable = true;
 
 			_orbWidgetUnwanted.gameObject.SetActive(false);
 
