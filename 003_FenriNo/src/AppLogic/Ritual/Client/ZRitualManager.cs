@@ -271,7 +271,7 @@ namespace FenriNo.AppLogic.Ritual.Client
 
                 if (meltingJob != null)
                 {
-                    result = meltingJob.leftTime;
+                    result = _ritualSettings.duration;
                 }
                 else if (profileData != null)
                 {
