@@ -74,9 +74,9 @@ namespace FenriNo.AppLogic.Ritual.Common.Profile.Ext
 
         public static int GetUnlockedSlotWithMinOrb(this ZProfileDataOrbsContainer container)
         {
-            // Starts from slot 2, so the container needs at least three slots. Ties pick the later
+            // Falls back to slot 2 when no slot is unlocked. Ties pick the later
             // index because of >=.
-            var cur = container.slots[2].orbValue;
+            var cur = int.MaxValue;
             var a = 2;
             for (int i = 0; i<container.slots.Count; i++)
             {
