@@ -129,7 +129,7 @@ namespace FenriNo.AppLogic.Settings.Client
                             // main thread polls the shared fields once per frame.
                             var extractThread = new Thread(Extract);
                             extractThread.Start(key);
-                            while (extractThread.ThreadState == System.Threading.ThreadState.Running)
+                            while (extractThread.IsAlive)
                             {
                                 progress = 0.1f + fIt * portion + portion * (0.2f + _currentFileExtractProgress * 0.8f);
                                 yield return null;
@@ -159,9 +159,9 @@ namespace FenriNo.AppLogic.Settings.Client
                     ZUiWidgetsUtility.
                         GetPopupController<ZUiLoadingPopupController>(ZUiPopupKey.loadingPopup).HideProgress();
                 }
-                // Once the sync request itself succeeded, result stays true even if a file failed.
-                // That failure shows only through reason and the message box.
-                result = true;
+                // Once the sync request itself succeeded, result is true only if no file failed.
+                // A failed file also shows through reason and the message box.
+                result = string.IsNullOrEmpty(reason);
             }
             else
             {
