@@ -83,8 +83,8 @@ namespace FenriNo.Settings.Store
                     using (var zipStream = new ZipInputStream(objectStream))
                     {
                         zipStream.Password = "<zip-password>";
-                        // Only the first entry is used; an empty archive yields null json and a
-                        // null cache entry.
+                        // Only the first entry is used; an empty archive yields null json, and
+                        // nothing is cached.
                         var zipEntry = zipStream.GetNextEntry();
                         if (zipEntry != null)
                         {

@@ -94,13 +94,13 @@ namespace FenriNo.AppLogic.Settings.Client
             if (_cache.ContainsKey(key))
             {
                 envelope = _cache[key];
-                result = true;
+                result = envelope != null;
             }
             else
             {
                 envelope = Load(key);
                 _cache[key] = envelope;
-                result = true;
+                result = envelope != null;
             }
             return result;
         }
