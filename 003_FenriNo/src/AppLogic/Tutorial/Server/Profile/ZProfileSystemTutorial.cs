@@ -157,7 +157,7 @@ namespace FenriNo.AppLogic.Tutorial.Server.Profile
         {
             // The shield is removed only while the tutorial is still running. After cancel or
             // complete, games keep it.
-            if (_dataProvider.data.tutorial.status == ZProfileDataTutorial.Status.new_player)
+            if (_commandDispatcher != null && _dataProvider.data.tutorial.status == ZProfileDataTutorial.Status.new_player)
             {
                 var commandRemoveShield = new ZProfileCmdShieldRemove();
                 _commandDispatcher.Publish(commandRemoveShield);
