@@ -138,7 +138,7 @@ namespace FenriNo.AppLogic.Upgrade.Client.Ui {
         public void ApplySettings(ZUpgradeSettings upgrade, int grade, int chipsCount) {
             _upgrade = upgrade;
             _currentGrade = grade;
-            _nextGradeText.text = grade.ToString("D");
+            _nextGradeText.text = (grade + 1).ToString("D");
             // A null upgrade means the table has no entry for the next grade.
             if (_upgrade != null) {
                 _chipProgressWidget.ApplySettings(upgrade, chipsCount);
