@@ -60,6 +60,7 @@ namespace FenriNo.AppLogic.Upgrade.Client.Ui {
 
         public IEnumerator Show(ZAspectAction aspectAction) {
             if (aspectAction != null && _showChipAction != null) {
+                _upgradableObjectIcon.gameObject.SetActive(false);
                 ZAction action = aspectAction.PlayAction(_showChipAction);
                 yield return aspectAction.WaitAction(action);
             }
