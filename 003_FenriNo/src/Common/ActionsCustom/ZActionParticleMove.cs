@@ -97,10 +97,10 @@ namespace FenriNo.Common.ActionsCustom
                     for (int i = 0; i < _particles.Count; i++)
                     {
                         ParticleSystem.Particle p = _particles[i];
-                        // Each tick moves particles tick.dt of the remaining way toward the
-                        // vector. For example, with dt 0.25 a particle at x 0 heading for x 8 ends
+                        // Each tick moves particles tick.dt of the whole delta. For example, with
+                        // dt 0.25 and a delta of x 8, a particle at x 0 ends
                         // at x 2.
-                        p.position = Vector3.LerpUnclamped(p.position, vector, tick.dt);
+                        p.position += GetDeltaVector(_changeType, vector) * tick.dt;
                         _particles[i] = p;
                     }
 
