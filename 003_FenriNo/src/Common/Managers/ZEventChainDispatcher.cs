@@ -39,6 +39,7 @@ namespace FenriNo.Common.Managers
       if (this._handlers[eventName].Count != 0)
         return;
       this.UnsubscribeEvent(eventName, new ZEventEntry.EventDelegate(this.OnEventHandle));
+      this._handlers.Remove(eventName);
     }
 
     public bool IsEventHandled(string eventName)
