@@ -75,6 +75,8 @@ namespace FenriNo.Common.Messaging
         Type messageType = message.GetType();
         // Matches the exact type and its base classes, not interfaces. ToList snapshots the keys
         // so handlers may register new types during delivery.
+        try
+        {
         foreach (Type key in this._handlers.Where<KeyValuePair<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>>((Func<KeyValuePair<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>, bool>) (pair =>
         {
           if (pair.Key != messageType)
@@ -94,6 +96,12 @@ namespace FenriNo.Common.Messaging
                 busHandlerItem.action((ZIMessage) message);
             }
           }
+        }
+        }
+        catch
+        {
+          this._publishQueue.Clear();
+          throw;
         }
         // Dequeued only after all handlers have run, so a nested Publish sees a count above one.
         this._publishQueue.Dequeue();
