@@ -9,8 +9,8 @@ using JalriNor;
 namespace FenriNo.Gameplay.Controller
 {
     /// <summary>
-    /// Event holder persisted as a JSON file under persistentDataPath; every mutating call except
-    /// RemoveAll rewrites the whole file.
+    /// Event holder persisted as a JSON file under persistentDataPath; every mutating call
+    /// rewrites the whole file.
     /// </summary>
     public class ZFileEventStorage<TEvent> : ZIEventHolder<TEvent>
         where TEvent : ZIEvent
@@ -157,10 +157,11 @@ namespace FenriNo.Gameplay.Controller
 
             foreach (var result in results)
             {
-                // Unlike the other mutators this does not save, so removals are only persisted by
-                // the next Add, Remove or Clear.
+                // Removals are persisted once after the loop.
                 _cachedEvents.Remove(result);
             }
+
+            Save(_pathName, _cachedEvents);
         }
 
         private List<TEvent> Load(string destPath)
