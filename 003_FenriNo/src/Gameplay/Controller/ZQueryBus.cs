@@ -12,6 +12,7 @@ namespace FenriNo.Gameplay.Controller
         private class ZGpMessageBusHandlerItem
         {
             public string handlerFullName { get; set; }
+            public object handlerInstance { get; set; }
             public Func<ZIQuery, object> action { get; set; }
         }
 
@@ -51,9 +52,8 @@ namespace FenriNo.Gameplay.Controller
             {
                 var items = _handlers[handlerName];
 
-                // Matches by name, so it removes the first handler for this pair whatever instance
-                // was passed.
-                int idx = items.FindIndex(x => x.handlerFullName == handlerName);
+                // Matches by instance, so it removes the handler that was passed for this pair.
+                int idx = items.FindIndex(x => ReferenceEquals(x.handlerInstance, handler));
 
                 if (idx >= 0) items.RemoveAt(idx);
             }
@@ -99,7 +99,8 @@ namespace FenriNo.Gameplay.Controller
                     handler.Handle((TQuery)query, out result);
                     return result;
                 },
-                handlerFullName = handlerName
+                handlerFullName = handlerName,
+                handlerInstance = handler
             };
 
             return item;
