@@ -154,7 +154,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon
                                 {
                                     foreach (var roomObject in objects)
                                     {
-                                        if (_objectsToDestroy.FindIndex(x => roomObject.GetType().IsAssignableFrom(x)) >= 0)
+                                        if (_objectsToDestroy.FindIndex(x => x.IsAssignableFrom(roomObject.GetType())) >= 0)
                                         {
                                             events.AddRange(DeleteObject());
                                             // One match is enough; the break keeps DeleteObject to
