@@ -87,10 +87,11 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Core
                                     priority = pr.value;
                                 }
 
-                                // Entries are only ever appended here; RemoveModule and Clear
-                                // leave them in place, so a removed module's handlers still run.
+                                // Entries are appended here; RemoveModule and Clear drop them
+                                // again, so a removed module's handlers no longer run.
                                 _handlers[key].Add(new ZGpPipileHandlerInfo
                                 {
+                                    module = module,
                                     command = key,
                                     handleDelegate = (command, getter) => method.Invoke(module, new object[] {command, getter}),
                                     priority = priority
@@ -108,6 +109,10 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Core
             {
                 module.Detach();
                 _modules.RemoveAll(x => x == module);
+                foreach (var list in _handlers.Values)
+                {
+                    list.RemoveAll(x => x.module == module);
+                }
             }
         }
 
@@ -119,6 +124,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Core
             }
 
             _modules.Clear();
+            _handlers.Clear();
         }
 
         protected virtual void DoDispose()
@@ -147,6 +153,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Core
 
         private class ZGpPipileHandlerInfo
         {
+            public ZGpPipelineModule module { get; set; }
             public string command { get; set; }
             public HandleDelegate handleDelegate { get; set; }
             public int priority { get; set; }
