@@ -59,7 +59,7 @@ namespace FenriNo.Gameplay.View.Dungeon
 				DoInit((TSettings)settings);
 
 			} catch(Exception) {
-				
+				throw;
 			}
 		}
 
