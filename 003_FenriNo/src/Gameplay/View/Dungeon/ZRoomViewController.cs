@@ -90,7 +90,10 @@ namespace FenriNo.Gameplay.View.Dungeon
 		{
 			ZEventBus.GetBus("gameplay").UnRegisterHandler<ZGpEventRoomObjectGenerated>(this);
 
-			_exploreModeRoomModule.Dispose();
+			if (_exploreModeRoomModule != null) {
+
+				_exploreModeRoomModule.Dispose();
+			}
 
 			_exploreModeRoomModule = null;
 
