@@ -332,8 +332,8 @@ namespace JalriNor.Network.Client
 		{
 			_isRunning = true;
 
-			_receiveQueue = new Queue<object>();
-			_sendQueue = new Queue<object>();
+			_receiveQueue = _receiveQueue ?? new Queue<object>();
+			_sendQueue = _sendQueue ?? new Queue<object>();
 
 			StartCoroutine("CoResendEvents");
 			StartCoroutine("CoDispatchReceivedMessages");
@@ -701,24 +701,49 @@ namespace JalriNor.Network.Client
 
 		private void ThreadEmulateCoroutine(object context)
 		{
-			try
+			while(!_isDestroying)
 			{
-				var enumerator = CoHandleTick();
-
-				while(enumerator.MoveNext())
+				try
 				{
-					// Each yield in the coroutines above costs one 10 ms step.
-					Thread.Sleep(10);
+					var enumerator = CoHandleTick();
+
+					while(enumerator.MoveNext())
+					{
+						// Each yield in the coroutines above costs one 10 ms step.
+						Thread.Sleep(10);
+					}
 				}
-			}
-			catch(ThreadAbortException)
-			{
-			}
-			catch(ThreadInterruptedException)
-			{
-			}
-			catch(Exception)
-			{
+				catch(ThreadAbortException)
+				{
+					return;
+				}
+				catch(ThreadInterruptedException)
+				{
+					return;
+				}
+				catch(Exception exception)
+				{
+					isConnecting = false;
+
+					// OnDestroy may interrupt this wait; the thread then ends as it does in the
+					// try above.
+					try
+					{
+						Debug.LogException(exception);
+
+						var timePoint = DateTime.UtcNow.AddSeconds(_reconnectTimeProgression[_reconnectTimeProgression.Length - 1]);
+						while(!_isDestroying && timePoint > DateTime.UtcNow && !_forceRetry)
+						{
+							Thread.Sleep(10);
+						}
+					}
+					catch(ThreadInterruptedException)
+					{
+						return;
+					}
+
+					_forceRetry = false;
+				}
 			}
 		}
 	}
