@@ -26,6 +26,8 @@ namespace FenriNo.Menu.Popups.Tutorial
 
 		private ZAction _playingAction;
 
+		private Coroutine _showCoroutine;
+
 		private RectTransform _target;
 		private float _rotation;
 		private RectTransform _arrowRectTransform;
@@ -53,7 +55,7 @@ namespace FenriNo.Menu.Popups.Tutorial
 			_target = target;
 			_rotation = rotation;
 
-			StartCoroutine(CoShow());
+			_showCoroutine = StartCoroutine(CoShow());
 		}
 
 		public bool IsShown()
@@ -65,6 +67,12 @@ namespace FenriNo.Menu.Popups.Tutorial
 		{
 			if (_isShown)
 			{
+				if (_showCoroutine != null)
+				{
+					StopCoroutine(_showCoroutine);
+					_showCoroutine = null;
+				}
+
 				// Only an action that has begun is ended. The content is hidden in every case.
 				if (_playingAction != null && _playingAction.isBegun)
 				{
