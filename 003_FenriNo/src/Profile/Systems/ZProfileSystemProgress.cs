@@ -153,9 +153,9 @@ namespace FenriNo.Profile.Systems
                     // can never grow past the cap.
                     _profileData.progress.xp = currentLevelSettings.xp;
 
-                    // Positive when experience was cut down to the cap, negative when it was
-                    // raised up to it.
-                    int xpDelta = oldXp - _profileData.progress.xp;
+                    // Positive when experience was raised up to the cap, negative when it was
+                    // cut down to it.
+                    int xpDelta = _profileData.progress.xp - oldXp;
 
                     var xpEvent = new ZProfileEventXpChanged
                     {
