@@ -31,6 +31,7 @@ namespace FenriNo.Settings.Dungeon
 
             // The copy keeps the room id rather than the new one made by the constructor.
             clone.id = id;
+            clone.size = size?.Clone();
 
             foreach (ZVector3 startPosition in startPositions)
             {
