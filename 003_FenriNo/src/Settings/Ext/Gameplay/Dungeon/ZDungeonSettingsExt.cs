@@ -93,13 +93,14 @@ namespace FenriNo.Settings.Ext.Gameplay.Dungeon
             {
                 var roomsCount = dungeonSettings.rooms.Count;
                 var haveOrbsCount = dungeonSettings.GetOrbs();
-                // Each room keeps at least 100 orbs and the surplus over that is split randomly.
+                // Each room keeps at least 100 orbs (or an even share of a smaller total) and the
+                // surplus over that is split randomly.
                 // With 3 rooms and 500 orbs, the surplus is 200; the first room may take 80, the
                 // second 0.4 of 120 = 48, and the last gets the rest, 72. So the total stays 500.
-                var minOrbsCount = 100;
+                var minOrbsCount = Mathf.Min(100, haveOrbsCount / Mathf.Max(roomsCount, 1));
 
-                // A total under 100 per room makes the surplus negative, giving rooms fewer than
-                // the minimum.
+                // A total under 100 per room lowers the minimum to an even share, so the surplus
+                // never goes negative.
                 var remainder = haveOrbsCount - (minOrbsCount * roomsCount);
                 // The last room takes whatever is left, so truncation never loses orbs.
                 for (int i = 0; i < roomsCount - 1; i++)
