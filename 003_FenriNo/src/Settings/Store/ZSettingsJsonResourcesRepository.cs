@@ -36,18 +36,22 @@ namespace FenriNo.Settings.Store
             }
             else
             {
-                // A missing resource caches null, and reading value from it then throws.
-                _cache[key] = this.Load<TSettings>(key);
-                result = (TSettings)_cache[key].value;
+                // A missing resource is not cached and yields null.
+                var envelope = this.Load<TSettings>(key);
+                if (envelope != null)
+                {
+                    _cache[key] = envelope;
+                    result = (TSettings)envelope.value;
+                }
             }
             return result;
         }
 
         public Boolean TryGet<TSettings>(String key, out TSettings settings) where TSettings : class
         {
-            // Always reports true; the result may be null.
+            // Reports false when no settings are found.
             settings = this.Get<TSettings>(key);
-            return true;
+            return settings != null;
         }
 
         public void Create<TSettings>(String key, TSettings settings) where TSettings : class
