@@ -38,8 +38,11 @@ namespace FenriNo.Settings.Store
             else
             {
                 var settingsEnvelope = this.Load<TSettings>(key);
-                _cache[key] = settingsEnvelope;
-                result = (TSettings)_cache[key].value;
+                if (settingsEnvelope != null)
+                {
+                    _cache[key] = settingsEnvelope;
+                    result = (TSettings)_cache[key].value;
+                }
             }
             return result;
         }
@@ -47,7 +50,7 @@ namespace FenriNo.Settings.Store
         public Boolean TryGet<TSettings>(String key, out TSettings settings) where TSettings : class
         {
             settings = this.Get<TSettings>(key);
-            return true;
+            return settings != null;
         }
 
         public void Create<TSettings>(String key, TSettings settings) where TSettings : class
