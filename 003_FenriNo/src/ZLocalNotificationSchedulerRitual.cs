@@ -55,6 +55,10 @@ namespace FenriNo {
                         protected override void DoCleanup() {
                             ZNewGlob<ZRitualManager>.instance.setup -= OnSetup;
                             ZNewGlob<ZRitualManager>.instance.cleanup -= OnCleanup;
+
+                            if (ZNewGlob<ZRitualManager>.instance.isSetuped) {
+                                OnCleanup();
+                            }
                         }
 
                         /// <summary>
