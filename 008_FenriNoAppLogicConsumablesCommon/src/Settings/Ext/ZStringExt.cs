@@ -13,9 +13,9 @@ namespace FenriNo.AppLogic.Consumables.Common.Settings.Ext
         /// </summary>
         public static ZGpPowerUpType ToPowerUpType(this string powerUpTypeStr)
         {
-            powerUpTypeStr = powerUpTypeStr.ToLower();
-            // An empty string throws here, and a null string throws on ToLower above.
-            char firstSymbol = char.ToUpper(powerUpTypeStr[0]);
+            powerUpTypeStr = powerUpTypeStr.ToLowerInvariant();
+            // An empty string throws here, and a null string throws on ToLowerInvariant above.
+            char firstSymbol = char.ToUpperInvariant(powerUpTypeStr[0]);
             powerUpTypeStr = powerUpTypeStr.Remove(0, 1);
             StringBuilder sb = new StringBuilder();
             sb.Append(firstSymbol);
