@@ -22,7 +22,7 @@ namespace FenriNo.AppLogic.Mission.Common.Settings.Ext
 				int lastIndex = -1;
 				// The active goal plays no part here, only completed goals do. Ids missing from
 				// the table give -1 and are ignored.
-				foreach (var goal in completedGoals)
+				foreach (var goal in completedGoals ?? new List<string>())
 				{
 					int goalIndex = tableSettings.GetMissionGoalIndex(goal);
 					if (goalIndex > lastIndex)
