@@ -70,12 +70,14 @@ public static class ZProfileDataOrbsContainerExt
         // is returned when every slot is locked.
         int minOrbValue = container.slots[2].orbValue;
         int minOrbSlot = 2;
+        bool foundUnlocked = false;
         for (int i = 0; i < container.slots.Count; ++i) {
             // Using >= lets later slots win ties, so with values 0,0 the higher index is picked.
-            if (minOrbValue >= container.slots[i].orbValue &&
+            if ((!foundUnlocked || minOrbValue >= container.slots[i].orbValue) &&
                 !container.slots[i].locked) {
                 minOrbValue = container.slots[i].orbValue;
                 minOrbSlot = i;
+                foundUnlocked = true;
             }
         }
 
