@@ -30,7 +30,8 @@ namespace FenriNo.AppLogic.Ritual.Common.Settings.Ext
                 List<int> orderedRituals = a.ToList();
 
                 // get next index from closest list
-                int nextIndex = orderedRituals.FindLast(x => x > ritualIndex);
+                int nextPos = orderedRituals.FindIndex(x => x > ritualIndex);
+                int nextIndex = nextPos >= 0 ? orderedRituals[nextPos] : orderedRituals.Last();
 
                 // get next settings
                 if (ritualTableSettings.numbers.ContainsKey(nextIndex) == true)
