@@ -98,6 +98,10 @@ namespace FenriNo.Settings.Ext.Gameplay.Dungeon.Room
             var exitRoomCell = roomSettings.GetGate(roomExitType);
             var entranceOtherRoomCell = otherRoomSettings.GetGate(otherRoomEnteranceType);
             result.Add(exitRoomCell);
+            if (exitRoomCell == null || entranceOtherRoomCell == null)
+            {
+                return result;
+            }
 
             // Left and right walls run along y, so matching cells are walked vertically.
             if ((roomExitType == ZBorderType.Left) || (roomExitType == ZBorderType.Right))
