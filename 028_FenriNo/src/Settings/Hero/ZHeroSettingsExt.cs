@@ -10,7 +10,7 @@ namespace FenriNo.Settings.Hero
     {
         /// <summary>
         /// Finds the hero row for the exact grade. If there is none, it falls back to the last
-        /// table item, whatever its type. An empty table makes Last throw. Mutates and returns the
+        /// hero row in the table. A table with no hero rows makes Last throw. Mutates and returns the
         /// same hero.
         /// </summary>
         public static ZHeroSettings ApplyGrades(this ZHeroSettings heroSettings, ZGradeRoomObjectTableSettings gradesTable, int grade)
@@ -18,7 +18,7 @@ namespace FenriNo.Settings.Hero
             var gradeSettings = gradesTable.items.Find(x => (x.grade == grade) && (x.type == typeof(ZHeroSettings).FullName));
             if (gradeSettings == null)
             {
-                gradeSettings = gradesTable.items.Last();
+                gradeSettings = gradesTable.items.Last(x => x.type == typeof(ZHeroSettings).FullName);
             }
             heroSettings.ApplyGrade(gradeSettings);
             
