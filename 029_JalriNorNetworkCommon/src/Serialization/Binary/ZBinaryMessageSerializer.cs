@@ -54,7 +54,7 @@ namespace JalriNor.Network.Common.Serialization.Binary
 
                     zipStream.Close();
 
-                    bytes = stream.GetBuffer();
+                    bytes = stream.ToArray();
                 }
             }
             return bytes;
