@@ -40,7 +40,8 @@ namespace JalriNor.Network.Common.Serialization.Protobuf
 
         public void PrepareSerialization(Type type)
         {
-            if (TryBuild(type))
+            int existingId;
+            if (TryBuild(type) || (_builtTypes.Contains(type) && !_messagesTable.TryGetLeft(type, out existingId)))
             {
                 _messagesTable.Add(_messagesTable.count, type);
             }
