@@ -213,6 +213,8 @@ namespace FenriNo.AppLogic.Dungeon.Server.Profile {
                     value = minedValue,
                 });
 
+                _dataProvider.data.dungeon.orbsGenerator.valueToDevastate = ZRandomUtility.Range(_dataProvider.data.dungeon.orbsGenerator.valuesRange.min, _dataProvider.data.dungeon.orbsGenerator.valuesRange.max);
+
                 PublishEvents(new ZProfileEventOrbsGeneratorDevasted() {
                     devastatedValue = minedValue,
                     time = now,
@@ -221,8 +223,6 @@ namespace FenriNo.AppLogic.Dungeon.Server.Profile {
                     valueToDevastate = _dataProvider.data.dungeon.orbsGenerator.valueToDevastate,
                     duration = _dataProvider.data.dungeon.orbsGenerator.duration,
                 });
-
-                _dataProvider.data.dungeon.orbsGenerator.valueToDevastate = ZRandomUtility.Range(_dataProvider.data.dungeon.orbsGenerator.valuesRange.min, _dataProvider.data.dungeon.orbsGenerator.valuesRange.max);
             } else {
                 PublishEvents(new ZProfileEventOrbsGeneratorDevastateFailed() {
                     reason = "Orb is not ready yet",
