@@ -96,7 +96,7 @@ namespace FenriNo.AppLogic.Upgrade.Server.Profile {
 					// Gold is checked here and spent below, but chips are only checked now; they
 					// are spent in CompleteUpgrade.
 					if(upgradeSettings.goldToStart <= _dataProvider.data.consumables.gold) {
-						if(_dataProvider.data.consumables.chips[upgradeSettings.targetObjectKey] >= upgradeSettings.chipsCount) {
+						if((_dataProvider.data.consumables.chips.ContainsKey(upgradeSettings.targetObjectKey) ? _dataProvider.data.consumables.chips[upgradeSettings.targetObjectKey] : 0) >= upgradeSettings.chipsCount) {
 							PublishCommands(new ZProfileCmdTrySpendGold {value = upgradeSettings.goldToStart, destination = "upgrade", context = new Dictionary<string, string>() { { "upgrade", upgradeSettings.id } }});
 							var startTime = ZNewGlob<ZTimeManager>.instance.nowUtc;
 							upgradeInfo = new ZProfileDataUpgradeInfo {
