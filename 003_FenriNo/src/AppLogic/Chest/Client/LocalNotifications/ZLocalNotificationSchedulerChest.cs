@@ -57,6 +57,11 @@ namespace FenriNo.AppLogic.Chest.Client.LocalNotifications
         {
             ZNewGlob<ZChestManager>.instance.setup -= OnSetup;
             ZNewGlob<ZChestManager>.instance.cleanup -= OnCleanup;
+
+            if (ZNewGlob<ZChestManager>.instance.isSetuped)
+            {
+                OnCleanup();
+            }
         }
 
         public void Handle(ZProfileEventChestUnlockingStarted message)
