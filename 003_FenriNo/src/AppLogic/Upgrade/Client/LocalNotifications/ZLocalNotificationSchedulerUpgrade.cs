@@ -43,6 +43,11 @@ namespace FenriNo.AppLogic.Upgrade.Client.LocalNotifications
         {
             ZNewGlob<ZUpgradesManager>.instance.setup -= OnSetup;
             ZNewGlob<ZUpgradesManager>.instance.cleanup -= OnCleanup;
+
+            if (ZNewGlob<ZUpgradesManager>.instance.isSetuped)
+            {
+                OnCleanup();
+            }
         }
 
         public void Handle(ZProfileEventUpgradeStarted message)
