@@ -144,6 +144,11 @@ namespace FenriNo.AppLogic.Defence.Client.LocalNotifications
         {
             ZNewGlob<ZDefenceManager>.instance.setup -= OnSetupDefence;
             ZNewGlob<ZDefenceManager>.instance.cleanup -= OnCleanupDefence;
+
+            if (ZNewGlob<ZDefenceManager>.instance.isSetuped)
+            {
+                OnCleanupDefence();
+            }
         }
 
         private void OnSetupDefence()
