@@ -46,8 +46,8 @@ namespace FenriNo.Settings.Ext
         /// </summary>
         public static ZGpPowerUpType ToPowerUpType(this String powerUpTypeStr)
         {
-            powerUpTypeStr = powerUpTypeStr.ToLower();
-            var firstLetter = Char.ToUpper(powerUpTypeStr[0]);
+            powerUpTypeStr = powerUpTypeStr.ToLowerInvariant();
+            var firstLetter = Char.ToUpperInvariant(powerUpTypeStr[0]);
             powerUpTypeStr = powerUpTypeStr.Remove(0, 1);
             var sb = new StringBuilder();
             sb.Append(firstLetter);
