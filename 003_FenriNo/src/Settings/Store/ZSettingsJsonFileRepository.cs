@@ -59,7 +59,7 @@ namespace FenriNo.Settings.Store
                     object ans = ansProperty.GetValue(jobLoad, null);
                     var loadAns = ans as ZLoadSettingsAns;
 
-                    if (loadAns != null)
+                    if (loadAns != null && loadAns.settingsEnvelope != null)
                         _cache[settingsKey] = loadAns.settingsEnvelope;
                 }
             }
@@ -76,7 +76,7 @@ namespace FenriNo.Settings.Store
         }
 
         /// <summary>
-        /// Returns true for any cached key, even one whose load produced nothing.
+        /// Returns true for any cached key; a load that produced nothing is not cached.
         /// </summary>
         public Boolean TryGet<TSettings>(String key, out TSettings settings) where TSettings : class
         {
