@@ -131,5 +131,25 @@ namespace FenriNo.Tests.Core
             Assert.Single(leaving.received);
             Assert.Equal(2, staying.received.Count);
         }
+
+        [Fact]
+        public void AHandlerThatThrowsLeavesTheBusDeliveringLaterMessages()
+        {
+            var bus = ZEventBus.GetBus(ZBusTag.gameplay);
+            var later = new Recorder<EventAdded>();
+            var failing = new Recorder<EventAdded>();
+            failing.onHandle = e =>
+            {
+                if (e.total == 1)
+                    throw new InvalidOperationException();
+            };
+            bus.RegisterHandler<EventAdded>(later);
+            bus.RegisterHandler<EventAdded>(failing);
+
+            Assert.Throws<InvalidOperationException>(() => bus.Publish(new EventAdded { total = 1 }));
+            bus.Publish(new EventAdded { total = 2 });
+
+            Assert.Equal(new[] { 2 }, later.received.ConvertAll(x => x.total));
+        }
     }
 }

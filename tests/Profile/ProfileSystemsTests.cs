@@ -49,6 +49,26 @@ namespace FenriNo.Tests.Profile
             }
         }
 
+        /// <summary>
+        /// Keys held above the limit (earned past it) and spent back below it start their refill
+        /// from the spend, so the hours spent full pay no key.
+        /// </summary>
+        [Fact]
+        public void KeysSpentFromAboveTheLimitRefillFromTheSpend()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.consumables.keys = new ZProfileDataKeys { value = 7, maxValue = 5, keyUsedLastTime = DateTime.UtcNow.AddHours(-10) };
+                bed.Join(new ZProfileSystemConsumables());
+
+                bed.Publish(new ZProfileCmdTrySpendKeys { value = 3, destination = "door" });
+                bed.Publish(new ZProfileCmdKeysUpdate());
+
+                Assert.Equal(4, bed.profile.consumables.keys.value);
+                Assert.InRange(bed.profile.consumables.keys.keyUsedLastTime, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+            }
+        }
+
         [Fact]
         public void AChestPutIntoASlotUnlocksOverTimeAndOpensIntoRewards()
         {

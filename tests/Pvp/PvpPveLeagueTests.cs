@@ -349,5 +349,33 @@ namespace FenriNo.Tests.Pvp
                 Assert.Equal(roster.OrderBy(x => x), bed.Events<ZProfileEventLeagueUpdated>().Last().leagueUserSettings.Select(x => x.name).OrderBy(x => x));
             }
         }
+
+        /// <summary>
+        /// Seventh of ten in bronze (three demoted, three in the low group) keeps the league and
+        /// pays the mid rewards.
+        /// </summary>
+        [Fact]
+        public void ABronzeLeagueEndedSeventhOfTenKeepsThePlayerThereWithTheMidRewards()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.user.name = "Player";
+                bed.profile.progress.level = 3;
+                bed.profile.league.leagueIdCurrent = 1;
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemLeague());
+
+                var bots = bed.profile.league.leaguesUserSettings["1"].Where(x => x.isBot).ToList();
+                for (int i = 0; i < bots.Count; i++)
+                    bots[i].rating = 90 - 10 * i;
+                bed.profile.ritual.orbsContainer.AddSlot(35);
+                ZCommandBus.GetBus("appLogic").Publish(new ZCmdLeagueUpdate { forceFinishLeague = true });
+
+                var consumed = Assert.Single(bed.Events<ZProfileEventLeagueRewardsConsumed>());
+                Assert.Equal(7, consumed.rank);
+                Assert.Equal(0, consumed.leagueChanges);
+                Assert.Equal(1, bed.profile.league.leagueIdCurrent);
+                Assert.Equal(300, bed.profile.consumables.gold);
+            }
+        }
     }
 }

@@ -8,6 +8,7 @@ using FenriNo.AppLogic.Reward.Common.Settings;
 using FenriNo.AppLogic.Reward.Server.Profile;
 using FenriNo.AppLogic.Ritual.Client;
 using FenriNo.AppLogic.Ritual.Client.Ui;
+using FenriNo.AppLogic.Ritual.Common.Profile;
 using FenriNo.AppLogic.Ritual.Common.Profile.Ext;
 using FenriNo.AppLogic.Ritual.Server.Profile;
 using FenriNo.Common.Messaging;
@@ -73,6 +74,42 @@ namespace FenriNo.Tests.Ui
                 EngineLoop.Run(10);
                 Assert.Equal("0", TextAt(screen, "totem_0/_valueText"));
                 Assert.Equal("3", TextAt(screen, "totem_1/_valueText"));
+            }
+        }
+
+        /// <summary>
+        /// The screen left while its gem speed-up waits on the shop (too few gems) shows its back
+        /// and complete buttons usable when it is shown again.
+        /// </summary>
+        [Fact]
+        public void TheRitualScreenLeftDuringAGemSpeedUpKeepsItsButtonsUsable()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                bed.profile.ritual.orbsContainer.AddSlots(8);
+                bed.profile.ritual.slotIds.AddRange(new[] { 0, 1 });
+                bed.profile.ritual.orbInventory.slotIds.AddRange(new[] { 2, 3, 4, 5, 6, 7 });
+                bed.Join(new ZProfileSystemConsumables(), new ZProfileSystemReward(), new ZProfileSystemRitual());
+                bed.Publish(new ZProfileCmdOrbSet { slotId = 0, value = 5 });
+                bed.Publish(new ZProfileCmdOrbSet { slotId = 1, value = 7 });
+                var ui = ZNewGlob<ZUiManager>.instance;
+                ZNewGlob<ZProfileManager>.instance.Set(bed.profile.Clone() as ZProfileData);
+                ZUiBaseWidget screen = ui.ShowScreen("ritual_screen");
+                EngineLoop.Run(5);
+                var ritual = screen.GetComponent<ZUiRitualScreenController>();
+
+                ritual.OnStartButtonClicked();
+                Assert.True(EngineLoop.RunUntil(() => ZNewGlob<ZRitualManager>.instance.meltingJob != null, 60));
+                ritual.OnCompleteButtonClicked();
+                Assert.True(EngineLoop.RunUntil(() => ui.IsPopupShown("shop_popup"), 60));
+                ui.TryHidePopup("shop_popup");
+                ui.ShowScreen("lobby_screen");
+                EngineLoop.Run(5);
+                ui.ShowScreen("ritual_screen");
+                EngineLoop.Run(10);
+
+                Assert.True(ritual.backButton.interactable);
+                Assert.True(ritual.completeButton.interactable);
             }
         }
 
