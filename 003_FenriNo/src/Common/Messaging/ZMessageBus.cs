@@ -9,25 +9,25 @@ namespace FenriNo.Common.Messaging
     where THandler : ZIMessageHandler<TMessage>
     where TMessage : class, ZIMessage
   {
-    private Dictionary<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>> _handlers = new Dictionary<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>();
+    private Dictionary<Type, List<ZMessageBusHandlerItem>> _handlers = new Dictionary<Type, List<ZMessageBusHandlerItem>>();
     private Queue<TMessage> _publishQueue = new Queue<TMessage>();
 
     public void RegisterHandler<T>(ZIMessageHandler<T> handler) where T : TMessage
     {
-      List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem> busHandlerItem = (List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>) null;
+      List<ZMessageBusHandlerItem> busHandlerItem = null;
       try
       {
         // A missing key throws, and the catch creates and stores the list. Registering the same
         // handler twice adds it twice.
         busHandlerItem = this._handlers[typeof (T)];
       }
-      catch (Exception ex)
+      catch (Exception)
       {
-        busHandlerItem = new List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>();
+        busHandlerItem = new List<ZMessageBusHandlerItem>();
         this._handlers[typeof (T)] = busHandlerItem;
       }
       if (busHandlerItem == null)
-        busHandlerItem = new List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>();
+        busHandlerItem = new List<ZMessageBusHandlerItem>();
       busHandlerItem.Add(this.CreateItem<T>(handler));
     }
 
@@ -35,9 +35,9 @@ namespace FenriNo.Common.Messaging
     {
       if (handler == null || !this._handlers.ContainsKey(typeof (T)))
         return;
-      List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem> source = this._handlers[typeof (T)];
+      List<ZMessageBusHandlerItem> source = this._handlers[typeof (T)];
       // Matches by reference and removes only the first match.
-      int index = source.FindIndex((Predicate<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>) (x => x.handler == (object) handler));
+      int index = source.FindIndex(x => x.handler == handler);
       if (index < 0)
         return;
       source.RemoveAt(index);
@@ -45,7 +45,7 @@ namespace FenriNo.Common.Messaging
 
     public void Publish(TMessage message)
     {
-      if ((object) message == null)
+      if (message == null)
         return;
       // Handlers receive a clone, so later changes by the caller do not reach them. The message
       // must implement ICloneable.
@@ -58,12 +58,12 @@ namespace FenriNo.Common.Messaging
       this.Process();
     }
 
-    private ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem CreateItem<T>(ZIMessageHandler<T> handler) where T : TMessage
+    private ZMessageBusHandlerItem CreateItem<T>(ZIMessageHandler<T> handler) where T : TMessage
     {
-      return new ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem()
+      return new ZMessageBusHandlerItem()
       {
-        action = (Action<ZIMessage>) (x => handler.Handle((T) x)),
-        handler = (object) handler
+        action = x => handler.Handle((T) x),
+        handler = handler
       };
     }
 
@@ -77,26 +77,26 @@ namespace FenriNo.Common.Messaging
         // so handlers may register new types during delivery.
         try
         {
-        foreach (Type key in this._handlers.Where<KeyValuePair<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>>((Func<KeyValuePair<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>, bool>) (pair =>
-        {
-          if (pair.Key != messageType)
-            return messageType.IsSubclassOf(pair.Key);
-          return true;
-        })).Select<KeyValuePair<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>, Type>((Func<KeyValuePair<Type, List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem>>, Type>) (y => y.Key)).ToList<Type>())
-        {
-          List<ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem> busHandlerItemList = this._handlers[key];
-          if (busHandlerItemList != null && busHandlerItemList.Count > 0)
+          foreach (Type key in this._handlers.Where(pair =>
           {
-            // Runs the most recently registered handler first. Going backwards lets a handler
-            // remove itself without skipping the next one.
-            for (int index = busHandlerItemList.Count - 1; index >= 0; --index)
+            if (pair.Key != messageType)
+              return messageType.IsSubclassOf(pair.Key);
+            return true;
+          }).Select(y => y.Key).ToList())
+          {
+            List<ZMessageBusHandlerItem> busHandlerItemList = this._handlers[key];
+            if (busHandlerItemList != null && busHandlerItemList.Count > 0)
             {
-              ZMessageBus<THandler, TMessage>.ZMessageBusHandlerItem busHandlerItem = busHandlerItemList[index];
-              if (busHandlerItem != null)
-                busHandlerItem.action((ZIMessage) message);
+              // Runs the most recently registered handler first. Going backwards lets a handler
+              // remove itself without skipping the next one.
+              for (int index = busHandlerItemList.Count - 1; index >= 0; --index)
+              {
+                ZMessageBusHandlerItem busHandlerItem = busHandlerItemList[index];
+                if (busHandlerItem != null)
+                  busHandlerItem.action(message);
+              }
             }
           }
-        }
         }
         catch
         {
