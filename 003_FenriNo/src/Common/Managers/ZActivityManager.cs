@@ -111,11 +111,11 @@ namespace FenriNo.Common.Managers
       while (true)
       {
         // Polls once a second. The false flag makes CoLogout show the disconnection box.
-        yield return (object) new WaitForSeconds(1f);
+        yield return new WaitForSeconds(1f);
         if (this._isEnableTracking && this.inactiveTime > this.maxInactiveTime)
         {
           this._applicationWasPaused = false;
-          yield return (object) this.CoLogout();
+          yield return this.CoLogout();
         }
       }
     }
@@ -129,30 +129,30 @@ namespace FenriNo.Common.Managers
         zActivityManager._isLogouting = true;
         zActivityManager.Disable();
         if (!ZNewGlob<ZUiManager>.instance.IsPopupShown(ZUiPopupKey.splashPopup))
-          ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.splashPopup, (object) null, (object) null, false);
+          ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.splashPopup, null, null, false);
         zActivityManager.SendEvent("logout");
         ZJobLogout job = new ZJobLogout();
-        yield return (object) zActivityManager.ScheduleAndWaitJob((ZIJob) job, (ZIJob) null, (ZJobContainer) null);
+        yield return zActivityManager.ScheduleAndWaitJob(job, null, null);
         // Every popup except the splash is hidden, so the splash keeps covering the reload.
         foreach (ZUiPopup shownPopup in ZNewGlob<ZUiManager>.instance.shownPopups)
         {
           if (!(shownPopup.uiName == ZUiPopupKey.splashPopup))
-            ZNewGlob<ZUiManager>.instance.HidePopup(shownPopup.uiName, (object) null);
+            ZNewGlob<ZUiManager>.instance.HidePopup(shownPopup.uiName, null);
         }
         if (ZNewGlob<ZUiManager>.instance.isScreenShown)
-          ZNewGlob<ZUiManager>.instance.HideScreen((object) null);
+          ZNewGlob<ZUiManager>.instance.HideScreen(null);
         if (!zActivityManager._applicationWasPaused)
         {
           zActivityManager.SendEvent("inactivity_popup_shown");
           ZJobShowMessageBox showMessageBoxJob = new ZJobShowMessageBox("disconnection_text", "disconnection_header", ZMessageBoxButtons.Ok);
-          yield return (object) zActivityManager.ScheduleAndWaitJob((ZIJob) showMessageBoxJob, (ZIJob) null, (ZJobContainer) null);
+          yield return zActivityManager.ScheduleAndWaitJob(showMessageBoxJob, null, null);
         }
         // Reload with at least 2 seconds of splash. CoInit shows the lobby before it hides the
         // splash.
-        yield return (object) zActivityManager.StartCoroutine(ZNewGlob<ZInitializeManager>.instance.CoInit(2f));
+        yield return zActivityManager.StartCoroutine(ZNewGlob<ZInitializeManager>.instance.CoInit(2f));
         // Tracking resumes only once the splash is gone. Enable stamps fresh activity and restarts
         // CoCheck.
-        yield return (object) new WaitWhile((Func<bool>) (() => ZNewGlob<ZUiManager>.instance.IsPopupShown(ZUiPopupKey.splashPopup)));
+        yield return new WaitWhile(() => ZNewGlob<ZUiManager>.instance.IsPopupShown(ZUiPopupKey.splashPopup));
         zActivityManager._applicationWasPaused = false;
         zActivityManager._isLogouting = false;
         zActivityManager.Enable();

@@ -10,7 +10,7 @@ namespace FenriNo.Common.Managers
 {
   public class ZEventChainDispatcher : ZNewGlob<ZEventChainDispatcher>
   {
-    private Dictionary<string, List<ZEventChainDispatcher.Handler>> _handlers = new Dictionary<string, List<ZEventChainDispatcher.Handler>>();
+    private Dictionary<string, List<Handler>> _handlers = new Dictionary<string, List<Handler>>();
     private Dictionary<string, bool> _processingEvents = new Dictionary<string, bool>();
     private Dictionary<string, bool> _handledEvents = new Dictionary<string, bool>();
 
@@ -21,9 +21,9 @@ namespace FenriNo.Common.Managers
       if (!this._handlers.ContainsKey(eventName))
       {
         this.SubscribeEvent(eventName, new ZEventEntry.EventDelegate(this.OnEventHandle));
-        this._handlers[eventName] = new List<ZEventChainDispatcher.Handler>();
+        this._handlers[eventName] = new List<Handler>();
       }
-      this._handlers[eventName].Add(new ZEventChainDispatcher.Handler()
+      this._handlers[eventName].Add(new Handler()
       {
         func = func,
         priority = priority
@@ -35,7 +35,7 @@ namespace FenriNo.Common.Managers
       if (!this._handlers.ContainsKey(eventName))
         return;
       // Removes every entry with an equal delegate.
-      this._handlers[eventName].RemoveAll((Predicate<ZEventChainDispatcher.Handler>) (x => (Delegate) x.func == (Delegate) func));
+      this._handlers[eventName].RemoveAll(x => x.func == func);
       if (this._handlers[eventName].Count != 0)
         return;
       this.UnsubscribeEvent(eventName, new ZEventEntry.EventDelegate(this.OnEventHandle));
@@ -72,8 +72,8 @@ namespace FenriNo.Common.Managers
       // Lowest priority runs first. OrderBy is stable, so equal priorities keep subscription
       // order. Each handler's coroutine finishes before the next one starts. The sorted list is
       // taken when the loop begins.
-      foreach (ZEventChainDispatcher.Handler handler in this._handlers[key].OrderBy<ZEventChainDispatcher.Handler, int>((Func<ZEventChainDispatcher.Handler, int>) (x => x.priority)))
-        yield return (object) this.StartCoroutine(handler.func(eventContext));
+      foreach (Handler handler in this._handlers[key].OrderBy(x => x.priority))
+        yield return this.StartCoroutine(handler.func(eventContext));
       // The flags are per name, so overlapping firings of the same name share them.
       this._processingEvents[key] = false;
       this._handledEvents[key] = true;

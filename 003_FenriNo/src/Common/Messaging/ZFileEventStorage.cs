@@ -46,7 +46,7 @@ namespace FenriNo.Common.Messaging
     public ZFileEventStorage(string name)
     {
       ZFileEventStorage<TEvent>._instanceCount++;
-      this._filePath = Path.Combine(Application.persistentDataPath, string.Format("{0}.json", (object) name));
+      this._filePath = Path.Combine(Application.persistentDataPath, string.Format("{0}.json", name));
       this._cachedEvents = this.Load();
       if (ZFileEventStorage<TEvent>._saveToDiskThread != null)
         return;
@@ -85,12 +85,12 @@ namespace FenriNo.Common.Messaging
 
     public List<T> Get<T>() where T : TEvent
     {
-      return this._cachedEvents.Where<TEvent>((Func<TEvent, bool>) (x =>
+      return this._cachedEvents.Where(x =>
       {
-        if ((object) x != null)
-          return (object) x is T;
+        if (x != null)
+          return x is T;
         return false;
-      })).Cast<T>().ToList<T>();
+      }).Cast<T>().ToList<T>();
     }
 
     public void Clear()
@@ -118,7 +118,7 @@ namespace FenriNo.Common.Messaging
 
     public void RemoveAll<T>() where T : TEvent
     {
-      this._cachedEvents.RemoveAll((Predicate<TEvent>) (x => (object) x is T));
+      this._cachedEvents.RemoveAll(x => x is T);
       this.UpdateEventsToSave();
     }
 
@@ -194,7 +194,7 @@ namespace FenriNo.Common.Messaging
       if (type.IsArray)
         return ZFileEventStorage<TEvent>.IsKnownType(type.GetElementType());
       if (type.IsGenericType && !type.IsGenericTypeDefinition)
-        return ZFileEventStorage<TEvent>.IsKnownType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All<Type>((Func<Type, bool>) ZFileEventStorage<TEvent>.IsKnownType);
+        return ZFileEventStorage<TEvent>.IsKnownType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsKnownType);
       return type.IsPrimitive || type.IsEnum || type.IsValueType || type == typeof (string) || type.Namespace == "System.Collections.Generic" || typeof (ZIEvent).IsAssignableFrom(type) || type.Assembly == typeof (ZIEvent).Assembly || type.Assembly == typeof (TEvent).Assembly;
     }
 
@@ -233,7 +233,7 @@ namespace FenriNo.Common.Messaging
 
     private static void Save(string filePath, List<ZIEvent> events)
     {
-      string json = JsonConvert.SerializeObject((object) events, ZFileEventStorage<TEvent>._jsonSerializerSettings);
+      string json = JsonConvert.SerializeObject(events, ZFileEventStorage<TEvent>._jsonSerializerSettings);
       // FileMode.Create truncates any existing file. UTF8Encoding(false) writes no BOM.
       using (FileStream fileStream = new FileStream(filePath, FileMode.Create))
       {

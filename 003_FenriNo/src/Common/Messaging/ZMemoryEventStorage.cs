@@ -36,7 +36,7 @@ namespace FenriNo.Common.Messaging
       List<T> objList = new List<T>();
       foreach (TEvent event1 in this._events)
       {
-        if ((object) event1 is T)
+        if (event1 is T)
           objList.Add((T) (object) event1);
       }
       return objList;
@@ -63,12 +63,12 @@ namespace FenriNo.Common.Messaging
     /// </summary>
     public void Remove(TEvent message)
     {
-      this._events.RemoveAll((Predicate<TEvent>) (x =>
+      this._events.RemoveAll(x =>
       {
-        if ((object) x != null)
-          return x.Equals((object) message);
+        if (x != null)
+          return x.Equals(message);
         return false;
-      }));
+      });
     }
 
     public void RemoveAll<T>() where T : TEvent
