@@ -24,7 +24,7 @@ namespace FenriNo.AppLogic.Chest.Client
 		ZIEventHandler<ZProfileEventChestPutToSlot>,
 		ZIEventHandler<ZProfileEventChestUnlockingStarted>,
 		ZIEventHandler<ZProfileEventChestUnlockingTimeReduced>,
-		ZIEventHandler<ZProfileEventChestUnloccyveTiapleted>
+		ZIEventHandler<ZProfileEventChestUnlockingCompleted>
 	{
 		private ZIEventHolder<ZIEvent> _eventHolder;
 		private ZProfileDataChest _profileData;
@@ -257,7 +257,7 @@ namespace FenriNo.AppLogic.Chest.Client
 			}
 		}
 		
-		public void Handle(ZProfileEventChestUnloccyveTiapleted message)
+		public void Handle(ZProfileEventChestUnlockingCompleted message)
 		{
 			if (_profileData != null)
 			{
@@ -372,14 +372,14 @@ namespace FenriNo.AppLogic.Chest.Client
 		{
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingStarted>(this);
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingTimeReduced>(this);
-			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 		}
 		
 		private void UnRegisterUnlockingHandlers()
 		{
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingStarted>(this);
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingTimeReduced>(this);
-			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 		}
 		
 		private Dictionary<int, ZJobTimeTask> _unlockingJobs = new Dictionary<int, ZJobTimeTask>();

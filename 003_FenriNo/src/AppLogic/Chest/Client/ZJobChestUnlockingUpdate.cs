@@ -19,7 +19,7 @@ namespace FenriNo.AppLogic.Chest.Client
     /// answers, updated or completed.
     /// </summary>
     public class ZJobChestUnlockingUpdate : ZJob<ZAnsProfileEvent>, ZIEventHandler<ZProfileEventChestUnlockingUpdated>,
-        ZIEventHandler<ZProfileEventChestUnloccyveTiapleted>
+        ZIEventHandler<ZProfileEventChestUnlockingCompleted>
     {
         private int _slotIndex;
         private ZProfileEvent _message;
@@ -39,7 +39,7 @@ namespace FenriNo.AppLogic.Chest.Client
             _message = message;
         }
 
-        public void Handle(ZProfileEventChestUnloccyveTiapleted message)
+        public void Handle(ZProfileEventChestUnlockingCompleted message)
         {
             _message = message;
         }
@@ -49,7 +49,7 @@ namespace FenriNo.AppLogic.Chest.Client
             // Both handlers are registered before Publish because either event may answer the
             // command.
             ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingUpdated>(this);
-            ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+            ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 
             _message = null;
 
@@ -61,7 +61,7 @@ namespace FenriNo.AppLogic.Chest.Client
             yield return new WaitWhile(() => _message == null);
 
             ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingUpdated>(this);
-            ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+            ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 
             // The answer holds the base ZProfileEvent, and its concrete type tells whether
             // unlocking was updated or completed.

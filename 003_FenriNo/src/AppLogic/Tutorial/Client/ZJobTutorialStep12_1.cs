@@ -124,10 +124,10 @@ namespace FenriNo.AppLogic.Tutorial.Client
 			ZNewGlob<ZUiTutorialArrow>.instance.Show(chestActionPopupController.completeUnlockButton.GetComponent<RectTransform>(), -40);
 			chestActionPopupController.completeUnlockButton.interactable = true;
 
-			var jobWaitChestUnloccyveTiapleted = new ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted>(ZEventBus.GetBus("appLogic"));
-			_executingJobs.Add(jobWaitChestUnloccyveTiapleted);
-			yield return ScheduleAndWaitJob(jobWaitChestUnloccyveTiapleted);
-			_executingJobs.Remove(jobWaitChestUnloccyveTiapleted);
+			var jobWaitChestUnlockingCompleted = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
+			_executingJobs.Add(jobWaitChestUnlockingCompleted);
+			yield return ScheduleAndWaitJob(jobWaitChestUnlockingCompleted);
+			_executingJobs.Remove(jobWaitChestUnlockingCompleted);
 
 			ZNewGlob<ZUiTutorialArrow>.instance.TryHide();
 			ZNewGlob<ZUiManager>.instance.TryHidePopup(ZUiPopupKey.tutorialTooltipPopup);

@@ -165,7 +165,7 @@ public class ZJobTutorialStep8 : ZJobBaseTutorialStep
 		ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.tutorialTooltipPopup, "tooltip_19", null, false);
 		ZNewGlob<ZUiTutorialArrow>.instance.Show(this.chestActionPopupController.completeUnlockButton.GetComponent<RectTransform>(), -40f);
 		this.chestActionPopupController.completeUnlockButton.interactable = true;
-		ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted> waitForCompleteChestUnclockingJob = new ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted>(ZEventBus.GetBus("appLogic"));
+		ZJobWaitEvent<ZProfileEventChestUnlockingCompleted> waitForCompleteChestUnclockingJob = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
 		this._executingJobs.Add(waitForCompleteChestUnclockingJob);
 		yield return this.ScheduleAndWaitJob(waitForCompleteChestUnclockingJob);
 		this._executingJobs.Remove(waitForCompleteChestUnclockingJob);

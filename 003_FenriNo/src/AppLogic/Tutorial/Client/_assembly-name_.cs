@@ -374,8 +374,8 @@ namespace FenriNo.AppLogic.Tutorial.Client {
 			                                             GetComponent<RectTransform>(),
 													 -40f);
 			this.chestActionPopupController.completeUnlockButton.interactable = true;
-			ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted> jobWaitEvent2 =
-					new ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted>(
+			ZJobWaitEvent<ZProfileEventChestUnlockingCompleted> jobWaitEvent2 =
+					new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(
 							ZEventBus.GetBus("appLogic"));
 			this._executingJobs.Add(jobWaitEvent2);
 			yield return this.ScheduleAndWaitJob(jobWaitEvent2);

@@ -20,7 +20,7 @@ namespace FenriNo.AppLogic.Chest.Client.LocalNotifications
     public class ZLocalNotificationSchedulerChest : ZLocalNotificationSchedulerComponent,
         ZIEventHandler<ZProfileEventChestUnlockingStarted>,
         ZIEventHandler<ZProfileEventChestUnlockingTimeReduced>,
-        ZIEventHandler<ZProfileEventChestUnloccyveTiapleted>
+        ZIEventHandler<ZProfileEventChestUnlockingCompleted>
     {
         /// <summary>
         /// The id is kept in player prefs so it survives a restart; OnSetup reads it back to move
@@ -91,7 +91,7 @@ namespace FenriNo.AppLogic.Chest.Client.LocalNotifications
             }
         }
 
-        public void Handle(ZProfileEventChestUnloccyveTiapleted message)
+        public void Handle(ZProfileEventChestUnlockingCompleted message)
         {
             if (HasUnlockingNotification())
             {
@@ -103,7 +103,7 @@ namespace FenriNo.AppLogic.Chest.Client.LocalNotifications
         {
             ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingStarted>(this);
             ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingTimeReduced>(this);
-            ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+            ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 
             // Рассчитавыем время до конца анлока сундука если таковой есть
             int unlockingChestIndex = ZNewGlob<ZChestManager>.instance.profileData.slots.ToList().FindIndex(
@@ -145,7 +145,7 @@ namespace FenriNo.AppLogic.Chest.Client.LocalNotifications
         {
             ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingStarted>(this);
             ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingTimeReduced>(this);
-            ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+            ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
         }
 
         private void ScheduleUnlockingNotification(TimeSpan duration)

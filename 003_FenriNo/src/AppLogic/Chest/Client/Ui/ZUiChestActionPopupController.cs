@@ -28,7 +28,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 	public class ZUiChestActionPopupController : ZUiBaseWidget,
 		ZIEventHandler<ZProfileEventChestUnlockingStarted>,
 		ZIEventHandler<ZProfileEventChestUnlockingTimeReduced>,
-		ZIEventHandler<ZProfileEventChestUnloccyveTiapleted>
+		ZIEventHandler<ZProfileEventChestUnlockingCompleted>
 	{
 		[SerializeField]
 		private StringGameobjectDictionary _chestsDictionary;
@@ -103,7 +103,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			// Handlers are registered only while shown and are removed in DoWillHide.
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingStarted>(this);
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingTimeReduced>(this);
-			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 
 			// If the chest is not unlocking yet, the timer is started later by the
 			// unlocking-started event.
@@ -118,7 +118,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 		{
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingStarted>(this);
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingTimeReduced>(this);
-			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 			
 			ZNewGlob<ZBlurManager>.instance.DisableBlur(ZNewGlob<ZUiManager>.instance.GetFrame(ZUiFrameKey.lobbyBackgroundFrame));
 			ZNewGlob<ZBlurManager>.instance.DisableBlur(ZNewGlob<ZUiManager>.instance.shownScreen);
@@ -170,7 +170,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			}
 		}
 
-		public void Handle(ZProfileEventChestUnloccyveTiapleted message)
+		public void Handle(ZProfileEventChestUnlockingCompleted message)
 		{
 			if (message.slotIndex == _slotIndex)
 			{

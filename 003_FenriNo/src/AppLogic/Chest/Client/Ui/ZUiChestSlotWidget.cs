@@ -26,7 +26,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 	/// </summary>
 	public class ZUiChestSlotWidget : ZUiInteractableWidget,
 		ZIEventHandler<ZProfileEventChestUnlockingStarted>,
-		ZIEventHandler<ZProfileEventChestUnloccyveTiapleted>,
+		ZIEventHandler<ZProfileEventChestUnlockingCompleted>,
 		ZIEventHandler<ZProfileEventChestRewardsConsumed>
 	{
 		[SerializeField] private int _slotIndex;
@@ -56,7 +56,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			// Handlers exist only while shown, so state changes made while hidden are seen only
 			// through a later Setup.
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingStarted>(this);
-			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventChestRewardsConsumed>(this);
 			// Resumes the timer for a slot that was already unlocking before it was shown.
 			if (slotState == ZProfileDataChestSlot.State.Unlocking)
@@ -69,7 +69,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 		protected override void DoWillHide()
 		{
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingStarted>(this);
-			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventChestRewardsConsumed>(this);
 			// The timer is begun only for an unlocking slot, so it is ended only if it was begun.
 			if (_timerWidget.isBegun)
@@ -101,7 +101,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			}
 		}
 
-		public void Handle(ZProfileEventChestUnloccyveTiapleted message)
+		public void Handle(ZProfileEventChestUnlockingCompleted message)
 		{
 		    if (message.slotIndex == slotIndex)
 			{

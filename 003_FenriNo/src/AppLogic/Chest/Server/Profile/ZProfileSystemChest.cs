@@ -398,7 +398,7 @@ namespace FenriNo.AppLogic.Chest.Server.Profile
 		{
 			var chestData = this._dataProvider.data.chest.slots[message.slotIndex];
 			
-			if (this.HasUnloccyveTiaplete(chestData))
+			if (this.HasUnlockingCompleted(chestData))
 			{
 				this.PublishEvents(CompleteUnlocking(chestData));
 			}
@@ -441,7 +441,7 @@ namespace FenriNo.AppLogic.Chest.Server.Profile
 
 			foreach (var chestData in this._dataProvider.data.chest.slots)
 			{
-				if (this.HasUnloccyveTiaplete(chestData))
+				if (this.HasUnlockingCompleted(chestData))
 				{
 					events.AddRange(this.CompleteUnlocking(chestData));
 				}
@@ -450,7 +450,7 @@ namespace FenriNo.AppLogic.Chest.Server.Profile
 			this.PublishEvents(events);
 		}
 
-		private bool HasUnloccyveTiaplete(ZProfileDataChestSlot chestSlot)
+		private bool HasUnlockingCompleted(ZProfileDataChestSlot chestSlot)
 		{
 			bool result = false;
 			
@@ -488,7 +488,7 @@ namespace FenriNo.AppLogic.Chest.Server.Profile
 			chestSlotData.reduceList.Clear();
 			return new List<ZProfileEvent>()
 			{
-				new ZProfileEventChestUnloccyveTiapleted()
+				new ZProfileEventChestUnlockingCompleted()
 				{
 					slotIndex = chestSlotData.index,
 					chestType = chestSlotData.chestType

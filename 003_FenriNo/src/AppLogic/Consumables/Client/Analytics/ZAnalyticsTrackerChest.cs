@@ -13,7 +13,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Analytics
     public class ZAnalyticsTrackerChest : ZAnalyticsTrackerT<ZAnalyticsEventChest>,
         ZIEventHandler<ZProfileEventChestPutToSlot>, ZIMessageHandler<ZProfileEventChestPutToSlot>,
         ZIEventHandler<ZProfileEventChestUnlockingStarted>, ZIMessageHandler<ZProfileEventChestUnlockingStarted>,
-        ZIEventHandler<ZProfileEventChestUnloccyveTiapleted>, ZIMessageHandler<ZProfileEventChestUnloccyveTiapleted>,
+        ZIEventHandler<ZProfileEventChestUnlockingCompleted>, ZIMessageHandler<ZProfileEventChestUnlockingCompleted>,
         ZIEventHandler<ZProfileEventChestRewardsConsumed>, ZIMessageHandler<ZProfileEventChestRewardsConsumed>
     {
         /// <summary>
@@ -27,7 +27,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Analytics
             ZEventBus.GetBus("appLogic")
                 .RegisterHandler<ZProfileEventChestUnlockingStarted>(this);
             ZEventBus.GetBus("appLogic")
-                .RegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+                .RegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
             ZEventBus.GetBus("appLogic")
                 .RegisterHandler<ZProfileEventChestRewardsConsumed>(this);
         }
@@ -39,7 +39,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Analytics
             ZEventBus.GetBus("appLogic")
                 .UnRegisterHandler<ZProfileEventChestUnlockingStarted>(this);
             ZEventBus.GetBus("appLogic")
-                .UnRegisterHandler<ZProfileEventChestUnloccyveTiapleted>(this);
+                .UnRegisterHandler<ZProfileEventChestUnlockingCompleted>(this);
             ZEventBus.GetBus("appLogic")
                 .UnRegisterHandler<ZProfileEventChestRewardsConsumed>(this);
         }
@@ -58,7 +58,7 @@ namespace FenriNo.AppLogic.Consumables.Client.Analytics
             TrackEvent("chest_unlock_started", "chest_type", message.chestType);
         }
 
-        public void Handle(ZProfileEventChestUnloccyveTiapleted message)
+        public void Handle(ZProfileEventChestUnlockingCompleted message)
         {
             TrackEvent("chest_unlock_finished", "chest_type", message.chestType);
         }

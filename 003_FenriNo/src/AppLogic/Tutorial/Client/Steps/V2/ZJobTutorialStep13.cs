@@ -189,7 +189,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             ZUiTutorialArrow.instance.Show(chestActionPopupController.completeUnlockButton.GetComponent<RectTransform>(), -40);
             chestActionPopupController.completeUnlockButton.interactable = true;
 
-            var jobWaitUnlockCompleted = new ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted>(ZEventBus.GetBus("appLogic"));
+            var jobWaitUnlockCompleted = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
             _executingJobs.Add(jobWaitUnlockCompleted);
             yield return ScheduleAndWaitJob(jobWaitUnlockCompleted);
             _executingJobs.Remove(jobWaitUnlockCompleted);

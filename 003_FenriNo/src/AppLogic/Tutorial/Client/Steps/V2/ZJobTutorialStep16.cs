@@ -203,10 +203,10 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             ZNewGlob<ZUiTutorialArrow>.instance.Show(chestActionPopupController.completeUnlockButton.GetComponent<RectTransform>(), -40);
             chestActionPopupController.completeUnlockButton.interactable = true;
 
-            var jobWaitEventChestUnloccyveTiapleted = new ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted>(ZEventBus.GetBus("appLogic"));
-            _executingJobs.Add(jobWaitEventChestUnloccyveTiapleted);
-            yield return ScheduleAndWaitJob(jobWaitEventChestUnloccyveTiapleted);
-            _executingJobs.Remove(jobWaitEventChestUnloccyveTiapleted);
+            var jobWaitEventChestUnlockingCompleted = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
+            _executingJobs.Add(jobWaitEventChestUnlockingCompleted);
+            yield return ScheduleAndWaitJob(jobWaitEventChestUnlockingCompleted);
+            _executingJobs.Remove(jobWaitEventChestUnlockingCompleted);
 
             ZNewGlob<ZUiTutorialArrow>.instance.TryHide();
             ZNewGlob<ZUiManager>.instance.TryHidePopup(ZUiPopupKey.tutorialTooltipPopup);

@@ -207,7 +207,7 @@ namespace FenriNo.AppLogic.Tutorial.Client.Steps.V2
             chestActionPopupController.completeUnlockButton.interactable = true;
 
             // Ждем нажатия кнопки завершения открытия сундука
-            var waitCompleteOpenChestEvent = new ZJobWaitEvent<ZProfileEventChestUnloccyveTiapleted>(ZEventBus.GetBus("appLogic"));
+            var waitCompleteOpenChestEvent = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
             // Waits on the same bus for the unlock-completed event.
             _executingJobs.Add(waitCompleteOpenChestEvent);
             yield return ScheduleAndWaitJob(waitCompleteOpenChestEvent);

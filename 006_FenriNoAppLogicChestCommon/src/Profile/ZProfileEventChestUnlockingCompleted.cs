@@ -4,7 +4,7 @@ using System;
 namespace FenriNo.AppLogic.Chest.Common.Profile
 {
 	[System.Serializable]
-	public class ZProfileEventChestUnloccyveTiapleted : ZProfileEvent
+	public class ZProfileEventChestUnlockingCompleted : ZProfileEvent
 	{
 		public int slotIndex;
 		public string chestType;
@@ -12,7 +12,7 @@ namespace FenriNo.AppLogic.Chest.Common.Profile
 
 		protected override void DoCloneMembers(ZProfileEvent toObject)
 		{
-			ZProfileEventChestUnloccyveTiapleted to = toObject as ZProfileEventChestUnloccyveTiapleted;
+			ZProfileEventChestUnlockingCompleted to = toObject as ZProfileEventChestUnlockingCompleted;
 
 			if (to != null)
 			{

@@ -8,7 +8,7 @@ namespace FenriNo.AppLogic.Chest.Common.Profile
     /// Unlocking finished for this slot and type.
     /// </summary>
     [Serializable]
-    public class ZProfileEventChestUnloccyveTiapleted : ZProfileEvent
+    public class ZProfileEventChestUnlockingCompleted : ZProfileEvent
     {
         public int slotIndex;
         public string chestType;
