@@ -42,7 +42,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         };
 
         
-        [ZGpAttPipilinePriority(value = 2)]
+        [ZGpAttPipelinePriority(value = 2)]
         public void Handle(ZGpCmdSwipe message, Func<ZHandleContext> contextGetter)
         {
             // Counts down one step per swipe and ends the effect only once the count drops below

@@ -60,7 +60,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
         /// Reacts to events already queued in the context for this swipe, rather than to the swipe
         /// itself.
         /// </summary>
-        [ZGpAttPipilinePriority(value = 1)]
+        [ZGpAttPipelinePriority(value = 1)]
         public void Handle(ZGpCmdSwipe command, Func<ZHandleContext> contextGetter)
         {
             List<ZIEvent> events = contextGetter.Invoke().GetEvents();
@@ -101,7 +101,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
             }
         }
         
-        [ZGpAttPipilinePriority(value = 1)]
+        [ZGpAttPipelinePriority(value = 1)]
         public void Handle(ZGpCmdGameInterrupt command, Func<ZHandleContext> contextGetter)
         {
             FinishGame(isSuccessful: false, contextGetter: contextGetter);

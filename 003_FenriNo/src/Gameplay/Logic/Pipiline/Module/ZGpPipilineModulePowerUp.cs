@@ -39,7 +39,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Module
         /// <summary>
         /// Priority 2 runs this countdown before swipe handlers with lower priority.
         /// </summary>
-        [ZGpAttPipilinePriority(value = 2)]
+        [ZGpAttPipelinePriority(value = 2)]
         public void Handle(ZGpCmdSwipe message, Func<ZHandleContext> contextGetter)
         {
             // The counter goes below zero only after FREEZE_STEPS + 1 swipes; with FREEZE_STEPS 3

@@ -86,7 +86,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Module
 
         #region Implementation of ZIGpPipileneHandler<in ZGpCmdSwipe>
         
-        [ZGpAttPipilinePriority(value = 1)]
+        [ZGpAttPipelinePriority(value = 1)]
         public void Handle(ZGpCmdSwipe command, Func<ZHandleContext> contextGetter)
         {
             // Damage events are handled first so the star rating is final before any of the
@@ -139,7 +139,7 @@ namespace FenriNo.Gameplay.Logic.Pipiline.Module
         #endregion
 
         #region Implementation of ZIGpPipileneHandler<in ZGpCmdGameInterrupt>
-        [ZGpAttPipilinePriority(value = 1)]
+        [ZGpAttPipelinePriority(value = 1)]
         public void Handle(ZGpCmdGameInterrupt command, Func<ZHandleContext> contextGetter)
         {
             // An interrupt forces stars to -1 before finishing, so the star indexers in the

@@ -6,7 +6,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Core
     /// Attribute carrying a priority value for pipeline methods.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method)]
-    public class ZGpAttPipilinePriority : Attribute
+    public class ZGpAttPipelinePriority : Attribute
     {
         public int value { get; set; }
     }

@@ -26,7 +26,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
     {
         #region Implementation of ZIGpPipelineHandler<in ZGpCmdGameInterrupt>
 
-        [ZGpAttPipilinePriority(value = 3)]
+        [ZGpAttPipelinePriority(value = 3)]
         public void Handle(ZGpCmdGameInterrupt command, Func<ZHandleContext> contextGetter)
         {
             ZHero hero = contextGetter.Invoke().GetHero();
@@ -38,7 +38,7 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Module
 
         #region Implementation of ZIGpPipelineHandler<in ZGpCmdSwipe>
 
-        [ZGpAttPipilinePriority(value = 3)]
+        [ZGpAttPipelinePriority(value = 3)]
         public void Handle(ZGpCmdSwipe message, Func<ZHandleContext> contextGetter)
         {
             FennoDorSession session = contextGetter.Invoke().GetSession();

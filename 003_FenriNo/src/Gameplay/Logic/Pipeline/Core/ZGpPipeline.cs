@@ -77,13 +77,13 @@ namespace FenriNo.Gameplay.Logic.Pipeline.Core
                                     _handlers[key] = new List<ZGpPipileHandlerInfo>();
                                 }
 
-                                // Handlers without ZGpAttPipilinePriority get 0; higher values run
+                                // Handlers without ZGpAttPipelinePriority get 0; higher values run
                                 // first.
                                 var priority = 0;
-                                var attributes = method.GetCustomAttributes(typeof(ZGpAttPipilinePriority), false);
+                                var attributes = method.GetCustomAttributes(typeof(ZGpAttPipelinePriority), false);
                                 if (attributes.Length > 0)
                                 {
-                                    var pr = (ZGpAttPipilinePriority) attributes[0];
+                                    var pr = (ZGpAttPipelinePriority) attributes[0];
                                     priority = pr.value;
                                 }
 
