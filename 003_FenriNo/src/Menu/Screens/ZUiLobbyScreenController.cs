@@ -207,8 +207,8 @@ namespace FenriNo.Menu.Screens
 			// return nothing, which CheckLobbyEvents tolerates.
 			this.SubscribeEvent("profile_set", eventContext =>
 			{
-				ZNewGlob<ZJobStrategyResolver>.instance.Add(_firstLobbyVisitStrategy, 1);
-				ZNewGlob<ZJobStrategyResolver>.instance.Add(_lobbyVisitStrategy, 0);
+				ZNewGlob<ZJobStrategyResolver>.instance.Add(_firstLobbyVisitStrategy, ZStrategyPriority.firstLobbyVisit);
+				ZNewGlob<ZJobStrategyResolver>.instance.Add(_lobbyVisitStrategy, ZStrategyPriority.lobbyVisit);
 			});
 
 			_dialogs = new List<string>();

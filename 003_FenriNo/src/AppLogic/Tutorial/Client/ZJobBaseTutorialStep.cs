@@ -164,7 +164,7 @@ namespace FenriNo.AppLogic.Tutorial.Client
             // The strategy stays registered only for the step's lifetime. It is removed after the
             // step-complete job, or by a force fetch.
             _strategy = new ZJobStrategy(new ZTutorialCondition(), () => new ZJobTutorialShowEvents());
-            ZNewGlob<ZJobStrategyResolver>.instance.Add(_strategy, 10);
+            ZNewGlob<ZJobStrategyResolver>.instance.Add(_strategy, ZStrategyPriority.tutorialLobbyVisit);
             
             var jobTutorialStepStart = new ZJobTutorialStepStart(_index);
             // Running jobs are tracked so that a force fetch during the wait can stop them.

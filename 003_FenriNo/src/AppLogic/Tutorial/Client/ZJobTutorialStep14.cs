@@ -38,14 +38,14 @@ namespace FenriNo.AppLogic.Tutorial.Client {
 			ZNewGlob<ZJobStrategyResolver>.instance.RemoveAll(10);
 			ZJobStrategy strategy = new ZJobStrategy(new ZTutorialCondition(),
 			                                         () => new ZJobTutorialStep14_0.JobShowEvents());
-			ZNewGlob<ZJobStrategyResolver>.instance.Add(strategy, 10);
+			ZNewGlob<ZJobStrategyResolver>.instance.Add(strategy, ZStrategyPriority.tutorialLobbyVisit);
 			yield return this.CoWaitCompleteMission();
 			// After the chest lands, the missions hint sequence is swapped for the generic
 			// ZJobTutorialShowEvents.
 			ZNewGlob<ZJobStrategyResolver>.instance.Remove(strategy);
 			strategy = new ZJobStrategy(new ZTutorialCondition(),
 			                            () => new ZJobTutorialShowEvents());
-			ZNewGlob<ZJobStrategyResolver>.instance.Add(strategy, 10);
+			ZNewGlob<ZJobStrategyResolver>.instance.Add(strategy, ZStrategyPriority.tutorialLobbyVisit);
 			yield break;
 		}
 

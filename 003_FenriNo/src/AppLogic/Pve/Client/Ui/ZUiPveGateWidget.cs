@@ -129,7 +129,7 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
                 }
             }
             // Three stars per level: levels 1 and 2 with 3 and -1 stars show "3/6".
-            int possibleStarsCount = starsCondition.levelsToComplete.Count * 3;
+            int possibleStarsCount = starsCondition.levelsToComplete.Count * _starsPerLevel;
 
             _textStarsCounter.text = string.Format(
                 "<color=#8B4625FF>{0}</color>/<color=#9B8375FF>{1}</color>",
