@@ -10,8 +10,10 @@ proj = os.path.join(root, "game", "Game.csproj")
 begin, end = "<!-- not yet built -->", "<!-- end of not yet built -->"
 first = subprocess.run(["git", "rev-list", "--max-parents=0", "HEAD"], cwd=root,
                        capture_output=True, text=True).stdout.split()[-1]
-first_files = set(subprocess.run(["git", "ls-tree", "-r", "--name-only", first], cwd=root,
-                                 capture_output=True, text=True).stdout.split("\n"))
+# The first commit's files where they stand now: every tracked file but those added since (moves kept).
+first_files = set(subprocess.run(["git", "ls-files"], cwd=root, capture_output=True, text=True).stdout.split("\n")) - \
+    set(subprocess.run(["git", "diff", "-M", "--diff-filter=A", "--name-only", first, "HEAD"], cwd=root,
+                       capture_output=True, text=True).stdout.split("\n"))
 
 def read():
     text = open(proj).read()
