@@ -57,7 +57,7 @@ public static class ZSfxKey
     public const string monsterDeath = "monster_death";
     public const string obstacleDestroy = "obstacle_destroy";
     public const string buttonClickCommon = "button_click_common";
-    public const string chestUlockingAnim = "chest_unlocking_anim";
+    public const string chestUnlockingAnim = "chest_unlocking_anim";
     /// <summary>
     /// fireworks resolves to "fireworks_on_result", not "fireworks".
     /// </summary>

@@ -28,7 +28,7 @@ namespace FenriNo {
                             if (ZNewGlob<ZRitualManager>.instance.isSetuped) {
                                 _values["melting_status"] = ZNewGlob<ZRitualManager>.instance.state.ToString();
                                 _values["melting_times"] = ZNewGlob<ZRitualManager>.instance.profileData.ritualIndex;
-                                _values["rating_amount"] = ZNewGlob<ZRitualManager>.instance.totalObrsValue;
+                                _values["rating_amount"] = ZNewGlob<ZRitualManager>.instance.totalOrbsValue;
                             }
                         }
 

@@ -62,12 +62,12 @@ namespace FenriNo.Common.Managers
             // Goes through the setter so the saved mute state reaches the shared source at load.
             isSoundOn = JalriNor.Global.ZPlayerPrefs.GetInt(_soundOnKey, 1) == 1;
             _aspectAction = GetComponent<JalriNor.Logic.Actions.ZAspectAction>();
-            JalriNor.Global.ZObjectExtEvent.SubscribeEvent(this, "logout", OnProfileLogoout);
+            JalriNor.Global.ZObjectExtEvent.SubscribeEvent(this, "logout", OnProfileLogout);
         }
 
         protected override void DoUnload()
         {
-            JalriNor.Global.ZObjectExtEvent.TryUnsubscribeEvent(this, "logout", OnProfileLogoout);
+            JalriNor.Global.ZObjectExtEvent.TryUnsubscribeEvent(this, "logout", OnProfileLogout);
         }
 
         private void Reset()
@@ -219,7 +219,7 @@ namespace FenriNo.Common.Managers
             }
         }
 
-        private void OnProfileLogoout(JalriNor.Global.ZEventContext eventContext)
+        private void OnProfileLogout(JalriNor.Global.ZEventContext eventContext)
         {
             // On logout the lobby loops fade out over one second.
             Stop("lobby_background", 1f);

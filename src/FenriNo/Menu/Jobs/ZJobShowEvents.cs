@@ -64,14 +64,14 @@ namespace FenriNo.Menu.Jobs
             StartCoroutine(CoCheck());
 
             // A logout aborts the whole flow with a false answer.
-            this.SubscribeEvent("logout", OnProfileLogoout);
+            this.SubscribeEvent("logout", OnProfileLogout);
         }
 
         protected override void DoFetch(ZAnsSimple ans)
         {
             _sequence.Clear();
 
-            this.TryUnsubscribeEvent("logout", OnProfileLogoout);
+            this.TryUnsubscribeEvent("logout", OnProfileLogout);
         }
 
         protected override void DoForceFetch(ZAnsSimple ans, ref ZIJob restoringJob)
@@ -89,7 +89,7 @@ namespace FenriNo.Menu.Jobs
             StopAllCoroutines();
             _sequence.Clear();
 
-            this.TryUnsubscribeEvent("logout", OnProfileLogoout);
+            this.TryUnsubscribeEvent("logout", OnProfileLogout);
         }
 
         protected override ZAnsSimple CreateForceFetchAns(bool ansCode)
@@ -318,7 +318,7 @@ namespace FenriNo.Menu.Jobs
             }
         }
 
-        private void OnProfileLogoout(ZEventContext eventContext)
+        private void OnProfileLogout(ZEventContext eventContext)
         {
             ForceFetch(false);
         }

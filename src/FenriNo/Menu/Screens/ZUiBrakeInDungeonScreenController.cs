@@ -112,11 +112,11 @@ namespace FenriNo.Menu.Screens
 			}
 		}
 
-		public ZUiDoorWidget GetDoorWidget(int doodIndex)
+		public ZUiDoorWidget GetDoorWidget(int doorIndex)
 		{
 			// Matches on the door's number, not its array position. Returns null when no door has
 			// that number.
-			return _doors.FirstOrDefault(x => x.number == doodIndex);
+			return _doors.FirstOrDefault(x => x.number == doorIndex);
 		}
 
 		//

@@ -14,7 +14,7 @@ namespace FenriNo.AppLogic.Defence.Client
 	/// Asks to unlock the unsealed-map slot at _slotIndex and waits for the unlocked or
 	/// unlock-failed event.
 	/// </summary>
-	public class ZJobDefenceMapUnsealedSlotUnlock : ZJob<ZAnsProfileEvent>, ZIEventHandler<ZProfileEventDefenceMapUnsealedSlotUnlocked>, ZIEventHandler<ZProfileEventDefenceMapUnsealedSlotUnclockFailed>
+	public class ZJobDefenceMapUnsealedSlotUnlock : ZJob<ZAnsProfileEvent>, ZIEventHandler<ZProfileEventDefenceMapUnsealedSlotUnlocked>, ZIEventHandler<ZProfileEventDefenceMapUnsealedSlotUnlockFailed>
     {
 		private int _slotIndex;
 		private ZProfileEvent _message;
@@ -36,7 +36,7 @@ namespace FenriNo.AppLogic.Defence.Client
 			_message = message;
 		}
 
-		public void Handle(ZProfileEventDefenceMapUnsealedSlotUnclockFailed message)
+		public void Handle(ZProfileEventDefenceMapUnsealedSlotUnlockFailed message)
 		{
             _message = message;
             _error = message.error;
@@ -51,7 +51,7 @@ namespace FenriNo.AppLogic.Defence.Client
 
 			// Registered before publishing, so a reply raised during Publish is still caught.
 			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventDefenceMapUnsealedSlotUnlocked>(this);
-			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventDefenceMapUnsealedSlotUnclockFailed>(this);
+			ZEventBus.GetBus("appLogic").RegisterHandler<ZProfileEventDefenceMapUnsealedSlotUnlockFailed>(this);
 
 			var command = new ZProfileCmdDefenceMapUnsealedSlotUnlock
 			{
@@ -62,7 +62,7 @@ namespace FenriNo.AppLogic.Defence.Client
 			yield return new WaitWhile(() => _message == null);
 
 			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventDefenceMapUnsealedSlotUnlocked>(this);
-			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventDefenceMapUnsealedSlotUnclockFailed>(this);
+			ZEventBus.GetBus("appLogic").UnRegisterHandler<ZProfileEventDefenceMapUnsealedSlotUnlockFailed>(this);
 
 			// _error is null on success and holds the failure event's text otherwise.
 			Fetch(new ZAnsProfileEvent(_message, _error));

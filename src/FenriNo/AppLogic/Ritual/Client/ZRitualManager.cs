@@ -68,7 +68,7 @@ namespace FenriNo.AppLogic.Ritual.Client
         /// <summary>
         /// Returns 0 before a profile is set.
         /// </summary>
-        public int totalObrsValue { get { return _profileData == null ? 0 : _profileData.orbsContainer.Sum(); } }
+        public int totalOrbsValue { get { return _profileData == null ? 0 : _profileData.orbsContainer.Sum(); } }
 
         /// <summary>
         /// Returns null when no slot has the id.
@@ -118,7 +118,7 @@ namespace FenriNo.AppLogic.Ritual.Client
 
         /// <summary>
         /// Recorded and forwarded only, since the sum is recomputed from the slots by
-        /// totalObrsValue.
+        /// totalOrbsValue.
         /// </summary>
         public void Handle(ZProfileEventOrbsSumChanged message)
         {

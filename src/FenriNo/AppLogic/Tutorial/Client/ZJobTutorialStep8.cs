@@ -155,20 +155,20 @@ public class ZJobTutorialStep8 : ZJobBaseTutorialStep
 		// Keeps the player in the chest action popup until unlocking completes; it is re-enabled
 		// only after the popup has closed.
 		this.chestActionPopupController.closeButton.interactable = false;
-		ZJobWaitEvent<ZProfileEventChestUnlockingStarted> waitForStartChestUnclockingJob = new ZJobWaitEvent<ZProfileEventChestUnlockingStarted>(ZEventBus.GetBus("appLogic"));
-		this._executingJobs.Add(waitForStartChestUnclockingJob);
-		yield return this.ScheduleAndWaitJob(waitForStartChestUnclockingJob);
-		this._executingJobs.Remove(waitForStartChestUnclockingJob);
+		ZJobWaitEvent<ZProfileEventChestUnlockingStarted> waitForStartChestUnlockingJob = new ZJobWaitEvent<ZProfileEventChestUnlockingStarted>(ZEventBus.GetBus("appLogic"));
+		this._executingJobs.Add(waitForStartChestUnlockingJob);
+		yield return this.ScheduleAndWaitJob(waitForStartChestUnlockingJob);
+		this._executingJobs.Remove(waitForStartChestUnlockingJob);
 		// Both tooltips share one popup key, so the first is hidden before the second is shown.
 		ZNewGlob<ZUiTutorialArrow>.instance.TryHide();
 		ZNewGlob<ZUiManager>.instance.TryHidePopup(ZUiPopupKey.tutorialTooltipPopup, null);
 		ZNewGlob<ZUiManager>.instance.ShowPopup(ZUiPopupKey.tutorialTooltipPopup, "tooltip_19", null, false);
 		ZNewGlob<ZUiTutorialArrow>.instance.Show(this.chestActionPopupController.completeUnlockButton.GetComponent<RectTransform>(), -40f);
 		this.chestActionPopupController.completeUnlockButton.interactable = true;
-		ZJobWaitEvent<ZProfileEventChestUnlockingCompleted> waitForCompleteChestUnclockingJob = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
-		this._executingJobs.Add(waitForCompleteChestUnclockingJob);
-		yield return this.ScheduleAndWaitJob(waitForCompleteChestUnclockingJob);
-		this._executingJobs.Remove(waitForCompleteChestUnclockingJob);
+		ZJobWaitEvent<ZProfileEventChestUnlockingCompleted> waitForCompleteChestUnlockingJob = new ZJobWaitEvent<ZProfileEventChestUnlockingCompleted>(ZEventBus.GetBus("appLogic"));
+		this._executingJobs.Add(waitForCompleteChestUnlockingJob);
+		yield return this.ScheduleAndWaitJob(waitForCompleteChestUnlockingJob);
+		this._executingJobs.Remove(waitForCompleteChestUnlockingJob);
 		ZNewGlob<ZUiTutorialArrow>.instance.TryHide();
 		ZNewGlob<ZUiManager>.instance.TryHidePopup(ZUiPopupKey.tutorialTooltipPopup, null);
 		// The step ends only after the action popup closes and the reward popup has appeared and

@@ -215,19 +215,19 @@ namespace FenriNo.Gameplay.Logic.Dungeon
         /// <summary>
         /// Counts neighbouring cells that hold at least one object.
         /// </summary>
-        protected int GetNumberOfCccupiedNeighborCells()
+        protected int GetNumberOfOccupiedNeighborCells()
         {
-            int checkNgghborCeils = 0;
+            int checkNeighborCells = 0;
 
             foreach (ZRoomCellBase cell in GetNeighborCells())
             {
                 if (IsPositionNotEmpty(cell))
                 {
-                    ++checkNgghborCeils;
+                    ++checkNeighborCells;
                 }
             }
 
-            return checkNgghborCeils;
+            return checkNeighborCells;
         }
 
         protected bool IsPositionNotEmpty(ZRoomCellBase cell)

@@ -562,7 +562,7 @@ namespace FenriNo.AppLogic.Defence.Server.Profile
             }
             else
             {
-                events.Add(new ZProfileEventDefenceMapUnsealedSlotUnclockFailed()
+                events.Add(new ZProfileEventDefenceMapUnsealedSlotUnlockFailed()
                 {
                     slotIndex = message.slotIndex,
                     error = "Slot is not found or slot has already unlocked",

@@ -106,7 +106,7 @@ namespace FenriNo.AppLogic.Pve.Client.Ui
             // Shows current/required as two colored numbers, e.g. 120/300.
             _textFirepower.text = string.Format(
                 "<color=#8B4625FF>{0}</color>/<color=#9B8375FF>{1}</color>",
-                ZRitualManager.instance.totalObrsValue, orbCondition.value
+                ZRitualManager.instance.totalOrbsValue, orbCondition.value
             );
         }
 

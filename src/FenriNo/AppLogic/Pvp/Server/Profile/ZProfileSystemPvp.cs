@@ -248,8 +248,8 @@ namespace FenriNo.AppLogic.Pvp.Server.Profile
                         // The time is the slot start plus a random number of seconds, up to about
                         // one period. With index 2, a 1-hour period and 600 seconds, it lands
                         // 2h10m after the window start.
-                        var goupOffset = TimeSpan.FromTicks(attackIndex * settings.period.Ticks) + TimeSpan.FromSeconds(offset);
-                        var attackTime = nextAvailableTime + goupOffset;
+                        var groupOffset = TimeSpan.FromTicks(attackIndex * settings.period.Ticks) + TimeSpan.FromSeconds(offset);
+                        var attackTime = nextAvailableTime + groupOffset;
                         
                         result.Add(attackTime);
                     }

@@ -338,7 +338,7 @@ namespace FenriNo.AppLogic.Reward.Common.Settings.Ext
                         });
 
 
-                        Func<string[], ZRewardBaseSettings>                                 crear                   = ( strs =>
+                        Func<string[], ZRewardBaseSettings>                                 creator                   = ( strs =>
                         {
                             MethodInfo                                                          crMethodInfo            = rewardConvertorTypes.GetMethod("CreateFromString");
 
@@ -356,7 +356,7 @@ namespace FenriNo.AppLogic.Reward.Common.Settings.Ext
                         });
 
                         _toStringMethods.Add(type, toStr);
-                        _createMethods.Add(att.value, crear);
+                        _createMethods.Add(att.value, creator);
                     }
                     else
                     {

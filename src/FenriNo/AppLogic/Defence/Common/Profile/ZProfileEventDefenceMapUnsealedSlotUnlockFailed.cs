@@ -7,7 +7,7 @@ namespace FenriNo.AppLogic.Defence.Common.Profile {
     /// Logs a failed attempt to open a slot, together with the error.
     /// </summary>
     [Serializable]
-    public class ZProfileEventDefenceMapUnsealedSlotUnclockFailed : ZProfileEvent {
+    public class ZProfileEventDefenceMapUnsealedSlotUnlockFailed : ZProfileEvent {
         #region FIELDS
         /// <summary>
         /// Слот, который не смогли открыть.
@@ -21,7 +21,7 @@ namespace FenriNo.AppLogic.Defence.Common.Profile {
         
         #region ZProfileEvent
         protected override void DoCloneMembers(ZProfileEvent toObject) {
-            var clone = toObject as ZProfileEventDefenceMapUnsealedSlotUnclockFailed;
+            var clone = toObject as ZProfileEventDefenceMapUnsealedSlotUnlockFailed;
             if (clone != null) {
                 clone.slotIndex = slotIndex;
                 // A null error becomes an empty string in the copy.

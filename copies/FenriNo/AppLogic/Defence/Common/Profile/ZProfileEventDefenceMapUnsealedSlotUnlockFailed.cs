@@ -7,7 +7,7 @@ namespace FenriNo.AppLogic.Defence.Common.Profile {
 /// Event for a slot that could not be unlocked, with an error text.
 /// </summary>
 [Serializable]
-public class ZProfileEventDefenceMapUnsealedSlotUnclockFailed : ZProfileEvent {
+public class ZProfileEventDefenceMapUnsealedSlotUnlockFailed : ZProfileEvent {
 
     #region Variables
 
