@@ -53,6 +53,31 @@ namespace FenriNo.Tests.Chest
         }
 
         /// <summary>
+        /// A logout as the unlock completes (its profile update still on its way) cleans the chest
+        /// manager up.
+        /// </summary>
+        [Fact]
+        public void ALogoutAsAnUnlockCompletesCleansTheChestsUp()
+        {
+            using (var bed = Login(gems: 50, p => p.chest.nextChestType = "tutorial1"))
+            {
+                var stars = new ZJobChestStarsAdd(10);
+                stars.Schedule();
+                Assert.True(EngineLoop.RunUntil(() => stars.isFetched, 20));
+                var chests = ZNewGlob<ZChestManager>.instance;
+                new ZJobChestUnlockingStart(0).Schedule();
+                Assert.True(EngineLoop.RunUntil(() => chests.GetSlotData(0).state == ZProfileDataChestSlot.State.Unlocking, 20));
+
+                bed.profile.chest.slots[0].startTime -= System.TimeSpan.FromHours(1);
+                chests.GetUnlockingJob(0).ReduceDuration(System.TimeSpan.FromHours(1));
+                Assert.True(EngineLoop.RunUntil(() => chests.GetSlotData(0).state == ZProfileDataChestSlot.State.Unlocked, 20));
+                ZObjectExtEvent.SendEvent(bed, "logout");
+
+                Assert.False(chests.isSetuped);
+            }
+        }
+
+        /// <summary>
         /// The first stars chest after the tutorial is its "tutorial1" (the next chest type it
         /// left); the second one, opened in the same session, is revealed before its rewards.
         /// </summary>

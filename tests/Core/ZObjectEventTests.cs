@@ -43,6 +43,23 @@ namespace FenriNo.Tests.Core
         }
 
         [Fact]
+        public void AChainHandlerSubscribedAfterTheLastOneLeftRuns()
+        {
+            var order = new List<string>();
+            Func<ZEventContext, IEnumerator> first = context => CoStep(order, "first", 1);
+            Func<ZEventContext, IEnumerator> second = context => CoStep(order, "second", 1);
+            var dispatcher = ZNewGlob<ZEventChainDispatcher>.instance;
+            dispatcher.Subscribe("application_inited", first);
+            dispatcher.Unsubscribe("application_inited", first);
+            dispatcher.Subscribe("application_inited", second);
+
+            _sender.SendEvent("application_inited");
+            EngineLoop.Run(5);
+
+            Assert.Equal(new[] { "second" }, order);
+        }
+
+        [Fact]
         public void UnsubscribedHandlerIsNotCalledAndAHandlerMayRemoveItselfWhileCalled()
         {
             var calls = new List<string>();

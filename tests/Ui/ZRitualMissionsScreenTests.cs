@@ -226,6 +226,25 @@ namespace FenriNo.Tests.Ui
             }
         }
 
+        /// <summary>
+        /// The arrow hidden in the frame it was shown in (a step pointing elsewhere at once) stays
+        /// hidden: its content does not come up a frame later.
+        /// </summary>
+        [Fact]
+        public void AnArrowHiddenInTheFrameItWasShownStaysHidden()
+        {
+            using (new ProfileTestBed())
+            {
+                var arrow = ZNewGlob<ZUiTutorialArrow>.instance;
+                arrow.Show(new GameObject("target").AddComponent<RectTransform>(), 30f);
+                arrow.TryHide();
+                EngineLoop.Run(3);
+
+                Assert.False(arrow.IsShown());
+                Assert.False(arrow.transform.Find("_content").gameObject.activeSelf);
+            }
+        }
+
         [Fact]
         public void TheMissionsPopupShowsTheProgressMadeInPlay()
         {
