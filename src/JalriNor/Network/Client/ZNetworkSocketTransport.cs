@@ -332,9 +332,6 @@ namespace JalriNor.Network.Client
 		{
 			_isRunning = true;
 
-			_receiveQueue = _receiveQueue ?? new Queue<object>();
-			_sendQueue = _sendQueue ?? new Queue<object>();
-
 			StartCoroutine("CoResendEvents");
 			StartCoroutine("CoDispatchReceivedMessages");
 		}
