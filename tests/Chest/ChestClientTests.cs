@@ -160,6 +160,36 @@ namespace FenriNo.Tests.Chest
         }
 
         /// <summary>
+        /// Two gold rewards of one chest are revealed one by one with their own amounts, and the
+        /// grid shows their sum.
+        /// </summary>
+        [Fact]
+        public void TwoGoldRewardsOfAChestAreRevealedWithTheirOwnAmountsAndSummedInTheGrid()
+        {
+            using (var bed = Login(gems: 0))
+            {
+                ZUiManager ui = ZNewGlob<ZUiManager>.instance;
+                var gold = new[] { new FenriNo.AppLogic.Consumables.Common.Reward.ZRewardGoldSettings { value = 100 }, new FenriNo.AppLogic.Consumables.Common.Reward.ZRewardGoldSettings { value = 50 } };
+                ui.ShowPopup(ZUiPopupKey.chestRewardPopup).GetComponent<ZUiChestRewardPopupController>()
+                    .Setup(new ZProfileEventChestRewardsConsumed { chestType = "wooden", consumedRewards = gold });
+                ZUiBaseWidget rewards = ui.GetPopup(ZUiPopupKey.chestRewardPopup);
+                var revealed = new System.Collections.Generic.List<string>();
+                EngineLoop.Step();
+                for (int i = 0; i < 5 && !rewards.transform.Find("_claimButton").gameObject.activeSelf; i++)
+                {
+                    var shown = rewards.transform.Find("_openRewardWidget/_rewardParent/ZUiRewardGoldWidget(Clone)/_textValue");
+                    if (shown != null) revealed.Add(shown.GetComponent<Text>().text);
+                    Press(rewards, "click_button");
+                    EngineLoop.Run(5);
+                }
+                EngineLoop.Run(2);
+                Assert.Equal(new[] { "100", "50" }, revealed);
+                var grid = Assert.Single(rewards.GetComponentsInChildren<ZUiRewardGoldWidget>(), x => x.isVisible && x.settings != null);
+                Assert.Equal(150, ((FenriNo.AppLogic.Consumables.Common.Reward.ZRewardGoldSettings)grid.settings).value);
+            }
+        }
+
+        /// <summary>
         /// After the tutorial (its throne step raised the hero's health), a chest of the rare chips
         /// table reveals its chip, of either object, with the next grade's progress, and ends with
         /// the claim button.

@@ -75,8 +75,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 			// The chest itself is revealed first, before its contents.
 			_rewards.Add(new ZRewardChestSettings { type = message.chestType, count = 1 });
 			_rewards.AddRange(message.consumedRewards);
-			// Merging adds counts into the first reward object of each kind, so those objects are
-			// changed in place, including the same ones held in _rewards.
+			// Merging adds counts into copies, so the rewards in _rewards keep their own counts.
 			_groupedRewards = GroupRewards(_rewards);
 			// Grid widgets from an earlier opening go back to the factory before the next sequence
 			// fills the grid again.
@@ -199,7 +198,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					var index = list.FindIndex(x => x is ZRewardChipSettings && ((ZRewardChipSettings)x).upgradeChip.upgradableObjectKey == chipsReward.upgradeChip.upgradableObjectKey);
 					if (index < 0)
 					{
-						list.Add(chipsReward);
+						list.Add((ZRewardBaseSettings)chipsReward.Clone());
 					}
 					else
 					{
@@ -215,7 +214,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					var index = list.FindIndex(x => x is ZRewardDefenceMapSettings && ((ZRewardDefenceMapSettings)x).rarity == defenceMapReward.rarity);
 					if (index < 0)
 					{
-						list.Add(defenceMapReward);
+						list.Add((ZRewardBaseSettings)defenceMapReward.Clone());
 					}
 					else
 					{
@@ -231,7 +230,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					var index = list.FindIndex(x => x is ZRewardPowerUpSettings && ((ZRewardPowerUpSettings)x).type == powerupReward.type);
 					if (index < 0)
 					{
-						list.Add(powerupReward);
+						list.Add((ZRewardBaseSettings)powerupReward.Clone());
 					}
 					else
 					{
@@ -247,7 +246,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					var index = list.FindIndex(x => x is ZRewardGoldSettings);
 					if (index < 0)
 					{
-						list.Add(goldReward);
+						list.Add((ZRewardBaseSettings)goldReward.Clone());
 					}
 					else
 					{
@@ -263,7 +262,7 @@ namespace FenriNo.AppLogic.Chest.Client.Ui
 					var index = list.FindIndex(x => x is ZRewardGemSettings);
 					if (index < 0)
 					{
-						list.Add(gemsReward);
+						list.Add((ZRewardBaseSettings)gemsReward.Clone());
 					}
 					else
 					{
