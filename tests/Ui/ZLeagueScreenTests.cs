@@ -78,6 +78,12 @@ namespace FenriNo.Tests.Ui
             var anna = Assert.Single(rows, x => x.transform.Find("_textPlayerName").GetComponent<Text>().text == "Anna");
             Assert.Equal((Array.IndexOf(rows, anna) + 1) + ".", anna.textPlayerNumber);
             Assert.Equal("0", anna.transform.Find("_textPlayerRank").GetComponent<Text>().text);
+            // The player's row shows the hero's background, a bot's row the opponent's.
+            Assert.True(anna.transform.Find("_backgroundHero").gameObject.activeSelf);
+            Assert.False(anna.transform.Find("_backgroundOpponent").gameObject.activeSelf);
+            var bot = rows.First(x => x != anna);
+            Assert.False(bot.transform.Find("_backgroundHero").gameObject.activeSelf);
+            Assert.True(bot.transform.Find("_backgroundOpponent").gameObject.activeSelf);
 
             league.Find("_backButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(ui.IsScreenShown("lobby_screen"));

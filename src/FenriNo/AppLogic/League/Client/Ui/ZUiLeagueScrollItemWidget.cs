@@ -57,8 +57,8 @@ namespace FenriNo.AppLogic.League.Client.Ui
             if (userSettings.isBot)
             {
                 _imageBack.color = _colorPlayerOther;
-                _backgroundHero.SetActive(true);
-                _backgroundOpponent.SetActive(false);
+                _backgroundHero.SetActive(false);
+                _backgroundOpponent.SetActive(true);
 
                 _textPlayerNumber.color = _coloroOpponentNameCurrent;
                 _textPlayerRank.color = _coloroOpponentNameCurrent;
@@ -66,8 +66,8 @@ namespace FenriNo.AppLogic.League.Client.Ui
             else
             {
                 _imageBack.color = _colorPlayerCurrent;
-                _backgroundHero.SetActive(false);
-                _backgroundOpponent.SetActive(true);
+                _backgroundHero.SetActive(true);
+                _backgroundOpponent.SetActive(false);
 
                 _textPlayerNumber.color = _colorPlayerNameCurrent;
                 _textPlayerRank.color = _colorPlayerNameCurrent;
