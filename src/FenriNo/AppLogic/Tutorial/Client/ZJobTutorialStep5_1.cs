@@ -320,13 +320,13 @@ namespace FenriNo.AppLogic.Tutorial.Client
             ZEventEntry.EventDelegate spinCompletedDelegate = a => {
                 spinCompleted = true;
             };
+            spinCompleted = false;
             // Subscribe before publishing the shield removal, so no kings-hidden event is lost
             // while waiting.
             this.SubscribeEvent( "result_screen_kings_hided", spinCompletedDelegate );
             gameplayHudFrameController.backButton.gameObject.SetActive( true );
             var removeShieldCommand = new FenriNo.AppLogic.Shield.Common.Profile.ZProfileCmdShieldRemove();
             FenriNo.Common.Messaging.ZCommandBus.GetBus("appLogic").Publish( removeShieldCommand );
-            spinCompleted = false;
             yield return new WaitWhile( () => !spinCompleted );
             
             this.UnsubscribeEvent( "result_screen_kings_hided", spinCompletedDelegate );
