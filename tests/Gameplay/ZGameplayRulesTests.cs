@@ -30,6 +30,22 @@ namespace FenriNo.Tests.Gameplay
             Assert.Equal(new ZVector3(2, 1, 0), dungeon.session.hero.transform.positionInRoom);
         }
 
+        /// <summary>
+        /// A fireball moves one cell straight on: its potential move is the cell ahead of it.
+        /// </summary>
+        [Fact]
+        public void AFireballsPotentialMoveIsTheOneCellAheadInItsDirection()
+        {
+            var fireball = At<ZObstacleFireBallSettings>(3, 3);
+            fireball.rotation = ZDirection.Left;
+            using var dungeon = new ZGpTestDungeon(ZGameplayModeType.Raide, 6, new ZRoomObjectBaseSettings[] { fireball }, new ZRoomObjectBaseSettings[0]);
+
+            var ball = dungeon.session.dungeon.rooms[0].FindObjectInRoom().OfType<FenriNo.Gameplay.Logic.Dungeon.ZObstacleFireBall>().Single();
+            var moves = ball.GetComponent<FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module.ZMovableAreaModule>().GetPotentialMoves(ball.transform.positionInRoom);
+
+            Assert.Equal(new ZVector3(2, 3, 0), Assert.Single(moves).roomPosition);
+        }
+
         [Fact]
         public void AMonsterKillingTheHeroEndsTheGameUnsuccessfully()
         {

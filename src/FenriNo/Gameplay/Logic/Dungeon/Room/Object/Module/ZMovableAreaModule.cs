@@ -30,8 +30,8 @@ namespace FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module
 		}
 
 		/// <summary>
-		/// Offsets come from startPoint, but the room is always the owner's current room. Only
-		/// orthogonal and diagonal types produce cells.
+		/// Offsets come from startPoint, but the room is always the owner's current room. A
+		/// straight mover gets the one cell ahead of its own position in its facing direction.
 		/// </summary>
 		public System.Collections.Generic.List<ZRoomCellBase> GetPotentialMoves(ZVector3 startPoint)
 		{
@@ -51,7 +51,7 @@ namespace FenriNo.Gameplay.Logic.Dungeon.Room.Object.Module
 				result.AddIfNotNull(room.GetCellByPosition(startPoint.x - 1, startPoint.y + 1));
 				result.AddIfNotNull(room.GetCellByPosition(startPoint.x + 1, startPoint.y + 1));
 			}
-			else if (_moveType == ZMoveType.DiagonalAnyCell)
+			else if (_moveType == ZMoveType.Straight)
 			{
 				var cellPosition = roomObject.transform.positionInRoom + roomObject.transform.rotation.GetSingleMoveByDirection();
 				result.AddIfNotNull(room.GetCellByPosition(cellPosition.x, cellPosition.y));
