@@ -105,14 +105,15 @@ namespace FenriNo.Gameplay.Logic.Session
             // dungeon.
             isActive = false;
             
-            _commandsResetEvent.Dispose();
             if (_processThread != null && _processThread.IsAlive)
             {
                 // Interrupting also ends a worker that is blocked in WaitOne. Process catches the
-                // interrupt exception.
+                // interrupt exception; a worker still on a command ends at its next wait.
                 _processThread.Interrupt();
+                _processThread.Join();
                 _processThread = null;
             }
+            _commandsResetEvent.Dispose();
             
             if (_commandDispatcher != null)
             {
@@ -228,6 +229,9 @@ namespace FenriNo.Gameplay.Logic.Session
                 List<ZICommand> commands = null;
                 do
                 {
+                    // Reset before the queue is drained, so a signal given after the drain still
+                    // wakes the worker.
+                    _commandsResetEvent.Reset();
                     while (_commandsQueue.Count > 0)
                     {
                         if (_commandsQueue.TryDequeue(out commands))
@@ -252,7 +256,6 @@ namespace FenriNo.Gameplay.Logic.Session
 
                     // The worker sleeps until a handler signals. isActive is checked only after it
                     // wakes.
-                    _commandsResetEvent.Reset();
                     _commandsResetEvent.WaitOne();
                 }
                 while (isActive);
