@@ -55,7 +55,7 @@ namespace FenriNo.Tests.Profile
         }
 
         /// <summary>
-        /// A caller's way from the settings sheets: a chest section and a room section through
+        /// A caller's way from the settings sheets: a chest, a room and an unseal section through
         /// their convertors give envelopes that, stored as the settings sync stores them, the
         /// game reads; a section that no convertor takes answers false.
         /// </summary>
@@ -69,10 +69,14 @@ namespace FenriNo.Tests.Profile
                     "{\"name\": \"chests\", \"items\": [{\"chest\": \"wooden\", \"slots\": [\"gold_small\", \"keys\"]}]}", out chests));
                 Assert.True(new ZGameplayRoomSettingsConvertor().TryConvert(
                     "{\"id\": \"room_7\", \"cells\": [{\"type\": 4, \"positionInRoom\": {\"x\": 2, \"y\": 1}}], \"objects\": [{\"type\": 12, \"positionInRoom\": {\"x\": 2, \"y\": 2}}]}", out room));
+                // An unseal room range may weigh a fraction.
+                ZSettingsEnvelope unseal;
+                Assert.True(new FenriNo.AppLogic.Defence.Common.Settings.Ext.ZDefenceSettingsConvertor().TryConvert(
+                    "{\"name\": \"defence_map_unseal\", \"items\": [{\"rarity\": 1, \"pve_location\": \"garden\", \"ranges\": [{\"min\": 1, \"max\": 2, \"skin\": 0, \"weight\": 0.5}]}]}", out unseal));
                 Assert.False(new ZChestSettingsConvertor().TryConvert("{\"name\": \"weather\", \"items\": []}", out none));
                 Assert.False(new ZGameplayRoomSettingsConvertor().TryConvert("{\"name\": \"weather\", \"items\": []}", out none));
 
-                bed.repository.Set(2, new[] { chests, room }, null);
+                bed.repository.Set(2, new[] { chests, room, unseal }, null);
 
                 var table = ZSettingsManager.instance.GetSettings<ZChestsTableSettings>();
                 Assert.Equal(new[] { "wooden" }, table.chests.Keys);
@@ -80,6 +84,7 @@ namespace FenriNo.Tests.Profile
                 var read = ZSettingsManager.instance.GetSettings<ZRoomSettings>(ZSettingsKey.For<ZRoomSettings>(7));
                 Assert.Equal(new ZVector3(2, 1, 0), read.startPositions.Single());
                 Assert.IsType<ZMonsterSlimeSettings>(read.objects.Single());
+                Assert.Equal(0.5f, ZSettingsManager.instance.GetSettings<FenriNo.AppLogic.Defence.Common.Settings.ZDefenceMapUnsealTableSettings>().unsealSettingsItems.Single().roomsRanges.Single().weight);
             }
         }
     }

@@ -186,7 +186,7 @@ namespace FenriNo.AppLogic.Defence.Common.Settings
                         {
                             rooms = new ZRange<int>() { min = range.Value<int>("min"), max = range.Value<int>("max") },
                             skin = range.Value<int>("skin"),
-                            weight = range.Value<int>("weight"),
+                            weight = range.Value<float>("weight"),
                         });
                     }
 
