@@ -55,7 +55,7 @@ namespace FenriNo.Tests.Profile
         }
 
         /// <summary>
-        /// A caller's way from the settings sheets: a chest, a room and an unseal section through
+        /// A caller's way from the settings sheets: a chest, a room, an unseal and an offer section through
         /// their convertors give envelopes that, stored as the settings sync stores them, the
         /// game reads; a section that no convertor takes answers false.
         /// </summary>
@@ -73,10 +73,14 @@ namespace FenriNo.Tests.Profile
                 ZSettingsEnvelope unseal;
                 Assert.True(new FenriNo.AppLogic.Defence.Common.Settings.Ext.ZDefenceSettingsConvertor().TryConvert(
                     "{\"name\": \"defence_map_unseal\", \"items\": [{\"rarity\": 1, \"pve_location\": \"garden\", \"ranges\": [{\"min\": 1, \"max\": 2, \"skin\": 0, \"weight\": 0.5}]}]}", out unseal));
+                // An offer's epic defence map is the defence map reward of rarity 3.
+                ZSettingsEnvelope offers;
+                Assert.True(new FenriNo.AppLogic.Offer.Common.Settings.Ext.ZOfferSettingsConvertor().TryConvert(
+                    "{\"name\": \"one_time_offers_description\", \"items\": [{\"id_offer\": \"o1\", \"price_type\": \"in_app\", \"reward_params\": [{\"reward_param_1\": \"defence_map\", \"reward_param_2\": \"epic\", \"reward_param_3\": 1}]}]}", out offers));
                 Assert.False(new ZChestSettingsConvertor().TryConvert("{\"name\": \"weather\", \"items\": []}", out none));
                 Assert.False(new ZGameplayRoomSettingsConvertor().TryConvert("{\"name\": \"weather\", \"items\": []}", out none));
 
-                bed.repository.Set(2, new[] { chests, room, unseal }, null);
+                bed.repository.Set(2, new[] { chests, room, unseal, offers }, null);
 
                 var table = ZSettingsManager.instance.GetSettings<ZChestsTableSettings>();
                 Assert.Equal(new[] { "wooden" }, table.chests.Keys);
@@ -84,6 +88,8 @@ namespace FenriNo.Tests.Profile
                 var read = ZSettingsManager.instance.GetSettings<ZRoomSettings>(ZSettingsKey.For<ZRoomSettings>(7));
                 Assert.Equal(new ZVector3(2, 1, 0), read.startPositions.Single());
                 Assert.IsType<ZMonsterSlimeSettings>(read.objects.Single());
+                var offer = ZSettingsManager.instance.GetSettings<FenriNo.AppLogic.Offer.Common.Settings.ZOfferSettingsHolder>(FenriNo.AppLogic.Offer.Common.Settings.ZSettingsKey.GetKeyForOfferSettings(new object[] { FenriNo.AppLogic.Offer.Common.Settings.ZOfferType.OneTime }));
+                Assert.Equal(3, ((FenriNo.AppLogic.Defence.Common.Reward.ZRewardDefenceMapSettings)offer.items.Single().rewards.Single()).rarity);
                 Assert.Equal(0.5f, ZSettingsManager.instance.GetSettings<FenriNo.AppLogic.Defence.Common.Settings.ZDefenceMapUnsealTableSettings>().unsealSettingsItems.Single().roomsRanges.Single().weight);
             }
         }

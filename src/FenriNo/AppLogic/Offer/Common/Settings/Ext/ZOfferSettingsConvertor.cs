@@ -166,12 +166,14 @@ namespace FenriNo.AppLogic.Offer.Common.Settings.Ext
             // defence_map is specific group witch requared individual parsing based on rewardKey
             if (rewardGroup == "defence_map")
             {
-                // Only common and rare are mapped to numbers; any other key, such as "epic" or
-                // "3", is used unchanged.
+                // Common, rare and epic are mapped to their numbers; any other key, such as "3",
+                // is used unchanged.
                 if(rewardKey == "common")
                     rewardKey = "1"; // "defence_map-[1..3]"  1 - common,  2 - rare,  3 - epic;
                 if(rewardKey == "rare")
                     rewardKey = "2";
+                if(rewardKey == "epic")
+                    rewardKey = "3";
 
                 // Built from rewardKey, so the number set above replaces the common/rare name.
                 res = rewardGroup + "-" + rewardKey;
