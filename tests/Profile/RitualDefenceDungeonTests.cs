@@ -83,6 +83,31 @@ namespace FenriNo.Tests.Profile
             }
         }
 
+        /// <summary>
+        /// With the stolen orb put back, moving the other totem orb off to an empty slot cancels
+        /// the ritual to filling; it does not go back to stolen.
+        /// </summary>
+        [Fact]
+        public void AnotherTotemOrbSwappedOffAResumedRitualCancelsItInsteadOfMarkingItStolen()
+        {
+            using (var bed = new ProfileTestBed())
+            {
+                GiveOrbSlots(bed);
+                bed.Join(new ZProfileSystemRitual());
+                bed.Publish(new ZProfileCmdOrbSet { slotId = 0, value = 5 });
+                bed.Publish(new ZProfileCmdOrbSet { slotId = 1, value = 7 });
+                bed.Publish(new ZProfileCmdRitualMeltingStart());
+                bed.Publish(new ZProfileCmdRitualOrbSteal { slotId = 0, time = DateTime.UtcNow });
+                Assert.Equal(ZProfileDataRitual.State.Stolen, bed.profile.ritual.state);
+                bed.Publish(new ZProfileCmdOrbSet { slotId = 0, value = 5 });
+                Assert.Equal(ZProfileDataRitual.State.InProgress, bed.profile.ritual.state);
+
+                bed.Publish(new ZProfileCmdOrbsSwap { fromSlotId = 1, toSlotId = 2 });
+
+                Assert.Equal(ZProfileDataRitual.State.Filling, bed.profile.ritual.state);
+            }
+        }
+
         [Fact]
         public void ANewPlayersLockedDefenceSlotUnlocksWhenTheSystemBeginsAtTheLevelOfItsCondition()
         {

@@ -492,8 +492,7 @@ namespace FenriNo.AppLogic.Ritual.Server.Profile
                         events.AddRange(ChangeState(ZProfileDataRitual.State.Cancelled, "Unified orb was swapped from totem"));
                         events.AddRange(ChangeState(ZProfileDataRitual.State.Filling, "Orb was swapped"));
                     }
-                    
-                    if (hasAnyEmptySlot)
+                    else if (hasAnyEmptySlot)
                     {
                         events.AddRange(ChangeState(ZProfileDataRitual.State.Stolen, "Unified orb was swapped from totem"));
                     }
