@@ -77,7 +77,7 @@ namespace FenriNo.Tests.Analytics
         /// <summary>
         /// The UI manager's did-shows reach the trackers: a popup with the context it was shown with
         /// (the help popup's key), a screen with the one shown before it (the dungeon upgrade screen
-        /// from the lobby).
+        /// from the lobby); a hidden popup its hide event.
         /// </summary>
         [Fact]
         public void ShownPopupsAndScreensReachTheTrackersWithTheirKeyAndContext()
@@ -95,6 +95,14 @@ namespace FenriNo.Tests.Analytics
 
                 Assert.Equal("help_raid_text", Assert.Single(FBStandIn.appEvents, x => x.name == "help_opened").parameters["key"]);
                 Assert.Single(FBStandIn.appEvents, x => x.name == "screen_dungeon_upgrade_opened");
+
+                // A popup's hide reaches the UI tracker too: the loading popup's as loading finished.
+                ui.ShowPopup(ZUiPopupKey.loadingPopup);
+                EngineLoop.Run(3);
+                ui.HidePopup(ZUiPopupKey.loadingPopup);
+                EngineLoop.Run(3);
+                Assert.Single(FBStandIn.appEvents, x => x.name == "loading_starts");
+                Assert.Single(FBStandIn.appEvents, x => x.name == "loading_finished");
             }
         }
 

@@ -138,6 +138,7 @@ public class ZAnalyticsTrackerUi : ZAnalyticsTrackerT<ZAnalyticsEventUi> {
 		});
 		Array.ForEach (_scenePopups.ToArray (), (popup) => {
 			popup.eventWillShow -= OnPopupOpened;
+			popup.eventWillHide -= OnPopupHidden;
 			popup.eventDidShow -= OnHintPopupOpened;
 		});
 		_sceneFrames.Clear ();
@@ -182,6 +183,7 @@ public class ZAnalyticsTrackerUi : ZAnalyticsTrackerT<ZAnalyticsEventUi> {
 			if (ZNewGlob<ZUiManager>.instance.allPopupsNames.Any (x => x == pair.Key)) {
 				var popup = ZNewGlob<ZUiManager>.instance.GetPopup (pair.Key);
 				popup.eventWillShow += OnPopupOpened;
+				popup.eventWillHide += OnPopupHidden;
 				_scenePopups.Add (popup);
 			}
 		}
