@@ -54,6 +54,26 @@ namespace FenriNo.Tests.Network
             AssertRoundTrip(new ZBinaryMessageSerializer());
         }
 
+        /// <summary>
+        /// A message's collections (a save's snapshots, a profile's grades) come back;
+        /// a type that is neither a message type nor such a collection is refused.
+        /// </summary>
+        [Fact]
+        public void BinarySerializerReadsAMessagesCollectionsAndRefusesOtherTypes()
+        {
+            ZIMessageSerializer serializer = new ZBinaryMessageSerializer();
+            serializer.PrepareSerialization(typeof(FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest));
+            var snapshot = new FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest.SaveSnapshot { profile = new FenriNo.AppLogic.Profile.Common.ZProfileData() };
+            snapshot.profile.upgrades.grades["vader"] = 2;
+            var request = new FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest();
+            request.snapshots.Add(snapshot);
+
+            var back = (FenriNo.AppLogic.Profile.Common.Protocol.V1.ZClientSaveProfileRequest)serializer.Deserialize(serializer.Serialize(request));
+
+            Assert.Equal(2, back.snapshots[0].profile.upgrades.grades["vader"]);
+            Assert.ThrowsAny<System.Exception>(() => serializer.Deserialize(serializer.Serialize(new System.Version(1, 2))));
+        }
+
         [Fact]
         public void ProtobufSerializerTurnsAMessageIntoBytesAndBack()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 
@@ -85,7 +86,24 @@ namespace JalriNor.Network.Common.Serialization.Binary
                 }
             }
 
+            // Any other type is bound only as a generic collection whose arguments are message,
+            // primitive or such collection types; the rest is refused, not loaded by its name.
+            if (typeToDeserialize == null)
+            {
+                typeToDeserialize = Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
+                if (!IsCollectionOfMessageTypes(typeToDeserialize))
+                {
+                    throw new SerializationException(string.Format("Type {0} is not a message type", typeName));
+                }
+            }
+
             return typeToDeserialize;
+        }
+
+        private bool IsCollectionOfMessageTypes(Type type)
+        {
+            return type != null && type.IsGenericType && type.Namespace == "System.Collections.Generic" &&
+                type.GetGenericArguments().All(x => _assemblies.Contains(x.Assembly) || Type.GetTypeCode(x) != TypeCode.Object || IsCollectionOfMessageTypes(x));
         }
     }
 }
