@@ -55,9 +55,9 @@ namespace FenriNo.Tests.Profile
         }
 
         /// <summary>
-        /// A caller's way from the settings sheets: a chest, a room, an unseal and an offer section through
-        /// their convertors give envelopes that, stored as the settings sync stores them, the
-        /// game reads; a section that no convertor takes answers false.
+        /// A caller's way from the settings sheets: a chest, a room, an unseal and an offer section
+        /// through their convertors give envelopes that, stored as the settings sync stores them,
+        /// the game reads; a section that no convertor takes answers false.
         /// </summary>
         [Fact]
         public void SheetSectionsThroughTheirConvertorsGiveTheEnvelopesTheGameReads()

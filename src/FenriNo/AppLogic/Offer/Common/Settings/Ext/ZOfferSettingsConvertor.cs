@@ -175,7 +175,7 @@ namespace FenriNo.AppLogic.Offer.Common.Settings.Ext
                 if(rewardKey == "epic")
                     rewardKey = "3";
 
-                // Built from rewardKey, so the number set above replaces the common/rare name.
+                // Built from rewardKey, so the number set above replaces the common/rare/epic name.
                 res = rewardGroup + "-" + rewardKey;
             }
 
